@@ -1,0 +1,8 @@
+/// <summary>
+/// Currency types of the alliance store.
+/// </summary>
+public enum AllianceStoreType
+{
+    Fund,
+    Honor
+};

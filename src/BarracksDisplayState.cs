@@ -1,0 +1,8 @@
+/// <summary>
+/// Display states of the barracks.
+/// </summary>
+public enum BarracksDisplayState
+{
+    ZERO,
+    ONE,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Loading progress of a cached entry, from not ready to ready.
+/// </summary>
+public enum CacheInfoExState
+{
+    NotReady,
+    Loading,
+    Ready
+}

@@ -1,0 +1,7 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// isUnityShown tells the handler whether the game view is visible again.
+    /// </summary>
+    public delegate void HideUnityDelegate(bool isUnityShown);
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether content is opened normally or from a share.
+/// </summary>
+public enum FromType
+{ 
+    Normal,
+    Share
+}   

@@ -1,0 +1,7 @@
+/// <summary>
+/// Type that fills itself from raw parsed content.
+/// </summary>
+public interface ICustomParse
+{
+    void Parse(object conent);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Errors of the job system.
+/// </summary>
+public enum JobError
+{
+    RemoveNonExistJob
+}

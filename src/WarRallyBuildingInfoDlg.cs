@@ -1,0 +1,60 @@
+/*
+ * Shows the war rally's rally capacity with the property's icon: the building's value for its
+ * level, then the gap to the calculated capacity.
+ */
+using UnityEngine;
+
+public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
+{
+    public UITexture texture1;
+    public UILabel nameLabel1;
+    public UILabel valueLabel1;
+    
+
+    protected override void UpdateUI()
+    {
+        base.UpdateUI();
+        if (buildingInfo.Benefit_ID_1.Length > 0)
+        {
+            // Truncated to an int to serve as the base. Benefit_Value_1 is also passed along
+            // unchanged.
+            int benefitValue = (int)buildingInfo.Benefit_Value_1;
+            long temp = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, benefitValue, "calc_rally_capacity", texture1);
+        }
+        
+    }
+
+    /// <summary>
+    /// final is the calculation run on baseValue, and the row shows baseValue followed by |final -
+    /// baseValue|. The sign is empty for a positive base and '-' otherwise, so it reflects the base
+    /// rather than whether the total went up or down. Example: base 5000 and final 6500 give 5000
+    /// then 1500.
+    /// </summary>
+    private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, int baseValue, string caclID, UITexture texture = null)
+    {
+        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = temp.Name;
+        if (texture != null)
+        {
+            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+        }
+        float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
+        string prestring = baseValue>0f?"":"-";
+        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        {
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue),true);
+        }
+        else
+        {
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
+        } 
+    }
+	public override void OnClose (UIControler.UIParameter orgParam)
+	{
+        BuilderFactory.Instance.Release((UIWidget)texture1);
+        base.OnClose (orgParam);
+	}
+
+}
