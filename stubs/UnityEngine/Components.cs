@@ -1,0 +1,136 @@
+// Stand-in for Unity's built-in components that the game's code names. They keep their state;
+// nothing is drawn, animated or played.
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Color color = Color.white;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5f;
+	}
+
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
+		}
+	}
+
+	public class Animator : Behaviour
+	{
+		/// <summary>The state last crossfaded to; the stand-in animates nothing.</summary>
+		internal string state;
+
+		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
+		{
+			state = stateName;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo(state);
+		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		readonly string name;
+
+		internal AnimatorStateInfo(string name)
+		{
+			this.name = name;
+		}
+
+		public bool IsName(string name)
+		{
+			return this.name == name;
+		}
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+		{
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+	}
+
+	public sealed class AnimationEvent
+	{
+		public int intParameter;
+	}
+
+	public class Texture : Object
+	{
+	}
+
+	public sealed class Texture2D : Texture
+	{
+	}
+
+	public sealed class AssetBundle : Object
+	{
+	}
+
+	/// <summary>No keyboard here: the touch keyboard never covers the screen.</summary>
+	public sealed class TouchScreenKeyboard
+	{
+		public static Rect area
+		{
+			get { return new Rect(0f, 0f, 0f, 0f); }
+		}
+	}
+
+	/// <summary>No keyboard or touch device is attached: no key is ever pressed.</summary>
+	public static class Input
+	{
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return false;
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		F1 = 282,
+		F2 = 283,
+		F3 = 284,
+		F4 = 285,
+		F5 = 286
+	}
+}
