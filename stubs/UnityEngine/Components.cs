@@ -12,6 +12,27 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public class BoxCollider : Collider
+	{
+	}
+
+	/// <summary>Keeps the clip last played; nothing is animated.</summary>
+	public class Animation : Behaviour
+	{
+		internal string clip;
+
+		public bool Play(string animation)
+		{
+			clip = animation;
+			return true;
+		}
+	}
+
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;

@@ -230,6 +230,8 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			Object o = value as Object;
@@ -252,6 +254,20 @@ namespace UnityEngine
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
 				foreach (object item in list)
 					copy.Add(Remap(item, map));
+				return copy;
+			}
+			Type type = value == null ? null : value.GetType();
+			if (type != null && type.IsClass && type.IsSerializable && type != typeof(string) && !(value is Delegate))
+			{
+				object copy = memberwiseClone.Invoke(value, null);
+				for (Type t = type; t != typeof(object); t = t.BaseType)
+				{
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (IsSerialized(f))
+							f.SetValue(copy, Remap(f.GetValue(value), map));
+					}
+				}
 				return copy;
 			}
 			return value;

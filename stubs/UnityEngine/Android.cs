@@ -1,0 +1,109 @@
+// Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass). No Java VM runs here: a
+// Java class of a plug-in is stood in by a C# class of the same full name (package as namespace),
+// found by reflection; its methods and fields are called by name. A class with no stand-in is not
+// found, as on a device that lacks it.
+using System;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class AndroidJavaException : Exception
+	{
+		public AndroidJavaException(string message) : base(message)
+		{
+		}
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		protected readonly Type m_Type;
+		protected readonly object m_Instance;
+
+		public AndroidJavaObject(string className, params object[] args) : this(FindClass(className), true, args)
+		{
+		}
+
+		internal AndroidJavaObject(Type type, bool create, object[] args)
+		{
+			m_Type = type;
+			if (create)
+				m_Instance = Activator.CreateInstance(type, args ?? new object[0]);
+		}
+
+		internal AndroidJavaObject(object instance) : this(instance.GetType(), false, null)
+		{
+			m_Instance = instance;
+		}
+
+		protected static Type FindClass(string className)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(className, false);
+				if (t != null)
+					return t;
+			}
+			throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
+		}
+
+		object Invoke(string methodName, object[] args, BindingFlags flags)
+		{
+			args = args ?? new object[0];
+			foreach (MethodInfo m in m_Type.GetMethods(flags | BindingFlags.Public))
+			{
+				if (m.Name == methodName && m.GetParameters().Length == args.Length)
+					return m.Invoke(m_Instance, args);
+			}
+			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName);
+		}
+
+		static T Wrap<T>(object value)
+		{
+			if (typeof(T) == typeof(AndroidJavaObject) && value != null && !(value is AndroidJavaObject))
+				return (T)(object)new AndroidJavaObject(value);
+			return value == null ? default(T) : (T)value;
+		}
+
+		public void Call(string methodName, params object[] args)
+		{
+			Invoke(methodName, args, BindingFlags.Instance);
+		}
+
+		public T Call<T>(string methodName, params object[] args)
+		{
+			return Wrap<T>(Invoke(methodName, args, BindingFlags.Instance));
+		}
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+			Invoke(methodName, args, BindingFlags.Static);
+		}
+
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			return Wrap<T>(Invoke(methodName, args, BindingFlags.Static));
+		}
+
+		public T GetStatic<T>(string fieldName)
+		{
+			FieldInfo f = m_Type.GetField(fieldName, BindingFlags.Static | BindingFlags.Public);
+			if (f != null)
+				return Wrap<T>(f.GetValue(null));
+			PropertyInfo p = m_Type.GetProperty(fieldName, BindingFlags.Static | BindingFlags.Public);
+			if (p != null)
+				return Wrap<T>(p.GetValue(null, null));
+			throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(FindClass(className), false, null)
+		{
+		}
+	}
+}

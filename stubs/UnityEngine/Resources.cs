@@ -1,0 +1,148 @@
+// Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
+// folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
+// path's last part names, with its serialized component and GameObject fields filled by blank objects.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] m_Bytes;
+
+		public TextAsset(byte[] bytes)
+		{
+			m_Bytes = bytes;
+		}
+
+		public byte[] bytes
+		{
+			get { return m_Bytes; }
+		}
+
+		public string text
+		{
+			get { return Encoding.UTF8.GetString(m_Bytes); }
+		}
+	}
+
+	public static class Resources
+	{
+		static readonly string[] textExtensions = { "", ".txt", ".json", ".bytes", ".xml", ".csv" };
+
+		public static string Root
+		{
+			get { return Path.Combine(Application.dataPath, "Resources"); }
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return Load(path, typeof(T)) as T;
+		}
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static Object Load(string path, Type type)
+		{
+			if (type == typeof(TextAsset) || type == typeof(Object))
+			{
+				foreach (string ext in textExtensions)
+				{
+					string file = Path.Combine(Root, path + ext);
+					if (File.Exists(file))
+						return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(path) };
+				}
+				if (type == typeof(TextAsset))
+					return null;
+			}
+			return Placeholder(path, type);
+		}
+
+		/// <summary>A blank asset for the path, as described at the top of this file.</summary>
+		public static Object Placeholder(string path, Type type)
+		{
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			if (type != typeof(Object) && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+			{
+				Object blank = (Object)Activator.CreateInstance(type, true);
+				blank.name = last;
+				return blank;
+			}
+			GameObject go = NewAsset(last, null);
+			Type named = FindType(last);
+			if (named != null && typeof(Component).IsAssignableFrom(named))
+				Fill(go.AttachComponent(named, false), go);
+			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
+				Fill(go.AttachComponent(type, false), go);
+			if (typeof(Component).IsAssignableFrom(type))
+				return go.GetComponent(type);
+			return go;
+		}
+
+		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
+		static GameObject NewAsset(string name, GameObject parent)
+		{
+			GameObject go = new GameObject(name, true, false);
+			GameObject.all.Remove(go);
+			if (parent != null)
+				go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		/// <summary>Gives each serialized field that is still null a blank value of its type.</summary>
+		static void Fill(object target, GameObject owner)
+		{
+			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (Object.IsSerialized(f) && f.GetValue(target) == null)
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+				}
+			}
+		}
+
+		static object Blank(Type type, string name, GameObject owner)
+		{
+			if (type == typeof(GameObject))
+				return NewAsset(name, owner);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (type.IsAbstract)
+					return null;
+				Component c = NewAsset(name, owner).AttachComponent(type, false);
+				Fill(c, c.gameObject);
+				return c;
+			}
+			if (type.IsArray)
+				return Array.CreateInstance(type.GetElementType(), 0);
+			if (type == typeof(string))
+				return "";
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+				return Activator.CreateInstance(type);
+			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+			{
+				object value = Activator.CreateInstance(type);
+				Fill(value, owner);
+				return value;
+			}
+			return null;
+		}
+
+		static Type FindType(string name)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(name, false);
+				if (t != null)
+					return t;
+			}
+			return null;
+		}
+	}
+}
