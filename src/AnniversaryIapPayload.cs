@@ -10,6 +10,7 @@
 using System;
 using System.Collections;
 using I2.Loc;
+using UI;
 using UnityEngine;
 
 public class AnniversaryIapPayload

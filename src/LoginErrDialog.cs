@@ -10,6 +10,7 @@
 using UnityEngine;
 using System.Collections;
 using I2.Loc;
+using UI;
 using System;
 
 

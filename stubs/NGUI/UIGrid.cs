@@ -1,4 +1,5 @@
-// Stand-in for the NGUI toolkit's UIGrid: places its children in cells on Reposition.
+// Stand-in for the NGUI toolkit's UIGrid: places its children in cells on Reposition, and again on the
+// next frame when repositionNow is set.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,7 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 	public bool hideInactive = true;
 	public OnReposition onReposition;
+	public bool repositionNow;
 
 	public List<Transform> GetChildList()
 	{
@@ -28,6 +30,14 @@ public class UIGrid : MonoBehaviour
 				list.Add(t);
 		}
 		return list;
+	}
+
+	protected virtual void Update()
+	{
+		if (!repositionNow)
+			return;
+		repositionNow = false;
+		Reposition();
 	}
 
 	public void Reposition()

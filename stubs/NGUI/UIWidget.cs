@@ -1,5 +1,5 @@
 // Stand-in for the NGUI toolkit's widgets: UIRect, UIWidget, UILabel, UIBasicSprite, UISprite.
-// Widgets keep their state; nothing is drawn.
+// Widgets keep their state; nothing is drawn. A widget's rectangle is centred on its position.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -43,11 +43,37 @@ public class UIWidget : UIRect
 		get { return mDepth; }
 		set { mDepth = value; }
 	}
+
+	/// <summary>Fits the object's box collider to the widget's size.</summary>
+	public void ResizeCollider()
+	{
+		BoxCollider box = GetComponent<BoxCollider>();
+		if (box != null)
+			box.size = new Vector3(mWidth, mHeight, box.size.z);
+	}
+
+	/// <summary>Rounds the position to whole pixels and takes the scale back to one.</summary>
+	public virtual void MakePixelPerfect()
+	{
+		Vector3 pos = transform.localPosition;
+		transform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
+		Vector3 ls = transform.localScale;
+		transform.localScale = new Vector3(Mathf.Sign(ls.x), Mathf.Sign(ls.y), 1f);
+	}
 }
 
 public class UILabel : UIWidget
 {
+	public enum Effect
+	{
+		None,
+		Shadow,
+		Outline,
+		Outline8
+	}
+
 	[SerializeField] string mText = "";
+	[SerializeField] Effect mEffectStyle = Effect.None;
 
 	/// <summary>Whether [color] and other codes in the text are read as markup.</summary>
 	public bool supportEncoding = true;
@@ -56,6 +82,50 @@ public class UILabel : UIWidget
 	{
 		get { return mText; }
 		set { mText = value ?? ""; }
+	}
+
+	public Effect effectStyle
+	{
+		get { return mEffectStyle; }
+		set { mEffectStyle = value; }
+	}
+
+	/// <summary>
+	/// The target of the [url=...] link at the world position, or null. Nothing lays glyphs out
+	/// here: the text runs on one line across the widget's width, each character taking an equal
+	/// share.
+	/// </summary>
+	public string GetUrlAtPosition(Vector3 worldPos)
+	{
+		return GetUrlAtCharacterIndex(GetCharacterIndexAtPosition(worldPos));
+	}
+
+	int GetCharacterIndexAtPosition(Vector3 worldPos)
+	{
+		Vector3 local = transform.InverseTransformPoint(worldPos);
+		if (mText.Length == 0 || Mathf.Abs(local.x) > mWidth * 0.5f || Mathf.Abs(local.y) > mHeight * 0.5f)
+			return -1;
+		int index = Mathf.FloorToInt((local.x + mWidth * 0.5f) / mWidth * mText.Length);
+		return Mathf.Min(index, mText.Length - 1);
+	}
+
+	string GetUrlAtCharacterIndex(int characterIndex)
+	{
+		if (characterIndex == -1 || characterIndex >= mText.Length - 6)
+			return null;
+		int linkStart = string.CompareOrdinal(mText, characterIndex, "[url=", 0, 5) == 0
+			? characterIndex
+			: mText.LastIndexOf("[url=", characterIndex, System.StringComparison.Ordinal);
+		if (linkStart == -1)
+			return null;
+		linkStart += 5;
+		int linkEnd = mText.IndexOf("]", linkStart, System.StringComparison.Ordinal);
+		if (linkEnd == -1)
+			return null;
+		int urlEnd = mText.IndexOf("[/url]", linkEnd, System.StringComparison.Ordinal);
+		if (urlEnd == -1 || characterIndex <= urlEnd)
+			return mText.Substring(linkStart, linkEnd - linkStart);
+		return null;
 	}
 }
 

@@ -19,6 +19,12 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
+		public Vector3 size = Vector3.one;
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
 	}
 
 	/// <summary>Keeps the clip last played; nothing is animated.</summary>
@@ -36,6 +42,12 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
+
+		/// <summary>Nothing is drawn: screen and world points are the same.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return position;
+		}
 	}
 
 	public class ParticleSystem : Component
@@ -74,6 +86,11 @@ namespace UnityEngine
 		internal string state;
 
 		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
+		{
+			state = stateName;
+		}
+
+		public void Play(string stateName)
 		{
 			state = stateName;
 		}

@@ -109,3 +109,13 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>The screen of a phone held upright; nothing is shown on it.</summary>
+	public static class Screen
+	{
+		public static int width = 720;
+		public static int height = 1280;
+	}
+}

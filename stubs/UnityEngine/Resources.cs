@@ -134,15 +134,33 @@ namespace UnityEngine
 			return null;
 		}
 
+		static readonly System.Collections.Generic.Dictionary<string, Type> types = new System.Collections.Generic.Dictionary<string, Type>();
+
+		/// <summary>The component class of that name, in whichever namespace of the game it stands.</summary>
 		static Type FindType(string name)
 		{
+			Type found;
+			if (types.TryGetValue(name, out found))
+				return found;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = a.GetType(name, false);
-				if (t != null)
-					return t;
+				if (a == typeof(Object).Assembly || a.GlobalAssemblyCache)
+					continue;
+				Type[] all;
+				try
+				{
+					all = a.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					all = Array.FindAll(e.Types, t => t != null);
+				}
+				found = Array.Find(all, t => t.Name == name && !t.IsNested && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
+				if (found != null)
+					break;
 			}
-			return null;
+			types[name] = found;
+			return found;
 		}
 	}
 }

@@ -1,0 +1,11 @@
+/// <summary>
+/// A good of the hall of valor's smelter (a config row); ValhallaPayload passes the one whose
+/// pick changed to its OnSmelterDataChanged listeners.
+/// </summary>
+public class AllianceHeroHallSmelterInfo
+{
+    public long internalId;
+
+    [Config(Name = "id")]
+    public string id;
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Plays the background music and the sound effects by name, each through an audio source of its
+/// own.
+/// </summary>
+public class AudioManager : MonoBehaviour
+{
+	private static AudioManager _instance;
+
+	public static AudioManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("AudioManager");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<AudioManager>();
+			}
+			return _instance;
+		}
+	}
+
+	private AudioSource _bgmSource;
+	private string _currentBGM;
+	private readonly Dictionary<string, AudioSource> _sounds = new Dictionary<string, AudioSource>();
+
+	/// <summary>Music already playing goes on; other music starts from the beginning.</summary>
+	public void PlayBGM(string bgmName)
+	{
+		if (_bgmSource == null)
+		{
+			_bgmSource = gameObject.AddComponent<AudioSource>();
+		}
+		if (_currentBGM == bgmName && _bgmSource.isPlaying)
+		{
+			return;
+		}
+		_currentBGM = bgmName;
+		_bgmSource.Stop();
+		_bgmSource.Play();
+	}
+
+	/// <summary>The sound starts again from the beginning if it is still playing.</summary>
+	public void StopAndPlaySound(string soundName)
+	{
+		AudioSource source;
+		if (!_sounds.TryGetValue(soundName, out source))
+		{
+			GameObject go = new GameObject(soundName);
+			go.transform.SetParent(transform, false);
+			source = go.AddComponent<AudioSource>();
+			_sounds.Add(soundName, source);
+		}
+		source.Stop();
+		source.Play();
+	}
+}

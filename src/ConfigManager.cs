@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The static game data. LoadAll reads the config files that the loading downloaded
+/// (LoadConfigFilesState keeps each at NetApi.BuildLocalPath(name)) into the tables; a file that is
+/// missing leaves its table empty, so its lookups find nothing.
+/// </summary>
+public class ConfigManager
+{
+    private static ConfigManager _inst;
+
+    public static ConfigManager inst
+    {
+        get
+        {
+            if (_inst == null)
+                _inst = new ConfigManager();
+            return _inst;
+        }
+    }
+
+    public ConfigGameConfig DB_GameConfig = new ConfigGameConfig();
+    public ConfigItems DB_Items = new ConfigItems();
+    public ConfigNPC DB_NPC = new ConfigNPC();
+    public ConfigHelp DB_Help = new ConfigHelp();
+    public ConfigNotifications DB_Notifications = new ConfigNotifications();
+    public ConfigBuilding DB_Building = new ConfigBuilding();
+    public ConfigUnit_Statistics DB_Unit_Statistics = new ConfigUnit_Statistics();
+    public ConfigVIP_Level DB_VIP_Level = new ConfigVIP_Level();
+    public ConfigMoreGame DB_MoreGame = new ConfigMoreGame();
+
+    public ConfigIAPPackage DB_IAPPackage = new ConfigIAPPackage();
+    public ConfigIAPPackageGroup DB_IAPPackageGroup = new ConfigIAPPackageGroup();
+    public ConfigIAPRewards DB_IAPRewards = new ConfigIAPRewards();
+    public ConfigIAPPlatform DB_IAPPlatform = new ConfigIAPPlatform();
+    public ConfigIAPPlatformNew DB_IAPPlatform_New = new ConfigIAPPlatformNew();
+    public ConfigIAPFakePrice DB_IAPPrice = new ConfigIAPFakePrice();
+    public ConfigAnniversaryIapMain DB_AnniversaryIapMain = new ConfigAnniversaryIapMain();
+
+    public ConfigDiceGroup DB_DiceGroup = new ConfigDiceGroup();
+    public ConfigDiceScoreBox DB_DiceScoreBox = new ConfigDiceScoreBox();
+    public ConfigLuckyArcherStepCost DB_LuckyArcherStepCost = new ConfigLuckyArcherStepCost();
+    public ConfigLuckyArcherGroup DB_LuckyArcherGroup = new ConfigLuckyArcherGroup();
+
+    public ConfigCallbackNumberReward DB_CallbackNumberReward = new ConfigCallbackNumberReward();
+    public ConfigCallbackActiveReward DB_CallbackActiveReward = new ConfigCallbackActiveReward();
+    public ConfigReturnLoginRewards DB_ReturnLoginRewards = new ConfigReturnLoginRewards();
+    public ConfigReturnDailyActiveRewards DB_ReturnDailyActiveRewards = new ConfigReturnDailyActiveRewards();
+
+    public ConfigAbyssCollectReward DB_AbyssCollectReward = new ConfigAbyssCollectReward();
+    public ConfigAbyssCost DB_AbyssTeleport = new ConfigAbyssCost();
+    public ConfigAbyssCost DB_AbyssSpeedUp = new ConfigAbyssCost();
+
+    public ConfigAllianceBuildings DB_AllianceBuildings = new ConfigAllianceBuildings();
+    public ConfigAllianceBanner DB_AllianceBanner = new ConfigAllianceBanner();
+    public ConfigAllianceCelebrationMain DB_AllianceCelebrationMain = new ConfigAllianceCelebrationMain();
+    public ConfigAllianceCelebrationReward DB_AllianceCelebrationReward = new ConfigAllianceCelebrationReward();
+
+    private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
+    private ConfigEquipmentMain _dragonKnightEquipmentMain = new ConfigEquipmentMain();
+
+    /// <summary>
+    /// The config file of each table and the table's BuildDB.
+    /// </summary>
+    private Dictionary<string, Action<object>> Files()
+    {
+        Dictionary<string, Action<object>> files = new Dictionary<string, Action<object>>();
+        files.Add("game_config.json", DB_GameConfig.BuildDB);
+        files.Add("item.json", DB_Items.BuildDB);
+        files.Add("npc.json", DB_NPC.BuildDB);
+        files.Add("help.json", DB_Help.BuildDB);
+        files.Add("notification.json", DB_Notifications.BuildDB);
+        files.Add("building.json", DB_Building.BuildDB);
+        files.Add("unit_statistics.json", DB_Unit_Statistics.BuildDB);
+        files.Add("vip_level.json", DB_VIP_Level.BuildDB);
+        files.Add("more_game.json", DB_MoreGame.BuildDB);
+        files.Add("iap_package.json", DB_IAPPackage.BuildDB);
+        files.Add("iap_package_group.json", DB_IAPPackageGroup.BuildDB);
+        files.Add("iap_rewards.json", DB_IAPRewards.BuildDB);
+        files.Add("iap_platform_legacy.json", DB_IAPPlatform.BuildDB);
+        files.Add("iap_platform.json", DB_IAPPlatform_New.BuildDB);
+        files.Add("iap_price_default.json", DB_IAPPrice.BuildDB);
+        files.Add("anniversary_iap_main.json", DB_AnniversaryIapMain.BuildDB);
+        files.Add("dice_group.json", DB_DiceGroup.BuildDB);
+        files.Add("dice_score_box.json", DB_DiceScoreBox.BuildDB);
+        files.Add("lucky_archer_step_cost.json", DB_LuckyArcherStepCost.BuildDB);
+        files.Add("lucky_archer_group.json", DB_LuckyArcherGroup.BuildDB);
+        files.Add("callback_number_reward.json", DB_CallbackNumberReward.BuildDB);
+        files.Add("callback_active_reward.json", DB_CallbackActiveReward.BuildDB);
+        files.Add("return_login_reward.json", DB_ReturnLoginRewards.BuildDB);
+        files.Add("return_daily_active_reward.json", DB_ReturnDailyActiveRewards.BuildDB);
+        files.Add("abyss_collect_reward.json", DB_AbyssCollectReward.BuildDB);
+        files.Add("abyss_teleport.json", DB_AbyssTeleport.BuildDB);
+        files.Add("abyss_speedup.json", DB_AbyssSpeedUp.BuildDB);
+        files.Add("alliance_buildings.json", DB_AllianceBuildings.BuildDB);
+        files.Add("alliance_banner.json", DB_AllianceBanner.BuildDB);
+        files.Add("alliance_celebration_main.json", DB_AllianceCelebrationMain.BuildDB);
+        files.Add("alliance_celebration_reward.json", DB_AllianceCelebrationReward.BuildDB);
+        files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
+        files.Add("dk_equipment_main.json", _dragonKnightEquipmentMain.BuildDB);
+        return files;
+    }
+
+    /// <summary>
+    /// Reads every config file into its table, replacing what the table held.
+    /// </summary>
+    public void LoadAll()
+    {
+        foreach (KeyValuePair<string, Action<object>> file in Files())
+        {
+            string path = NetApi.inst.BuildLocalPath(file.Key);
+            if (!File.Exists(path))
+            {
+                Debug.LogWarning("ConfigManager: no config file " + file.Key);
+                file.Value(null);
+                continue;
+            }
+            file.Value(Utils.Json2Object(File.ReadAllText(path), true));
+        }
+    }
+
+    /// <summary>
+    /// The equipment table of a bag; the dragon knight has its own, every other bag uses the hero's.
+    /// </summary>
+    public ConfigEquipmentMain GetEquipmentMain(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentMain : _heroEquipmentMain;
+    }
+}

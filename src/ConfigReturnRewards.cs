@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A reward for a returning player's day-th login.
+/// </summary>
+public class ReturnLoginRewardInfo
+{
+    public long internalId;
+
+    [Config(Name = "id")]
+    public string id;
+
+    [Config(Name = "day")]
+    public int day;
+}
+
+/// <summary>
+/// A reward for a returning player's daily activity score.
+/// </summary>
+public class ReturnDailyActiveRewardInfo
+{
+    public long internalId;
+
+    [Config(Name = "id")]
+    public string id;
+
+    [Config(Name = "score")]
+    public long score;
+}
+
+public class ConfigReturnLoginRewards : ConfigTable<ReturnLoginRewardInfo>
+{
+    public List<ReturnLoginRewardInfo> GetAllData()
+    {
+        return GetRows();
+    }
+}
+
+public class ConfigReturnDailyActiveRewards : ConfigTable<ReturnDailyActiveRewardInfo>
+{
+    public List<ReturnDailyActiveRewardInfo> GetAllData()
+    {
+        return GetRows();
+    }
+}

@@ -1,0 +1,155 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+    /// <summary>
+    /// An alliance (table "alliance"): its name, tag, banner (symbol code), leader and size, its
+    /// alliance war group, its hall of valor servant and celebration score, and the members the
+    /// server sent (table "alliance_member").
+    /// </summary>
+    public class AllianceData : BaseData
+    {
+        public long allianceId;
+        public string allianceName = string.Empty;
+        public string allianceAcronym = string.Empty;
+        public long allianceSymbolCode;
+        /// <summary>
+        /// The uid of the alliance's leader.
+        /// </summary>
+        public long creatorId;
+        public int memberCount;
+        /// <summary>
+        /// The alliance war group (0: none) and when the alliance signed up.
+        /// </summary>
+        public long AcGroupId;
+        public long AcRegisterTime;
+        /// <summary>
+        /// Internal id of the summoned servant's celebration config; 0 when none is summoned.
+        /// </summary>
+        public long servantId;
+        public long celebrationPoint;
+        public AllianceMembersContainer members = new AllianceMembersContainer();
+
+        /// <summary>
+        /// The name with its tag: "[ABC] Name".
+        /// </summary>
+        public string allianceFullName
+        {
+            get { return string.Format("[{0}] {1}", allianceAcronym, allianceName); }
+        }
+
+        public override bool Decode(Hashtable data, long updateTime)
+        {
+            if (!base.Decode(data, updateTime))
+                return false;
+            bool changed = false;
+            changed |= DatabaseTools.UpdateData(data, "alliance_id", ref allianceId);
+            changed |= DatabaseTools.UpdateData(data, "name", ref allianceName);
+            changed |= DatabaseTools.UpdateData(data, "acronym", ref allianceAcronym);
+            changed |= DatabaseTools.UpdateData(data, "symbol_code", ref allianceSymbolCode);
+            changed |= DatabaseTools.UpdateData(data, "creator_id", ref creatorId);
+            changed |= DatabaseTools.UpdateData(data, "member_count", ref memberCount);
+            changed |= DatabaseTools.UpdateData(data, "ac_group_id", ref AcGroupId);
+            changed |= DatabaseTools.UpdateData(data, "ac_register_time", ref AcRegisterTime);
+            changed |= DatabaseTools.UpdateData(data, "servant_id", ref servantId);
+            changed |= DatabaseTools.UpdateData(data, "celebration_point", ref celebrationPoint);
+            return changed;
+        }
+    }
+
+    /// <summary>
+    /// A member of an alliance and the rank (title) the member holds in it; titles from 4 up are
+    /// the officers and the leader.
+    /// </summary>
+    public class AllianceMemberData : BaseData
+    {
+        public long uid;
+        public long allianceId;
+        public int title;
+
+        public override bool Decode(Hashtable data, long updateTime)
+        {
+            if (!base.Decode(data, updateTime))
+                return false;
+            bool changed = false;
+            changed |= DatabaseTools.UpdateData(data, "uid", ref uid);
+            changed |= DatabaseTools.UpdateData(data, "alliance_id", ref allianceId);
+            changed |= DatabaseTools.UpdateData(data, "title", ref title);
+            return changed;
+        }
+
+        /// <summary>
+        /// Only officers and the leader may hand out the alliance store's goods.
+        /// </summary>
+        public bool HasAllianceStoreAccess()
+        {
+            return title >= 4;
+        }
+    }
+
+    /// <summary>
+    /// The members of one alliance, keyed by uid.
+    /// </summary>
+    public class AllianceMembersContainer
+    {
+        public Dictionary<long, AllianceMemberData> datas = new Dictionary<long, AllianceMemberData>();
+
+        public AllianceMemberData Get(long uid)
+        {
+            AllianceMemberData data;
+            datas.TryGetValue(uid, out data);
+            return data;
+        }
+
+        /// <summary>
+        /// Each row names its alliance; rows of alliances not in DB_Alliance are dropped.
+        /// </summary>
+        public static void UpdateDatas(object orgData, long updateTime)
+        {
+            ArrayList rows = orgData as ArrayList;
+            if (rows == null)
+                return;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                Hashtable row = rows[i] as Hashtable;
+                long allianceId = 0;
+                long uid = 0;
+                DatabaseTools.UpdateData(row, "alliance_id", ref allianceId);
+                DatabaseTools.UpdateData(row, "uid", ref uid);
+                AllianceData alliance = DBManager.inst.DB_Alliance.Get(allianceId);
+                if (alliance == null || uid == 0)
+                    continue;
+                AllianceMemberData member = alliance.members.Get(uid);
+                if (member == null)
+                {
+                    member = new AllianceMemberData();
+                    alliance.members.datas.Add(uid, member);
+                }
+                if (member.Decode(row, updateTime))
+                    DBManager.inst.DB_Alliance.Publish_OnDataChanged(allianceId);
+            }
+        }
+    }
+
+    public class AllianceDB : BaseDB<AllianceData>
+    {
+        public event System.Action<long> onDataChanged;
+
+        protected override string KeyName
+        {
+            get { return "alliance_id"; }
+        }
+
+        public void Publish_OnDataChanged(long allianceId)
+        {
+            if (onDataChanged != null)
+                onDataChanged(allianceId);
+        }
+
+        protected override void OnDataChanged(long id)
+        {
+            Publish_OnDataChanged(id);
+        }
+    }
+}

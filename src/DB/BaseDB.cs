@@ -1,0 +1,55 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+    /// <summary>
+    /// A table of the player's data whose rows are keyed by a number column (KeyName). The server
+    /// sends rows as an ArrayList of Hashtables; a row with a new key is added, one with a known
+    /// key updates that row in place, so holders of a row see the change.
+    /// </summary>
+    public abstract class BaseDB<T> where T : BaseData, new()
+    {
+        protected Dictionary<long, T> _datas = new Dictionary<long, T>();
+
+        protected abstract string KeyName { get; }
+
+        public T Get(long id)
+        {
+            T data;
+            _datas.TryGetValue(id, out data);
+            return data;
+        }
+
+        public void UpdateDatas(object orgDatas, long updateTime)
+        {
+            ArrayList rows = orgDatas as ArrayList;
+            if (rows == null)
+                return;
+            for (int i = 0; i < rows.Count; i++)
+                Update(rows[i] as Hashtable, updateTime);
+        }
+
+        private void Update(Hashtable row, long updateTime)
+        {
+            long key = 0;
+            if (row == null || !DatabaseTools.UpdateData(row, KeyName, ref key))
+                return;
+            T data;
+            if (!_datas.TryGetValue(key, out data))
+            {
+                data = new T();
+                _datas.Add(key, data);
+            }
+            if (data.Decode(row, updateTime))
+                OnDataChanged(key);
+        }
+
+        /// <summary>
+        /// Called after a row was added or changed.
+        /// </summary>
+        protected virtual void OnDataChanged(long id)
+        {
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+    /// <summary>
+    /// A building in a player's city (table "city_map"): its kind (typeId), level, and for
+    /// resource buildings when it was last collected, in server seconds.
+    /// </summary>
+    public class CityMapData : BaseData
+    {
+        public long buildingId;
+        public long uid;
+        public long cityId;
+        public int typeId;
+        public int level;
+        public long collectTime;
+
+        public override bool Decode(Hashtable data, long updateTime)
+        {
+            if (!base.Decode(data, updateTime))
+                return false;
+            bool changed = false;
+            changed |= DatabaseTools.UpdateData(data, "building_id", ref buildingId);
+            changed |= DatabaseTools.UpdateData(data, "uid", ref uid);
+            changed |= DatabaseTools.UpdateData(data, "city_id", ref cityId);
+            changed |= DatabaseTools.UpdateData(data, "type_id", ref typeId);
+            changed |= DatabaseTools.UpdateData(data, "level", ref level);
+            changed |= DatabaseTools.UpdateData(data, "collect_time", ref collectTime);
+            return changed;
+        }
+    }
+
+    public class CityMapDB : BaseDB<CityMapData>
+    {
+        protected override string KeyName
+        {
+            get { return "building_id"; }
+        }
+
+        /// <summary>
+        /// The buildings of one city of one player, in building id order; empty when none are known.
+        /// </summary>
+        public List<CityMapData> GetByUid_CityId(long uid, long cityId)
+        {
+            List<long> keys = new List<long>(_datas.Keys);
+            keys.Sort();
+            List<CityMapData> buildings = new List<CityMapData>();
+            for (int i = 0; i < keys.Count; i++)
+            {
+                CityMapData data = _datas[keys[i]];
+                if (data.uid == uid && data.cityId == cityId)
+                    buildings.Add(data);
+            }
+            return buildings;
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System.Collections;
+
+namespace DB
+{
+    /// <summary>
+    /// The player's live data, one table per kind. The server sends it as a Hashtable of table
+    /// name to rows (an ArrayList of Hashtables) with the server time it was taken at: in full in
+    /// the init reply, and in part with pushes.
+    /// </summary>
+    public class DBManager
+    {
+        private static DBManager _inst;
+
+        protected DBManager()
+        {
+            DB_March.Init();
+        }
+
+        public static DBManager inst
+        {
+            get
+            {
+                if (_inst == null)
+                    _inst = new DBManager();
+                return _inst;
+            }
+        }
+
+        public UserDB DB_User = new UserDB();
+        public CityDB DB_City = new CityDB();
+        public CityMapDB DB_CityMap = new CityMapDB();
+        public HeroDB DB_hero = new HeroDB();
+        public DragonDB DB_Dragon = new DragonDB();
+        public StatsDB DB_Stats = new StatsDB();
+        public ConsumableItemDB DB_Item = new ConsumableItemDB();
+        public AllianceDB DB_Alliance = new AllianceDB();
+        public AllianceValhallaDB DB_AllianceValhalla = new AllianceValhallaDB();
+        public UserAllianceCelebrationDB DB_UserAllianceCelebration = new UserAllianceCelebrationDB();
+        public DailyActivesDB DB_DailyActives = new DailyActivesDB();
+        public LocalTimerChestDB DB_Local_TimerChest = new LocalTimerChestDB();
+        public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
+        public OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
+        public MarchDB DB_March = new MarchDB();
+
+        /// <summary>
+        /// The newest server time data was loaded with.
+        /// </summary>
+        private long _lastServerTime;
+
+        /// <summary>
+        /// Applies the tables in data, taken by the server at serverTime; tables it does not name
+        /// stay as they are. Alliances go before their members, which are filed under them.
+        /// </summary>
+        public void LoadDatas(object data, long serverTime)
+        {
+            Hashtable tables = data as Hashtable;
+            if (tables == null)
+                return;
+            if (serverTime > _lastServerTime)
+                _lastServerTime = serverTime;
+            DB_User.UpdateDatas(tables["user"], serverTime);
+            DB_City.UpdateDatas(tables["city"], serverTime);
+            DB_CityMap.UpdateDatas(tables["city_map"], serverTime);
+            DB_hero.UpdateDatas(tables["hero"], serverTime);
+            DB_Dragon.UpdateDatas(tables["dragon"], serverTime);
+            DB_Stats.UpdateDatas(tables["stats"], serverTime);
+            DB_Item.UpdateDatas(tables["consumables"], serverTime);
+            DB_Alliance.UpdateDatas(tables["alliance"], serverTime);
+            AllianceMembersContainer.UpdateDatas(tables["alliance_member"], serverTime);
+            DB_AllianceValhalla.UpdateDatas(tables["alliance_valhalla"], serverTime);
+            DB_UserAllianceCelebration.UpdateDatas(tables["user_alliance_celebration"], serverTime);
+            DB_DailyActives.UpdateDatas(tables["daily_active"], serverTime);
+            DB_Local_TimerChest.UpdateDatas(tables["timer_chest"], serverTime);
+            DB_Local_Benefit.UpdateDatas(tables["benefit"], serverTime);
+            DB_OfflineVerification.UpdateDatas(tables[OfflineVerificationData.Params.KEY], serverTime);
+            DB_March.UpdateDatas(tables["march"], serverTime);
+        }
+
+        /// <summary>
+        /// Applies tables that came without a time of their own (a request's reply, a push): they
+        /// count as taken at the newest time loaded so far, so no row refuses them as older.
+        /// </summary>
+        public void UpdateDatas(object data)
+        {
+            LoadDatas(data, _lastServerTime);
+        }
+    }
+}

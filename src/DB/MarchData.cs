@@ -1,0 +1,192 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+    /// <summary>
+    /// A march on the world map (table "march"), keyed by march_id: who sends it where, of which
+    /// kind, in which state and when it left and arrives.
+    /// </summary>
+    public class MarchData : BaseData
+    {
+        /// <summary>
+        /// The kind of march, sent by the server as its name ("city_attack"). MarchDB keeps one
+        /// list per kind indexed by this value, for values below its MarchTypeCount (31).
+        /// </summary>
+        public enum MarchType
+        {
+            city_attack,
+            encamp_attack,
+            gather_attack,
+            monster_attack,
+            world_boss_attack,
+            scout,
+            reinforce,
+            market_reinforce,
+            rally,
+            rally_attack,
+            gve_rally,
+            gve_rally_attack,
+            rab_rally_attack,
+            fortress_attack,
+            fortress_reinforce,
+            temple_attack,
+            temple_reinforce,
+            alliance_city_build,
+            wonder_attack,
+            wonder_reinforce,
+        }
+
+        /// <summary>
+        /// Where the march is in its course, sent by the server as its name ("marching"). One bit
+        /// per state, so states can be tested as a set: MarchDB keeps attack marches whose state
+        /// has a bit in 8224 (bits 5 and 13), which here is marching.
+        /// </summary>
+        public enum MarchState
+        {
+            marching = 1 << 5,
+            gathering = 1 << 6,
+            reinforcing = 1 << 7,
+            scouting = 1 << 8,
+            returning = 1 << 9,
+            scoutReturning = 1 << 10,
+            done = 1 << 11,
+        }
+
+        public long marchId;
+        public MarchType type;
+        public MarchState state;
+        public long ownerUid;
+        public long ownerAllianceId;
+        public long targetUid;
+        public long targetAllianceId;
+        /// <summary>
+        /// The kingdom the march is in.
+        /// </summary>
+        public long worldId;
+        public Coordinate startLocation;
+        public Coordinate endLocation;
+        public Coordinate targetLocation;
+        /// <summary>
+        /// When the march left and when it arrives, in server seconds.
+        /// </summary>
+        public long startTime;
+        public long endTime;
+
+        private bool _isAcMarch;
+
+        /// <summary>
+        /// The dragon marching along, or null.
+        /// </summary>
+        public DragonInfo dragon;
+
+        /// <summary>
+        /// True for a march of the alliance war, which fights with the alliance war troops and
+        /// takes a slot of its own.
+        /// </summary>
+        public bool IsAcMarch
+        {
+            get { return _isAcMarch; }
+        }
+
+        /// <summary>
+        /// True while the march is on its way home.
+        /// </summary>
+        public bool IsReturn
+        {
+            get { return state == MarchState.returning || state == MarchState.scoutReturning; }
+        }
+
+        /// <summary>
+        /// True when the march takes a place in the player's march queue; scouts take none.
+        /// </summary>
+        public bool IsMarchTypeNeedCount
+        {
+            get { return type != MarchType.scout; }
+        }
+
+        /// <summary>
+        /// The world map the march is drawn on.
+        /// </summary>
+        public PVPMapData MapData
+        {
+            get { return PVPMapData.MapData; }
+        }
+
+        /// <summary>
+        /// A row whose march type this client does not know is refused, so it is not filed under
+        /// another kind.
+        /// </summary>
+        public override bool Decode(Hashtable data, long updateTime)
+        {
+            if (data == null || (data["type"] != null && !Enum.IsDefined(typeof(MarchType), data["type"].ToString())))
+                return false;
+            if (!base.Decode(data, updateTime))
+                return false;
+            bool changed = false;
+            changed |= DatabaseTools.UpdateData(data, "march_id", ref marchId);
+            changed |= UpdateEnum(data, "type", ref type);
+            changed |= UpdateEnum(data, "state", ref state);
+            changed |= DatabaseTools.UpdateData(data, "owner_uid", ref ownerUid);
+            changed |= DatabaseTools.UpdateData(data, "owner_alliance_id", ref ownerAllianceId);
+            changed |= DatabaseTools.UpdateData(data, "target_uid", ref targetUid);
+            changed |= DatabaseTools.UpdateData(data, "target_alliance_id", ref targetAllianceId);
+            changed |= DatabaseTools.UpdateData(data, "world_id", ref worldId);
+            changed |= UpdateLocation(data, "start_", ref startLocation);
+            changed |= UpdateLocation(data, "end_", ref endLocation);
+            changed |= UpdateLocation(data, "target_", ref targetLocation);
+            changed |= DatabaseTools.UpdateData(data, "start_time", ref startTime);
+            changed |= DatabaseTools.UpdateData(data, "end_time", ref endTime);
+            changed |= DatabaseTools.UpdateData(data, "is_ac_march", ref _isAcMarch);
+            return changed;
+        }
+
+        /// <summary>
+        /// Lets go of what the march holds besides its own fields; the fields stay readable, since
+        /// the table still files the march by type and id after this.
+        /// </summary>
+        public void Dispose()
+        {
+            dragon = null;
+        }
+
+        /// <summary>
+        /// Reads a location sent as prefix + k, x and y ("start_k", "start_x", "start_y").
+        /// </summary>
+        private static bool UpdateLocation(Hashtable data, string prefix, ref Coordinate location)
+        {
+            bool changed = false;
+            changed |= DatabaseTools.UpdateData(data, prefix + "k", ref location.K);
+            changed |= DatabaseTools.UpdateData(data, prefix + "x", ref location.X);
+            changed |= DatabaseTools.UpdateData(data, prefix + "y", ref location.Y);
+            return changed;
+        }
+
+        /// <summary>
+        /// Reads an enum sent by its value's name; a missing or unknown name leaves the field as
+        /// it was.
+        /// </summary>
+        private static bool UpdateEnum<T>(Hashtable data, string key, ref T field) where T : struct
+        {
+            if (data[key] == null)
+                return false;
+            string name = data[key].ToString();
+            if (!Enum.IsDefined(typeof(T), name))
+                return false;
+            T value = (T)Enum.Parse(typeof(T), name);
+            if (value.Equals(field))
+                return false;
+            field = value;
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// The troops of a march by troop id (cavalry_t10 ...).
+    /// </summary>
+    public class TroopsInfo
+    {
+        public Dictionary<string, Unit> troops = new Dictionary<string, Unit>();
+    }
+}

@@ -1,0 +1,140 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's start object, held by the first scene. It starts the loading states and, when they
+/// end, the game mode; it restarts the loading when asked.
+/// </summary>
+public class GameEngine : MonoBehaviour
+{
+	public enum LoadMode
+	{
+		Normal,
+		Lite,
+		Deep
+	}
+
+	public enum GameMode
+	{
+		LoadingMode,
+		CityMode,
+		PVPMode,
+		DragonKnight,
+		MerlinTowerMode,
+		PitMode
+	}
+
+	public static GameEngine Instance { get; private set; }
+
+	/// <summary>How the next load runs; a Normal load becomes Deep until user data was loaded once.</summary>
+	public static LoadMode ReloadMode = LoadMode.Normal;
+
+	/// <summary>How many times the loading has started, the first one included.</summary>
+	public static int GameLoopCount { get; private set; }
+
+	public int TileLayer = 8;
+	public int TutorialLayer = 9;
+	public int PVPUILayer = 10;
+	public bool ChatEnabled = true;
+
+	/// <summary>The splash bar's value, shared by the loading states.</summary>
+	public float iTweenValue;
+
+	/// <summary>Set by the first of the opening film and the loading to end; the second starts the game.</summary>
+	public bool canStartGame;
+
+	public GameMode CurrentGameMode = GameMode.LoadingMode;
+
+	private readonly ChatManager _chatManager = new ChatManager();
+	private bool _isReady;
+	private bool _restartMarked;
+	private int _escapeLocks;
+
+	public ChatManager ChatManager
+	{
+		get { return _chatManager; }
+	}
+
+	public PlayerData PlayerData
+	{
+		get { return PlayerData.inst; }
+	}
+
+	public static bool IsReady()
+	{
+		return Instance != null && Instance._isReady;
+	}
+
+	private void Awake()
+	{
+		Instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	private void Start()
+	{
+		StartLoading();
+	}
+
+	private void Update()
+	{
+		if (_restartMarked)
+		{
+			_restartMarked = false;
+			RestartGame();
+		}
+	}
+
+	private void StartLoading()
+	{
+		GameLoopCount++;
+		_isReady = false;
+		canStartGame = false;
+		iTweenValue = 0f;
+		CurrentGameMode = GameMode.LoadingMode;
+		Debug.Log("GameEngine: loading, game loop " + GameLoopCount + ", " + ReloadMode);
+		Preloader.inst.Init();
+	}
+
+	/// <summary>Called when loading has ended: builds the game and enters the city.</summary>
+	public void StartGame()
+	{
+		ConfigManager.inst.LoadAll();
+		CurrentGameMode = GameMode.CityMode;
+		CitadelSystem.inst.Show();
+		_isReady = true;
+		Debug.Log("GameEngine: game mode " + CurrentGameMode);
+	}
+
+	/// <summary>Restarts the loading in the given mode on the next frame.</summary>
+	public void MarkRestartGame(LoadMode mode)
+	{
+		ReloadMode = mode;
+		_restartMarked = true;
+	}
+
+	public void RestartGame()
+	{
+		Preloader.inst.ReStart("restart", ReloadMode == LoadMode.Deep);
+		StartLoading();
+	}
+
+	public void QuitGame()
+	{
+		Debug.Log("GameEngine: quit");
+		Application.Quit();
+	}
+
+	/// <summary>While locked, the back key does nothing.</summary>
+	public void LockEscape()
+	{
+		_escapeLocks++;
+	}
+
+	public void UnLockEscape()
+	{
+		if (_escapeLocks > 0)
+		{
+			_escapeLocks--;
+		}
+	}
+}

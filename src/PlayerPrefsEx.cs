@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// PlayerPrefs for the game: the plain methods keep device-wide values, the ByUid ones keep a value
+/// per player, under the key prefixed with the player's uid ("1001_key").
+/// </summary>
+public static class PlayerPrefsEx
+{
+    public static bool HasKey(string key)
+    {
+        return PlayerPrefs.HasKey(key);
+    }
+
+    public static int GetInt(string key, int defaultValue = 0)
+    {
+        return PlayerPrefs.GetInt(key, defaultValue);
+    }
+
+    public static void SetInt(string key, int value)
+    {
+        PlayerPrefs.SetInt(key, value);
+    }
+
+    public static string GetString(string key, string defaultValue = "")
+    {
+        return PlayerPrefs.GetString(key, defaultValue);
+    }
+
+    public static void SetString(string key, string value)
+    {
+        PlayerPrefs.SetString(key, value);
+    }
+
+    public static void Save()
+    {
+        PlayerPrefs.Save();
+    }
+
+    public static bool HasUidKey(string key)
+    {
+        return PlayerPrefs.HasKey(UidKey(key));
+    }
+
+    public static int GetIntByUid(string key, int defaultValue = 0)
+    {
+        return PlayerPrefs.GetInt(UidKey(key), defaultValue);
+    }
+
+    public static void SetIntByUid(string key, int value)
+    {
+        PlayerPrefs.SetInt(UidKey(key), value);
+    }
+
+    public static string GetStringByUid(string key, string defaultValue = "")
+    {
+        return PlayerPrefs.GetString(UidKey(key), defaultValue);
+    }
+
+    public static void SetStringByUid(string key, string value)
+    {
+        PlayerPrefs.SetString(UidKey(key), value);
+    }
+
+    private static string UidKey(string key)
+    {
+        return PlayerData.inst.uid + "_" + key;
+    }
+}

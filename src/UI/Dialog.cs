@@ -1,0 +1,13 @@
+namespace UI
+{
+	/// <summary>
+	/// Base of the full-screen dialogs that UIManager keeps on its dialog stack. Each dialog is made
+	/// once and reused: closing it leaves it created, hidden, for the next OpenDlg.
+	/// </summary>
+	public class Dialog : UIControler
+	{
+		public class DialogParameter : UIControler.UIParameter
+		{
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Plays visual effects made from prefabs and hands out an id for each, by which it is removed.
+/// </summary>
+public class VfxManager
+{
+    /// <summary>
+    /// The id given when the effect's prefab cannot be loaded; Delete ignores it.
+    /// </summary>
+    public const long INVALID_ID = -1;
+
+    private static VfxManager _instance;
+
+    public static VfxManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new VfxManager();
+            return _instance;
+        }
+    }
+
+    private long _nextId = 1;
+    private readonly Dictionary<long, GameObject> _effects = new Dictionary<long, GameObject>();
+
+    /// <summary>
+    /// Puts the effect under parent, at its origin, and starts its particles.
+    /// </summary>
+    public long CreateAndPlay(string path, Transform parent)
+    {
+        GameObject prefab = AssetManager.Instance.HandyLoad(path, typeof(GameObject)) as GameObject;
+        if (prefab == null)
+            return INVALID_ID;
+
+        GameObject effect = Object.Instantiate(prefab) as GameObject;
+        effect.transform.parent = parent;
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.localRotation = Quaternion.identity;
+        effect.transform.localScale = prefab.transform.localScale;
+        foreach (ParticleSystem particles in effect.GetComponentsInChildren<ParticleSystem>(true))
+            particles.Play();
+
+        long id = _nextId++;
+        _effects.Add(id, effect);
+        return id;
+    }
+
+    public void Delete(long id)
+    {
+        GameObject effect;
+        if (!_effects.TryGetValue(id, out effect))
+            return;
+        _effects.Remove(id);
+        if (effect != null)
+            Object.Destroy(effect);
+    }
+}

@@ -1,0 +1,208 @@
+// Stand-in for the game's servers, for one player on this machine: the gate server (the manifest),
+// the config, bundle and translation CDNs (files) and the game API server (call init and the
+// "Class:method" calls). It answers from the files of its data folder and keeps in memory what the
+// client sends. Usage: GameServer <port> [data folder]; it listens on http://127.0.0.1:<port>/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	static class Program
+	{
+		static int Main(string[] args)
+		{
+			int port;
+			if (args.Length < 1 || !int.TryParse(args[0], out port))
+			{
+				Console.Error.WriteLine("usage: GameServer <port> [data folder]");
+				return 2;
+			}
+			string data = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+			Server server = new Server("http://127.0.0.1:" + port + "/", Path.GetFullPath(data));
+			server.Run();
+			return 0;
+		}
+	}
+
+	class Server
+	{
+		readonly string _prefix;
+		readonly string _data;
+		readonly JObject _player;
+		readonly RtmServer _rtm;
+
+		/// <summary>Every API call the client made, in order.</summary>
+		readonly JArray _received = new JArray();
+
+		public Server(string prefix, string data)
+		{
+			_prefix = prefix;
+			_data = data;
+			_player = JObject.Parse(File.ReadAllText(Path.Combine(data, "player.json")));
+			_rtm = new RtmServer((uid, token) => uid == (long)_player["uid"] && token == (string)_player["chat_token"]);
+		}
+
+		public void Run()
+		{
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add(_prefix);
+			listener.Start();
+			Console.WriteLine("GameServer: listening on " + _prefix + ", data in " + _data);
+			while (listener.IsListening)
+			{
+				HttpListenerContext context = listener.GetContext();
+				try
+				{
+					Handle(context);
+				}
+				catch (Exception e)
+				{
+					Console.Error.WriteLine("GameServer: " + context.Request.Url + ": " + e);
+					Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
+				}
+			}
+		}
+
+		void Handle(HttpListenerContext context)
+		{
+			string path = context.Request.Url.AbsolutePath;
+			if (path.StartsWith("/rtm/"))
+			{
+				_rtm.Handle(context, path.Substring("/rtm/".Length));
+				return;
+			}
+			Console.WriteLine("GameServer: " + context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery);
+
+			if (path == "/gateway")
+			{
+				// The manifest names this server's own addresses as {server}.
+				string manifest = File.ReadAllText(Path.Combine(_data, "gateway.json")).Replace("{server}", _prefix);
+				ReplyJson(context, JToken.Parse(manifest));
+			}
+			else if ((path == "/api" || path == "/api/") && context.Request.HttpMethod == "POST")
+			{
+				string body;
+				using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+					body = reader.ReadToEnd();
+				ReplyJson(context, Call(JObject.Parse(body)));
+			}
+			else if (path == "/received")
+			{
+				lock (_received)
+					ReplyJson(context, _received);
+			}
+			else
+			{
+				ServeFile(context, path);
+			}
+		}
+
+		/// <summary>One API call: {class, method, params, token} in, {ok, time, payload, data, msg} out.</summary>
+		JObject Call(JObject request)
+		{
+			string cls = (string)request["class"] ?? string.Empty;
+			string method = (string)request["method"] ?? string.Empty;
+			string action = cls + ":" + method;
+			lock (_received)
+			{
+				_received.Add(new JObject
+				{
+					{ "action", action },
+					{ "params", request["params"] },
+					{ "token", request["token"] },
+					{ "time", Now() }
+				});
+			}
+
+			JObject reply = new JObject { { "ok", 1 }, { "time", Now() }, { "payload", new JObject() }, { "data", null }, { "msg", string.Empty } };
+			if (action == "call:init")
+			{
+				JObject init = JObject.Parse(File.ReadAllText(Path.Combine(_data, "init.json")));
+				JObject payload = (JObject)init["payload"];
+				long uid = (long)_player["uid"];
+				payload["token"] = Jwt(new JObject { { "uid", uid } }, (string)_player["jwt_secret"]);
+				payload["chat_token"] = _player["chat_token"];
+				reply["payload"] = payload;
+				reply["data"] = init["data"];
+				return reply;
+			}
+
+			// Answers kept for an action in data/api/<Class>.<method>.json: any of ok, payload, data, msg.
+			string file = FindFile(Path.Combine(_data, "api"), cls + "." + method + ".json");
+			if (file != null)
+			{
+				foreach (KeyValuePair<string, JToken> field in JObject.Parse(File.ReadAllText(file)))
+					reply[field.Key] = field.Value;
+			}
+			return reply;
+		}
+
+		static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+
+		/// <summary>A token signed with HMAC-SHA256 (HS256), as the client's token check reads it.</summary>
+		static string Jwt(JObject claims, string secret)
+		{
+			string header = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}"));
+			string body = Base64Url(Encoding.UTF8.GetBytes(claims.ToString(Formatting.None)));
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(secret)))
+			{
+				byte[] signature = hmac.ComputeHash(Encoding.UTF8.GetBytes(header + "." + body));
+				return header + "." + body + "." + Base64Url(signature);
+			}
+		}
+
+		static string Base64Url(byte[] bytes)
+		{
+			return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+		}
+
+		/// <summary>A file of the folder whose name matches, ignoring case (actions come in either case).</summary>
+		static string FindFile(string folder, string name)
+		{
+			if (!Directory.Exists(folder))
+				return null;
+			foreach (string file in Directory.GetFiles(folder))
+			{
+				if (string.Equals(Path.GetFileName(file), name, StringComparison.OrdinalIgnoreCase))
+					return file;
+			}
+			return null;
+		}
+
+		/// <summary>The CDNs: a path is a file under data/files.</summary>
+		void ServeFile(HttpListenerContext context, string path)
+		{
+			string root = Path.Combine(_data, "files");
+			string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path).TrimStart('/')));
+			if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
+			{
+				Reply(context, 404, "text/plain", Encoding.UTF8.GetBytes("not found: " + path));
+				return;
+			}
+			Reply(context, 200, file.EndsWith(".json") ? "application/json" : "application/octet-stream", File.ReadAllBytes(file));
+		}
+
+		static void ReplyJson(HttpListenerContext context, JToken json)
+		{
+			Reply(context, 200, "application/json", Encoding.UTF8.GetBytes(json.ToString(Formatting.None)));
+		}
+
+		static void Reply(HttpListenerContext context, int status, string contentType, byte[] body)
+		{
+			context.Response.StatusCode = status;
+			context.Response.ContentType = contentType;
+			context.Response.ContentLength64 = body.Length;
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.OutputStream.Close();
+		}
+	}
+}

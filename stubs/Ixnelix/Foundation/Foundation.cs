@@ -1,0 +1,5 @@
+// Stand-in for the publisher SDK's Foundation namespace. The game's files import it but use none of
+// its types, so it is declared empty.
+namespace Ixnelix.Foundation
+{
+}
