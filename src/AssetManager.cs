@@ -97,10 +97,11 @@ public class AssetManager : MonoBehaviour
         {
             return;
         }
-        Request[] requests = _requests.ToArray();
-        _requests.Clear();
-        foreach (Request request in requests)
+        // One at a time, so that a callback that throws leaves the others queued for the next frame.
+        for (int n = _requests.Count; n > 0; n--)
         {
+            Request request = _requests[0];
+            _requests.RemoveAt(0);
             UnityEngine.Object asset = HandyLoad(request.path, request.type);
             if (asset == null)
             {

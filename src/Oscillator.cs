@@ -9,8 +9,8 @@ public class Oscillator : MonoBehaviour
 {
 	private static Oscillator _instance;
 
-	public event Action<double> updateEvent;
-	public event Action<int> secondEvent;
+	public Action<double> updateEvent;
+	public Action<int> secondEvent;
 
 	private float _nextSecond;
 

@@ -74,6 +74,7 @@ namespace DB
             DB_Local_Benefit.UpdateDatas(tables["benefit"], serverTime);
             DB_OfflineVerification.UpdateDatas(tables[OfflineVerificationData.Params.KEY], serverTime);
             DB_March.UpdateDatas(tables["march"], serverTime);
+            JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);
         }
 
         /// <summary>

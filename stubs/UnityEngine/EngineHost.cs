@@ -36,13 +36,16 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
-		/// <summary>Runs frames at Application.targetFrameRate until Application.Quit or the time is up.</summary>
-		public static void Run(double seconds)
+		/// <summary>Runs frames at Application.targetFrameRate until Application.Quit or the time is up;
+		/// beforeFrame, if given, runs before each frame.</summary>
+		public static void Run(double seconds, Action beforeFrame = null)
 		{
 			double end = clock.Elapsed.TotalSeconds + seconds;
 			while (!QuitRequested && clock.Elapsed.TotalSeconds < end)
 			{
 				double start = clock.Elapsed.TotalSeconds;
+				if (beforeFrame != null)
+					beforeFrame();
 				Frame();
 				int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
 				double wait = 1.0 / fps - (clock.Elapsed.TotalSeconds - start);

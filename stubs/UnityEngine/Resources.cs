@@ -136,12 +136,25 @@ namespace UnityEngine
 
 		static readonly System.Collections.Generic.Dictionary<string, Type> types = new System.Collections.Generic.Dictionary<string, Type>();
 
+		/// <summary>Loads the game's scripts, Assembly-CSharp, as the player does at start.</summary>
+		static void LoadGameAssembly()
+		{
+			try
+			{
+				Assembly.Load("Assembly-CSharp");
+			}
+			catch (System.IO.FileNotFoundException)
+			{
+			}
+		}
+
 		/// <summary>The component class of that name, in whichever namespace of the game it stands.</summary>
 		static Type FindType(string name)
 		{
 			Type found;
 			if (types.TryGetValue(name, out found))
 				return found;
+			LoadGameAssembly();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				if (a == typeof(Object).Assembly || a.GlobalAssemblyCache)

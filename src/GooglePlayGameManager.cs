@@ -1,0 +1,25 @@
+/// <summary>
+/// Sign-in to Google Play Games (achievements). The Play Games service is not part of this build:
+/// sign-in is refused and the player stays signed out.
+/// </summary>
+public class GooglePlayGameManager
+{
+    private static GooglePlayGameManager _instance;
+
+    public static GooglePlayGameManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new GooglePlayGameManager();
+            }
+            return _instance;
+        }
+    }
+
+    public void Login()
+    {
+        D.warn("[GooglePlayGameManager] Play Games sign-in is not available");
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Ixnelix.Abstract;
+
+/// <summary>
+/// The game's side of in-app purchases. It hands purchases to the store wrapper of the build's
+/// channel and receives the wrapper's answers as messages on its own GameObject
+/// (OnPaymentInitializeSuccess, OnPaymentPurchaseSuccess, OnPaymentPurchaseError...). A build with
+/// no store wrapper cannot buy: every purchase answers failure.
+/// </summary>
+public class PaymentManager : MonoBehaviour
+{
+    private static PaymentManager _instance;
+
+    private BasePaymentWrapper _wrapper;
+    private Action<bool> _purchaseCallback;
+    private string _currencyCode = string.Empty;
+    private bool _isPaidUser;
+
+    public static PaymentManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                GameObject go = new GameObject("PaymentManager");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                _instance = go.AddComponent<PaymentManager>();
+            }
+            return _instance;
+        }
+    }
+
+    /// <summary>Set from the login payload (is_open_config_merge): products come from the merged platform table.</summary>
+    public bool IsOpenConfigMerge { get; set; }
+
+    /// <summary>Overrides of the payment server's app id and base URL; empty means the settings decide.</summary>
+    public string PaymentAppId { get; set; }
+    public string PaymentUrl { get; set; }
+
+    /// <summary>Seconds a purchase keeps the screen blocked when the store never answers.</summary>
+    public float PurchaseLockTime
+    {
+        get { return 60f; }
+    }
+
+    /// <summary>The key of the merged platform table's product ids: the build's store channel.</summary>
+    public string Project
+    {
+        get { return CustomDefine.GetChannel(); }
+    }
+
+    public bool IsPaidUser
+    {
+        get { return _isPaidUser; }
+    }
+
+    public void Initialize()
+    {
+        if (CustomDefine.IsHeroDefine())
+        {
+            _wrapper = HeroIapAndroid.Instance;
+        }
+
+        if (_wrapper == null)
+        {
+            D.warn("[PaymentManager] no store in this build");
+            return;
+        }
+        _wrapper.SetGameObject(gameObject.name);
+        if (_wrapper.CanMakePurchases())
+        {
+            _wrapper.StartHelper();
+        }
+    }
+
+    /// <summary>The currency of the prices the store reported; empty before it reported any.</summary>
+    public string GetCurrencyCode()
+    {
+        return _currencyCode;
+    }
+
+    /// <summary>The configured default price of each product of the current project.</summary>
+    public Dictionary<string, double> GetDefaultPrices()
+    {
+        Dictionary<string, double> prices = new Dictionary<string, double>();
+        foreach (IAPPlatformInfoNew info in ConfigManager.inst.DB_IAPPlatform_New.GetAll())
+        {
+            string productId = info.GetProductID(Project);
+            ConfigIAPFakePriceInfo priceInfo = ConfigManager.inst.DB_IAPPrice.Get(productId);
+            if (priceInfo != null && !prices.ContainsKey(productId))
+            {
+                prices.Add(productId, CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price);
+            }
+        }
+        return prices;
+    }
+
+    public void BuyProduct(string productId, string packageId, string groupId, string orderId, Action<bool> callback)
+    {
+        Hashtable cargo = new Hashtable();
+        cargo["uid"] = PlayerData.inst.uid;
+        cargo["package_id"] = packageId;
+        cargo["group_id"] = groupId;
+        cargo["order_id"] = orderId;
+        Buy(productId, cargo, callback);
+    }
+
+    public void BuyIapProduct(string productId, string iapId, string packageName, string groupName, Action<bool> callback)
+    {
+        Hashtable cargo = new Hashtable();
+        cargo["uid"] = PlayerData.inst.uid;
+        cargo["iap_id"] = iapId;
+        cargo["package_name"] = packageName;
+        cargo["group_name"] = groupName;
+        Buy(productId, cargo, callback);
+    }
+
+    private void Buy(string productId, Hashtable cargo, Action<bool> callback)
+    {
+        _purchaseCallback = callback;
+        if (_wrapper == null || !_wrapper.CanMakePurchases())
+        {
+            FinishPurchase(false);
+            return;
+        }
+        _wrapper.Buy(productId, PlayerData.inst.userData.world_id.ToString(), Utils.Object2Json(cargo));
+    }
+
+    /// <summary>
+    /// Asks the store to deliver again the purchases it completed but the game did not finish yet;
+    /// called once the package list is fresh.
+    /// </summary>
+    public void TriggerBuy()
+    {
+        if (_wrapper != null)
+        {
+            _wrapper.RestoreIAPCompletedTransactions();
+        }
+    }
+
+    /// <summary>Asks the server whether the player has paid before.</summary>
+    public void GetPayStatus()
+    {
+        RequestManager.inst.SendLoader("player:getPayStatus", null, (bool ret, object data) =>
+        {
+            Hashtable ht = data as Hashtable;
+            if (ret && ht != null)
+            {
+                DB.DatabaseTools.UpdateData(ht, "is_paid", ref _isPaidUser);
+            }
+        }, true, false);
+    }
+
+    private void FinishPurchase(bool success)
+    {
+        Action<bool> callback = _purchaseCallback;
+        _purchaseCallback = null;
+        if (callback != null)
+        {
+            callback(success);
+        }
+    }
+
+    // Messages from the store wrapper.
+
+    void OnPaymentInitializeSuccess(string json)
+    {
+        ArrayList products = Utils.Json2Object(json, true) as ArrayList;
+        if (products == null)
+        {
+            return;
+        }
+        foreach (object item in products)
+        {
+            Hashtable product = item as Hashtable;
+            if (product != null && product["price_currency_code"] != null)
+            {
+                _currencyCode = product["price_currency_code"].ToString();
+                break;
+            }
+        }
+    }
+
+    void OnPaymentInitializeError(string json)
+    {
+        D.warn("[PaymentManager] store init failed: " + json);
+    }
+
+    void OnPaymentPurchaseSuccess(string json)
+    {
+        _isPaidUser = true;
+        FinishPurchase(true);
+    }
+
+    void OnPaymentPurchaseError(string json)
+    {
+        D.warn("[PaymentManager] purchase failed: " + json);
+        FinishPurchase(false);
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for the Unity player: loads the start scene and runs the frame loop until the game quits
+// or the seconds given on the command line have passed. The scene's objects are GameEngine and the
+// managers that the loading finds in the scene (OpeningCinematicManager, TutorialManager); as there
+// is no scene file, each is a blank placeholder of its prefab. Touches come from standard input: a
+// line "click <name>" taps the active object of that name when it is on screen, as NGUI's UICamera
+// sends OnClick to the object under a touch.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager" };
+	static readonly Queue<string> taps = new Queue<string>();
+
+	static int Main(string[] args)
+	{
+		double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : double.PositiveInfinity;
+		foreach (string name in startScene)
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)).name = name;
+		new Thread(ReadTouches) { IsBackground = true }.Start();
+		EngineHost.Run(seconds, Tap);
+		return 0;
+	}
+
+	static void ReadTouches()
+	{
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			if (line.StartsWith("click ", StringComparison.Ordinal))
+				lock (taps)
+					taps.Enqueue(line.Substring(6).Trim());
+		}
+	}
+
+	/// <summary>Taps the first waiting touch's object once it is on screen.</summary>
+	static void Tap()
+	{
+		lock (taps)
+		{
+			if (taps.Count == 0)
+				return;
+			GameObject target = GameObject.Find(taps.Peek());
+			if (target == null)
+				return;
+			taps.Dequeue();
+			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
