@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// The static game data. LoadAll reads the config files that the loading downloaded
-/// (LoadConfigFilesState keeps each at NetApi.BuildLocalPath(name)) into the tables; a file that is
-/// missing leaves its table empty, so its lookups find nothing.
+/// (LoadConfigFilesState keeps each at NetApi.BuildLocalPath(name)) into the tables, first when the
+/// tables are first asked for; a file that is missing leaves its table empty, so its lookups find
+/// nothing.
 /// </summary>
 public class ConfigManager
 {
@@ -17,7 +18,10 @@ public class ConfigManager
         get
         {
             if (_inst == null)
+            {
                 _inst = new ConfigManager();
+                _inst.LoadAll();
+            }
             return _inst;
         }
     }

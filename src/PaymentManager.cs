@@ -144,12 +144,13 @@ public class PaymentManager : MonoBehaviour
     /// <summary>Asks the server whether the player has paid before.</summary>
     public void GetPayStatus()
     {
-        RequestManager.inst.SendLoader("player:getPayStatus", null, (bool ret, object data) =>
+        // The player's payment level, as AccountManager asks for it: above 0 once anything was paid.
+        RequestManager.inst.SendLoader("Player:getPaymentLevel", Utils.Hash("uid", PlayerData.inst.uid), (bool ret, object data) =>
         {
             Hashtable ht = data as Hashtable;
-            if (ret && ht != null)
+            if (ret && ht != null && ht["level"] != null)
             {
-                DB.DatabaseTools.UpdateData(ht, "is_paid", ref _isPaidUser);
+                _isPaidUser = Utils.TryParseLong(ht, "level") > 0;
             }
         }, true, false);
     }
