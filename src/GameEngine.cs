@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -34,6 +35,10 @@ public class GameEngine : MonoBehaviour
 	public int TileLayer = 8;
 	public int TutorialLayer = 9;
 	public int PVPUILayer = 10;
+	public int BuildingMoveLayer = 11;
+
+	/// <summary>World units per map tile.</summary>
+	public float tileMapScale = 0.01f;
 	public bool ChatEnabled = true;
 
 	/// <summary>The splash bar's value, shared by the loading states.</summary>
@@ -43,6 +48,19 @@ public class GameEngine : MonoBehaviour
 	public bool canStartGame;
 
 	public GameMode CurrentGameMode = GameMode.LoadingMode;
+
+	/// <summary>Raised when a game mode has been entered.</summary>
+	public event Action OnGameModeReady;
+
+	public static bool IsAvailable
+	{
+		get { return Instance != null; }
+	}
+
+	/// <summary>True once the application is quitting.</summary>
+	public static bool IsShuttingDown { get; private set; }
+
+	public readonly Events events = new Events();
 
 	private readonly ChatManager _chatManager = new ChatManager();
 	private bool _isReady;
@@ -103,6 +121,10 @@ public class GameEngine : MonoBehaviour
 		CitadelSystem.inst.Show();
 		_isReady = true;
 		Debug.Log("GameEngine: game mode " + CurrentGameMode);
+		if (OnGameModeReady != null)
+		{
+			OnGameModeReady();
+		}
 	}
 
 	/// <summary>Restarts the loading in the given mode on the next frame.</summary>
@@ -116,6 +138,11 @@ public class GameEngine : MonoBehaviour
 	{
 		Preloader.inst.ReStart("restart", ReloadMode == LoadMode.Deep);
 		StartLoading();
+	}
+
+	private void OnApplicationQuit()
+	{
+		IsShuttingDown = true;
 	}
 
 	public void QuitGame()
