@@ -46,6 +46,35 @@ public class AudioManager : MonoBehaviour
 	/// <summary>The sound starts again from the beginning if it is still playing.</summary>
 	public void StopAndPlaySound(string soundName)
 	{
+		AudioSource source = GetSoundSource(soundName);
+		source.Stop();
+		source.Play();
+	}
+
+	/// <summary>
+	/// Starts the sound unless it is already playing. loop asks for it to repeat until StopSound;
+	/// the engine's audio source has no loop switch here, so the sound plays once.
+	/// </summary>
+	public void PlaySound(string soundName, bool loop)
+	{
+		AudioSource source = GetSoundSource(soundName);
+		if (!source.isPlaying)
+		{
+			source.Play();
+		}
+	}
+
+	public void StopSound(string soundName)
+	{
+		AudioSource source;
+		if (_sounds.TryGetValue(soundName, out source))
+		{
+			source.Stop();
+		}
+	}
+
+	private AudioSource GetSoundSource(string soundName)
+	{
 		AudioSource source;
 		if (!_sounds.TryGetValue(soundName, out source))
 		{
@@ -54,7 +83,6 @@ public class AudioManager : MonoBehaviour
 			source = go.AddComponent<AudioSource>();
 			_sounds.Add(soundName, source);
 		}
-		source.Stop();
-		source.Play();
+		return source;
 	}
 }

@@ -25,9 +25,25 @@ public class CityManager
         }
     }
 
+    /// <summary>
+    /// The resources a city produces and stores.
+    /// </summary>
+    public enum ResourceTypes
+    {
+        FOOD,
+        WOOD,
+        ORE,
+        SILVER
+    }
+
     public class BuildingItem
     {
         public long mID;
+        /// <summary>
+        /// The building's id as the server names it in requests; the same as mID.
+        /// </summary>
+        public long mBuildingId;
+        public long mCityId;
         public string mType;
         public int mLevel;
         public long mTrainingJobID;
@@ -88,6 +104,11 @@ public class CityManager
         return null;
     }
 
+    public BuildingItem FindBuildingItem(long buildingId)
+    {
+        return GetBuildingFromID(buildingId);
+    }
+
     /// <summary>
     /// The first building of the type; null when the city has none.
     /// </summary>
@@ -108,6 +129,21 @@ public class CityManager
         return buildings.FindAll(b => b.mType == type);
     }
 
+    /// <summary>
+    /// The level of the highest building of the type; 0 when the city has none.
+    /// </summary>
+    public int GetHighestBuildingLevelFor(string type)
+    {
+        int highest = 0;
+        List<BuildingItem> buildings = GetBuildings();
+        for (int i = 0; i < buildings.Count; i++)
+        {
+            if (buildings[i].mType == type && buildings[i].mLevel > highest)
+                highest = buildings[i].mLevel;
+        }
+        return highest;
+    }
+
     public int GetIconLevelFromBuildingLevel(long level, string type)
     {
         if (level < 1)
@@ -124,6 +160,8 @@ public class CityManager
             CityMapData row = rows[i];
             BuildingItem item = new BuildingItem();
             item.mID = row.buildingId;
+            item.mBuildingId = row.buildingId;
+            item.mCityId = row.cityId;
             item.mType = BuildingItem.GetBuildingTypeByTypeId(row.typeId);
             item.mLevel = (int)row.level;
             result.Add(item);

@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// An alliance building kind and its durability: full (MaxDurability) and the level below which
-/// a finished building stops working (InvalidDurability).
+/// a finished building stops working (InvalidDurability). type is its category (0 fortress,
+/// 1 other main buildings, 2 warehouse, 8 hospital...); a super mine names the resource it
+/// gives (ResourceType, "food", "wood"...).
 /// </summary>
 public class AllianceBuildingStaticInfo
 {
@@ -8,6 +12,20 @@ public class AllianceBuildingStaticInfo
 
     [Config(Name = "id")]
     public string id;
+
+    [Config(Name = "type")]
+    public int type;
+
+    [Config(Name = "build_name")]
+    public string BuildName;
+
+    [Config(Name = "resource_type")]
+    public string ResourceType;
+
+    public string LocalName
+    {
+        get { return Utils.XLAT(BuildName); }
+    }
 
     [Config(Name = "max_durability")]
     public long MaxDurability;
@@ -23,6 +41,15 @@ public class ConfigAllianceBuildings : ConfigTable<AllianceBuildingStaticInfo>
     public AllianceBuildingStaticInfo Get(long internalId)
     {
         return GetByInternalID(internalId);
+    }
+
+    /// <summary>
+    /// Every building of a category, in internal id order.
+    /// </summary>
+    public List<AllianceBuildingStaticInfo> GetTotalBuildings(int type)
+    {
+        List<AllianceBuildingStaticInfo> rows = GetRows();
+        return rows.FindAll(info => info.type == type);
     }
 
     /// <summary>

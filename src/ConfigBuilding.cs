@@ -26,6 +26,38 @@ public class BuildingInfo
 
     [Config(Name = "storage")]
     public double Storage;
+
+    /// <summary>
+    /// Seconds to build this level.
+    /// </summary>
+    [Config(Name = "build_time")]
+    public double Build_Time;
+
+    /// <summary>
+    /// 1 when the building may be torn down.
+    /// </summary>
+    [Config(Name = "destroyed")]
+    public int Destrotyed;
+
+    // Up to three benefits of the level: a property internal id as text (empty when the slot is
+    // unused) and its value.
+    [Config(Name = "benefit_id_1")]
+    public string Benefit_ID_1 = string.Empty;
+
+    [Config(Name = "benefit_value_1")]
+    public double Benefit_Value_1;
+
+    [Config(Name = "benefit_id_2")]
+    public string Benefit_ID_2 = string.Empty;
+
+    [Config(Name = "benefit_value_2")]
+    public double Benefit_Value_2;
+
+    [Config(Name = "benefit_id_3")]
+    public string Benefit_ID_3 = string.Empty;
+
+    [Config(Name = "benefit_value_3")]
+    public double Benefit_Value_3;
 }
 
 public class ConfigBuilding : ConfigTable<BuildingInfo>
@@ -46,6 +78,20 @@ public class ConfigBuilding : ConfigTable<BuildingInfo>
     public BuildingInfo GetData(long internalId)
     {
         return GetByInternalID(internalId);
+    }
+
+    /// <summary>
+    /// The highest level of a building type, 0 for an unknown type.
+    /// </summary>
+    public int GetMaxLevelByType(string type)
+    {
+        int max = 0;
+        foreach (BuildingInfo info in m_DataByInternalID.Values)
+        {
+            if (info.Type == type && info.Building_Lvl > max)
+                max = info.Building_Lvl;
+        }
+        return max;
     }
 
     /// <summary>

@@ -1,5 +1,7 @@
 /// <summary>
-/// An equipment piece: the localization key of its name.
+/// An equipment piece: the localization key of its name, the slot it goes in (type), its quality,
+/// the hero level it needs (heroLevelMin), the dragon tendency it suits and the set it belongs to
+/// (suitGroup, 0 for none).
 /// </summary>
 public class ConfigEquipmentMainInfo
 {
@@ -11,9 +13,34 @@ public class ConfigEquipmentMainInfo
     [Config(Name = "loc_name")]
     public string locName;
 
+    [Config(Name = "type")]
+    public HeroItemType type;
+
+    [Config(Name = "quality")]
+    public int quality;
+
+    [Config(Name = "hero_level_min")]
+    public int heroLevelMin;
+
+    [Config(Name = "tendency")]
+    public int tendency;
+
+    [Config(Name = "suit_group")]
+    public int suitGroup;
+
     public string LocName
     {
         get { return Utils.XLAT(locName); }
+    }
+
+    /// <summary>
+    /// The picture of an empty slot of this kind: Texture/Equipment/category_weapon, and for the
+    /// dragon knight's bag Texture/Equipment/category_dk_weapon.
+    /// </summary>
+    public static string GetCategoryPath(HeroItemType type, BagType bagType)
+    {
+        string prefix = bagType == BagType.DragonKnight ? "category_dk_" : "category_";
+        return "Texture/Equipment/" + prefix + type.ToString().ToLowerInvariant();
     }
 }
 

@@ -31,6 +31,14 @@ public class GameConfigInfo
     {
         get { return (int)Value; }
     }
+
+    /// <summary>
+    /// The value truncated to a whole number, as ValueInt.
+    /// </summary>
+    public long ValueLong
+    {
+        get { return (long)Value; }
+    }
 }
 
 public class ConfigGameConfig : ConfigTable<GameConfigInfo>
@@ -41,5 +49,25 @@ public class ConfigGameConfig : ConfigTable<GameConfigInfo>
     public GameConfigInfo GetData(string id)
     {
         return GetByID(id);
+    }
+
+    // The Get*Value lookups give defaultValue for an unknown setting name.
+
+    public string GetStringValue(string id, string defaultValue)
+    {
+        GameConfigInfo info = GetByID(id);
+        return info != null ? info.ValueString : defaultValue;
+    }
+
+    public double GetDoubleValue(string id, double defaultValue)
+    {
+        GameConfigInfo info = GetByID(id);
+        return info != null ? info.Value : defaultValue;
+    }
+
+    public long GetLongValue(string id, long defaultValue)
+    {
+        GameConfigInfo info = GetByID(id);
+        return info != null ? info.ValueLong : defaultValue;
     }
 }

@@ -38,4 +38,12 @@ public class ConfigIAPPlatform : ConfigTable<IAPPlatformInfo>
         }
         return null;
     }
+
+    /// <summary>
+    /// Every product of one store, in internal id order.
+    /// </summary>
+    public List<IAPPlatformInfo> GetAll(string platform)
+    {
+        return GetRows().FindAll(info => info.platform == platform);
+    }
 }

@@ -63,6 +63,13 @@ public class ConfigManager
     public ConfigAllianceCelebrationMain DB_AllianceCelebrationMain = new ConfigAllianceCelebrationMain();
     public ConfigAllianceCelebrationReward DB_AllianceCelebrationReward = new ConfigAllianceCelebrationReward();
 
+    public ConfigProperties DB_Properties = new ConfigProperties();
+    public ConfigBenefitCalc DB_BenefitCalc = new ConfigBenefitCalc();
+    public ConfigDragonEmblem DB_DragonEmblem = new ConfigDragonEmblem();
+    public ConfigShop DB_Shop = new ConfigShop();
+    public ConfigArtifact DB_Artifact = new ConfigArtifact();
+    public ConfigArtifactShop DB_ArtifactShop = new ConfigArtifactShop();
+
     private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentMain _dragonKnightEquipmentMain = new ConfigEquipmentMain();
 
@@ -103,6 +110,12 @@ public class ConfigManager
         files.Add("alliance_banner.json", DB_AllianceBanner.BuildDB);
         files.Add("alliance_celebration_main.json", DB_AllianceCelebrationMain.BuildDB);
         files.Add("alliance_celebration_reward.json", DB_AllianceCelebrationReward.BuildDB);
+        files.Add("properties.json", DB_Properties.BuildDB);
+        files.Add("benefit_calc.json", DB_BenefitCalc.BuildDB);
+        files.Add("dragon_emblem.json", DB_DragonEmblem.BuildDB);
+        files.Add("shop.json", DB_Shop.BuildDB);
+        files.Add("artifact.json", DB_Artifact.BuildDB);
+        files.Add("artifact_shop.json", DB_ArtifactShop.BuildDB);
         files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
         files.Add("dk_equipment_main.json", _dragonKnightEquipmentMain.BuildDB);
         return files;
@@ -124,6 +137,18 @@ public class ConfigManager
             }
             file.Value(Utils.Json2Object(File.ReadAllText(path), true));
         }
+    }
+
+    // Two callers name the building and game setting tables with a leading underscore.
+
+    public ConfigBuilding _DB_Building
+    {
+        get { return DB_Building; }
+    }
+
+    public ConfigGameConfig _DB_GameConfig
+    {
+        get { return DB_GameConfig; }
     }
 
     /// <summary>

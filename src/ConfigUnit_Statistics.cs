@@ -17,6 +17,35 @@ public class Unit_StatisticsInfo
 
     [Config(Name = "gather_capacity")]
     public float GatherCapacity;
+
+    [Config(Name = "tier")]
+    public int Troop_Tier;
+
+    // Order among troops of the same tier.
+    [Config(Name = "priority")]
+    public int Priority;
+
+    [Config(Name = "loc_name")]
+    public string Troop_Name_LOC_ID;
+
+    // The file name of the troop's picture; the callers put their folder in front.
+    [Config(Name = "image")]
+    public string Image;
+
+    [Config(Name = "icon")]
+    public string Troop_ICON;
+
+    // Level of the training building that unlocks the troop.
+    [Config(Name = "requirement_value_1")]
+    public int Requirement_Value_1;
+
+    [Config(Name = "troop_class")]
+    public TroopType TroopClass = TroopType.invalid;
+
+    public TroopType GetUnitType()
+    {
+        return TroopClass;
+    }
 }
 
 public class ConfigUnit_Statistics : ConfigTable<Unit_StatisticsInfo>

@@ -4,6 +4,7 @@
  * feature is switched off or every pack is bought, and pressing it opens the offer popup.
  */
 using UnityEngine;
+using UI;
 
 public class IAPDailyRechargeHUD : MonoBehaviour
 {

@@ -72,6 +72,67 @@ public class Language
         }
     }
 
+    /// <summary>
+    /// Each language's name in that language, as the pickers show it.
+    /// </summary>
+    private static readonly Dictionary<string, string> LanguageNames = new Dictionary<string, string>
+    {
+        { "en", "English" },
+        { "fr", "Français" },
+        { "de", "Deutsch" },
+        { "es", "Español" },
+        { "it", "Italiano" },
+        { "pt", "Português" },
+        { "ru", "Русский" },
+        { "tr", "Türkçe" },
+        { "ar", "العربية" },
+        { "ja", "日本語" },
+        { "ko", "한국어" },
+        { "th", "ไทย" },
+        { "id", "Bahasa Indonesia" },
+        { "vi", "Tiếng Việt" },
+        { "nl", "Nederlands" },
+        { "pl", "Polski" },
+        { "sv", "Svenska" },
+        { "zh-CN", "简体中文" },
+        { "zh-TW", "繁體中文" },
+    };
+
+    /// <summary>
+    /// Codes of the languages chat messages can be translated into: the languages of the game.
+    /// </summary>
+    public List<string> Translator
+    {
+        get { return Localization; }
+    }
+
+    /// <summary>
+    /// Codes of the languages an alliance can name as the one its members speak.
+    /// </summary>
+    public List<string> Communication
+    {
+        get { return Localization; }
+    }
+
+    /// <summary>
+    /// The language's own name for a code; an unknown code is shown as it is.
+    /// </summary>
+    public string GetLanguageName(string code)
+    {
+        string name;
+        if (code != null && LanguageNames.TryGetValue(code, out name))
+            return name;
+        return code;
+    }
+
+    /// <summary>
+    /// The language the player is looked for alliances in: the one the game is played in.
+    /// </summary>
+    public string GetAllianceLanguage()
+    {
+        return GetLocalizationLanguage();
+    }
+
     public string GetLocalizationLanguage()
     {
         string current = QuadaNo.Localization.Instance.CurrentLanguage;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Chat;
 using I2.Loc;
+using UI;
 
 public class MegaphoneUse : ItemBaseUse
 {

@@ -35,6 +35,29 @@ public class PVPMap : MonoBehaviour
     }
 
     /// <summary>
+    /// Moves the tile camera so that the world point shows where the focus widget sits on
+    /// screen, e.g. inside the frame of a dialog that describes the tile. With a duration the
+    /// camera glides there over that time.
+    /// </summary>
+    public void FocusTile(Vector3 worldPosition, UIWidget focus, float duration = 0.5f)
+    {
+        Camera uiCamera = UI.UIManager.inst.ui2DCamera;
+        Camera tileCamera = UI.UIManager.inst.tileCamera.GetComponent<Camera>();
+        Vector3 focusScreen = uiCamera.WorldToScreenPoint(focus.transform.position);
+        // The tile camera looks straight down the map, so a screen offset from its centre is the
+        // same offset in map units, scaled by the camera's view height.
+        float unitsPerPixel = 2f * tileCamera.orthographicSize / Screen.height;
+        Vector3 target = worldPosition;
+        target.x -= (focusScreen.x - Screen.width * 0.5f) * unitsPerPixel;
+        target.y -= (focusScreen.y - Screen.height * 0.5f) * unitsPerPixel;
+        target.z = tileCamera.transform.position.z;
+        if (duration > 0f)
+            TweenPosition.Begin(tileCamera.gameObject, duration, target, true);
+        else
+            tileCamera.transform.position = target;
+    }
+
+    /// <summary>
     /// Centres the tile camera on the tile. With smooth the camera glides there over a short time
     /// instead of jumping.
     /// </summary>

@@ -44,6 +44,15 @@ public class PVPMapData
     }
 
     /// <summary>
+    /// Where the tile lies in the scene, as the world map lays it out.
+    /// </summary>
+    public UnityEngine.Vector3 ConvertTileKXYToWorldPosition(Coordinate location)
+    {
+        PVPMap map = PVPSystem.Instance.Map;
+        return map.transform.TransformPoint(map.TilePosition(location));
+    }
+
+    /// <summary>
     /// Stores the tile, replacing what was known about its location.
     /// </summary>
     public void SetTile(TileData tile)

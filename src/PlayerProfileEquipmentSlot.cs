@@ -7,6 +7,7 @@
  */
 using UnityEngine;
 using DB;
+using UI;
 
 public class PlayerProfileEquipmentSlot : MonoBehaviour
 {

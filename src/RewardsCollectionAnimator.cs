@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,6 +27,10 @@ public class RewardsCollectionAnimator : MonoBehaviour
 
 	public float flyTime = 1f;
 
+	/// <summary>Items by image, flying to the item bag.</summary>
+	public List<ItemRewardInfo.Data> items = new List<ItemRewardInfo.Data>();
+	/// <summary>Resources, flying to the resource bar.</summary>
+	public List<ResRewardsInfo.Data> Ress = new List<ResRewardsInfo.Data>();
 	/// <summary>Items by id, flying to the item bag.</summary>
 	public List<Item2RewardInfo.Data> items2 = new List<Item2RewardInfo.Data>();
 	/// <summary>Items by image, flying to the resources in the top-left corner.</summary>
@@ -34,6 +39,8 @@ public class RewardsCollectionAnimator : MonoBehaviour
 
 	public void Clear()
 	{
+		items.Clear();
+		Ress.Clear();
 		items2.Clear();
 		itemsTL.Clear();
 		scores.Clear();
@@ -50,6 +57,57 @@ public class RewardsCollectionAnimator : MonoBehaviour
 		{
 			Fly(ConfigManager.inst.DB_Items.GetItem(data.itemid).ImagePath, data.count);
 		}
+	}
+
+	public void CollectItems(bool skipAnimation = false)
+	{
+		if (skipAnimation)
+		{
+			return;
+		}
+		foreach (ItemRewardInfo.Data data in items)
+		{
+			Fly(data.icon, data.count);
+		}
+	}
+
+	public void CollectResource(bool skipAnimation = false)
+	{
+		if (skipAnimation)
+		{
+			return;
+		}
+		foreach (ResRewardsInfo.Data data in Ress)
+		{
+			Fly(ResourceIconPath(data.rt), data.count);
+		}
+	}
+
+	/// <summary>An item entry showing the image with the count.</summary>
+	public ItemRewardInfo.Data GetIRID(string imagePath, long count)
+	{
+		ItemRewardInfo.Data data = new ItemRewardInfo.Data();
+		data.icon = imagePath;
+		data.count = count;
+		return data;
+	}
+
+	/// <summary>A resource entry from a server pair such as ("food", 500).</summary>
+	public ResRewardsInfo.Data GetRRID(KeyValuePair<string, int> resource)
+	{
+		ResRewardsInfo.Data data = new ResRewardsInfo.Data();
+		data.rt = (ResRewardsInfo.ResType)Enum.Parse(typeof(ResRewardsInfo.ResType), resource.Key, true);
+		data.count = resource.Value;
+		return data;
+	}
+
+	private static string ResourceIconPath(ResRewardsInfo.ResType type)
+	{
+		if (type == ResRewardsInfo.ResType.Coin)
+		{
+			return "Texture/BuildingConstruction/icon_currency_premium";
+		}
+		return "Texture/BuildingConstruction/" + type.ToString().ToLowerInvariant() + "_icon";
 	}
 
 	public void CollectItemsTL(bool skipAnimation)

@@ -3,6 +3,7 @@ using DB;
 
 using System.Collections.Generic;
 using I2.Loc;
+using UI;
 
 public class SignSlot : MonoBehaviour
 {

@@ -36,13 +36,33 @@ namespace DB
             if (row == null || !DatabaseTools.UpdateData(row, KeyName, ref key))
                 return;
             T data;
-            if (!_datas.TryGetValue(key, out data))
+            bool created = !_datas.TryGetValue(key, out data);
+            if (created)
             {
                 data = new T();
                 _datas.Add(key, data);
             }
-            if (data.Decode(row, updateTime))
-                OnDataChanged(key);
+            if (!data.Decode(row, updateTime))
+                return;
+            if (created)
+                OnDataCreated(key);
+            else
+                OnDataUpdated(key);
+            OnDataChanged(key);
+        }
+
+        /// <summary>
+        /// Called after a new row was added, before OnDataChanged.
+        /// </summary>
+        protected virtual void OnDataCreated(long id)
+        {
+        }
+
+        /// <summary>
+        /// Called after a known row changed, before OnDataChanged.
+        /// </summary>
+        protected virtual void OnDataUpdated(long id)
+        {
         }
 
         /// <summary>

@@ -41,6 +41,7 @@ namespace DB
         public LocalBenefitDB DB_Local_Benefit = new LocalBenefitDB();
         public OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
         public MarchDB DB_March = new MarchDB();
+        public AllianceFortressDB DB_AllianceFortress = new AllianceFortressDB();
 
         /// <summary>
         /// The newest server time data was loaded with.
@@ -74,6 +75,7 @@ namespace DB
             DB_Local_Benefit.UpdateDatas(tables["benefit"], serverTime);
             DB_OfflineVerification.UpdateDatas(tables[OfflineVerificationData.Params.KEY], serverTime);
             DB_March.UpdateDatas(tables["march"], serverTime);
+            DB_AllianceFortress.UpdateDatas(tables["alliance_fortress"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);
         }
 

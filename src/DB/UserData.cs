@@ -18,6 +18,14 @@ namespace DB
         public long cityId;
         public long channelId;
         public int portrait;
+        /// <summary>
+        /// The player's own uploaded picture, shown in place of the portrait when set.
+        /// </summary>
+        public string Icon = string.Empty;
+        /// <summary>
+        /// The lord title (avatar frame) the player wears; 0 for none.
+        /// </summary>
+        public int LordTitle;
         public string language = string.Empty;
         /// <summary>
         /// The player's home kingdom.
@@ -48,6 +56,19 @@ namespace DB
         /// <summary>
         /// True while the city stands outside the home kingdom.
         /// </summary>
+        /// <summary>
+        /// The small picture of a portrait number.
+        /// </summary>
+        public static string GetPortraitIconPath(int portrait)
+        {
+            return "Texture/Hero/Portrait_Icon/player_portrait_icon_" + portrait;
+        }
+
+        public string PortraitIconPath
+        {
+            get { return GetPortraitIconPath(portrait); }
+        }
+
         public bool IsForeigner
         {
             get { return current_world_id != world_id; }
@@ -63,6 +84,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "city_id", ref cityId);
             changed |= DatabaseTools.UpdateData(data, "channel_id", ref channelId);
             changed |= DatabaseTools.UpdateData(data, "portrait", ref portrait);
+            changed |= DatabaseTools.UpdateData(data, "icon", ref Icon);
+            changed |= DatabaseTools.UpdateData(data, "lord_title", ref LordTitle);
             changed |= DatabaseTools.UpdateData(data, "language", ref language);
             changed |= DatabaseTools.UpdateData(data, "world_id", ref world_id);
             if (DatabaseTools.UpdateData(data, "current_world_id", ref current_world_id))

@@ -9,5 +9,15 @@ namespace UI
 		public class DialogParameter : UIControler.UIParameter
 		{
 		}
+
+		/// <summary>The buttons of the dialog's frame.</summary>
+		[System.Serializable]
+		public class ManagerPanel
+		{
+			public UIButton BT_Back;
+			public UIButton BT_Close;
+		}
+
+		public ManagerPanel uiManagerPanel = new ManagerPanel();
 	}
 }

@@ -19,6 +19,12 @@ namespace UI
 		/// <summary>The panels of the first popup start at this depth, above every dialog.</summary>
 		private const int POPUP_BASE_DEPTH = 100;
 
+		/// <summary>Paths of the dialogs opened by name.</summary>
+		public static class DialogType
+		{
+			public const string IAPStoreDialog = "IAP/IAPStoreDialog";
+		}
+
 		private static UIManager _inst;
 
 		public static UIManager inst
@@ -245,6 +251,22 @@ namespace UI
 			return _popups.Exists(p => p.popupType == popupType);
 		}
 
+		/// <summary>Closes the popup on top of the stack, if any.</summary>
+		public void CloseTopPopup(UIControler.UIParameter param = null)
+		{
+			Popup top = TopPopup;
+			if (top != null)
+			{
+				ClosePopup(top.ID, param);
+			}
+		}
+
+		public bool IsTopPopup(int ID)
+		{
+			Popup top = TopPopup;
+			return top != null && top.ID == ID;
+		}
+
 		public void ShowConfirmationBox(string title, string content, string confirmText, string cancelText,
 			ChooseConfirmationBox.ButtonState buttonState, Action onConfirm = null)
 		{
@@ -331,6 +353,62 @@ namespace UI
 				publicHUD.ShowHUD();
 			}
 			CheckWindowClear();
+		}
+
+		/// <summary>
+		/// Closes the top dialog and shows the one below it again with openParam; with none below,
+		/// brings back the public HUD if the dialogs hid it.
+		/// </summary>
+		public void BackToPreDlg(UIControler.UIParameter closeParam = null, UIControler.UIParameter openParam = null)
+		{
+			Dialog top = TopDialog;
+			if (top == null)
+			{
+				return;
+			}
+			_dialogs.RemoveAt(_dialogs.Count - 1);
+			top.Close(closeParam);
+			Dialog previous = TopDialog;
+			if (previous != null)
+			{
+				if (IsPopupClear)
+				{
+					previous.Focus(openParam);
+				}
+				else
+				{
+					previous.Show(openParam);
+				}
+				return;
+			}
+			if (_hudHiddenByDialogs)
+			{
+				_hudHiddenByDialogs = false;
+				publicHUD.ShowHUD();
+			}
+			CheckWindowClear();
+		}
+
+		/// <summary>Whether the dialog is in the dialog stack.</summary>
+		public bool IsDlgExist(string dlgType)
+		{
+			Dialog dlg;
+			return _dialogCache.TryGetValue(dlgType, out dlg) && _dialogs.Contains(dlg);
+		}
+
+		/// <summary>Whether the dialog is the top one of the stack.</summary>
+		public bool IsTheCurrentDialog(string dlgType)
+		{
+			Dialog dlg;
+			return TopDialog != null && _dialogCache.TryGetValue(dlgType, out dlg) && TopDialog == dlg;
+		}
+
+		/// <summary>The dialog made for that path, or null if it was never opened.</summary>
+		public T GetDlg<T>(string dlgType) where T : Dialog
+		{
+			Dialog dlg;
+			_dialogCache.TryGetValue(dlgType, out dlg);
+			return dlg as T;
 		}
 
 		/// <summary>Creates the dialog ahead of its first OpenDlg, so that opening it is quick.</summary>
@@ -431,6 +509,22 @@ namespace UI
 			UICamera uiCamera = ui2DCamera.GetComponent<UICamera>();
 			uiCamera.useTouch = false;
 			uiCamera.useMouse = false;
+		}
+
+		public void EnableUI2DTouchAndMouse()
+		{
+			UICamera uiCamera = ui2DCamera.GetComponent<UICamera>();
+			uiCamera.useTouch = true;
+			uiCamera.useMouse = true;
+		}
+
+		/// <summary>Closes the action circle shown around a tile of the kingdom map, if one is open.</summary>
+		public void CloseKingdomTouchCircle()
+		{
+			if (KingdomTouchCircle.Instance != null)
+			{
+				KingdomTouchCircle.Instance.Close();
+			}
 		}
 
 		/// <summary>Loads the HUD that holds the city's timer bars, once.</summary>

@@ -13,6 +13,15 @@ public class UIGrid : MonoBehaviour
 		Vertical
 	}
 
+	public enum Sorting
+	{
+		None,
+		Alphabetic,
+		Horizontal,
+		Vertical,
+		Custom
+	}
+
 	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
@@ -20,6 +29,9 @@ public class UIGrid : MonoBehaviour
 	public bool hideInactive = true;
 	public OnReposition onReposition;
 	public bool repositionNow;
+	public Sorting sorting = Sorting.None;
+	/// <summary>Orders the children when sorting is Custom.</summary>
+	public System.Comparison<Transform> onCustomSort;
 
 	public List<Transform> GetChildList()
 	{
@@ -43,7 +55,16 @@ public class UIGrid : MonoBehaviour
 	public void Reposition()
 	{
 		int x = 0, y = 0;
-		foreach (Transform t in GetChildList())
+		List<Transform> children = GetChildList();
+		if (sorting == Sorting.Alphabetic)
+			children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		else if (sorting == Sorting.Horizontal)
+			children.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
+		else if (sorting == Sorting.Vertical)
+			children.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
+		else if (sorting == Sorting.Custom && onCustomSort != null)
+			children.Sort(onCustomSort);
+		foreach (Transform t in children)
 		{
 			t.localPosition = arrangement == Arrangement.Horizontal
 				? new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z)

@@ -1,14 +1,18 @@
 // Stand-in for the NGUI toolkit's UITable: places its children in rows and columns on Reposition, each
-// cell as large as its child's widget.
+// cell as large as its child's widget, and again on the next frame when repositionNow is set.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
+	public delegate void OnReposition();
+
 	/// <summary>Cells per row before a new row starts; 0 keeps every child in one row.</summary>
 	public int columns;
 	public Vector2 padding = Vector2.zero;
 	public bool hideInactive = true;
+	public OnReposition onReposition;
+	public bool repositionNow;
 
 	public List<Transform> GetChildList()
 	{
@@ -19,6 +23,14 @@ public class UITable : MonoBehaviour
 				list.Add(t);
 		}
 		return list;
+	}
+
+	protected virtual void Update()
+	{
+		if (!repositionNow)
+			return;
+		repositionNow = false;
+		Reposition();
 	}
 
 	public void Reposition()
@@ -43,6 +55,8 @@ public class UITable : MonoBehaviour
 				y += heights[r] + padding.y * 2f;
 			children[i].localPosition = new Vector3(x, -y, children[i].localPosition.z);
 		}
+		if (onReposition != null)
+			onReposition();
 	}
 
 	static Vector2 SizeOf(Transform t)

@@ -15,6 +15,19 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
+	public enum Pivot
+	{
+		TopLeft,
+		Top,
+		TopRight,
+		Left,
+		Center,
+		Right,
+		BottomLeft,
+		Bottom,
+		BottomRight
+	}
+
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected Color mColor = Color.white;

@@ -32,4 +32,12 @@ namespace UnityEngine
 			m_Type1 = requiredComponent2;
 		}
 	}
+
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	public sealed class ContextMenu : Attribute
+	{
+		public ContextMenu(string itemName)
+		{
+		}
+	}
 }

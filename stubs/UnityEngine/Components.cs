@@ -19,6 +19,7 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
+		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 
@@ -42,6 +43,17 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				GameObject go = GameObject.FindWithTag("MainCamera");
+				return go == null ? null : go.GetComponent<Camera>();
+			}
+		}
 
 		/// <summary>Nothing is drawn: screen and world points are the same.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
@@ -67,6 +79,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
+		public bool loop;
+
 		public bool isPlaying { get; private set; }
 
 		public void Play()

@@ -1,0 +1,272 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DB;
+
+/// <summary>
+/// The player's items as the game uses them: how many are held (DBManager's "consumables" rows),
+/// using them through the server, and which arrived since the bag was loaded.
+/// </summary>
+public class ItemBag
+{
+    /// <summary>
+    /// What an item does; the items table names it per item.
+    /// </summary>
+    public enum ItemType
+    {
+        food,
+        wood,
+        ore,
+        silver,
+        gold,
+        steel,
+        speedup,
+        dungeon_cd_speedup,
+        buildqueue,
+        buytroop,
+        chest,
+        casino,
+        casino1,
+        casino2,
+        energy,
+        alliance_boss_energy,
+        lordexp,
+        vip,
+        vippoint,
+        dragonexp,
+        dragonlight,
+        dragondark,
+        dragonrename,
+        dragon_shadow,
+        dragon_knight_xp,
+        dragon_knight_rename,
+        player_rename,
+        alliance_rename,
+        lord_title,
+        castle_display,
+        peaceshield,
+        antiscout,
+        attack,
+        defense,
+        gatherspeed,
+        marchsize,
+        upkeepreduction,
+        alert,
+        megaphone,
+        item_postman,
+        randomteleport,
+        allianceteleport,
+        fortress_teleport,
+        treasure_map,
+        boss_summoner,
+        altar_summon,
+        equipment_gem,
+        wish_well_gem,
+        parliament_hero_card,
+        parliament_hero_card_chip
+    }
+
+    private static ItemBag _instance;
+
+    public static ItemBag Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new ItemBag();
+            return _instance;
+        }
+    }
+
+    /// <summary>
+    /// Raised when the set of new items changes.
+    /// </summary>
+    public event Action OnNewItemChange;
+
+    /// <summary>
+    /// Items that arrived, or grew in number, after the bag was loaded.
+    /// </summary>
+    private HashSet<long> _newItems = new HashSet<long>();
+
+    /// <summary>
+    /// How many of each item the bag last saw, to tell a gain from a use.
+    /// </summary>
+    private Dictionary<long, long> _lastCounts = new Dictionary<long, long>();
+
+    protected ItemBag()
+    {
+        List<ConsumableItemData> held = DBManager.inst.DB_Item.GetHeldItems();
+        for (int i = 0; i < held.Count; i++)
+            _lastCounts[held[i].internalId] = held[i].quantity;
+        DBManager.inst.DB_Item.onDataCreated += OnItemArrived;
+        DBManager.inst.DB_Item.onDataUpdated += OnItemArrived;
+        DBManager.inst.DB_Item.onDataRemoved += OnItemGone;
+    }
+
+    public long GetItemCount(long internalId)
+    {
+        return DBManager.inst.DB_Item.GetQuantity(internalId);
+    }
+
+    /// <summary>
+    /// By the item's name id (item_alliancetele ...); 0 for an unknown item.
+    /// </summary>
+    public long GetItemCount(string id)
+    {
+        ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(id);
+        return info != null ? GetItemCount(info.internalId) : 0;
+    }
+
+    /// <summary>
+    /// True while one of the new items is still held.
+    /// </summary>
+    public bool HadNewItems()
+    {
+        return _newItems.Count > 0;
+    }
+
+    /// <summary>
+    /// An item the player's city level is too low for cannot be used.
+    /// </summary>
+    public bool CheckCanUse(long internalId)
+    {
+        ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(internalId);
+        if (info == null)
+            return false;
+        CityData city = PlayerData.inst.playerCityData;
+        return city != null && city.level >= info.RequireLev;
+    }
+
+    /// <summary>
+    /// Uses count of the item; extra carries what the item needs (a target and the like). The
+    /// reply's data updates the bag before callback runs.
+    /// </summary>
+    public void UseItem(long internalId, long count, Hashtable extra, Action<bool, object> callback)
+    {
+        Hashtable param = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
+        param["item_id"] = internalId;
+        param["quantity"] = count;
+        MessageHub.inst.GetPortByAction(ServerConst.str_item_method_useItem).SendRequest(param, callback, true);
+    }
+
+    /// <summary>
+    /// By the item's name id; an unknown item fails at once.
+    /// </summary>
+    public void UseItem(string id, Hashtable extra, Action<bool, object> callback, int count = 1)
+    {
+        ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(id);
+        if (info == null)
+        {
+            if (callback != null)
+                callback(false, null);
+            return;
+        }
+        UseItem(info.internalId, count, extra, callback);
+    }
+
+    /// <summary>
+    /// The gold price of a shop offer by its id (shopitem_targettele ...); 0 for an unknown offer.
+    /// </summary>
+    public int GetShopItemPrice(string shopId)
+    {
+        ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+        return shop != null ? shop.Price : 0;
+    }
+
+    /// <summary>
+    /// How many of the item a shop offer sells the player holds.
+    /// </summary>
+    public long GetItemCountByShopID(string shopId)
+    {
+        ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+        return shop != null ? GetItemCount(shop.Item_InternalId) : 0;
+    }
+
+    /// <summary>
+    /// True when the offer exists and the player has the gold for it; else, with showTip, tells
+    /// the player the gold is short.
+    /// </summary>
+    public bool CheckCanBuyShopItem(string shopId, bool showTip = true)
+    {
+        ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+        UserData user = PlayerData.inst.userData;
+        bool canBuy = shop != null && user != null && user.currency.gold >= shop.Price;
+        if (!canBuy && showTip)
+            Utils.ShowNotEnoughGoldTip();
+        return canBuy;
+    }
+
+    /// <summary>
+    /// Uses the item a shop offer sells, by the offer's id.
+    /// </summary>
+    public void UseItemByShopItemID(string shopId, Hashtable extra, Action<bool, object> callback, int count = 1)
+    {
+        ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+        if (shop == null)
+        {
+            if (callback != null)
+                callback(false, null);
+            return;
+        }
+        UseItem(shop.Item_InternalId, count, extra, callback);
+    }
+
+    /// <summary>
+    /// Buys one of a shop offer by its id and uses it at once.
+    /// </summary>
+    public void BuyAndUseShopItem(string shopId, Hashtable extra, Action<bool, object> callback)
+    {
+        ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
+        if (shop == null)
+        {
+            if (callback != null)
+                callback(false, null);
+            return;
+        }
+        BuyAndUseShopItem(shop.internalId, 1, extra, callback);
+    }
+
+    /// <summary>
+    /// Buys count of a shop offer (by its internal id) and uses them at once.
+    /// </summary>
+    public void BuyAndUseShopItem(long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)
+    {
+        SendShopRequest(ServerConst.str_item_method_buyAndUseItem, shopInternalId, count, extra, callback);
+    }
+
+    /// <summary>
+    /// Buys count of a shop offer (by its internal id) into the bag.
+    /// </summary>
+    public void BuyShopItem(long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)
+    {
+        SendShopRequest(ServerConst.str_item_method_buyItem, shopInternalId, count, extra, callback);
+    }
+
+    private void SendShopRequest(string action, long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)
+    {
+        Hashtable param = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
+        param["shop_id"] = shopInternalId;
+        param["quantity"] = count;
+        MessageHub.inst.GetPortByAction(action).SendRequest(param, callback, true);
+    }
+
+    private void OnItemArrived(long internalId)
+    {
+        long count = GetItemCount(internalId);
+        long lastCount;
+        _lastCounts.TryGetValue(internalId, out lastCount);
+        _lastCounts[internalId] = count;
+        // Rows of the first load are the bag as it was, not new arrivals.
+        if (!GameEngine.IsReady() || count <= lastCount)
+            return;
+        if (_newItems.Add(internalId) && OnNewItemChange != null)
+            OnNewItemChange();
+    }
+
+    private void OnItemGone(long internalId)
+    {
+        _lastCounts[internalId] = 0;
+        if (_newItems.Remove(internalId) && OnNewItemChange != null)
+            OnNewItemChange();
+    }
+}
