@@ -13,6 +13,10 @@ public class ConfigEquipmentMainInfo
     [Config(Name = "loc_name")]
     public string locName;
 
+    // The item that is this piece of equipment.
+    [Config(Name = "item_id")]
+    public long itemID;
+
     [Config(Name = "type")]
     public HeroItemType type;
 
@@ -31,6 +35,22 @@ public class ConfigEquipmentMainInfo
     public string LocName
     {
         get { return Utils.XLAT(locName); }
+    }
+
+    /// <summary>
+    /// The picture of the equipment's item.
+    /// </summary>
+    public string ImagePath
+    {
+        get { return ConfigManager.inst.DB_Items.GetItem(itemID).ImagePath; }
+    }
+
+    /// <summary>
+    /// The frame of the equipment's quality.
+    /// </summary>
+    public string QualityImagePath
+    {
+        get { return "Texture/Equipment/frame_equipment_" + quality; }
     }
 
     /// <summary>

@@ -70,8 +70,24 @@ public class ConfigManager
     public ConfigArtifact DB_Artifact = new ConfigArtifact();
     public ConfigArtifactShop DB_ArtifactShop = new ConfigArtifactShop();
 
+    public ConfigAllianceBoss DB_AllianceBoss = new ConfigAllianceBoss();
+    public ConfigAllianceBossRankReward DB_AllianceBossRankReward = new ConfigAllianceBossRankReward();
+    public ConfigEquipmentGem DB_EquipmentGem = new ConfigEquipmentGem();
+    public ConfigEquipmentGemHandbook DB_GemHandbook = new ConfigEquipmentGemHandbook();
+    public ConfigEquipmentGemHandbookSort DB_GemHandbookSort = new ConfigEquipmentGemHandbookSort();
+    public ConfigHeroTalentActive DB_HeroTalentActive = new ConfigHeroTalentActive();
+    public ConfigTalentTree DB_TalentTree = new ConfigTalentTree();
+    public ConfigVerificationReward DB_VerificationReward = new ConfigVerificationReward();
     private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentMain _dragonKnightEquipmentMain = new ConfigEquipmentMain();
+    private ConfigEquipmentScroll _heroEquipmentScroll = new ConfigEquipmentScroll();
+    private ConfigEquipmentScroll _dragonKnightEquipmentScroll = new ConfigEquipmentScroll();
+    private ConfigEquipmentScrollChip _heroEquipmentScrollChip = new ConfigEquipmentScrollChip();
+    private ConfigEquipmentScrollChip _dragonKnightEquipmentScrollChip = new ConfigEquipmentScrollChip();
+    private ConfigEquipmentScrollChipCombine _heroEquipmentScrollChipCombine = new ConfigEquipmentScrollChipCombine();
+    private ConfigEquipmentScrollChipCombine _dragonKnightEquipmentScrollChipCombine = new ConfigEquipmentScrollChipCombine();
+    private ConfigEquipmentProperty _heroEquipmentProperty = new ConfigEquipmentProperty();
+    private ConfigEquipmentProperty _dragonKnightEquipmentProperty = new ConfigEquipmentProperty();
 
     /// <summary>
     /// The config file of each table and the table's BuildDB.
@@ -116,8 +132,24 @@ public class ConfigManager
         files.Add("shop.json", DB_Shop.BuildDB);
         files.Add("artifact.json", DB_Artifact.BuildDB);
         files.Add("artifact_shop.json", DB_ArtifactShop.BuildDB);
+        files.Add("alliance_boss.json", DB_AllianceBoss.BuildDB);
+        files.Add("alliance_boss_rank_reward.json", DB_AllianceBossRankReward.BuildDB);
+        files.Add("equipment_gem.json", DB_EquipmentGem.BuildDB);
+        files.Add("equipment_gem_handbook.json", DB_GemHandbook.BuildDB);
+        files.Add("equipment_gem_handbook_sort.json", DB_GemHandbookSort.BuildDB);
+        files.Add("hero_talent_active.json", DB_HeroTalentActive.BuildDB);
+        files.Add("talent_tree.json", DB_TalentTree.BuildDB);
+        files.Add("verification_reward.json", DB_VerificationReward.BuildDB);
         files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
         files.Add("dk_equipment_main.json", _dragonKnightEquipmentMain.BuildDB);
+        files.Add("equipment_scroll.json", _heroEquipmentScroll.BuildDB);
+        files.Add("dk_equipment_scroll.json", _dragonKnightEquipmentScroll.BuildDB);
+        files.Add("equipment_scroll_chip.json", _heroEquipmentScrollChip.BuildDB);
+        files.Add("dk_equipment_scroll_chip.json", _dragonKnightEquipmentScrollChip.BuildDB);
+        files.Add("equipment_scroll_chip_combine.json", _heroEquipmentScrollChipCombine.BuildDB);
+        files.Add("dk_equipment_scroll_chip_combine.json", _dragonKnightEquipmentScrollChipCombine.BuildDB);
+        files.Add("equipment_property.json", _heroEquipmentProperty.BuildDB);
+        files.Add("dk_equipment_property.json", _dragonKnightEquipmentProperty.BuildDB);
         return files;
     }
 
@@ -157,5 +189,27 @@ public class ConfigManager
     public ConfigEquipmentMain GetEquipmentMain(BagType bagType)
     {
         return bagType == BagType.DragonKnight ? _dragonKnightEquipmentMain : _heroEquipmentMain;
+    }
+
+    // Like GetEquipmentMain: the dragon knight's bag has its own tables, every other bag the hero's.
+
+    public ConfigEquipmentScroll GetEquipmentScroll(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentScroll : _heroEquipmentScroll;
+    }
+
+    public ConfigEquipmentScrollChip GetEquipmentScrollChip(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentScrollChip : _heroEquipmentScrollChip;
+    }
+
+    public ConfigEquipmentScrollChipCombine GetEquipmentScrollChipCombine(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentScrollChipCombine : _heroEquipmentScrollChipCombine;
+    }
+
+    public ConfigEquipmentProperty GetEquipmentProperty(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentProperty : _heroEquipmentProperty;
     }
 }

@@ -62,6 +62,8 @@ public class GameEngine : MonoBehaviour
 
 	public readonly Events events = new Events();
 
+	public March.MarchSystem marchSystem = new March.MarchSystem();
+
 	private readonly ChatManager _chatManager = new ChatManager();
 	private bool _isReady;
 	private bool _restartMarked;

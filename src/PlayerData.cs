@@ -20,6 +20,18 @@ public class PlayerData
         {
             _uid = uid;
         }
+
+        /// <summary>
+        /// The player's gold; 0 until the player's row has come.
+        /// </summary>
+        public long Currency
+        {
+            get
+            {
+                UserData user = DBManager.inst.DB_User.Get(_uid);
+                return user != null ? user.currency.gold : 0;
+            }
+        }
     }
 
     private static PlayerData _inst;
@@ -107,6 +119,22 @@ public class PlayerData
             long id = allianceId;
             return id > 0 ? DBManager.inst.DB_Alliance.Get(id) : null;
         }
+    }
+
+    /// <summary>
+    /// Null until the player's hero row has come.
+    /// </summary>
+    public HeroData heroData
+    {
+        get { return DBManager.inst.DB_hero.Get(uid); }
+    }
+
+    /// <summary>
+    /// Null until the player has a dragon knight.
+    /// </summary>
+    public DragonKnightData dragonKnightData
+    {
+        get { return DBManager.inst.DB_DragonKnight.GetDragonKnightData(uid); }
     }
 
     /// <summary>

@@ -42,6 +42,12 @@ namespace DB
         public OfflineVerificationDB DB_OfflineVerification = new OfflineVerificationDB();
         public MarchDB DB_March = new MarchDB();
         public AllianceFortressDB DB_AllianceFortress = new AllianceFortressDB();
+        public DragonKnightDB DB_DragonKnight = new DragonKnightDB();
+        public AllianceWarehouseDB DB_AllianceWarehouse = new AllianceWarehouseDB();
+        public AllianceSuperMineDB DB_AllianceSuperMine = new AllianceSuperMineDB();
+        public AlliancePortalDB DB_AlliancePortal = new AlliancePortalDB();
+        public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
+        public AllianceTempleDB DB_AllianceTemple = new AllianceTempleDB();
 
         /// <summary>
         /// The newest server time data was loaded with.
@@ -76,6 +82,12 @@ namespace DB
             DB_OfflineVerification.UpdateDatas(tables[OfflineVerificationData.Params.KEY], serverTime);
             DB_March.UpdateDatas(tables["march"], serverTime);
             DB_AllianceFortress.UpdateDatas(tables["alliance_fortress"], serverTime);
+            DB_DragonKnight.UpdateDatas(tables["dragon_knight"], serverTime);
+            DB_AllianceWarehouse.UpdateDatas(tables["alliance_warehouse"], serverTime);
+            DB_AllianceSuperMine.UpdateDatas(tables["alliance_super_mine"], serverTime);
+            DB_AlliancePortal.UpdateDatas(tables["alliance_portal"], serverTime);
+            DB_AllianceHospital.UpdateDatas(tables["alliance_hospital"], serverTime);
+            DB_AllianceTemple.UpdateDatas(tables["alliance_temple"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace DB
@@ -133,6 +134,47 @@ namespace DB
             if (result == field)
                 return false;
             field = result;
+            return true;
+        }
+
+        /// <summary>
+        /// Reads a number written as text (a config column); field is 0 when it cannot be read.
+        /// </summary>
+        public static bool UpdateData(string value, out long field)
+        {
+            field = 0;
+            return UpdateData((object)value, ref field);
+        }
+
+        /// <summary>
+        /// A Hashtable of number to number (slot to id and the like) into dict; entries whose key or
+        /// value cannot be read are left out. The dictionary takes the table's entries as they are.
+        /// </summary>
+        public static bool UpdateData(object value, Dictionary<int, long> dict)
+        {
+            Hashtable data = value as Hashtable;
+            if (data == null)
+                return false;
+            Dictionary<int, long> read = new Dictionary<int, long>();
+            foreach (DictionaryEntry entry in data)
+            {
+                double key;
+                double id;
+                if (ReadNumber(entry.Key, out key) && ReadNumber(entry.Value, out id))
+                    read[(int)key] = (long)id;
+            }
+            bool changed = read.Count != dict.Count;
+            foreach (KeyValuePair<int, long> pair in read)
+            {
+                long old;
+                if (!dict.TryGetValue(pair.Key, out old) || old != pair.Value)
+                    changed = true;
+            }
+            if (!changed)
+                return false;
+            dict.Clear();
+            foreach (KeyValuePair<int, long> pair in read)
+                dict.Add(pair.Key, pair.Value);
             return true;
         }
 

@@ -81,4 +81,18 @@ public static class NGUITools
 		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
 			w.depth += 1000;
 	}
+
+	/// <summary>The first T on the object or one of its parents, or null.</summary>
+	public static T FindInParents<T>(GameObject go) where T : Component
+	{
+		if (go == null)
+			return null;
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			T comp = t.GetComponent<T>();
+			if (comp != null)
+				return comp;
+		}
+		return null;
+	}
 }

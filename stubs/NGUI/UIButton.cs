@@ -5,7 +5,14 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
+	/// <summary>The button whose onClick list is running; null otherwise.</summary>
+	public static UIButton current;
+
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	/// <summary>Colours of the button's widget while hovered, pressed and disabled.</summary>
+	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
+	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
+	public Color disabledColor = Color.grey;
 
 	/// <summary>
 	/// NGUI switches the button's collider; the stand-in has no colliders on buttons, so the
@@ -19,7 +26,11 @@ public class UIButton : MonoBehaviour
 
 	protected virtual void OnClick()
 	{
-		if (isEnabled)
-			EventDelegate.Execute(onClick);
+		if (!isEnabled)
+			return;
+		UIButton previous = current;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = previous;
 	}
 }

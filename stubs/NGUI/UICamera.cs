@@ -12,7 +12,12 @@ public class UICamera : MonoBehaviour
 		public Vector2 pos;
 	}
 
+	public delegate void VectorDelegate(GameObject go, Vector2 delta);
+
 	static readonly List<UICamera> list = new List<UICamera>();
+
+	/// <summary>Called for every drag the event system sends, with the dragged object and the move.</summary>
+	public static VectorDelegate onDrag;
 
 	public static int currentTouchID = -1;
 	public static Vector2 lastTouchPosition = Vector2.zero;

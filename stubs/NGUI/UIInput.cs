@@ -12,6 +12,14 @@ public class UIInput : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected string mValue = "";
+	[SerializeField] protected string mDefaultText = "";
+
+	/// <summary>The hint shown while the input is empty.</summary>
+	public string defaultText
+	{
+		get { return mDefaultText; }
+		set { mDefaultText = value ?? ""; }
+	}
 
 	public string value
 	{

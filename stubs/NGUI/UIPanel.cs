@@ -5,6 +5,11 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
+	public delegate void OnClippingMoved(UIPanel panel);
+
+	/// <summary>Called whenever the clip offset changes (a scroll view moving its content).</summary>
+	public OnClippingMoved onClipMove;
+
 	[SerializeField] int mDepth;
 	[SerializeField] int mSortingOrder;
 	[SerializeField] Vector2 mClipOffset = Vector2.zero;
@@ -32,7 +37,14 @@ public class UIPanel : UIRect
 	public Vector2 clipOffset
 	{
 		get { return mClipOffset; }
-		set { mClipOffset = value; }
+		set
+		{
+			if (mClipOffset == value)
+				return;
+			mClipOffset = value;
+			if (onClipMove != null)
+				onClipMove(this);
+		}
 	}
 
 	public Vector4 finalClipRegion
@@ -101,5 +113,29 @@ public class UIPanel : UIRect
 		if (min.y < minArea.y) offset.y += minArea.y - min.y;
 		if (max.y > maxArea.y) offset.y -= max.y - maxArea.y;
 		return new Vector3(offset.x, offset.y, 0f);
+	}
+
+	/// <summary>
+	/// Moves target so that its widgets lie inside the clip region: at once when immediate, else
+	/// with a SpringPosition. True when it had to move.
+	/// </summary>
+	public bool ConstrainTargetToBounds(Transform target, bool immediate)
+	{
+		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(cachedTransform, target, false);
+		Vector3 offset = CalculateConstrainOffset(b.min, b.max);
+		if (offset.sqrMagnitude <= 0f)
+			return false;
+		if (immediate)
+		{
+			target.localPosition += offset;
+			SpringPosition sp = target.GetComponent<SpringPosition>();
+			if (sp != null)
+				sp.enabled = false;
+		}
+		else
+		{
+			SpringPosition.Begin(target.gameObject, target.localPosition + offset, 13f);
+		}
+		return true;
 	}
 }

@@ -5,6 +5,10 @@ public class UIProgressBar : MonoBehaviour
 {
 	[SerializeField] protected float mValue = 1f;
 
+	/// <summary>The widget that fills up with the value, and the one behind it.</summary>
+	public UIWidget foregroundWidget;
+	public UIWidget backgroundWidget;
+
 	public float value
 	{
 		get { return mValue; }

@@ -26,6 +26,8 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onDragFinished;
 	public OnDragNotification onMomentumMove;
 	public OnDragNotification onStoppedMoving;
+	public UIProgressBar horizontalScrollBar;
+	public UIProgressBar verticalScrollBar;
 
 	UIPanel mPanel;
 	Vector3 mStartPosition;
@@ -192,5 +194,30 @@ public class UIScrollView : MonoBehaviour
 			if (onStoppedMoving != null)
 				onStoppedMoving();
 		}
+	}
+
+	/// <summary>
+	/// Sets the scroll bars to how far the content is scrolled: 0 at the left or top, 1 at the right
+	/// or bottom, 0 when it fits the panel. Bounds are measured anew every time.
+	/// </summary>
+	public void UpdateScrollbars(bool recalculateBounds)
+	{
+		if (panel == null)
+			return;
+		Bounds b = bounds;
+		Vector4 clip = panel.finalClipRegion;
+		if (horizontalScrollBar != null)
+			horizontalScrollBar.value = ScrollValue(b.min.x, b.max.x, clip.x - clip.z * 0.5f, clip.x + clip.z * 0.5f, false);
+		if (verticalScrollBar != null)
+			verticalScrollBar.value = ScrollValue(b.min.y, b.max.y, clip.y - clip.w * 0.5f, clip.y + clip.w * 0.5f, true);
+	}
+
+	static float ScrollValue(float contentMin, float contentMax, float viewMin, float viewMax, bool fromMax)
+	{
+		float hidden = (contentMax - contentMin) - (viewMax - viewMin);
+		if (hidden <= 0f)
+			return 0f;
+		float scrolled = fromMax ? contentMax - viewMax : viewMin - contentMin;
+		return Mathf.Clamp01(scrolled / hidden);
 	}
 }

@@ -4,6 +4,32 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
+	/// <summary>
+	/// One side's anchor: the side sits at share relative of the target's extent on that axis
+	/// (0 its bottom or left side, 1 its top or right side) plus absolute pixels.
+	/// </summary>
+	[System.Serializable]
+	public class AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+
+		public AnchorPoint()
+		{
+		}
+
+		public AnchorPoint(float relative)
+		{
+			this.relative = relative;
+		}
+	}
+
+	public AnchorPoint leftAnchor = new AnchorPoint();
+	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+	public AnchorPoint bottomAnchor = new AnchorPoint();
+	public AnchorPoint topAnchor = new AnchorPoint(1f);
+
 	[SerializeField] protected float mAlpha = 1f;
 
 	public virtual float alpha
@@ -55,6 +81,60 @@ public class UIWidget : UIRect
 	{
 		get { return mDepth; }
 		set { mDepth = value; }
+	}
+
+	/// <summary>The widget's size in its own space.</summary>
+	public Vector2 localSize
+	{
+		get { return new Vector2(mWidth, mHeight); }
+	}
+
+	/// <summary>
+	/// Puts the anchored sides where their anchors say, in the parent's space: a pair of anchored
+	/// sides on an axis sets the widget's size and centre on it. A target's extent is its widget's
+	/// rectangle, or its position when it has no widget.
+	/// </summary>
+	public void UpdateAnchors()
+	{
+		Transform parent = transform.parent;
+		Vector3 pos = transform.localPosition;
+		if (leftAnchor.target != null && rightAnchor.target != null)
+		{
+			float left = AnchorSide(leftAnchor, parent, true);
+			float right = AnchorSide(rightAnchor, parent, true);
+			mWidth = Mathf.RoundToInt(right - left);
+			pos.x = (left + right) * 0.5f;
+		}
+		if (bottomAnchor.target != null && topAnchor.target != null)
+		{
+			float bottom = AnchorSide(bottomAnchor, parent, false);
+			float top = AnchorSide(topAnchor, parent, false);
+			mHeight = Mathf.RoundToInt(top - bottom);
+			pos.y = (bottom + top) * 0.5f;
+		}
+		transform.localPosition = pos;
+	}
+
+	static float AnchorSide(AnchorPoint anchor, Transform parent, bool horizontal)
+	{
+		Transform t = anchor.target;
+		UIWidget w = t.GetComponent<UIWidget>();
+		float half = w == null ? 0f : (horizontal ? w.width : w.height) * 0.5f;
+		Vector3 low = horizontal ? new Vector3(-half, 0f, 0f) : new Vector3(0f, -half, 0f);
+		Vector3 high = -low;
+		if (parent != null)
+		{
+			low = parent.InverseTransformPoint(t.TransformPoint(low));
+			high = parent.InverseTransformPoint(t.TransformPoint(high));
+		}
+		else
+		{
+			low = t.TransformPoint(low);
+			high = t.TransformPoint(high);
+		}
+		float from = horizontal ? low.x : low.y;
+		float to = horizontal ? high.x : high.y;
+		return from + (to - from) * anchor.relative + anchor.absolute;
 	}
 
 	/// <summary>Fits the object's box collider to the widget's size.</summary>

@@ -1,0 +1,79 @@
+using System;
+
+namespace DB
+{
+    /// <summary>
+    /// An alliance's portal on the map (table "alliance_portal"), where alliance bosses are
+    /// summoned.
+    /// </summary>
+    public class AlliancePortalData : AllianceBuildingData
+    {
+        /// <summary>
+        /// Whether the alliance can summon its boss at the portal now.
+        /// </summary>
+        public enum BossSummonState
+        {
+            CAN_ACTIVATE,
+            COOLING_DOWN,
+            ACTIVATED,
+        }
+
+        public long PortalId
+        {
+            get { return buildingId; }
+        }
+
+        public long AllianceId
+        {
+            get { return allianceId; }
+        }
+
+        /// <summary>
+        /// The kingdom the portal stands in.
+        /// </summary>
+        public long WorldId
+        {
+            get { return Location.K; }
+        }
+    }
+
+    public class AlliancePortalDB : AllianceBuildingDB<AlliancePortalData>
+    {
+        public event Action<AlliancePortalData> onDataChanged;
+        public event Action<AlliancePortalData> onDataCreate;
+        public event Action<AlliancePortalData> onDataUpdate;
+        public event Action<AlliancePortalData> onDataRemove;
+
+        protected override void OnCreated(AlliancePortalData data)
+        {
+            if (onDataCreate != null)
+                onDataCreate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnUpdated(AlliancePortalData data)
+        {
+            if (onDataUpdate != null)
+                onDataUpdate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnRemoved(AlliancePortalData data)
+        {
+            if (onDataRemove != null)
+                onDataRemove(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        /// <summary>
+        /// The player's alliance's portal, or null.
+        /// </summary>
+        public AlliancePortalData GetAlliancePortalData()
+        {
+            return GetMyData();
+        }
+    }
+}

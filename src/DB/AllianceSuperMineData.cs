@@ -1,0 +1,56 @@
+using System;
+
+namespace DB
+{
+    /// <summary>
+    /// An alliance's super mine on the map (table "alliance_super_mine").
+    /// </summary>
+    public class AllianceSuperMineData : AllianceBuildingData
+    {
+        public long AllianceId
+        {
+            get { return allianceId; }
+        }
+
+        /// <summary>
+        /// The march gathering in the mine; 0 when none is.
+        /// </summary>
+        public long CurrentTroopId
+        {
+            get { return Troops.Count > 0 ? Troops[0] : 0; }
+        }
+    }
+
+    public class AllianceSuperMineDB : AllianceBuildingDB<AllianceSuperMineData>
+    {
+        public event Action<AllianceSuperMineData> onDataChanged;
+        public event Action<AllianceSuperMineData> onDataCreate;
+        public event Action<AllianceSuperMineData> onDataUpdate;
+        public event Action<AllianceSuperMineData> onDataRemove;
+
+        protected override void OnCreated(AllianceSuperMineData data)
+        {
+            if (onDataCreate != null)
+                onDataCreate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnUpdated(AllianceSuperMineData data)
+        {
+            if (onDataUpdate != null)
+                onDataUpdate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnRemoved(AllianceSuperMineData data)
+        {
+            if (onDataRemove != null)
+                onDataRemove(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DB
+{
+    /// <summary>
+    /// An alliance's temple on the map (table "alliance_temple").
+    /// </summary>
+    public class AllianceTempleData : AllianceBuildingData
+    {
+        /// <summary>
+        /// In an alliance war: the alliance holding the temple, the ore it holds and the ore it
+        /// loses each second while attacked.
+        /// </summary>
+        public long AcOwnerAllianceID;
+        public long AcOre;
+        public long AcOreLostSpeed;
+
+        public long GetOreLostSpeed()
+        {
+            return AcOreLostSpeed;
+        }
+
+        protected override bool DecodeFields(Hashtable data)
+        {
+            bool changed = base.DecodeFields(data);
+            changed |= DatabaseTools.UpdateData(data, "ac_owner_alliance_id", ref AcOwnerAllianceID);
+            changed |= DatabaseTools.UpdateData(data, "ac_ore", ref AcOre);
+            changed |= DatabaseTools.UpdateData(data, "ac_ore_lost_speed", ref AcOreLostSpeed);
+            return changed;
+        }
+    }
+
+    public class AllianceTempleDB : AllianceBuildingDB<AllianceTempleData>
+    {
+        public event Action<AllianceTempleData> onDataChanged;
+        public event Action<AllianceTempleData> onDataCreate;
+        public event Action<AllianceTempleData> onDataUpdate;
+        public event Action<AllianceTempleData> onDataRemoved;
+
+        protected override void OnCreated(AllianceTempleData data)
+        {
+            if (onDataCreate != null)
+                onDataCreate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnUpdated(AllianceTempleData data)
+        {
+            if (onDataUpdate != null)
+                onDataUpdate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+        protected override void OnRemoved(AllianceTempleData data)
+        {
+            if (onDataRemoved != null)
+                onDataRemoved(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
+        }
+
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the data a ComponentRenderBase is fed with.
+/// </summary>
+public interface IComponentData
+{
+}

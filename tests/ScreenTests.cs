@@ -1,0 +1,28 @@
+using UI;
+using UnityEngine;
+using Xunit;
+
+public class ScreenTests
+{
+	[Fact]
+	public void APopupOpenedByPathShowsItsParameterAndClosingRunsItsHideHandler()
+	{
+		bool okay = false, closed = false;
+		MessageBoxWith1Button.Parameter p = new MessageBoxWith1Button.Parameter();
+		p.Title = "Title";
+		p.Content = "Content";
+		p.Okay = "OK";
+		p.OkayCallback = () => okay = true;
+		p.OnCloseCallback = () => closed = true;
+
+		MessageBoxWith1Button popup = (MessageBoxWith1Button)UIManager.inst.OpenPopup("MessageBoxWith1Button", p);
+		UILabel[] labels = popup.GetComponentsInChildren<UILabel>(true);
+		Assert.Contains(labels, l => l.text == "Title");
+		Assert.Contains(labels, l => l.text == "Content");
+
+		popup.OnOkayPressed();
+		Assert.True(okay);
+		Assert.True(closed);
+		Assert.Null(Object.FindObjectOfType<MessageBoxWith1Button>());
+	}
+}
