@@ -8,6 +8,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
+using UI;
 
 public class AchievementDlg : UI.Dialog 
 {

@@ -8,6 +8,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using I2.Loc;
+using UI;
 
 public class ActivityDetailDlg : UI.Dialog 
 {

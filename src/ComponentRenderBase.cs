@@ -6,7 +6,7 @@ using UnityEngine;
 /// Base of the UI pieces that show one piece of data: FeedData keeps the data and calls Init,
 /// which the subclass uses to fill its widgets; Dispose lets go of it.
 /// </summary>
-public class ComponentRenderBase : MonoBehaviour
+public class ComponentRenderBase : MonoBehaviour, IComponentRender
 {
 	[System.NonSerialized]
 	public IComponentData data;

@@ -7,6 +7,7 @@
  * before the base class closes the dialog.
  */
 using UnityEngine;
+using UI;
 
 public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
 {

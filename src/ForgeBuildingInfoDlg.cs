@@ -4,6 +4,7 @@
  * when its benefit ID is non-empty, and the property's icon is loaded into the matching texture.
  */
 using UnityEngine;
+using UI;
 
 public class ForgeBuildingInfoDlg : BuildingInfoBaseDlg
 {

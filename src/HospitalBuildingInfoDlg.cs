@@ -4,6 +4,7 @@
  * base healing capacity with the calculated total.
  */
 using UnityEngine;
+using UI;
 
 public class HospitalBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -4,6 +4,7 @@
  * building's rate minus the calculated tax and is shown in percent.
  */
 using UnityEngine;
+using UI;
 
 public class MarketBuildingInfoDlg : BuildingInfoBaseDlg
 {

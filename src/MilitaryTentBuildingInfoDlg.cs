@@ -4,6 +4,7 @@
  * the calculated total, showing the grey base and then the green signed difference.
  */
 using UnityEngine;
+using UI;
 
 public class MilitaryTentBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -5,6 +5,7 @@
  * GenerateSpeed throws.
  */
 using UnityEngine;
+using UI;
 
 public class ResourceBuildingInfoDlg : BuildingInfoBaseDlg
 {

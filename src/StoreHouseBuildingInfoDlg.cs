@@ -6,6 +6,7 @@
  * amounts into that resource's load units.
  */
 using UnityEngine;
+using UI;
 
 public class StoreHouseBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UI;
 
 /// <summary>
 /// Scrolls one notice at a time. The next notice starts only once the current one has fully entered

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UI;
 
 /// <summary>
 /// Player broadcasts are shown as pooled grid rows. At most two rows are on screen, and the oldest

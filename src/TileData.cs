@@ -28,4 +28,66 @@ public class TileData
     /// Null while the tile is not on screen.
     /// </summary>
     public PVPTile TileView;
+    /// <summary>
+    /// The march camped, gathering or stationed on the tile; 0 when none is.
+    /// </summary>
+    public long MarchID;
+    /// <summary>
+    /// The player who owns what stands on the tile; 0 when nobody does.
+    /// </summary>
+    public long OwnerID;
+    /// <summary>
+    /// The config id of the resource or object on the tile.
+    /// </summary>
+    public int ResourceId;
+    /// <summary>
+    /// What is left on the tile (resource amount, visits...).
+    /// </summary>
+    public long Value;
+    /// <summary>
+    /// The mega-defense left on an alliance war building.
+    /// </summary>
+    public long AcSuperDefend;
+
+    public DB.AllianceFortressData FortressData
+    {
+        get { return DB.DBManager.inst.DB_AllianceFortress.GetDataByCoordinate(Location); }
+    }
+
+    public DB.AllianceWareHouseData WareHouseData
+    {
+        get { return DB.DBManager.inst.DB_AllianceWarehouse.GetDataByCoordinate(Location); }
+    }
+
+    public DB.AllianceSuperMineData SuperMineData
+    {
+        get { return DB.DBManager.inst.DB_AllianceSuperMine.GetDataByCoordinate(Location); }
+    }
+
+    public DB.AlliancePortalData PortalData
+    {
+        get { return DB.DBManager.inst.DB_AlliancePortal.GetDataByCoordinate(Location); }
+    }
+
+    public DB.AllianceHospitalData HospitalData
+    {
+        get { return DB.DBManager.inst.DB_AllianceHospital.GetDataByCoordinate(Location); }
+    }
+
+    public DB.AllianceTempleData TempleData
+    {
+        get { return DB.DBManager.inst.DB_AllianceTemple.GetDataByCoordinate(Location); }
+    }
+
+    /// <summary>
+    /// Whether the spell being aimed can be cast on the tile; None while no spell is aimed.
+    /// </summary>
+    public enum SpellAbleState
+    {
+        SpellAbleNone,
+        SpellAbleTrue,
+        SpellAbleFalse
+    }
+
+    public SpellAbleState CurrentSpellAbleState;
 }

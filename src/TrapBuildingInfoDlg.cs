@@ -5,6 +5,7 @@
  * by the signed gap to the calculated total in green.
  */
 using UnityEngine;
+using UI;
 
 public class TrapBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -3,6 +3,7 @@
  * non-empty.
  */
 using UnityEngine;
+using UI;
 
 public class WallBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -3,6 +3,7 @@
  * level, then the gap to the calculated capacity.
  */
 using UnityEngine;
+using UI;
 
 public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
 {

@@ -4,6 +4,7 @@
  * Building_Lvl. The scroll view is reset after the labels change so it fits the new content.
  */
 using UnityEngine;
+using UI;
 
 public class WishWellBuildingInfoDlg : BuildingInfoBaseDlg
 {

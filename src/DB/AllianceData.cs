@@ -29,6 +29,32 @@ namespace DB
         /// </summary>
         public long servantId;
         public long celebrationPoint;
+        public int allianceLevel;
+        public long power;
+        public long worldId;
+        public string language = string.Empty;
+        public int memberMax;
+        public long giftPoints;
+        /// <summary>
+        /// What a player needs to join: power and lord level.
+        /// </summary>
+        public long powerLimit;
+        public int levelLimit;
+        /// <summary>
+        /// A private alliance takes applications; a public one lets players join at once.
+        /// </summary>
+        public bool isPirvate;
+        public string publicMessage = string.Empty;
+        /// <summary>
+        /// The highest alliance boss level unlocked.
+        /// </summary>
+        public int bossLevel;
+        /// <summary>
+        /// The hall of valor's crystals, and the prestige and crystals sacrificed this week.
+        /// </summary>
+        public long SacrificeCrystal;
+        public long weeklyPrestige;
+        public long weeklySacrificeCrystal;
         public AllianceMembersContainer members = new AllianceMembersContainer();
 
         /// <summary>
@@ -54,6 +80,20 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "ac_register_time", ref AcRegisterTime);
             changed |= DatabaseTools.UpdateData(data, "servant_id", ref servantId);
             changed |= DatabaseTools.UpdateData(data, "celebration_point", ref celebrationPoint);
+            changed |= DatabaseTools.UpdateData(data, "level", ref allianceLevel);
+            changed |= DatabaseTools.UpdateData(data, "power", ref power);
+            changed |= DatabaseTools.UpdateData(data, "world_id", ref worldId);
+            changed |= DatabaseTools.UpdateData(data, "language", ref language);
+            changed |= DatabaseTools.UpdateData(data, "member_max", ref memberMax);
+            changed |= DatabaseTools.UpdateData(data, "gift_points", ref giftPoints);
+            changed |= DatabaseTools.UpdateData(data, "power_limit", ref powerLimit);
+            changed |= DatabaseTools.UpdateData(data, "level_limit", ref levelLimit);
+            changed |= DatabaseTools.UpdateData(data, "is_private", ref isPirvate);
+            changed |= DatabaseTools.UpdateData(data, "public_message", ref publicMessage);
+            changed |= DatabaseTools.UpdateData(data, "boss_level", ref bossLevel);
+            changed |= DatabaseTools.UpdateData(data, "sacrifice_crystal", ref SacrificeCrystal);
+            changed |= DatabaseTools.UpdateData(data, "weekly_prestige", ref weeklyPrestige);
+            changed |= DatabaseTools.UpdateData(data, "weekly_sacrifice_crystal", ref weeklySacrificeCrystal);
             return changed;
         }
     }

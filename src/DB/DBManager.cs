@@ -48,6 +48,9 @@ namespace DB
         public AlliancePortalDB DB_AlliancePortal = new AlliancePortalDB();
         public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
         public AllianceTempleDB DB_AllianceTemple = new AllianceTempleDB();
+        public RallyDB DB_Rally = new RallyDB();
+        private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
+        private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
         /// <summary>
         /// The newest server time data was loaded with.
@@ -88,7 +91,18 @@ namespace DB
             DB_AlliancePortal.UpdateDatas(tables["alliance_portal"], serverTime);
             DB_AllianceHospital.UpdateDatas(tables["alliance_hospital"], serverTime);
             DB_AllianceTemple.UpdateDatas(tables["alliance_temple"], serverTime);
+            DB_Rally.UpdateDatas(tables["rally"], serverTime);
+            _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);
+            _dragonKnightInventory.UpdateDatas(tables["dragon_knight_inventory"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);
+        }
+
+        /// <summary>
+        /// The equipment bag of the hero or of the dragon knight.
+        /// </summary>
+        public InventoryDB GetInventory(BagType bagType)
+        {
+            return bagType == BagType.DragonKnight ? _dragonKnightInventory : _heroInventory;
         }
 
         /// <summary>

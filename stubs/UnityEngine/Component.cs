@@ -91,6 +91,11 @@ namespace UnityEngine
 			return m_GameObject.GetComponentInParent<T>();
 		}
 
+		public T[] GetComponentsInParent<T>(bool includeInactive)
+		{
+			return m_GameObject.GetComponentsInParent<T>(includeInactive);
+		}
+
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			m_GameObject.SendMessage(methodName, value, options);
