@@ -5,6 +5,26 @@ using Xunit;
 public class ScreenTests
 {
 	[Fact]
+	public void ASecondDialogStacksOverTheFirstAndBackToPreDlgReturnsToIt()
+	{
+		UIManager.inst.OpenDlg("DungeonAncientStoreDialog");
+		DungeonAncientStoreDialog first = Object.FindObjectOfType<DungeonAncientStoreDialog>();
+		Assert.True(first._state.isStatesFocused);
+
+		AllianceOtherMemberDialog.Parameter p = new AllianceOtherMemberDialog.Parameter();
+		p.allianceData = new DB.AllianceData();
+		UIManager.inst.OpenDlg("Alliance/AllianceOtherMemberDialog", p);
+		AllianceOtherMemberDialog second = Object.FindObjectOfType<AllianceOtherMemberDialog>();
+		Assert.True(second._state.isStatesFocused);
+		Assert.True(first._state.isStatesSetuped);
+
+		UIManager.inst.BackToPreDlg();
+		Assert.True(second._state.isStatesUnsetuped);
+		Assert.True(first._state.isStatesFocused);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
 	public void APopupOpenedByPathShowsItsParameterAndClosingRunsItsHideHandler()
 	{
 		bool okay = false, closed = false;

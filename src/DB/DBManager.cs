@@ -49,6 +49,8 @@ namespace DB
         public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
         public AllianceTempleDB DB_AllianceTemple = new AllianceTempleDB();
         public RallyDB DB_Rally = new RallyDB();
+        public DragonKnightDungeonDB DB_DragonKnightDungeon = new DragonKnightDungeonDB();
+        public QuestDB DB_Quest = new QuestDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
         private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
@@ -92,6 +94,8 @@ namespace DB
             DB_AllianceHospital.UpdateDatas(tables["alliance_hospital"], serverTime);
             DB_AllianceTemple.UpdateDatas(tables["alliance_temple"], serverTime);
             DB_Rally.UpdateDatas(tables["rally"], serverTime);
+            DB_DragonKnightDungeon.UpdateDatas(tables["dragon_knight_dungeon"], serverTime);
+            DB_Quest.UpdateDatas(tables["quest"], serverTime);
             _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);
             _dragonKnightInventory.UpdateDatas(tables["dragon_knight_inventory"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);

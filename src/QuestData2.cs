@@ -1,0 +1,22 @@
+using System.Collections;
+using DB;
+
+/// <summary>
+/// One of the player's quests (table "quest"), keyed by QuestID, the id of its quest config.
+/// Status 1: done, its reward waits to be claimed.
+/// </summary>
+public class QuestData2 : BaseData
+{
+    public long QuestID;
+    public int Status;
+
+    public override bool Decode(Hashtable data, long updateTime)
+    {
+        if (!base.Decode(data, updateTime))
+            return false;
+        bool changed = false;
+        changed |= DatabaseTools.UpdateData(data, "quest_id", ref QuestID);
+        changed |= DatabaseTools.UpdateData(data, "status", ref Status);
+        return changed;
+    }
+}
