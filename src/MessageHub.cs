@@ -43,43 +43,6 @@ public class MessageHub
         public MsgResult param;
     }
 
-    public class Port
-    {
-        private readonly string _action;
-        private event Action<object> _handlers;
-
-        public Port(string action)
-        {
-            _action = action;
-        }
-
-        public void AddEvent(Action<object> handler)
-        {
-            _handlers += handler;
-        }
-
-        public void RemoveEvent(Action<object> handler)
-        {
-            _handlers -= handler;
-        }
-
-        public void SendRequest(Hashtable param, Action<bool, object> callback = null, bool blockScreen = true)
-        {
-            RequestManager.inst.SendRequest(_action, param, callback, blockScreen);
-        }
-
-        public void SendLoader(Hashtable param, Action<bool, object> callback, bool retry = false, bool priority = false)
-        {
-            RequestManager.inst.SendLoader(_action, param, callback, retry, priority);
-        }
-
-        internal void Dispatch(object payload)
-        {
-            if (_handlers != null)
-                _handlers(payload);
-        }
-    }
-
     private static MessageHub _inst;
 
     public static MessageHub inst
@@ -92,19 +55,19 @@ public class MessageHub
         }
     }
 
-    private Dictionary<string, Port> _ports = new Dictionary<string, Port>();
+    private Dictionary<string, HubPort> _ports = new Dictionary<string, HubPort>();
     private Queue<MsgInfo> _messages = new Queue<MsgInfo>();
     private Queue<HistoryMsgReslut> _histories = new Queue<HistoryMsgReslut>();
     private Stack<MsgInfo> _pool = new Stack<MsgInfo>();
     private bool _listening;
 
-    public Port GetPortByAction(string action)
+    public HubPort GetPortByAction(string action)
     {
         Listen();
-        Port port;
+        HubPort port;
         if (!_ports.TryGetValue(action, out port))
         {
-            port = new Port(action);
+            port = new HubPort(action);
             _ports.Add(action, port);
         }
         return port;
@@ -191,12 +154,53 @@ public class MessageHub
         if (msgInfo.Data != null)
             DB.DBManager.inst.UpdateDatas(msgInfo.Data);
 
-        Port port;
+        HubPort port;
         if (msgInfo.Action != null && _ports.TryGetValue(msgInfo.Action, out port))
             port.Dispatch(msgInfo.Payload);
 
         msgInfo.Clear();
         lock (_pool)
             _pool.Push(msgInfo);
+    }
+}
+
+/// <summary>
+/// The port of one action: handlers added to it get the payload of every push of that action
+/// (for ports handed out by MessageHub.GetPortByAction), and it sends that action's requests.
+/// </summary>
+public class HubPort
+{
+    private readonly string _action;
+    private event Action<object> _handlers;
+
+    public HubPort(string action)
+    {
+        _action = action;
+    }
+
+    public void AddEvent(Action<object> handler)
+    {
+        _handlers += handler;
+    }
+
+    public void RemoveEvent(Action<object> handler)
+    {
+        _handlers -= handler;
+    }
+
+    public void SendRequest(Hashtable param, Action<bool, object> callback = null, bool blockScreen = true)
+    {
+        RequestManager.inst.SendRequest(_action, param, callback, blockScreen);
+    }
+
+    public void SendLoader(Hashtable param, Action<bool, object> callback, bool retry = false, bool priority = false)
+    {
+        RequestManager.inst.SendLoader(_action, param, callback, retry, priority);
+    }
+
+    internal void Dispatch(object payload)
+    {
+        if (_handlers != null)
+            _handlers(payload);
     }
 }

@@ -1,0 +1,39 @@
+using DB;
+
+/// <summary>
+/// The dragon knight dungeon run the player is in: the entry popup hands it the run's dungeon
+/// record before the game switches to the dragon knight mode, and the dungeon screens ask it
+/// whether the run is set up.
+/// </summary>
+public class DragonKnightSystem
+{
+	private static DragonKnightSystem _instance;
+
+	public static DragonKnightSystem Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = new DragonKnightSystem();
+			return _instance;
+		}
+	}
+
+	/// <summary>
+	/// The record of the current run; null before a run is entered.
+	/// </summary>
+	private DragonKnightDungeonData _dungeonData;
+
+	/// <summary>
+	/// True once a run's dungeon record has been handed over.
+	/// </summary>
+	public bool IsReady
+	{
+		get { return _dungeonData != null; }
+	}
+
+	public void SetData(DragonKnightDungeonData dungeonData)
+	{
+		_dungeonData = dungeonData;
+	}
+}

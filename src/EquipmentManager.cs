@@ -1,0 +1,100 @@
+using System;
+using DB;
+using UnityEngine;
+
+/// <summary>
+/// The equipment requests of the hero's and the dragon knight's bags (wear, swap, combine scroll
+/// fragments) and what the forge screens ask about: the free forge queue, forged gear waiting to
+/// be collected, the item worn in a slot and the name colour of a quality.
+/// </summary>
+public class EquipmentManager
+{
+	private static EquipmentManager _instance;
+
+	public static EquipmentManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = new EquipmentManager();
+			return _instance;
+		}
+	}
+
+	/// <summary>
+	/// Name colours by quality, from quality 0 (white) upwards.
+	/// </summary>
+	private static readonly uint[] QUALITY_COLORS = { 0xFFFFFF, 0x5BC236, 0x3CA0F0, 0xB45AF0, 0xF0A028, 0xF04040 };
+
+	/// <summary>
+	/// 1 while the bag's forge queue is free, 0 while a forge job (finished or not) holds it.
+	/// </summary>
+	public int GetOwnForgeQueue(BagType bagType)
+	{
+		return JobManager.Instance.GetSingleJobByClass(ForgeJob(bagType)) == null ? 1 : 0;
+	}
+
+	/// <summary>
+	/// Whether the bag's forge job has finished and its equipment is still to be collected.
+	/// </summary>
+	public bool HasUnCollectedEquipment(BagType bagType)
+	{
+		JobHandle job = JobManager.Instance.GetSingleJobByClass(ForgeJob(bagType));
+		return job != null && job.IsFinished();
+	}
+
+	/// <summary>
+	/// The bag item id worn in the slot of that equipment type; 0 when the slot is empty.
+	/// </summary>
+	public long GetEquippedItemID(BagType bagType, HeroItemType type)
+	{
+		if (bagType == BagType.DragonKnight)
+		{
+			if (PlayerData.inst.dragonKnightData == null)
+				return 0;
+			return PlayerData.inst.dragonKnightData.equipments.GetSlotEquipID((int)type);
+		}
+		return PlayerData.inst.heroData.equipments.GetSlotEquipID((int)type);
+	}
+
+	public void Equip(BagType bagType, long itemId, Action<bool, object> callback)
+	{
+		RequestManager.inst.SendRequest(RequestName(bagType, "equip"), Utils.Hash("item_id", itemId), callback, true);
+	}
+
+	/// <summary>
+	/// Takes off the worn item oldItemId and wears newItemId in its place.
+	/// </summary>
+	public void ReplaceEquipment(BagType bagType, long oldItemId, long newItemId, Action<bool, object> callback)
+	{
+		RequestManager.inst.SendRequest(RequestName(bagType, "replaceEquipment"), Utils.Hash("old_item_id", oldItemId, "new_item_id", newItemId), callback, true);
+	}
+
+	/// <summary>
+	/// Combines count scrolls out of the fragment chipId; the reply names the new scroll in
+	/// "item_property_id".
+	/// </summary>
+	public void CombinScroll(BagType bagType, long chipId, int count, Action<bool, object> callback)
+	{
+		RequestManager.inst.SendRequest(RequestName(bagType, "combineScroll"), Utils.Hash("chip_id", chipId, "count", count), callback, true);
+	}
+
+	/// <summary>
+	/// Colours the label by quality; qualities above the table use its last colour.
+	/// </summary>
+	public void ConfigQualityLabelWithColor(UILabel label, int quality)
+	{
+		int index = Mathf.Clamp(quality, 0, QUALITY_COLORS.Length - 1);
+		label.color = Utils.GetColorFromHex(QUALITY_COLORS[index]);
+	}
+
+	private static JobEvent ForgeJob(BagType bagType)
+	{
+		return bagType == BagType.DragonKnight ? JobEvent.JOB_DK_FORGE : JobEvent.JOB_FORGE;
+	}
+
+	private static string RequestName(BagType bagType, string name)
+	{
+		return (bagType == BagType.DragonKnight ? "dragonKnight:" : "Forge:") + name;
+	}
+}

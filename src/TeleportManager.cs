@@ -1,0 +1,86 @@
+/*
+ * Starts the teleports that are not picked on the map: an invitation (to the alliance leader's
+ * city), the alliance fortress teleport, and the way back from the alliance war. It remembers the
+ * teleport mode of the highlight currently shown on the map.
+ */
+using System;
+using System.Collections.Generic;
+using DB;
+
+public class TeleportManager
+{
+	private static TeleportManager _instance;
+
+	public static TeleportManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+				_instance = new TeleportManager();
+			return _instance;
+		}
+	}
+
+	private TeleportMode _mode;
+	private Coordinate _target;
+
+	public TeleportMode Mode
+	{
+		get { return _mode; }
+	}
+
+	/// <summary>
+	/// Where the last invitation or fortress teleport was aimed.
+	/// </summary>
+	public Coordinate Target
+	{
+		get { return _target; }
+	}
+
+	public void SetTeleportMode(TeleportMode mode)
+	{
+		_mode = mode;
+	}
+
+	/// <summary>
+	/// Aims at the alliance leader's city, whose data the caller has just loaded; without an
+	/// alliance the player's own city is the target.
+	/// </summary>
+	public void OnInviteTeleport(TeleportMode mode)
+	{
+		Coordinate target = PlayerData.inst.playerCityData.cityLocation;
+		AllianceData allianceData = PlayerData.inst.allianceData;
+		if (allianceData != null)
+		{
+			CityData leaderCity = DBManager.inst.DB_City.GetByUid(allianceData.creatorId);
+			if (leaderCity != null)
+				target = leaderCity.cityLocation;
+		}
+		StartTeleport(target, mode);
+	}
+
+	/// <summary>
+	/// The caller has checked that the alliance owns a finished fortress.
+	/// </summary>
+	public void OnFortressTeleport(TeleportMode mode)
+	{
+		List<AllianceFortressData> buildings = DBManager.inst.DB_AllianceFortress.GetByAllianceId(PlayerData.inst.allianceId);
+		AllianceFortressData fortress = buildings.Find(b => ConfigManager.inst.DB_AllianceBuildings.Get(b.ConfigId).id == "alliance_fortress");
+		StartTeleport(fortress.Location, mode);
+	}
+
+	/// <summary>
+	/// Sends the request that takes the player from the alliance war back to the home kingdom.
+	/// </summary>
+	public void AllianceWarTeleport(Action<bool, object> callback)
+	{
+		AllianceWarPayload.Instance.Back(callback);
+	}
+
+	private void StartTeleport(Coordinate target, TeleportMode mode)
+	{
+		_target = target;
+		_mode = mode;
+		PVPSystem.Instance.Map.GotoLocation(target);
+	}
+}
