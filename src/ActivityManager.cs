@@ -22,6 +22,12 @@ public class ActivityManager
 	public PitActivityData pitData = new PitActivityData();
 
 	/// <summary>
+	/// Raised when the running time-limit activity moves on to its next round, and when it ends.
+	/// </summary>
+	public event System.Action OnTimeLimitActivityStartNewRound;
+	public event System.Action OnTimeLimitActivityFinish;
+
+	/// <summary>
 	/// Loads the activity state in the background; the loading state counts its reply.
 	/// </summary>
 	public void OnGameModeReady()

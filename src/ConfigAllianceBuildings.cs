@@ -43,6 +43,11 @@ public class ConfigAllianceBuildings : ConfigTable<AllianceBuildingStaticInfo>
         return GetByInternalID(internalId);
     }
 
+    public AllianceBuildingStaticInfo Get(string id)
+    {
+        return GetByID(id);
+    }
+
     /// <summary>
     /// Every building of a category, in internal id order.
     /// </summary>

@@ -78,6 +78,8 @@ public class ConfigManager
     public ConfigHeroTalentActive DB_HeroTalentActive = new ConfigHeroTalentActive();
     public ConfigTalentTree DB_TalentTree = new ConfigTalentTree();
     public ConfigVerificationReward DB_VerificationReward = new ConfigVerificationReward();
+    public ConfigLordTitleMain DB_LordTitleMain = new ConfigLordTitleMain();
+    public ConfigDragonKnightTalent DB_DragonKnightTalent = new ConfigDragonKnightTalent();
     private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentMain _dragonKnightEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentScroll _heroEquipmentScroll = new ConfigEquipmentScroll();
@@ -140,6 +142,8 @@ public class ConfigManager
         files.Add("hero_talent_active.json", DB_HeroTalentActive.BuildDB);
         files.Add("talent_tree.json", DB_TalentTree.BuildDB);
         files.Add("verification_reward.json", DB_VerificationReward.BuildDB);
+        files.Add("lord_title_main.json", DB_LordTitleMain.BuildDB);
+        files.Add("dragon_knight_talent.json", DB_DragonKnightTalent.BuildDB);
         files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
         files.Add("dk_equipment_main.json", _dragonKnightEquipmentMain.BuildDB);
         files.Add("equipment_scroll.json", _heroEquipmentScroll.BuildDB);

@@ -80,6 +80,81 @@ public class LordTitlePayload
         return " (" + Utils.FormatTime(left, showDays) + ")";
     }
 
+    /// <summary>
+    /// How long a title lasts once unlocked, e.g. " (7d 00:00:00)"; empty for a title that never expires.
+    /// </summary>
+    public string GetAvatorNameFixedTimeSuffix(long lordTitleId)
+    {
+        LordTitleMainInfo info = ConfigManager.inst.DB_LordTitleMain.Get(lordTitleId);
+        if (info == null || info.duration <= 0)
+            return string.Empty;
+        return " (" + Utils.FormatTime(info.duration, true) + ")";
+    }
+
+    /// <summary>
+    /// How many unlock items for the title the player holds (lord_title items name their title in param_1).
+    /// </summary>
+    public long GetItemCountByAvator(long lordTitleId)
+    {
+        long count = 0;
+        List<ItemStaticInfo> items = ConfigManager.inst.DB_Items.GetItemListByType(ItemBag.ItemType.lord_title);
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (items[i].Param1 == lordTitleId)
+                count += ItemBag.Instance.GetItemCount(items[i].internalId);
+        }
+        return count;
+    }
+
+    /// <summary>
+    /// Follows the title's link to where it is obtained.
+    /// </summary>
+    public void Skip2Link(long lordTitleId)
+    {
+        LordTitleMainInfo info = ConfigManager.inst.DB_LordTitleMain.Get(lordTitleId);
+        if (info != null && !string.IsNullOrEmpty(info.link))
+            LinkerHub.Instance.Distribute(info.link);
+    }
+
+    private const string AVATOR_FRAME_NAME = "LordTitleAvator";
+
+    /// <summary>
+    /// Puts the title's frame over a player portrait, depthOffset above the portrait; a portrait of
+    /// a player without a (known) title shows no frame.
+    /// </summary>
+    public void ApplyUserAvator(UITexture portrait, long lordTitleId, int depthOffset = 1)
+    {
+        if (portrait == null)
+            return;
+        Transform frameTransform = portrait.transform.Find(AVATOR_FRAME_NAME);
+        LordTitleMainInfo info = lordTitleId > 0 ? ConfigManager.inst.DB_LordTitleMain.Get(lordTitleId) : null;
+        if (info == null || string.IsNullOrEmpty(info.avatorFrame))
+        {
+            if (frameTransform != null)
+                NGUITools.SetActive(frameTransform.gameObject, false);
+            return;
+        }
+        UITexture frame;
+        if (frameTransform == null)
+        {
+            GameObject go = new GameObject(AVATOR_FRAME_NAME);
+            go.layer = portrait.gameObject.layer;
+            go.transform.parent = portrait.transform;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localScale = Vector3.one;
+            frame = go.AddComponent<UITexture>();
+        }
+        else
+        {
+            frame = frameTransform.GetComponent<UITexture>();
+            NGUITools.SetActive(frameTransform.gameObject, true);
+        }
+        frame.width = portrait.width;
+        frame.height = portrait.height;
+        frame.depth = portrait.depth + depthOffset;
+        MarksmanPayload.Instance.FeedMarksmanTexture(frame, info.AvatorFramePath);
+    }
+
     public void ActivateLordTitle(long lordTitleId, Action<bool, object> callback)
     {
         Hashtable param = new Hashtable();

@@ -37,8 +37,14 @@ public class NetServerTime
 		_syncedAt = Time.realtimeSinceStartup;
 	}
 
+	/// <summary>Seconds since 1970 on the server, with the fraction.</summary>
+	public double UpdateTime
+	{
+		get { return _serverTime + (Time.realtimeSinceStartup - _syncedAt); }
+	}
+
 	public int ServerTimestamp
 	{
-		get { return (int)(_serverTime + (Time.realtimeSinceStartup - _syncedAt)); }
+		get { return (int)UpdateTime; }
 	}
 }

@@ -51,6 +51,21 @@ public class PlayerData
     public AllianceWarManager allianceWarManager = new AllianceWarManager();
     public AllianceTechManager allianceTechManager = new AllianceTechManager();
 
+    private MailController _mail;
+
+    /// <summary>
+    /// The mailbox; made on first use, once the game engine's events are there.
+    /// </summary>
+    public MailController mail
+    {
+        get
+        {
+            if (_mail == null)
+                _mail = new MailController();
+            return _mail;
+        }
+    }
+
     /// <summary>
     /// The player's country code from the init reply, null when it sent none.
     /// </summary>

@@ -282,6 +282,12 @@ namespace UI
 		}
 		#endregion
 
+		/// <summary>Shows the localised text of key as a toast.</summary>
+		public void ShowBasicToast(string key)
+		{
+			toastManager.AddBasicToast(key);
+		}
+
 		#region Dialogs
 		/// <summary>
 		/// Puts the dialog on top of the dialog stack. A dialog already in the stack moves to the top

@@ -100,6 +100,9 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A Java Runnable: a stand-in Java class runs it by invoking it.</summary>
+	public delegate void AndroidJavaRunnable();
+
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(FindClass(className), false, null)

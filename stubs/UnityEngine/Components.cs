@@ -10,6 +10,37 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Color color = Color.white;
+		public int sortingOrder;
+	}
+
+	/// <summary>3D text; keeps its text, draws nothing.</summary>
+	public class TextMesh : Component
+	{
+		public string text = "";
+	}
+
+	/// <summary>No physics runs: a body keeps its settings.</summary>
+	public class Rigidbody : Component
+	{
+		public bool isKinematic;
+		public bool useGravity = true;
+	}
+
+	/// <summary>Keeps the colours set on it; nothing is rendered.</summary>
+	public class Material : Object
+	{
+		readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+
+		public void SetColor(string name, Color color)
+		{
+			colors[name] = color;
+		}
+
+		public Color GetColor(string name)
+		{
+			Color c;
+			return colors.TryGetValue(name, out c) ? c : Color.black;
+		}
 	}
 
 	public class Collider : Component
