@@ -51,6 +51,11 @@ public class AssetManager : MonoBehaviour
         return HandyLoad(path, null);
     }
 
+    public UnityEngine.Object HandyLoad(string path)
+    {
+        return HandyLoad(path, null);
+    }
+
     public UnityEngine.Object HandyLoad(string path, Type type)
     {
         string key = type == null ? path : path + "|" + type.FullName;

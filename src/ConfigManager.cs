@@ -77,6 +77,8 @@ public class ConfigManager
     public ConfigEquipmentGemHandbookSort DB_GemHandbookSort = new ConfigEquipmentGemHandbookSort();
     public ConfigHeroTalentActive DB_HeroTalentActive = new ConfigHeroTalentActive();
     public ConfigTalentTree DB_TalentTree = new ConfigTalentTree();
+    public ConfigPlayerTalent DB_PlayerTalent = new ConfigPlayerTalent();
+    public ConfigMerlinTrialsMain DB_MerlinTrialsMain = new ConfigMerlinTrialsMain();
     public ConfigVerificationReward DB_VerificationReward = new ConfigVerificationReward();
     public ConfigLordTitleMain DB_LordTitleMain = new ConfigLordTitleMain();
     public ConfigDragonKnightTalent DB_DragonKnightTalent = new ConfigDragonKnightTalent();
@@ -141,6 +143,8 @@ public class ConfigManager
         files.Add("equipment_gem_handbook_sort.json", DB_GemHandbookSort.BuildDB);
         files.Add("hero_talent_active.json", DB_HeroTalentActive.BuildDB);
         files.Add("talent_tree.json", DB_TalentTree.BuildDB);
+        files.Add("player_talent.json", DB_PlayerTalent.BuildDB);
+        files.Add("merlin_trials_main.json", DB_MerlinTrialsMain.BuildDB);
         files.Add("verification_reward.json", DB_VerificationReward.BuildDB);
         files.Add("lord_title_main.json", DB_LordTitleMain.BuildDB);
         files.Add("dragon_knight_talent.json", DB_DragonKnightTalent.BuildDB);

@@ -17,6 +17,8 @@ public class PaymentManager : MonoBehaviour
     private BasePaymentWrapper _wrapper;
     private Action<bool> _purchaseCallback;
     private string _currencyCode = string.Empty;
+    /// <summary>The store's formatted price of each product it reported, by product id.</summary>
+    private Dictionary<string, string> _storePrices = new Dictionary<string, string>();
     private bool _isPaidUser;
 
     public static PaymentManager Instance
@@ -80,6 +82,39 @@ public class PaymentManager : MonoBehaviour
     public string GetCurrencyCode()
     {
         return _currencyCode;
+    }
+
+    /// <summary>
+    /// The currency of a product's price: the store's when it reported prices, else the sign of
+    /// the configured default price.
+    /// </summary>
+    public string GetCurrencyCode(string productId, string payId)
+    {
+        if (_storePrices.ContainsKey(productId) && !string.IsNullOrEmpty(_currencyCode))
+        {
+            return _currencyCode;
+        }
+        return CustomDefine.IsCNDefine() ? "¥" : "$";
+    }
+
+    /// <summary>
+    /// The price text of a product: as the store formatted it, else the configured default price of
+    /// pay_id; empty when neither is known.
+    /// </summary>
+    public string GetFormattedPrice(string productId, string payId)
+    {
+        string price;
+        if (_storePrices.TryGetValue(productId, out price))
+        {
+            return price;
+        }
+        ConfigIAPFakePriceInfo priceInfo = ConfigManager.inst.DB_IAPPrice.Get(payId);
+        if (priceInfo == null)
+        {
+            return string.Empty;
+        }
+        double value = CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price;
+        return GetCurrencyCode(productId, payId) + value.ToString("f2");
     }
 
     /// <summary>The configured default price of each product of the current project.</summary>
@@ -177,10 +212,17 @@ public class PaymentManager : MonoBehaviour
         foreach (object item in products)
         {
             Hashtable product = item as Hashtable;
-            if (product != null && product["price_currency_code"] != null)
+            if (product == null)
+            {
+                continue;
+            }
+            if (product["price_currency_code"] != null)
             {
                 _currencyCode = product["price_currency_code"].ToString();
-                break;
+            }
+            if (product["productId"] != null && product["price"] != null)
+            {
+                _storePrices[product["productId"].ToString()] = product["price"].ToString();
             }
         }
     }

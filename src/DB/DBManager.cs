@@ -51,6 +51,8 @@ namespace DB
         public RallyDB DB_Rally = new RallyDB();
         public DragonKnightDungeonDB DB_DragonKnightDungeon = new DragonKnightDungeonDB();
         public QuestDB DB_Quest = new QuestDB();
+        public AllianceBossDB DB_AllianceBoss = new AllianceBossDB();
+        public TalentDB DB_Talent = new TalentDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
         private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
@@ -96,6 +98,8 @@ namespace DB
             DB_Rally.UpdateDatas(tables["rally"], serverTime);
             DB_DragonKnightDungeon.UpdateDatas(tables["dragon_knight_dungeon"], serverTime);
             DB_Quest.UpdateDatas(tables["quest"], serverTime);
+            DB_AllianceBoss.UpdateDatas(tables["alliance_boss"], serverTime);
+            DB_Talent.UpdateDatas(tables["talent"], serverTime);
             _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);
             _dragonKnightInventory.UpdateDatas(tables["dragon_knight_inventory"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);

@@ -107,6 +107,19 @@ namespace DB
         }
 
         /// <summary>
+        /// The name of the player who sent the march, from the user table; empty while that user
+        /// is not loaded.
+        /// </summary>
+        public string ownerUserName
+        {
+            get
+            {
+                UserData user = DBManager.inst.DB_User.Get(ownerUid);
+                return user == null ? string.Empty : user.userName;
+            }
+        }
+
+        /// <summary>
         /// The world map the march is drawn on.
         /// </summary>
         public PVPMapData MapData

@@ -19,5 +19,11 @@ namespace UI
 		}
 
 		public ManagerPanel uiManagerPanel = new ManagerPanel();
+
+		/// <summary>The frame's close button: closes the whole dialog stack.</summary>
+		public void OnCloseButtonPress()
+		{
+			UIManager.inst.CloseDlg();
+		}
 	}
 }
