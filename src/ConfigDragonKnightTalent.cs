@@ -114,39 +114,26 @@ public class DragonKnightTalentInfo
     }
 }
 
-public class ConfigDragonKnightTalent : ConfigTable<DragonKnightTalentInfo>
+public class ConfigDragonKnightTalent : ConfigTalentTable<DragonKnightTalentInfo>
 {
-    public override void BuildDB(object res)
+    protected override long TreeId(DragonKnightTalentInfo info)
     {
-        base.BuildDB(res);
-        Dictionary<long, int> maxLevels = new Dictionary<long, int>();
-        foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)
-        {
-            int max;
-            if (!maxLevels.TryGetValue(info.talentTreeInternalId, out max) || info.level > max)
-                maxLevels[info.talentTreeInternalId] = info.level;
-        }
-        foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)
-            info.maxLevel = maxLevels[info.talentTreeInternalId];
+        return info.talentTreeInternalId;
+    }
+
+    protected override int Level(DragonKnightTalentInfo info)
+    {
+        return info.level;
+    }
+
+    protected override void SetMaxLevel(DragonKnightTalentInfo info, int maxLevel)
+    {
+        info.maxLevel = maxLevel;
     }
 
     public DragonKnightTalentInfo GetDragonKnightTalentInfo(long internalId)
     {
         return GetByInternalID(internalId);
-    }
-
-    /// <summary>
-    /// The top level row of a talent tree node; null when the node has no rows.
-    /// </summary>
-    public DragonKnightTalentInfo GetMaxLevelTalentByTalentTreeId(long talentTreeId)
-    {
-        DragonKnightTalentInfo result = null;
-        foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)
-        {
-            if (info.talentTreeInternalId == talentTreeId && (result == null || info.level > result.level))
-                result = info;
-        }
-        return result;
     }
 
     /// <summary>

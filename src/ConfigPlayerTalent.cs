@@ -72,20 +72,21 @@ public class PlayerTalentInfo
     }
 }
 
-public class ConfigPlayerTalent : ConfigTable<PlayerTalentInfo>
+public class ConfigPlayerTalent : ConfigTalentTable<PlayerTalentInfo>
 {
-    public override void BuildDB(object res)
+    protected override long TreeId(PlayerTalentInfo info)
     {
-        base.BuildDB(res);
-        Dictionary<long, int> maxLevels = new Dictionary<long, int>();
-        foreach (PlayerTalentInfo info in m_DataByInternalID.Values)
-        {
-            int max;
-            if (!maxLevels.TryGetValue(info.talentTreeInternalId, out max) || info.level > max)
-                maxLevels[info.talentTreeInternalId] = info.level;
-        }
-        foreach (PlayerTalentInfo info in m_DataByInternalID.Values)
-            info.maxLevel = maxLevels[info.talentTreeInternalId];
+        return info.talentTreeInternalId;
+    }
+
+    protected override int Level(PlayerTalentInfo info)
+    {
+        return info.level;
+    }
+
+    protected override void SetMaxLevel(PlayerTalentInfo info, int maxLevel)
+    {
+        info.maxLevel = maxLevel;
     }
 
     /// <summary>
@@ -94,20 +95,6 @@ public class ConfigPlayerTalent : ConfigTable<PlayerTalentInfo>
     public PlayerTalentInfo GetPlayerTalentInfo(long internalId)
     {
         return GetByInternalID(internalId);
-    }
-
-    /// <summary>
-    /// The top level row of a talent tree node; null when the node has no rows.
-    /// </summary>
-    public PlayerTalentInfo GetMaxLevelTalentByTalentTreeId(long talentTreeId)
-    {
-        PlayerTalentInfo result = null;
-        foreach (PlayerTalentInfo info in m_DataByInternalID.Values)
-        {
-            if (info.talentTreeInternalId == talentTreeId && (result == null || info.level > result.level))
-                result = info;
-        }
-        return result;
     }
 
     /// <summary>

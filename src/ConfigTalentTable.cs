@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A table of talent levels: each row is one level of a talent tree node. On load every row learns
+/// the top level of its node.
+/// </summary>
+public abstract class ConfigTalentTable<T> : ConfigTable<T> where T : class, new()
+{
+    protected abstract long TreeId(T info);
+
+    protected abstract int Level(T info);
+
+    protected abstract void SetMaxLevel(T info, int maxLevel);
+
+    public override void BuildDB(object res)
+    {
+        base.BuildDB(res);
+        Dictionary<long, int> maxLevels = new Dictionary<long, int>();
+        foreach (T info in m_DataByInternalID.Values)
+        {
+            int max;
+            if (!maxLevels.TryGetValue(TreeId(info), out max) || Level(info) > max)
+                maxLevels[TreeId(info)] = Level(info);
+        }
+        foreach (T info in m_DataByInternalID.Values)
+            SetMaxLevel(info, maxLevels[TreeId(info)]);
+    }
+
+    /// <summary>
+    /// The top level row of a talent tree node; null when the node has no rows.
+    /// </summary>
+    public T GetMaxLevelTalentByTalentTreeId(long talentTreeId)
+    {
+        T result = null;
+        foreach (T info in m_DataByInternalID.Values)
+        {
+            if (TreeId(info) == talentTreeId && (result == null || Level(info) > Level(result)))
+                result = info;
+        }
+        return result;
+    }
+}
