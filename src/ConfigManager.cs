@@ -82,6 +82,8 @@ public class ConfigManager
     public ConfigVerificationReward DB_VerificationReward = new ConfigVerificationReward();
     public ConfigLordTitleMain DB_LordTitleMain = new ConfigLordTitleMain();
     public ConfigDragonKnightTalent DB_DragonKnightTalent = new ConfigDragonKnightTalent();
+    public ConfigAchievement DB_Achievement = new ConfigAchievement();
+    public ConfigAchievementMain DB_AchievementMain = new ConfigAchievementMain();
     private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentMain _dragonKnightEquipmentMain = new ConfigEquipmentMain();
     private ConfigEquipmentScroll _heroEquipmentScroll = new ConfigEquipmentScroll();
@@ -148,6 +150,8 @@ public class ConfigManager
         files.Add("verification_reward.json", DB_VerificationReward.BuildDB);
         files.Add("lord_title_main.json", DB_LordTitleMain.BuildDB);
         files.Add("dragon_knight_talent.json", DB_DragonKnightTalent.BuildDB);
+        files.Add("achievement.json", DB_Achievement.BuildDB);
+        files.Add("achievement_main.json", DB_AchievementMain.BuildDB);
         files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
         files.Add("dk_equipment_main.json", _dragonKnightEquipmentMain.BuildDB);
         files.Add("equipment_scroll.json", _heroEquipmentScroll.BuildDB);

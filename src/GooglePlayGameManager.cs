@@ -18,6 +18,19 @@ public class GooglePlayGameManager
         }
     }
 
+    /// <summary>
+    /// Whether achievements are reported to Play Games: never, the service is not in this build.
+    /// </summary>
+    public static bool FunctionEnabled
+    {
+        get { return false; }
+    }
+
+    public void ReportAllAchievement()
+    {
+        D.warn("[GooglePlayGameManager] Play Games achievements are not available");
+    }
+
     public void Login()
     {
         D.warn("[GooglePlayGameManager] Play Games sign-in is not available");

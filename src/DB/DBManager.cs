@@ -51,6 +51,7 @@ namespace DB
         public RallyDB DB_Rally = new RallyDB();
         public DragonKnightDungeonDB DB_DragonKnightDungeon = new DragonKnightDungeonDB();
         public QuestDB DB_Quest = new QuestDB();
+        public AchievementDB DB_Achievements = new AchievementDB();
         public AllianceBossDB DB_AllianceBoss = new AllianceBossDB();
         public TalentDB DB_Talent = new TalentDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
@@ -98,6 +99,7 @@ namespace DB
             DB_Rally.UpdateDatas(tables["rally"], serverTime);
             DB_DragonKnightDungeon.UpdateDatas(tables["dragon_knight_dungeon"], serverTime);
             DB_Quest.UpdateDatas(tables["quest"], serverTime);
+            DB_Achievements.UpdateDatas(tables["achievement"], serverTime);
             DB_AllianceBoss.UpdateDatas(tables["alliance_boss"], serverTime);
             DB_Talent.UpdateDatas(tables["talent"], serverTime);
             _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers, for one player on this machine: the gate server (the manifest),
 // the config, bundle and translation CDNs (files) and the game API server (call init and the
-// "Class:method" calls). It answers from the files of its data folder and keeps in memory what the
-// client sends. Usage: GameServer <port> [data folder]; it listens on http://127.0.0.1:<port>/.
+// "Class:method" calls). It answers from the files of its data folder; the player's data (the init
+// reply's tables) is kept in memory and changed by the calls that change it. Usage: GameServer <port> [data folder]; it listens on http://127.0.0.1:<port>/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +35,7 @@ namespace GameServer
 		readonly string _prefix;
 		readonly string _data;
 		readonly JObject _player;
+		readonly JObject _init;
 		readonly RtmServer _rtm;
 
 		/// <summary>Every API call the client made, in order.</summary>
@@ -45,6 +46,7 @@ namespace GameServer
 			_prefix = prefix;
 			_data = data;
 			_player = JObject.Parse(File.ReadAllText(Path.Combine(data, "player.json")));
+			_init = JObject.Parse(File.ReadAllText(Path.Combine(data, "init.json")));
 			_rtm = new RtmServer((uid, token) => uid == (long)_player["uid"] && token == (string)_player["chat_token"]);
 		}
 
@@ -123,13 +125,17 @@ namespace GameServer
 			JObject reply = new JObject { { "ok", 1 }, { "time", Now() }, { "payload", new JObject() }, { "data", null }, { "msg", string.Empty } };
 			if (action == "call:init")
 			{
-				JObject init = JObject.Parse(File.ReadAllText(Path.Combine(_data, "init.json")));
-				JObject payload = (JObject)init["payload"];
+				JObject payload = (JObject)_init["payload"].DeepClone();
 				long uid = (long)_player["uid"];
 				payload["token"] = Jwt(new JObject { { "uid", uid } }, (string)_player["jwt_secret"]);
 				payload["chat_token"] = _player["chat_token"];
 				reply["payload"] = payload;
-				reply["data"] = init["data"];
+				reply["data"] = _init["data"].DeepClone();
+				return reply;
+			}
+			if (action == "Achievement:collectReward")
+			{
+				CollectAchievement((JObject)request["params"], reply);
 				return reply;
 			}
 
@@ -141,6 +147,49 @@ namespace GameServer
 					reply[field.Key] = field.Value;
 			}
 			return reply;
+		}
+
+		/// <summary>
+		/// A reached achievement (status 1) becomes claimed (2) and its reward items go to the bag;
+		/// the reply's data holds the changed rows.
+		/// </summary>
+		void CollectAchievement(JObject param, JObject reply)
+		{
+			long id = (long)param["achievement_id"];
+			JObject row = Row("achievement", "achievement_id", id);
+			if (row == null || (int)row["status"] != 1)
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "achievement " + id + " is not reached";
+				return;
+			}
+			row["status"] = 2;
+			JObject changed = new JObject { { "achievement", new JArray(row.DeepClone()) } };
+			JToken config = JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", "achievement.json")))[id.ToString()];
+			long itemId = (long)config["item_id"];
+			if (itemId > 0)
+			{
+				JObject item = Row("consumables", "item_id", itemId);
+				if (item == null)
+				{
+					item = new JObject { { "item_id", itemId }, { "quantity", 0 } };
+					((JArray)_init["data"]["consumables"]).Add(item);
+				}
+				item["quantity"] = (long)item["quantity"] + (long)config["item_count"];
+				changed["consumables"] = new JArray(item.DeepClone());
+			}
+			reply["data"] = changed;
+		}
+
+		/// <summary>The player's row of a table whose key column holds id; null if there is none.</summary>
+		JObject Row(string table, string key, long id)
+		{
+			foreach (JObject row in (JArray)_init["data"][table])
+			{
+				if ((long)row[key] == id)
+					return row;
+			}
+			return null;
 		}
 
 		static long Now()

@@ -1,0 +1,103 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game as the player starts it, once for the tests that need it running: the start object
+/// holding GameEngine, the frame loop, and the game-server stand-in on this machine, which the game
+/// finds through its server setting. The server is started only after the boot has met its absence.
+/// </summary>
+public class RunningGame : IDisposable
+{
+	public const int Port = 18191;
+	Process server;
+
+	/// <summary>Whether, with no server, the boot offered the retry popup and stayed not ready.</summary>
+	public readonly bool RetryOfferedWithNoServer;
+
+	public RunningGame()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Port + "/");
+		foreach (string name in new[] { "GameEngine", "OpeningCinematicManager", "TutorialManager" })
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)).name = name;
+
+		RetryOfferedWithNoServer = RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>() != null, 30) && !GameEngine.IsReady();
+
+		StartServer();
+		UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>().OnOkayPressed();
+
+		// The opening film plays on a first start; a person skips it.
+		RunFramesUntil(() => GameObject.Find("OpeningSkip") != null, 60);
+		GameObject.Find("OpeningSkip").SendMessage("OnClick");
+		RunFramesUntil(GameEngine.IsReady, 60);
+	}
+
+	void StartServer()
+	{
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServer.exe") + "\" " + Port);
+		start.UseShellExecute = false;
+		start.RedirectStandardOutput = true;
+		server = Process.Start(start);
+		server.OutputDataReceived += (s, e) => { };
+		server.BeginOutputReadLine();
+		Until(Answers, 20);
+	}
+
+	static bool Answers()
+	{
+		try
+		{
+			using (new TcpClient("127.0.0.1", Port))
+				return true;
+		}
+		catch (SocketException)
+		{
+			return false;
+		}
+	}
+
+	/// <summary>What the server answers to a call, as a client would send it.</summary>
+	public string Call(string cls, string method)
+	{
+		using (WebClient client = new WebClient())
+			return client.UploadString("http://127.0.0.1:" + Port + "/api/", "{\"class\":\"" + cls + "\",\"method\":\"" + method + "\",\"params\":{}}");
+	}
+
+	static bool Until(Func<bool> done, double seconds)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (watch.Elapsed.TotalSeconds < seconds)
+		{
+			if (done())
+				return true;
+			Thread.Sleep(10);
+		}
+		return false;
+	}
+
+	public static bool RunFramesUntil(Func<bool> done, double seconds)
+	{
+		return Until(() =>
+		{
+			EngineHost.Frame();
+			return done();
+		}, seconds);
+	}
+
+	public void Dispose()
+	{
+		if (server != null && !server.HasExited)
+			server.Kill();
+	}
+}
+
+[CollectionDefinition("Running game")]
+public class RunningGameCollection : ICollectionFixture<RunningGame>
+{
+}
