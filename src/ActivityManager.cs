@@ -35,6 +35,40 @@ public class ActivityManager
 		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, null, true, false);
 	}
 
+	/// <summary>
+	/// The running time-limit activity (points by round); empty until LoadTimeLimitActivityData
+	/// got the server's state.
+	/// </summary>
+	public RoundActivityData CurrentTimeLimitActivity = new RoundActivityData();
+
+	/// <summary>
+	/// Asks the server for the time-limit activity's state, keeps it in CurrentTimeLimitActivity
+	/// and then calls onLoaded (also when the request failed, with the state kept as it was).
+	/// </summary>
+	public void LoadTimeLimitActivityData(System.Action onLoaded)
+	{
+		RequestManager.inst.SendRequest("activity:getIntegralActivityState", null, delegate (bool ret, object data)
+		{
+			if (ret)
+			{
+				RoundActivityData activity = new RoundActivityData();
+				activity.Type = ActivityBaseData.ActivityType.TimeLimit;
+				activity.Decode(data as System.Collections.Hashtable);
+				CurrentTimeLimitActivity = activity;
+			}
+			if (onLoaded != null)
+				onLoaded();
+		}, true);
+	}
+
+	/// <summary>
+	/// Whether a time-limit activity is running now.
+	/// </summary>
+	public bool HadTimeLimitActivity()
+	{
+		return !CurrentTimeLimitActivity.IsEmpty() && CurrentTimeLimitActivity.IsStart();
+	}
+
 	public void CheckPersonalActivity()
 	{
 		// Personal activities are loaded by their own screens; nothing is loaded at boot.

@@ -254,6 +254,56 @@ public static class AllianceBuildUtils
         return member != null && member.title >= 4;
     }
     /// <summary>
+    /// The icon of an alliance building category (AllianceBuilding_type): the picture in the
+    /// alliance textures named like the category's map model.
+    /// </summary>
+    public static string GetIconPathByAllianceBuildingType(int type)
+    {
+        return "Texture/Alliance/" + MapUtils.GetAllianceBuildingPrefab(type);
+    }
+
+    /// <summary>
+    /// The troops of the marches stationed in the fortress.
+    /// </summary>
+    public static long GetCurrentTroopCount(AllianceFortressData fortressData)
+    {
+        long count = 0;
+        for (int i = 0; i < fortressData.Troops.Count; i++)
+        {
+            MarchData march = DBManager.inst.DB_March.Get(fortressData.Troops[i]);
+            if (march != null)
+                count += march.troopsInfo.totalCount;
+        }
+        return count;
+    }
+
+    /// <summary>
+    /// The durability of the fortress now; 0 for an unknown fortress.
+    /// </summary>
+    public static long CalcCurrentFortressDurabilityByFortressId(long fortressId)
+    {
+        AllianceFortressData fortress = DBManager.inst.DB_AllianceFortress.Get(fortressId);
+        return fortress != null ? fortress.Durability : 0;
+    }
+
+    /// <summary>
+    /// The seconds left of the fortress's running job; 0 when none runs.
+    /// </summary>
+    public static long GetBuildingJobLeftTime(AllianceFortressData fortressData)
+    {
+        JobHandle job = JobManager.Instance.GetJob(fortressData.JobId);
+        return job != null ? job.LeftTime() : 0;
+    }
+
+    /// <summary>
+    /// Whether the player's alliance has a boss summoned at its portal now.
+    /// </summary>
+    public static bool isAllianceBossSummoned()
+    {
+        return DBManager.inst.DB_AllianceBoss.GetAllianceBossData() != null;
+    }
+
+    /// <summary>
     /// Runs onLoaded once the fortress's troop limit (max_troops of its row) is known; the row
     /// carries it, so that is at once.
     /// </summary>

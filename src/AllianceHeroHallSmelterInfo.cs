@@ -8,4 +8,13 @@ public class AllianceHeroHallSmelterInfo
 
     [Config(Name = "id")]
     public string id;
+
+    [Config(Name = "category_id")]
+    public long categoryId;
+
+    [Config(Name = "disband_item_id")]
+    public long disbandItemId;
+
+    [Config(Name = "reward_valor_coin_price_value")]
+    public long rewardValorCoinPriceValue;
 }

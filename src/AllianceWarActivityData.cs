@@ -1,3 +1,7 @@
+using System.Collections;
+using System.Collections.Generic;
+using DB;
+
 /// <summary>
 /// The alliance war round the player's alliance is grouped into: when its fight starts and ends,
 /// in server seconds (0 while not grouped).
@@ -24,6 +28,60 @@ public class AllianceWarActivityData
 	public long FightStartTime;
 	public long FightEndTime;
 	public long CloseTime;
+	/// <summary>
+	/// The alliance's place in the kingdom's alliance ranking; 0 when unranked.
+	/// </summary>
+	public long AllianceRank;
+	/// <summary>
+	/// When the alliance may sign up again after cancelling; 0 for no wait.
+	/// </summary>
+	public long RegisterCDTime;
+	/// <summary>
+	/// The alliances of the group the alliance fights in this round, and of the round before;
+	/// null until the server sent them.
+	/// </summary>
+	public List<AllianceGroupData> GroupDataList;
+	public List<AllianceGroupData> HistoryGroupDataList;
+
+	/// <summary>
+	/// Reads the round from the activity info the server sends; keys that are absent keep their
+	/// value.
+	/// </summary>
+	public void Decode(Hashtable data)
+	{
+		if (data == null)
+		{
+			return;
+		}
+		DatabaseTools.UpdateData(data, "register_start_time", ref RegisterStartTime);
+		DatabaseTools.UpdateData(data, "register_end_time", ref RegisterEndTime);
+		DatabaseTools.UpdateData(data, "is_registered", ref IsRegistered);
+		DatabaseTools.UpdateData(data, "register_cd_time", ref RegisterCDTime);
+		DatabaseTools.UpdateData(data, "alliance_rank", ref AllianceRank);
+		DatabaseTools.UpdateData(data, "fight_start_time", ref FightStartTime);
+		DatabaseTools.UpdateData(data, "fight_end_time", ref FightEndTime);
+		DatabaseTools.UpdateData(data, "close_time", ref CloseTime);
+		if (data["group"] is ArrayList)
+		{
+			GroupDataList = DecodeGroup(data["group"] as ArrayList);
+		}
+		if (data["history_group"] is ArrayList)
+		{
+			HistoryGroupDataList = DecodeGroup(data["history_group"] as ArrayList);
+		}
+	}
+
+	private static List<AllianceGroupData> DecodeGroup(ArrayList rows)
+	{
+		List<AllianceGroupData> list = new List<AllianceGroupData>();
+		for (int i = 0; i < rows.Count; i++)
+		{
+			AllianceGroupData group = new AllianceGroupData();
+			group.Decode(rows[i] as Hashtable);
+			list.Add(group);
+		}
+		return list;
+	}
 
 	/// <summary>
 	/// The phase the round is in now. An alliance that did not sign up stays in RegisterFail until

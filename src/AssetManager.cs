@@ -80,6 +80,16 @@ public class AssetManager : MonoBehaviour
         _requests.Add(request);
     }
 
+    /// <summary>
+    /// Like UnLoadAsset(path), and a load of the path still waiting with this callback is dropped,
+    /// so the callback is not called any more. A null type matches every type.
+    /// </summary>
+    public void UnLoadAsset(string path, Type type, Action<UnityEngine.Object, bool> callback)
+    {
+        _requests.RemoveAll(r => r.path == path && r.callback == callback && (type == null || r.type == type));
+        UnLoadAsset(path);
+    }
+
     public void UnLoadAsset(string path)
     {
         List<string> keys = new List<string>();

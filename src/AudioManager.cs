@@ -40,12 +40,36 @@ public class AudioManager : MonoBehaviour
 		}
 		_currentBGM = bgmName;
 		_bgmSource.Stop();
-		_bgmSource.Play();
+		if (!SettingManager.Instance.IsMusicOff)
+		{
+			_bgmSource.Play();
+		}
+	}
+
+	/// <summary>Stops or resumes the current music after the music setting changed.</summary>
+	public void RefreshMusic()
+	{
+		if (_bgmSource == null || _currentBGM == null)
+		{
+			return;
+		}
+		if (SettingManager.Instance.IsMusicOff)
+		{
+			_bgmSource.Stop();
+		}
+		else if (!_bgmSource.isPlaying)
+		{
+			_bgmSource.Play();
+		}
 	}
 
 	/// <summary>The sound starts again from the beginning if it is still playing.</summary>
 	public void StopAndPlaySound(string soundName)
 	{
+		if (SettingManager.Instance.IsSFXOff)
+		{
+			return;
+		}
 		AudioSource source = GetSoundSource(soundName);
 		source.Stop();
 		source.Play();
@@ -57,6 +81,10 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public void PlaySound(string soundName, bool loop)
 	{
+		if (SettingManager.Instance.IsSFXOff)
+		{
+			return;
+		}
 		AudioSource source = GetSoundSource(soundName);
 		if (!source.isPlaying)
 		{

@@ -78,6 +78,20 @@ public class BuilderFactory
 		HandyBuild((UIWidget)texture, path, callback, clearFirst, pixelPerfect, defaultPath);
 	}
 
+	/// <summary>
+	/// As above, for callers whose callback also takes the path that was asked for (third
+	/// argument). A null callback builds like the other overloads.
+	/// </summary>
+	public void HandyBuild(UITexture texture, string path, Action<bool, object, object> callback, bool clearFirst)
+	{
+		Action<bool, object> done = null;
+		if (callback != null)
+		{
+			done = (bool ret, object obj) => callback(ret, obj, path);
+		}
+		HandyBuild((UIWidget)texture, path, done, clearFirst);
+	}
+
 	/// <summary>As for a UITexture; a widget that shows no texture only gets the callback.</summary>
 	public void HandyBuild(UIWidget widget, string path, Action<bool, object> callback = null, bool clearFirst = true, bool pixelPerfect = false, string defaultPath = "")
 	{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -19,10 +20,15 @@ public class BuildingControllerNew : BuildingController
 	public virtual void InitBuilding()
 	{
 		SetLevel(mBuildingItem.mLevel, false);
+		if (!CitadelSystem.inst.GobBuildings.Contains(gameObject))
+		{
+			CitadelSystem.inst.GobBuildings.Add(gameObject);
+		}
 	}
 
 	public virtual void Dispose()
 	{
+		CitadelSystem.inst.GobBuildings.Remove(gameObject);
 		if (mSelectedBuildingController == this)
 		{
 			mSelectedBuildingController = null;
@@ -54,6 +60,37 @@ public class BuildingControllerNew : BuildingController
 	public virtual bool IsIdleState()
 	{
 		return JobManager.Instance.GetUnfinishedJob(mBuildingItem.mTrainingJobID) == null;
+	}
+
+	private static Dictionary<string, CityCircleBtnPara> _ccbPair;
+
+	/// <summary>
+	/// The circle menu buttons the building types share, by name ("wish": open the wish well).
+	/// </summary>
+	protected static Dictionary<string, CityCircleBtnPara> CCBPair
+	{
+		get
+		{
+			if (_ccbPair == null)
+			{
+				_ccbPair = new Dictionary<string, CityCircleBtnPara>();
+				_ccbPair.Add("wish", new CityCircleBtnPara(AtlasType.Gui_2, "icon_wish", "id_wish", new EventDelegate(OpenWishWell), true));
+			}
+			return _ccbPair;
+		}
+	}
+
+	private static void OpenWishWell()
+	{
+		UI.UIManager.inst.OpenDlg("WishWell/WishWellDlg");
+	}
+
+	/// <summary>
+	/// The buttons of the building's circle menu; the base building has none of its own, each
+	/// building type adds its buttons after calling the base.
+	/// </summary>
+	public virtual void AddActionButton(ref List<CityCircleBtnPara> ftl)
+	{
 	}
 
 	/// <summary>Reads the building's row again from the city and refreshes it.</summary>

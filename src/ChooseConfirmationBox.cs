@@ -11,7 +11,17 @@ public class ChooseConfirmationBox : Popup
 	public enum ButtonState
 	{
 		OK_CENTER,
-		Confirm
+		Confirm,
+		// Other names the dialogs use for the confirm-and-cancel layout.
+		No_Yes = Confirm,
+		Both = Confirm,
+		ShowBothButton = Confirm,
+		BOTH_BTN = Confirm,
+		YELLOW_YES_NO = Confirm,
+		TwoButtons = Confirm,
+		YES_NO = Confirm,
+		// Only the text, no button.
+		NO_BUTTON = 100
 	}
 
 	public class Parameter : PopupParameter
@@ -22,6 +32,34 @@ public class ChooseConfirmationBox : Popup
 		public string cancelButtonText;
 		public ButtonState buttonState;
 		public Action onConfirm;
+		public Action onCancel;
+		public Action onClose;
+
+		// Other names the dialogs use: the text, the left (confirm) button's label and action,
+		// and the right (cancel) button's label.
+		public string message
+		{
+			get { return content; }
+			set { content = value; }
+		}
+
+		public string yesOrOklabel_left
+		{
+			get { return confirmButtonText; }
+			set { confirmButtonText = value; }
+		}
+
+		public string nolabel_right
+		{
+			get { return cancelButtonText; }
+			set { cancelButtonText = value; }
+		}
+
+		public Action noHandler_left
+		{
+			get { return onConfirm; }
+			set { onConfirm = value; }
+		}
 	}
 
 	[SerializeField]
@@ -61,11 +99,24 @@ public class ChooseConfirmationBox : Popup
 		{
 			_parameter.onConfirm();
 		}
-		OnCancelClicked();
+		Close();
 	}
 
 	public void OnCancelClicked()
 	{
+		if (_parameter.onCancel != null)
+		{
+			_parameter.onCancel();
+		}
+		Close();
+	}
+
+	private void Close()
+	{
 		UIManager.inst.ClosePopup(ID);
+		if (_parameter.onClose != null)
+		{
+			_parameter.onClose();
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -26,6 +27,29 @@ public class CitadelSystem : MonoBehaviour
 				_inst = go.AddComponent<CitadelSystem>();
 			}
 			return _inst;
+		}
+	}
+
+	/// <summary>
+	/// Starts the tutorial steps still queued while the beginner tutorial is not finished.
+	/// </summary>
+	public void CheckTutorial()
+	{
+		TutorialManager tutorial = TutorialManager.Instance;
+		if (!tutorial.CheckTutorialIsFinish() && !tutorial.IsRunning && tutorial.DataQueue.Count > 0)
+		{
+			tutorial.Startup();
+		}
+	}
+
+	/// <summary>
+	/// Offers the daily sign-in once the tutorial is done and the player has not signed in today.
+	/// </summary>
+	public void OpenSignInPopUp()
+	{
+		if (TutorialManager.Instance.CheckTutorialIsFinish() && !Utils.IsSignedIn())
+		{
+			UI.UIManager.inst.OpenPopup("Sign/SignPopup", null);
 		}
 	}
 
@@ -66,6 +90,89 @@ public class CitadelSystem : MonoBehaviour
 		cameraPos.x += (onScreen.x - target.x) / pixelsX;
 		cameraPos.y += (onScreen.y - target.y) / pixelsY;
 		cityCamera.transform.position = cameraPos;
+	}
+
+	/// <summary>
+	/// The building objects standing in the city; each building adds itself when it is set up
+	/// (BuildingControllerNew.InitBuilding) and leaves on Dispose.
+	/// </summary>
+	public List<GameObject> GobBuildings = new List<GameObject>();
+
+	/// <summary>The root of the city map the plots and buildings hang under.</summary>
+	public GameObject MapRoot
+	{
+		get { return CMP == null ? null : Utils.FindChild(CMP.gameObject, "MapRoot"); }
+	}
+
+	public BuildingController MStronghold
+	{
+		get { return GetBuildingByType("stronghold"); }
+	}
+
+	/// <summary>The building object showing the item; null when none stands in the city.</summary>
+	public BuildingController GetBuildControllerFromBuildingItem(CityManager.BuildingItem item)
+	{
+		if (item == null)
+		{
+			return null;
+		}
+		for (int i = 0; i < GobBuildings.Count; i++)
+		{
+			BuildingController bc = GobBuildings[i] == null ? null : GobBuildings[i].GetComponent<BuildingController>();
+			if (bc != null && bc.mBuildingItem != null && bc.mBuildingItem.mID == item.mID)
+			{
+				return bc;
+			}
+		}
+		return null;
+	}
+
+	public BuildingController GetUniversity()
+	{
+		return GetBuildingByType("university");
+	}
+
+	public BuildingController GetForge()
+	{
+		return GetBuildingByType("forge");
+	}
+
+	public BuildingController GetDKForge()
+	{
+		return GetBuildingByType("dk_forge");
+	}
+
+	public List<BuildingController> GetHospitals()
+	{
+		List<BuildingController> hospitals = new List<BuildingController>();
+		for (int i = 0; i < GobBuildings.Count; i++)
+		{
+			BuildingController bc = GobBuildings[i] == null ? null : GobBuildings[i].GetComponent<BuildingController>();
+			if (bc != null && bc.mBuildingItem != null && bc.mBuildingItem.mType == "hospital")
+			{
+				hospitals.Add(bc);
+			}
+		}
+		return hospitals;
+	}
+
+	/// <summary>The wall's defense button: opens the wall status screen.</summary>
+	public void OnWallDefensePressed()
+	{
+		UI.UIManager.inst.OpenDlg("WallDefense");
+	}
+
+	private BuildingController GetBuildingByType(string type)
+	{
+		for (int i = 0; i < GobBuildings.Count; i++)
+		{
+			BuildingController bc = GobBuildings[i] == null ? null : GobBuildings[i].GetComponent<BuildingController>();
+			if (bc != null && bc.mBuildingItem != null && bc.mBuildingItem.mType == type)
+			{
+				return bc;
+			}
+		}
+		return null;
 	}
 
 	private void SetCityActive(bool active)

@@ -47,6 +47,14 @@ public class CityManager
         public string mType;
         public int mLevel;
         public long mTrainingJobID;
+        /// <summary>
+        /// The building's construction or deconstruction job; 0 while none runs.
+        /// </summary>
+        public long mBuildingJobID;
+        /// <summary>The building's prestige (glory) level.</summary>
+        public int mGloryLevel;
+        /// <summary>The plot (slot) the building stands on.</summary>
+        public long mSlotid;
 
         /// <summary>
         /// The type name ("farm", "stronghold"...) of a building config id; empty for an unknown id.
@@ -151,6 +159,100 @@ public class CityManager
         return (int)((level - 1) / ICON_LEVEL_STEP) + 1;
     }
 
+    /// <summary>
+    /// One row per building type the city has, with its highest level: rural buildings (the ones
+    /// producing resources) into rural, the others into urban, in building id order.
+    /// </summary>
+    public void GetBuildingLevelData(System.Collections.ArrayList rural, System.Collections.ArrayList urban)
+    {
+        List<BuildingItem> buildings = GetBuildings();
+        List<string> types = new List<string>();
+        for (int i = 0; i < buildings.Count; i++)
+        {
+            if (!types.Contains(buildings[i].mType))
+                types.Add(buildings[i].mType);
+        }
+        for (int i = 0; i < types.Count; i++)
+        {
+            int level = GetHighestBuildingLevelFor(types[i]);
+            StrongholdInfoDlg.BuildingLevelInfo row = new StrongholdInfoDlg.BuildingLevelInfo(types[i] + "_name", level);
+            BuildingInfo info = ConfigManager.inst.DB_Building.GetData(types[i], level);
+            if (info != null && info.GenerateInHour > 0)
+                rural.Add(row);
+            else
+                urban.Add(row);
+        }
+    }
+
+    /// <summary>
+    /// The building whose construction job is running (the one in flux); null when none is.
+    /// </summary>
+    public BuildingItem FindFluxBuilding()
+    {
+        List<BuildingItem> buildings = GetBuildings();
+        for (int i = 0; i < buildings.Count; i++)
+        {
+            JobHandle job = JobManager.Instance.GetUnfinishedJob(buildings[i].mBuildingJobID);
+            if (job != null && job.GetJobEvent() == JobEvent.JOB_BUILDING_CONSTRUCTION)
+                return buildings[i];
+        }
+        return null;
+    }
+
+    public void CancelBuild(long buildingId, System.Action callback)
+    {
+        SendBuildingRequest("City:cancelBuild", buildingId, null, callback);
+    }
+
+    public void CancelDeconstruct(long buildingId, System.Action callback)
+    {
+        SendBuildingRequest("City:cancelDeconstruct", buildingId, null, callback);
+    }
+
+    /// <summary>
+    /// Takes the building down over time seconds; 0 asks for it to go at once.
+    /// </summary>
+    public void DeconstructBuilding(long buildingId, int time, System.Action callback)
+    {
+        System.Collections.Hashtable extra = new System.Collections.Hashtable();
+        extra["instant"] = time == 0;
+        extra["time"] = time;
+        SendBuildingRequest("City:deconstruct", buildingId, extra, callback);
+    }
+
+    /// <summary>
+    /// The callback runs once the server has accepted the request.
+    /// </summary>
+    private void SendBuildingRequest(string action, long buildingId, System.Collections.Hashtable extra, System.Action callback)
+    {
+        System.Collections.Hashtable param = extra != null ? extra : new System.Collections.Hashtable();
+        param[ServerConst.str_city_id] = PlayerData.inst.cityId;
+        param["building_id"] = buildingId;
+        MessageHub.inst.GetPortByAction(action).SendRequest(param, delegate(bool ret, object data)
+        {
+            if (ret && callback != null)
+                callback();
+        }, true);
+    }
+
+    /// <summary>
+    /// The unfinished construction or deconstruction job whose data names the building; 0 when none.
+    /// </summary>
+    private static long FindBuildingJobID(long buildingId)
+    {
+        JobEvent[] events = { JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION };
+        for (int e = 0; e < events.Length; e++)
+        {
+            foreach (JobHandle job in JobManager.Instance.GetJobDictByClass(events[e]).Values)
+            {
+                System.Collections.Hashtable data = job.Data as System.Collections.Hashtable;
+                if (data != null && !job.IsFinished() && Utils.TryParseLong(data, "building_id") == buildingId)
+                    return job.GetJobID();
+            }
+        }
+        return 0;
+    }
+
     private List<BuildingItem> GetBuildings()
     {
         List<BuildingItem> result = new List<BuildingItem>();
@@ -164,6 +266,9 @@ public class CityManager
             item.mCityId = row.cityId;
             item.mType = BuildingItem.GetBuildingTypeByTypeId(row.typeId);
             item.mLevel = (int)row.level;
+            item.mBuildingJobID = FindBuildingJobID(row.buildingId);
+            item.mGloryLevel = row.gloryLevel;
+            item.mSlotid = row.slotId;
             result.Add(item);
         }
         return result;

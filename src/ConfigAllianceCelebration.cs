@@ -21,6 +21,40 @@ public class ValhallaAllianceCelebrationMainInfo
 
     [Config(Name = "step_reward")]
     public Dictionary<int, long> StepRewardDict = new Dictionary<int, long>();
+
+    [Config(Name = "loc_name_id")]
+    public string Loc_Name_Id;
+
+    [Config(Name = "image")]
+    public string Image;
+
+    // The rewards the hero shows in the celebration dialog: item internal id to amount.
+    [Config(Name = "display_reward", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward DisplayReward;
+
+    public string LocName
+    {
+        get { return Utils.XLAT(Loc_Name_Id); }
+    }
+
+    public string ImagePath
+    {
+        get { return "Texture/Valhalla/" + Image; }
+    }
+
+    public List<CelebrationDisplayReward> DisplayRewardList
+    {
+        get
+        {
+            List<CelebrationDisplayReward> list = new List<CelebrationDisplayReward>();
+            if (DisplayReward != null)
+            {
+                foreach (Reward.RewardsValuePair pair in DisplayReward.GetRewards())
+                    list.Add(new CelebrationDisplayReward(pair.internalID, pair.value));
+            }
+            return list;
+        }
+    }
 }
 
 /// <summary>
@@ -32,6 +66,15 @@ public class ValhallaAllianceCelebrationRewardInfo
 
     [Config(Name = "id")]
     public string id;
+
+    [Config(Name = "alliance_prestige")]
+    public long alliancePrestige;
+
+    [Config(Name = "alliance_sacrifice_crystal")]
+    public long allianceSacrificeCrystal;
+
+    [Config(Name = "rewards", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward rewards;
 }
 
 public class ConfigAllianceCelebrationMain : ConfigTable<ValhallaAllianceCelebrationMainInfo>

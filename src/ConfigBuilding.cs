@@ -95,6 +95,45 @@ public class ConfigBuilding : ConfigTable<BuildingInfo>
     }
 
     /// <summary>
+    /// The building types of the table, each once.
+    /// </summary>
+    public List<string> GetTypes()
+    {
+        List<string> types = new List<string>();
+        foreach (BuildingInfo info in m_DataByInternalID.Values)
+        {
+            if (!types.Contains(info.Type))
+                types.Add(info.Type);
+        }
+        return types;
+    }
+
+    /// <summary>
+    /// The rows of a building type, lowest level first.
+    /// </summary>
+    public List<BuildingInfo> GetLevels(string type)
+    {
+        List<BuildingInfo> levels = new List<BuildingInfo>();
+        foreach (BuildingInfo info in m_DataByInternalID.Values)
+        {
+            if (info.Type == type)
+                levels.Add(info);
+        }
+        levels.Sort(delegate(BuildingInfo a, BuildingInfo b) { return a.Building_Lvl.CompareTo(b.Building_Lvl); });
+        return levels;
+    }
+
+    /// <summary>
+    /// By the "type_level" key ("farm_3"); null when there is no such row.
+    /// </summary>
+    public BuildingInfo GetData(string typeLevel)
+    {
+        BuildingInfo info;
+        _byTypeLevel.TryGetValue(typeLevel, out info);
+        return info;
+    }
+
+    /// <summary>
     /// Null when the building type has no such level.
     /// </summary>
     public BuildingInfo GetData(string type, int level)

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A score box of the dice event, opened at a score.
+/// A score box of the dice event, the level-th, opened at a score.
 /// </summary>
 public class DiceScoreBoxInfo
 {
@@ -10,8 +10,22 @@ public class DiceScoreBoxInfo
     [Config(Name = "id")]
     public string id;
 
+    [Config(Name = "level")]
+    public int level;
+
     [Config(Name = "score")]
-    public long score;
+    public int score;
+
+    [Config(Name = "rewards", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward rewards;
+
+    /// <summary>
+    /// The rewards the box offers (item id and count each), of which the player picks one.
+    /// </summary>
+    public List<Reward.RewardsValuePair> Rewards
+    {
+        get { return rewards.GetRewards(); }
+    }
 }
 
 public class ConfigDiceScoreBox : ConfigTable<DiceScoreBoxInfo>

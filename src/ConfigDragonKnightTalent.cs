@@ -63,6 +63,10 @@ public class DragonKnightTalentInfo
     [Config(Name = "active_buff_round")]
     public int activeBuffRound;
 
+    // The talents that must be owned before this level can be learned.
+    [Config(Name = "requirements", CustomParse = true, CustomType = typeof(Requirements))]
+    public Requirements requirements = new Requirements();
+
     // Highest level of this talent's tree node, set when the table is built.
     public int maxLevel;
 
@@ -142,5 +146,55 @@ public class ConfigDragonKnightTalent : ConfigTalentTable<DragonKnightTalentInfo
     public List<DragonKnightTalentInfo> GetDragonKnightActiveSkillsByType(int activeType)
     {
         return GetRows().FindAll(info => info.activeType == activeType);
+    }
+
+    /// <summary>
+    /// The highest level of a talent tree node the dragon knight has learned; null when the node
+    /// has no level yet.
+    /// </summary>
+    public DragonKnightTalentInfo GetCurrentLevelTalentByTalentTreeId(long talentTreeId)
+    {
+        DragonKnightTalentInfo result = null;
+        foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)
+        {
+            if (info.talentTreeInternalId == talentTreeId && (result == null || info.level > result.level)
+                && DB.DBManager.inst.DB_DragonKnightTalent.Get(info.internalId) != null)
+                result = info;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// What a talent tree node needs before its first level can be learned: the requirements of its
+    /// level 1 row; null when the node has no rows.
+    /// </summary>
+    public Requirements GetRequirementsByTalentTreeId(long talentTreeId)
+    {
+        DragonKnightTalentInfo first = null;
+        foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)
+        {
+            if (info.talentTreeInternalId == talentTreeId && (first == null || info.level < first.level))
+                first = info;
+        }
+        return first != null ? first.requirements : null;
+    }
+
+    /// <summary>
+    /// True when the knight owns every talent the node requires (a node with no requirements is
+    /// always open).
+    /// </summary>
+    public bool IsTalentTreeRequirementsComplete(long talentTreeId)
+    {
+        Requirements requirements = GetRequirementsByTalentTreeId(talentTreeId);
+        if (requirements == null || requirements.requires == null)
+            return true;
+        foreach (string key in requirements.requires.Keys)
+        {
+            long talentId = 0;
+            DB.DatabaseTools.UpdateData(key, ref talentId);
+            if (!DB.DBManager.inst.DB_DragonKnightTalent.IsTalentOwned(talentId))
+                return false;
+        }
+        return true;
     }
 }

@@ -64,6 +64,24 @@ public class ConfigEquipmentScroll : ConfigTable<ConfigEquipmentScrollInfo>
     }
 
     /// <summary>
+    /// True when some scroll takes the item as a forging material.
+    /// </summary>
+    public bool IsMaterial(long itemId)
+    {
+        List<ConfigEquipmentScrollInfo> rows = GetRows();
+        for (int i = 0; i < rows.Count; i++)
+        {
+            List<Materials.MaterialElement> materials = rows[i].Materials.GetMaterials();
+            for (int j = 0; j < materials.Count; j++)
+            {
+                if (materials[j].internalID == itemId)
+                    return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
     /// The scrolls that forge equipment of one type (by the bag's equipment table), in internal id
     /// order.
     /// </summary>

@@ -16,6 +16,12 @@ public class IAPPackageInfo
     [Config(Name = "gold")]
     public int gold;
 
+    [Config(Name = "bonus_gold")]
+    public int bonus_gold;
+
+    [Config(Name = "discount")]
+    public int discount;
+
     [Config(Name = "reward_group_id")]
     public string reward_group_id;
 

@@ -20,6 +20,13 @@ public class IAPPackageGroupInfo
     [Config(Name = "graph")]
     public string graph;
 
+    [Config(Name = "icon")]
+    public string icon;
+
+    // How often the timer chest shows the group's packages, relative to the other groups.
+    [Config(Name = "chest_display_rate")]
+    public int chestDisplayRate;
+
     public string GraphPath
     {
         get { return "Texture/IAP/" + graph; }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// One battle of the Merlin trials: the trial group it belongs to (trial_id), the monster's icon
 /// and the city prefab the battle is shown as on the trials map.
@@ -21,6 +23,12 @@ public class MerlinTrialsMainInfo
     [Config(Name = "city_image")]
     public string cityImage;
 
+    /// <summary>
+    /// The mystery shop offers (internal ids) the battle opens; null when it opens none of its own.
+    /// </summary>
+    [Config(Name = "iap_list")]
+    public List<long> iapList;
+
     public string IconPath
     {
         get { return ICON_PATH + icon; }
@@ -29,6 +37,26 @@ public class MerlinTrialsMainInfo
     public string CityImagePath
     {
         get { return CITY_PATH + cityImage; }
+    }
+
+    /// <summary>
+    /// The offers of iapList that the mystery shop table has; null when the battle names none.
+    /// </summary>
+    public List<MerlinTrialsShopSpecificInfo> MerlinTrialsIapInfoList
+    {
+        get
+        {
+            if (iapList == null)
+                return null;
+            List<MerlinTrialsShopSpecificInfo> list = new List<MerlinTrialsShopSpecificInfo>();
+            for (int i = 0; i < iapList.Count; i++)
+            {
+                MerlinTrialsShopSpecificInfo info = ConfigManager.inst.DB_MerlinTrialsShopSpecific.Get(iapList[i]);
+                if (info != null)
+                    list.Add(info);
+            }
+            return list;
+        }
     }
 }
 

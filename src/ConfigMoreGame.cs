@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A game of the publisher, keyed by its channel; the row of the running channel is this game,
 /// and its CommentLink is where players review it.
@@ -14,6 +16,33 @@ public class GameStaticInfo
 
     [Config(Name = "comment_link")]
     public string CommentLink;
+
+    [Config(Name = "name")]
+    public string Name;
+
+    [Config(Name = "description")]
+    public string Description;
+
+    [Config(Name = "image")]
+    public string Image;
+
+    [Config(Name = "link")]
+    public string Link;
+
+    public string ImagePath
+    {
+        get { return "Texture/MoreGame/" + Image; }
+    }
+
+    public string LocalName
+    {
+        get { return Utils.XLAT(Name); }
+    }
+
+    public string LocalDesc
+    {
+        get { return Utils.XLAT(Description); }
+    }
 }
 
 public class ConfigMoreGame : ConfigTable<GameStaticInfo>
@@ -30,6 +59,23 @@ public class ConfigMoreGame : ConfigTable<GameStaticInfo>
                 return info;
         }
         return null;
+    }
+
+    /// <summary>
+    /// The publisher's other games to show: every row but the running channel's one that has a
+    /// link, in table order.
+    /// </summary>
+    public List<GameStaticInfo> GetCurrentData()
+    {
+        string channel = CustomDefine.GetChannel();
+        List<GameStaticInfo> result = new List<GameStaticInfo>();
+        foreach (GameStaticInfo info in m_DataByInternalID.Values)
+        {
+            if (info.channel != channel && !string.IsNullOrEmpty(info.Link))
+                result.Add(info);
+        }
+        result.Sort((x, y) => x.internalId.CompareTo(y.internalId));
+        return result;
     }
 
     /// <summary>

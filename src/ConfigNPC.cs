@@ -19,9 +19,33 @@ public class NPC_Info
     [Config(Name = "icon_index")]
     public int iconIndex;
 
+    /// <summary>
+    /// The texture path of the NPC's portrait.
+    /// </summary>
+    [Config(Name = "icon")]
+    public string icon;
+
+    /// <summary>
+    /// Two values whose meaning depends on the NPC: for a fallen knight, the troops of its army
+    /// and the kind of army ("event_fallen_knight_army" marches on fortresses).
+    /// </summary>
+    [Config(Name = "para_1")]
+    public long para_1;
+
+    [Config(Name = "para_2")]
+    public string para_2;
+
     public string LOC_Name
     {
         get { return Utils.XLAT(locName); }
+    }
+
+    /// <summary>
+    /// The name's localization key.
+    /// </summary>
+    public string name
+    {
+        get { return locName; }
     }
 }
 
@@ -35,6 +59,11 @@ public class ConfigNPC : ConfigTable<NPC_Info>
         _byUid.Clear();
         foreach (NPC_Info info in m_DataByInternalID.Values)
             _byUid[info.uid] = info;
+    }
+
+    public NPC_Info GetData(long internalId)
+    {
+        return GetByInternalID(internalId);
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A reward for a returning player's day-th login.
+/// A reward (items and counts) for a returning player's day-th login.
 /// </summary>
 public class ReturnLoginRewardInfo
 {
@@ -12,10 +12,13 @@ public class ReturnLoginRewardInfo
 
     [Config(Name = "day")]
     public int day;
+
+    [Config(Name = "rewards", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward rewards;
 }
 
 /// <summary>
-/// A reward for a returning player's daily activity score.
+/// A reward (items and counts) for a returning player's daily activity score.
 /// </summary>
 public class ReturnDailyActiveRewardInfo
 {
@@ -26,6 +29,9 @@ public class ReturnDailyActiveRewardInfo
 
     [Config(Name = "score")]
     public long score;
+
+    [Config(Name = "rewards", CustomParse = true, CustomType = typeof(Reward))]
+    public Reward rewards;
 }
 
 public class ConfigReturnLoginRewards : ConfigTable<ReturnLoginRewardInfo>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 /// <summary>
 /// One troop kind at one tier, id "<class>_t<level>" (cavalry_t10): its type ("basic" troops,
 /// "trap"...), the building that trains it and the load one unit carries.
@@ -58,5 +59,20 @@ public class ConfigUnit_Statistics : ConfigTable<Unit_StatisticsInfo>
     public Unit_StatisticsInfo GetData(string unitClass, int level)
     {
         return GetByID(unitClass + "_t" + level);
+    }
+
+    /// <summary>
+    /// The units trained in buildings of this type, in row order.
+    /// </summary>
+    public List<Unit_StatisticsInfo> GetUnitsFromBuilding(string buildingType)
+    {
+        List<Unit_StatisticsInfo> rows = GetRows();
+        List<Unit_StatisticsInfo> units = new List<Unit_StatisticsInfo>();
+        for (int i = 0; i < rows.Count; i++)
+        {
+            if (rows[i].FromBuildingType == buildingType)
+                units.Add(rows[i]);
+        }
+        return units;
     }
 }

@@ -83,6 +83,12 @@ public static class CustomDefine
 		return SettingReader.Instance.GetEnvironment() == "production";
 	}
 
+	/// <summary>The environment the build runs against ("sandbox", "production"): the key of the environment's app ids.</summary>
+	public static string VNE
+	{
+		get { return SettingReader.Instance.GetEnvironment(); }
+	}
+
 	public static bool IsSandboxSDK()
 	{
 		return SettingReader.Instance.GetEnvironment() == "sandbox";

@@ -13,6 +13,11 @@ public static class D
         Debug.LogError(Format(message));
     }
 
+    public static void error(string format, params object[] args)
+    {
+        error(string.Format(format, args));
+    }
+
     public static void warn(string message)
     {
         Debug.LogWarning(Format(message));

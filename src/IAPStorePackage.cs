@@ -14,6 +14,7 @@ public class IAPStorePackage
         public const string GROUP_ID = "group_id";
         public const string PAYMENT_LEVEL = "payment_level";
         public const string LEFT_COUNT = "left_count";
+        public const string START_TIME = "start_time";
         public const string END_TIME = "end_time";
         public const string PRIORITY = "priority";
     }
@@ -23,11 +24,16 @@ public class IAPStorePackage
     public IAPPackageGroupInfo group;
     public ConfigIAPFakePriceInfo priceInfo;
     /// <summary>
+    /// The group id the server gave for the package.
+    /// </summary>
+    public string group_id = string.Empty;
+    /// <summary>
     /// The spending level the package is meant for.
     /// </summary>
     public long paymentLevel;
 
     private long _leftPurchaseCount;
+    private long _startTime;
     private long _endTime;
     private long _priority;
 
@@ -45,6 +51,27 @@ public class IAPStorePackage
     public bool CanPurchase
     {
         get { return _leftPurchaseCount > 0 && (_endTime == 0 || NetServerTime.inst.ServerTimestamp < _endTime); }
+    }
+
+    /// <summary>
+    /// When the package's sale starts and ends, in server seconds (0: not given).
+    /// </summary>
+    public long startTime
+    {
+        get { return _startTime; }
+    }
+
+    public long endTime
+    {
+        get { return _endTime; }
+    }
+
+    /// <summary>
+    /// Seconds until the sale ends; 0 once it ended or when it has no end.
+    /// </summary>
+    public long LeftTime
+    {
+        get { return _endTime > NetServerTime.inst.ServerTimestamp ? _endTime - NetServerTime.inst.ServerTimestamp : 0; }
     }
 
     /// <summary>
@@ -67,11 +94,13 @@ public class IAPStorePackage
         DB.DatabaseTools.UpdateData(data, Params.GROUP_ID, ref groupId);
         DB.DatabaseTools.UpdateData(data, Params.PAYMENT_LEVEL, ref paymentLevel);
         DB.DatabaseTools.UpdateData(data, Params.LEFT_COUNT, ref _leftPurchaseCount);
+        DB.DatabaseTools.UpdateData(data, Params.START_TIME, ref _startTime);
         DB.DatabaseTools.UpdateData(data, Params.END_TIME, ref _endTime);
         DB.DatabaseTools.UpdateData(data, Params.PRIORITY, ref _priority);
 
         package = ConfigManager.inst.DB_IAPPackage.Get(packageId);
         group = ConfigManager.inst.DB_IAPPackageGroup.Get(groupId);
+        group_id = groupId;
         priceInfo = package != null && group != null ? ConfigManager.inst.DB_IAPPrice.Get(package.pay_id) : null;
     }
 }

@@ -235,11 +235,83 @@ public class ItemBag
     }
 
     /// <summary>
+    /// Buys count of an item offered by the seven-day event (no shop row; by the item's internal
+    /// id) into the bag.
+    /// </summary>
+    public void BuySevenDayItem(long itemInternalId, long count, Hashtable extra, Action<bool, object> callback)
+    {
+        Hashtable param = extra != null ? (Hashtable)extra.Clone() : new Hashtable();
+        param["item_id"] = itemInternalId;
+        param["quantity"] = count;
+        MessageHub.inst.GetPortByAction("sevenDays:buyItem").SendRequest(param, callback, true);
+    }
+
+    /// <summary>
     /// Buys count of a shop offer (by its internal id) into the bag.
     /// </summary>
     public void BuyShopItem(long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)
     {
         SendShopRequest(ServerConst.str_item_method_buyItem, shopInternalId, count, extra, callback);
+    }
+
+    /// <summary>
+    /// The held items that are forging scrolls of the bag's scroll table.
+    /// </summary>
+    public List<ConsumableItemData> GetConsumableScrollItems(BagType bagType)
+    {
+        ConfigEquipmentScroll scrolls = ConfigManager.inst.GetEquipmentScroll(bagType);
+        return GetHeldItems(internalId => scrolls.GetDataByItemID(internalId) != null);
+    }
+
+    /// <summary>
+    /// The held items that are scroll chips of the bag's chip table.
+    /// </summary>
+    public List<ConsumableItemData> GetConsumableScrollChipItems(BagType bagType)
+    {
+        ConfigEquipmentScrollChip chips = ConfigManager.inst.GetEquipmentScrollChip(bagType);
+        return GetHeldItems(internalId => chips.GetDataByItemID(internalId) != null);
+    }
+
+    /// <summary>
+    /// The held items that some scroll of the bag's scroll table takes as a forging material.
+    /// </summary>
+    public List<ConsumableItemData> GetConsumableEquipmentMaterialItems(BagType bagType)
+    {
+        ConfigEquipmentScroll scrolls = ConfigManager.inst.GetEquipmentScroll(bagType);
+        return GetHeldItems(scrolls.IsMaterial);
+    }
+
+    /// <summary>
+    /// The held items that are dragon emblems.
+    /// </summary>
+    public List<ConsumableItemData> GetDragonEmblemItems()
+    {
+        ConfigDragonEmblem emblems = ConfigManager.inst.DB_DragonEmblem;
+        return GetHeldItems(internalId => emblems.GetInfoByItemID(internalId) != null);
+    }
+
+    private List<ConsumableItemData> GetHeldItems(Predicate<long> match)
+    {
+        List<ConsumableItemData> held = DBManager.inst.DB_Item.GetHeldItems();
+        List<ConsumableItemData> list = new List<ConsumableItemData>();
+        for (int i = 0; i < held.Count; i++)
+        {
+            if (match(held[i].internalId))
+                list.Add(held[i]);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Sells count of a scroll or scroll chip (its row's internal id) for wood; the reply's data
+    /// updates the bag before callback runs.
+    /// </summary>
+    public void SellItem(long internalId, long count, Action<bool, object> callback)
+    {
+        Hashtable param = new Hashtable();
+        param["id"] = internalId;
+        param["quantity"] = count;
+        MessageHub.inst.GetPortByAction(ServerConst.str_item_method_sellItem).SendRequest(param, callback, true);
     }
 
     private void SendShopRequest(string action, long shopInternalId, long count, Hashtable extra, Action<bool, object> callback)

@@ -19,6 +19,12 @@ public class JobHandle
 		_jobId = jobId;
 	}
 
+	/// <summary>A job tests true when it exists: "if (job)".</summary>
+	public static implicit operator bool(JobHandle job)
+	{
+		return !ReferenceEquals(job, null);
+	}
+
 	public long GetJobID()
 	{
 		return _jobId;
@@ -42,6 +48,14 @@ public class JobHandle
 	public long EndTime
 	{
 		get { return _endTime; }
+	}
+
+	/// <summary>
+	/// The whole length of the job in seconds.
+	/// </summary>
+	public long Duration()
+	{
+		return _endTime - _startTime;
 	}
 
 	public object Data

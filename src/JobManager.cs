@@ -23,6 +23,12 @@ public class JobManager
 
 	private Dictionary<long, JobHandle> _jobs = new Dictionary<long, JobHandle>();
 
+	/// <summary>Raised with the job id when a job arrives that was not known yet.</summary>
+	public event System.Action<long> OnJobCreated;
+
+	/// <summary>Raised with the job id after a job has been removed.</summary>
+	public event System.Action<long> OnJobRemove;
+
 	protected JobManager()
 	{
 		MessageHub.inst.GetPortByAction("job_complete").AddEvent(OnJobComplete);
@@ -47,22 +53,36 @@ public class JobManager
 				continue;
 			}
 			JobHandle job;
-			if (!_jobs.TryGetValue(jobId, out job))
+			bool created = !_jobs.TryGetValue(jobId, out job);
+			if (created)
 			{
 				job = new JobHandle(jobId);
 				_jobs.Add(jobId, job);
 			}
 			job.Decode(row);
+			if (created && OnJobCreated != null)
+			{
+				OnJobCreated(jobId);
+			}
 		}
 	}
 
 	private void OnJobComplete(object data)
 	{
 		long jobId = 0;
-		if (DB.DatabaseTools.UpdateData(data as Hashtable, ServerConst.str_job_id, ref jobId))
+		if (DB.DatabaseTools.UpdateData(data as Hashtable, ServerConst.str_job_id, ref jobId) && _jobs.Remove(jobId))
 		{
-			_jobs.Remove(jobId);
+			if (OnJobRemove != null)
+			{
+				OnJobRemove(jobId);
+			}
 		}
+	}
+
+	/// <summary>All known jobs by id; the manager's own table, not to be changed by callers.</summary>
+	public Dictionary<long, JobHandle> GetJobDict()
+	{
+		return _jobs;
 	}
 
 	public JobHandle GetJob(long jobId)

@@ -18,6 +18,35 @@ public class LotteryDiyPayload
 	}
 
 	/// <summary>
+	/// Where a lottery item is shown; item tips are placed by it.
+	/// </summary>
+	public enum LotteryArea
+	{
+		LEFT,
+		RIGHT,
+	}
+
+	private LotteryDiyBaseData _lotteryData = new LotteryDiyBaseData();
+
+	/// <summary>
+	/// The current lottery event; the server's replies are merged into it (Decode). Before any,
+	/// its times are 0, so no event runs.
+	/// </summary>
+	public LotteryDiyBaseData LotteryData
+	{
+		get { return _lotteryData; }
+	}
+
+	/// <summary>
+	/// Whether the lottery event runs now (server time within its start and end).
+	/// </summary>
+	public bool CanLotteryShow()
+	{
+		long now = NetServerTime.inst.ServerTimestamp;
+		return _lotteryData != null && _lotteryData.StartTime <= now && now < _lotteryData.EndTime;
+	}
+
+	/// <summary>
 	/// Called by the boot with the other payloads. The client code shows no server action or push
 	/// for this feature, so there is nothing to load or register here.
 	/// </summary>

@@ -23,6 +23,22 @@ public partial class MailController
 	}
 
 	/// <summary>
+	/// Opens the composer addressed to the moderator, by the names given.
+	/// </summary>
+	public void SendModMail(long toUid, List<string> recipents)
+	{
+		ComposeMail(recipents);
+	}
+
+	/// <summary>
+	/// Opens the composer addressed to the given user names.
+	/// </summary>
+	public void ComposeMail(List<string> recipents)
+	{
+		UI.UIManager.inst.OpenDlg("Mail/MailComposeDlg", new MailComposeDlg.Parameter() { recipents = recipents }, true, true, true);
+	}
+
+	/// <summary>
 	/// Marks the unread ones of the mails read here and, with tagOnServer, on the server too;
 	/// refreshUnread then recounts the unread total.
 	/// </summary>

@@ -18,6 +18,19 @@ public class MarksmanData
         public const string REWARD_LIST = "reward_list";
         public const string OPENED_STEP = "opened_step";
         public const string FINISHED = "finished";
+        public const string PROPS_VALID_TIME = "props_valid_time";
+        public const string REWARD_ID = "reward_id";
+        public const string REWARD_INDEX = "index";
+    }
+
+    /// <summary>
+    /// How a reward is shown: on the board or among a group's rewards (PICK), or in the list of
+    /// what the round won (RECORD).
+    /// </summary>
+    public enum RewardType
+    {
+        PICK,
+        RECORD,
     }
 
     /// <summary>
@@ -26,14 +39,38 @@ public class MarksmanData
     public class RewardData
     {
         public int RewardOpenedStep;
+        /// <summary>
+        /// The reward's row of the lucky archer rewards table (its id) and its place on the board.
+        /// </summary>
+        public long RewardId;
+        public int RewardIndex;
+
+        public RewardData()
+        {
+        }
+
+        public RewardData(long rewardId, int rewardIndex, int rewardOpenedStep)
+        {
+            RewardId = rewardId;
+            RewardIndex = rewardIndex;
+            RewardOpenedStep = rewardOpenedStep;
+        }
+
+        public LuckyArcherRewardsInfo Info
+        {
+            get { return ConfigManager.inst.DB_LuckyArcherRewards.Get(RewardId.ToString()); }
+        }
 
         public void Decode(Hashtable data)
         {
             DatabaseTools.UpdateData(data, Params.OPENED_STEP, ref RewardOpenedStep);
+            DatabaseTools.UpdateData(data, Params.REWARD_ID, ref RewardId);
+            DatabaseTools.UpdateData(data, Params.REWARD_INDEX, ref RewardIndex);
         }
     }
 
     private long _propsId;
+    private long _propsValidTime;
     private long _rewardRefreshTimes;
     private bool _oncePlayFinished;
     private List<RewardData> _rewardDataList = new List<RewardData>();
@@ -44,6 +81,20 @@ public class MarksmanData
     public bool CanMarksmanOpen;
 
     public long PropsId { get { return _propsId; } }
+
+    /// <summary>
+    /// When the arrows run out of date, in server seconds.
+    /// </summary>
+    public long PropsValidTime { get { return _propsValidTime; } }
+
+    public string PropsImagePath
+    {
+        get
+        {
+            ItemStaticInfo item = ConfigManager.inst.DB_Items.GetItem(_propsId);
+            return item != null ? item.ImagePath : string.Empty;
+        }
+    }
 
     public long RewardRefreshTimes { get { return _rewardRefreshTimes; } }
 
@@ -78,6 +129,7 @@ public class MarksmanData
             return;
         DatabaseTools.UpdateData(data, Params.IS_OPEN, ref CanMarksmanOpen);
         DatabaseTools.UpdateData(data, Params.PROPS_ID, ref _propsId);
+        DatabaseTools.UpdateData(data, Params.PROPS_VALID_TIME, ref _propsValidTime);
         DatabaseTools.UpdateData(data, Params.REFRESH_TIMES, ref _rewardRefreshTimes);
         DatabaseTools.UpdateData(data, Params.FINISHED, ref _oncePlayFinished);
 

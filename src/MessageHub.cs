@@ -168,7 +168,7 @@ public class MessageHub
 /// The port of one action: handlers added to it get the payload of every push of that action
 /// (for ports handed out by MessageHub.GetPortByAction), and it sends that action's requests.
 /// </summary>
-public class HubPort
+public class HubPort : Port
 {
     private readonly string _action;
     private event Action<object> _handlers;

@@ -45,6 +45,8 @@ public class NetApi
         ConnectTimout = 10;
         RequestTimeout = 30;
         RTM_Status = RTMSTATE.Disconnected;
+        AssetsAddrs = new List<string>();
+        UpdateURL = string.Empty;
     }
 
     public string ConfigFilesVersion { get; private set; }
@@ -74,6 +76,20 @@ public class NetApi
     public string Token { get; set; }
 
     public string AdjustTracker { get; set; }
+
+    /// <summary>
+    /// The game's Facebook page, from the gate manifest; empty when the manifest names none.
+    /// </summary>
+    public string FacebookURL { get; private set; }
+
+    /// <summary>
+    /// The asset servers (custom icons and the like) the manifest names under "assets_cdn"; empty
+    /// when it names none.
+    /// </summary>
+    public List<string> AssetsAddrs { get; private set; }
+
+    /// <summary>Where the store page for a client update is ("update_url"); empty when not given.</summary>
+    public string UpdateURL { get; private set; }
 
     /// <summary>
     /// The gate server: the environment variable GAME_SERVER_URL when set, else runtime.server of
@@ -128,6 +144,9 @@ public class NetApi
         {
             RTM_URL = manifest["rtm"].ToString();
         }
+        FacebookURL = manifest["facebook"] != null ? manifest["facebook"].ToString() : string.Empty;
+        AssetsAddrs = ToList(manifest["assets_cdn"]);
+        UpdateURL = manifest["update_url"] != null ? manifest["update_url"].ToString() : string.Empty;
         return true;
     }
 

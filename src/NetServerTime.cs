@@ -47,4 +47,23 @@ public class NetServerTime
 	{
 		get { return (int)UpdateTime; }
 	}
+
+	/// <summary>Seconds since 1970 on the device's own clock.</summary>
+	public long LocalTimestamp
+	{
+		get { return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds; }
+	}
+
+	/// <summary>True when the server time (seconds since 1970) falls on the server's current UTC day.</summary>
+	public bool IsToday(double time)
+	{
+		const double day = 24 * 60 * 60;
+		return Math.Floor(time / day) == Math.Floor(UpdateTime / day);
+	}
+
+	/// <summary>Seconds left of the server's current UTC day: 86400 right at midnight.</summary>
+	public int TodayLeftTimeUTC()
+	{
+		return 24 * 60 * 60 - ServerTimestamp % (24 * 60 * 60);
+	}
 }

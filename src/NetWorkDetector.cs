@@ -115,6 +115,12 @@ public class NetWorkDetector
 		Debug.LogWarning("RUM restart error " + type + " " + tag + ": " + message);
 	}
 
+	/// <summary>Reports a failed channel login to the monitoring service; here, the log.</summary>
+	public void Send37LoginError2RUM(string message)
+	{
+		Debug.LogWarning("RUM login error: " + message);
+	}
+
 	/// <summary>Sends an analytics event through the publisher SDK's BI channel.</summary>
 	public void PushBI(string eventName, string data)
 	{

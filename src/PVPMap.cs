@@ -16,6 +16,16 @@ public class PVPMap : MonoBehaviour
     public Transform Resources;
 
     /// <summary>
+    /// Holds the alliance fortress models on the map.
+    /// </summary>
+    public Transform Fortress;
+
+    /// <summary>
+    /// The tile the player picked on the map last; null before the first pick.
+    /// </summary>
+    public TileData SelectedTile;
+
+    /// <summary>
     /// The tile the view was last sent to.
     /// </summary>
     public Coordinate CurrentLocation { get; private set; }
@@ -25,6 +35,9 @@ public class PVPMap : MonoBehaviour
         Resources = new GameObject("Resources").transform;
         Resources.parent = transform;
         Resources.localPosition = Vector3.zero;
+        Fortress = new GameObject("Fortress").transform;
+        Fortress.parent = transform;
+        Fortress.localPosition = Vector3.zero;
     }
 
     public Vector3 TilePosition(Coordinate location)

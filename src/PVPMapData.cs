@@ -53,6 +53,91 @@ public class PVPMapData
     }
 
     /// <summary>
+    /// Where the top left corner of the kingdom at place (x, y) of the kingdom spiral
+    /// (HelixArrayCalaculater) lies on the map, in map units: each kingdom spans
+    /// MiniMapCamera.KINGDOM_WIDTH by KINGDOM_HEIGHT tiles laid out as the world map lays them.
+    /// </summary>
+    public UnityEngine.Vector2 CalculateKingdomPixelOrigin(int x, int y)
+    {
+        PVPMap map = PVPSystem.Instance.Map;
+        float kingdomWidth = MiniMapCamera.KINGDOM_WIDTH * map.tileWidth;
+        float kingdomHeight = MiniMapCamera.KINGDOM_HEIGHT * map.tileHeight * 0.5f;
+        return new UnityEngine.Vector2(x * kingdomWidth, -y * kingdomHeight);
+    }
+
+    /// <summary>
+    /// The tile (kingdom and place in it) at a place of the whole world map.
+    /// </summary>
+    public Coordinate ConvertWorldCoordinateToKXY(WorldCoordinate location)
+    {
+        int kingdomX = FloorDiv(location.X, MiniMapCamera.KINGDOM_WIDTH);
+        int kingdomY = FloorDiv(location.Y, MiniMapCamera.KINGDOM_HEIGHT);
+        return new Coordinate(GetKingdomId(kingdomX, kingdomY),
+            location.X - kingdomX * MiniMapCamera.KINGDOM_WIDTH,
+            location.Y - kingdomY * MiniMapCamera.KINGDOM_HEIGHT);
+    }
+
+    /// <summary>
+    /// Where the tile lies on the map, in map units, laid out as the world map lays out the
+    /// kingdom in view (see ConvertTileKXYToWorldPosition).
+    /// </summary>
+    public UnityEngine.Vector3 ConvertWorldCoordinateToPixelPosition(WorldCoordinate location)
+    {
+        return PVPSystem.Instance.Map.TilePosition(ConvertWorldCoordinateToKXY(location));
+    }
+
+    public UnityEngine.Vector3 ConvertWorldCoordinateToWorldPosition(WorldCoordinate location)
+    {
+        return ConvertTileKXYToWorldPosition(ConvertWorldCoordinateToKXY(location));
+    }
+
+    /// <summary>
+    /// The tile nearest to a point of the map (in map units), as a place of the whole world map;
+    /// the map shows the kingdom the player is in.
+    /// </summary>
+    public WorldCoordinate ConvertPixelPositionToWorldCoordinate(UnityEngine.Vector3 position)
+    {
+        PVPMap map = PVPSystem.Instance.Map;
+        int y = UnityEngine.Mathf.RoundToInt(-position.y / (map.tileHeight * 0.5f));
+        int x = UnityEngine.Mathf.RoundToInt(position.x / map.tileWidth - ((y & 1) == 1 ? 0.5f : 0f));
+        WorldCoordinate kingdom = HelixArrayCalaculater.GetCoordinate((int)PlayerData.inst.userData.current_world_id);
+        return new WorldCoordinate(kingdom.X * MiniMapCamera.KINGDOM_WIDTH + x, kingdom.Y * MiniMapCamera.KINGDOM_HEIGHT + y);
+    }
+
+    public WorldCoordinate ConvertWorldPositionToWorldCoordinate(UnityEngine.Vector3 position)
+    {
+        PVPMap map = PVPSystem.Instance.Map;
+        return ConvertPixelPositionToWorldCoordinate(map.transform.InverseTransformPoint(position));
+    }
+
+    private static int FloorDiv(int value, int divisor)
+    {
+        int quotient = value / divisor;
+        return (value % divisor != 0 && value < 0) ? quotient - 1 : quotient;
+    }
+
+    /// <summary>
+    /// The id of the kingdom at place (x, y) of the kingdom spiral: the inverse of
+    /// HelixArrayCalaculater.GetCoordinate.
+    /// </summary>
+    private static int GetKingdomId(int x, int y)
+    {
+        int ring = System.Math.Max(System.Math.Abs(x), System.Math.Abs(y));
+        if (ring == 0)
+            return 1;
+        int step;
+        if (x == ring && y > -ring)
+            step = y + ring - 1;
+        else if (y == ring && x < ring)
+            step = 2 * ring + (ring - 1 - x);
+        else if (x == -ring && y < ring)
+            step = 4 * ring + (ring - 1 - y);
+        else
+            step = 6 * ring + (x + ring - 1);
+        return (2 * ring - 1) * (2 * ring - 1) + step + 1;
+    }
+
+    /// <summary>
     /// Stores the tile, replacing what was known about its location.
     /// </summary>
     public void SetTile(TileData tile)

@@ -19,6 +19,8 @@ public class PaymentManager : MonoBehaviour
     private string _currencyCode = string.Empty;
     /// <summary>The store's formatted price of each product it reported, by product id.</summary>
     private Dictionary<string, string> _storePrices = new Dictionary<string, string>();
+    /// <summary>The store's price amount of each product it reported, by product id.</summary>
+    private Dictionary<string, double> _storeAmounts = new Dictionary<string, double>();
     private bool _isPaidUser;
 
     public static PaymentManager Instance
@@ -115,6 +117,40 @@ public class PaymentManager : MonoBehaviour
         }
         double value = CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price;
         return GetCurrencyCode(productId, payId) + value.ToString("f2");
+    }
+
+    /// <summary>
+    /// The price of a product as a number: the store's amount when it reported one, else the
+    /// configured default price of pay_id; 0 when neither is known.
+    /// </summary>
+    public double GetRealPrice(string productId, string payId)
+    {
+        double amount;
+        if (_storeAmounts.TryGetValue(productId, out amount))
+        {
+            return amount;
+        }
+        ConfigIAPFakePriceInfo priceInfo = ConfigManager.inst.DB_IAPPrice.Get(payId);
+        if (priceInfo == null)
+        {
+            return 0;
+        }
+        return CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price;
+    }
+
+    /// <summary>The product ids the current project sells, each once, in table order.</summary>
+    public List<string> GetProducts()
+    {
+        List<string> products = new List<string>();
+        foreach (IAPPlatformInfoNew info in ConfigManager.inst.DB_IAPPlatform_New.GetAll())
+        {
+            string productId = info.GetProductID(Project);
+            if (!string.IsNullOrEmpty(productId) && !products.Contains(productId))
+            {
+                products.Add(productId);
+            }
+        }
+        return products;
     }
 
     /// <summary>The configured default price of each product of the current project.</summary>
@@ -223,6 +259,11 @@ public class PaymentManager : MonoBehaviour
             if (product["productId"] != null && product["price"] != null)
             {
                 _storePrices[product["productId"].ToString()] = product["price"].ToString();
+            }
+            double amount;
+            if (product["productId"] != null && product["price_amount"] != null && double.TryParse(product["price_amount"].ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out amount))
+            {
+                _storeAmounts[product["productId"].ToString()] = amount;
             }
         }
     }

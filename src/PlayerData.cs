@@ -32,6 +32,31 @@ public class PlayerData
                 return user != null ? user.currency.gold : 0;
             }
         }
+
+        /// <summary>
+        /// The VIP level the player's VIP points reach; null below the first level or before the
+        /// player's row has come.
+        /// </summary>
+        public VIP_Level_Info VIPLevelInfo
+        {
+            get
+            {
+                UserData user = DBManager.inst.DB_User.Get(_uid);
+                return user != null ? ConfigManager.inst.DB_VIP_Level.VIPInfoForPoints((int)user.vipPoint) : null;
+            }
+        }
+
+        /// <summary>
+        /// VIP privileges apply only while the player's VIP job (its activation time) runs.
+        /// </summary>
+        public bool VIPActive
+        {
+            get
+            {
+                JobHandle job = JobManager.Instance.GetSingleJobByClass(JobEvent.JOB_VIP);
+                return job != null && !job.IsFinished();
+            }
+        }
     }
 
     private static PlayerData _inst;
@@ -50,6 +75,14 @@ public class PlayerData
     public ModeratorInfo moderatorInfo = new ModeratorInfo();
     public AllianceWarManager allianceWarManager = new AllianceWarManager();
     public AllianceTechManager allianceTechManager = new AllianceTechManager();
+    public QuestManager QuestManager = new QuestManager();
+
+    private DragonController _dragonController = new DragonController();
+
+    public DragonController dragonController
+    {
+        get { return _dragonController; }
+    }
 
     private MailController _mail;
 
@@ -125,6 +158,14 @@ public class PlayerData
             UserData user = userData;
             return user != null ? user.allianceId : 0;
         }
+    }
+
+    /// <summary>
+    /// True for an officer (R4) or the leader of the player's alliance.
+    /// </summary>
+    public bool isAllianceR4Member
+    {
+        get { return Utils.IsR4Member() || Utils.IsR5Member(); }
     }
 
     public AllianceData allianceData

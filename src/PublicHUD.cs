@@ -14,6 +14,25 @@ public class PublicHUD : MonoBehaviour
 		get { return _isShow; }
 	}
 
+	/// <summary>The building move mode's hint panel and its pages, one for each step of the move.</summary>
+	public GameObject buildingMovePanel;
+	public GameObject[] buildingMoveSteps;
+
+	/// <summary>Shows the move hint of the step (1: pick a building, 2: pick where it goes).</summary>
+	public void ShowBuildingMovePanel(int step)
+	{
+		buildingMovePanel.SetActive(true);
+		for (int i = 0; i < buildingMoveSteps.Length; i++)
+		{
+			buildingMoveSteps[i].SetActive(i == step - 1);
+		}
+	}
+
+	public void HideBuildingMovePanel()
+	{
+		buildingMovePanel.SetActive(false);
+	}
+
 	public void ShowHUD()
 	{
 		SetShow(true);

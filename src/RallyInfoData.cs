@@ -210,6 +210,26 @@ public class RallyInfoData
         }
     }
 
+    /// <summary>
+    /// The kind of march that joins the rally, or from the defense reinforces its target: a
+    /// wonder, a fortress or a city.
+    /// </summary>
+    public MarchAllocDlg.MarchType ReinforceMarchType
+    {
+        get
+        {
+            RallyData rally = Rally;
+            if (IsDefense && rally != null)
+            {
+                if (rally.IsWonderRally())
+                    return MarchAllocDlg.MarchType.wonderReinforce;
+                if (rally.fortressId != 0)
+                    return MarchAllocDlg.MarchType.fortressReinforce;
+            }
+            return MarchAllocDlg.MarchType.reinforce;
+        }
+    }
+
     public long TargetID
     {
         get { return Rally == null ? 0 : Rally.targetUid; }

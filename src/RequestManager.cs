@@ -60,7 +60,7 @@ public class RequestManager
     /// <summary>
     /// A call the player made; with blockScreen the screen takes no input until the reply.
     /// </summary>
-    public void SendRequest(string action, Hashtable param, Action<bool, object> callback, bool blockScreen = true)
+    public void SendRequest(string action, Hashtable param, Action<bool, object> callback = null, bool blockScreen = true)
     {
         bool block = blockScreen && GameEngine.IsReady();
         if (block)

@@ -27,6 +27,15 @@ public class Reward : ICustomParse
     }
 
     /// <summary>
+    /// The first reward (item id and count), or null when there is none.
+    /// </summary>
+    public RewardsValuePair GetRewardsFirst()
+    {
+        List<RewardsValuePair> list = GetRewards();
+        return list.Count > 0 ? list[0] : null;
+    }
+
+    /// <summary>
     /// A new list on each call; keys that are not numbers give item id 0.
     /// </summary>
     public List<RewardsValuePair> GetRewards()

@@ -27,6 +27,19 @@ public class RoulettePayload
 	public long EndTime;
 
 	/// <summary>
+	/// Set while the server holds the wheel paused: nothing can be picked or spun then.
+	/// </summary>
+	public bool IsRoulettePaused;
+
+	/// <summary>
+	/// The wheel is closed when it is not open or its end has passed.
+	/// </summary>
+	public bool IsRouletteClose
+	{
+		get { return !IsOpen || NetServerTime.inst.ServerTimestamp >= EndTime; }
+	}
+
+	/// <summary>
 	/// Called by the boot with the other payloads. The wheel's state comes with the init data, so
 	/// there is nothing more to load here.
 	/// </summary>

@@ -59,6 +59,7 @@ public class ServerConst
 		public const string str_item_method_useItem = "Item:useConsumableItem";
 		public const string str_item_method_buyItem = "Item:buyConsumableItem";
 		public const string str_item_method_buyAndUseItem = "Item:buyAndUseConsumableItem";
+		public const string str_item_method_sellItem = "Item:sellItem";
 
 		/// <summary>
 		/// The value is the generic "loadAll", so the class key sent with it decides which data set

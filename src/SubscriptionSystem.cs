@@ -8,6 +8,11 @@ public class SubscriptionSystem
     private static SubscriptionSystem _instance;
 
     private bool _openSubscribe;
+    private long _startTime;
+    private long _expireTime;
+
+    /// <summary>Raised when fresh subscribe info shows the subscription active where it was not before.</summary>
+    public event System.Action subscriptionSuccessEvent;
 
     public static SubscriptionSystem Instance
     {
@@ -26,6 +31,18 @@ public class SubscriptionSystem
         get { return _openSubscribe; }
     }
 
+    /// <summary>The player has subscribed at some time: the server gave a start time.</summary>
+    public bool HasStarted()
+    {
+        return _startTime > 0;
+    }
+
+    /// <summary>The subscription runs now: its expiry is still ahead on the server clock.</summary>
+    public bool IsActive()
+    {
+        return _expireTime > NetServerTime.inst.ServerTimestamp;
+    }
+
     /// <summary>Loads the subscription state in the background, without blocking the screen.</summary>
     public void RequestSubscribeDataNonBlock()
     {
@@ -35,6 +52,13 @@ public class SubscriptionSystem
             if (ret && ht != null)
             {
                 DB.DatabaseTools.UpdateData(ht, "open_subscribe", ref _openSubscribe);
+                bool wasActive = HasStarted() && IsActive();
+                DB.DatabaseTools.UpdateData(ht, "start_time", ref _startTime);
+                DB.DatabaseTools.UpdateData(ht, "expire_time", ref _expireTime);
+                if (!wasActive && HasStarted() && IsActive() && subscriptionSuccessEvent != null)
+                {
+                    subscriptionSuccessEvent();
+                }
             }
         }, true, false);
     }

@@ -40,4 +40,13 @@ public class ThirdPartyPushManager
     {
         _alias = alias ?? string.Empty;
     }
+
+    /// <summary>Stops addressing this device's pushes to the account, when it was registered under it.</summary>
+    public void UnsetAlias(string alias)
+    {
+        if (_alias == alias)
+        {
+            _alias = string.Empty;
+        }
+    }
 }

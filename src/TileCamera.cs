@@ -20,6 +20,37 @@ public class TileCamera : MonoBehaviour
 		_normalSize = _camera.orthographicSize;
 	}
 
+	/// <summary>
+	/// The part of the map the camera sees, in world units. The camera looks straight down the
+	/// map, so the view is its orthographic size high and as wide as the screen's aspect makes it.
+	/// </summary>
+	public Rect GetViewport()
+	{
+		float halfHeight = _camera.orthographicSize;
+		float halfWidth = halfHeight * Screen.width / Screen.height;
+		Vector3 center = transform.position;
+		return new Rect(center.x - halfWidth, center.y - halfHeight, halfWidth * 2f, halfHeight * 2f);
+	}
+
+	/// <summary>
+	/// The point of the map (z 0) under a screen position.
+	/// </summary>
+	public Vector3 GetWorldHitPoint(Vector2 screenPosition)
+	{
+		float unitsPerPixel = 2f * _camera.orthographicSize / Screen.height;
+		Vector3 center = transform.position;
+		return new Vector3(center.x + (screenPosition.x - Screen.width * 0.5f) * unitsPerPixel,
+			center.y + (screenPosition.y - Screen.height * 0.5f) * unitsPerPixel, 0f);
+	}
+
+	/// <summary>
+	/// Moves the view by offset, in world units.
+	/// </summary>
+	public void Translate(Vector3 offset)
+	{
+		transform.position += offset;
+	}
+
 	public void StartAutoZoom()
 	{
 		_autoZoomElapsed = 0f;

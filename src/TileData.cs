@@ -79,6 +79,19 @@ public class TileData
         get { return DB.DBManager.inst.DB_AllianceTemple.GetDataByCoordinate(Location); }
     }
 
+    public DB.AllianceValhallaData ValhallaData
+    {
+        get { return DB.DBManager.inst.DB_AllianceValhalla.GetDataByCoordinate(Location); }
+    }
+
+    /// <summary>
+    /// The kingdom boss standing on the tile, or null.
+    /// </summary>
+    public DB.KingdomBossData KingdomBossData
+    {
+        get { return DB.DBManager.inst.DB_KingdomBoss.GetDataByCoordinate(Location); }
+    }
+
     /// <summary>
     /// Whether the spell being aimed can be cast on the tile; None while no spell is aimed.
     /// </summary>

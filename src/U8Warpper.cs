@@ -65,9 +65,39 @@ public class U8Warpper : MonoBehaviour
         return JavaObject.Call<int>("getAppId");
     }
 
+    /// <summary>
+    /// The id of the U8 channel the build was packaged for.
+    /// </summary>
+    public int GetCurrChannel()
+    {
+        return JavaObject.Call<int>("getCurrChannel");
+    }
+
+    /// <summary>
+    /// Starts a channel payment; the SDK answers by calling callbackMethod on the GameObject named
+    /// callbackGameObject with the result.
+    /// </summary>
+    public void Pay(U8PayParams param, string callbackGameObject, string callbackMethod)
+    {
+        JavaObject.Call("pay", Utils.Object2Json(param), callbackGameObject, callbackMethod);
+    }
+
     public void Login()
     {
         JavaObject.Call("login", gameObject.name);
+    }
+
+    /// <summary>
+    /// Logs the player out of the channel account; true when the SDK did.
+    /// </summary>
+    public bool Logout()
+    {
+        bool success = JavaObject.Call<bool>("logout");
+        if (success)
+        {
+            _userData = null;
+        }
+        return success;
     }
 
     /// <summary>

@@ -48,6 +48,47 @@ public class VfxManager
         return id;
     }
 
+    /// <summary>
+    /// Makes the effect of the prefab at path without playing it; the caller plays it where it
+    /// wants. The effect's Guid is its id here. Null when the prefab cannot be loaded or is not
+    /// an effect.
+    /// </summary>
+    public IVfx Create(string path)
+    {
+        GameObject prefab = AssetManager.Instance.HandyLoad(path, typeof(GameObject)) as GameObject;
+        if (prefab == null)
+            return null;
+
+        GameObject effect = Object.Instantiate(prefab) as GameObject;
+        IVfx vfx = effect.GetComponent<IVfx>();
+        if (vfx == null)
+        {
+            Object.Destroy(effect);
+            return null;
+        }
+        long id = _nextId++;
+        vfx.Guid = id;
+        _effects.Add(id, effect);
+        return vfx;
+    }
+
+    /// <summary>
+    /// The effect of the id, or null when it is gone or is not an effect.
+    /// </summary>
+    public IVfx Get(long id)
+    {
+        GameObject effect;
+        if (!_effects.TryGetValue(id, out effect) || effect == null)
+            return null;
+        return effect.GetComponent<IVfx>();
+    }
+
+    public void Delete(IVfx vfx)
+    {
+        if (vfx != null)
+            Delete(vfx.Guid);
+    }
+
     public void Delete(long id)
     {
         GameObject effect;

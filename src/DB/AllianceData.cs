@@ -56,6 +56,51 @@ namespace DB
         public long weeklyPrestige;
         public long weeklySacrificeCrystal;
         public AllianceMembersContainer members = new AllianceMembersContainer();
+        /// <summary>
+        /// The alliance's own names for its member titles, indexed by title (1..6); empty where the
+        /// alliance named none.
+        /// </summary>
+        public string[] titleNames = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
+        /// <summary>
+        /// The members' open requests for resources (table "alliance_trade").
+        /// </summary>
+        public AllianceTradesContainer trades = new AllianceTradesContainer();
+
+        /// <summary>
+        /// The leader (title 6), or null when the server sent no such member.
+        /// </summary>
+        public AllianceMemberData GetHighLord()
+        {
+            return GetMemberByTitle(AllianceTitle.LEADER);
+        }
+
+        /// <summary>
+        /// The member standing in for the leader (title 5), or null when there is none.
+        /// </summary>
+        public AllianceMemberData GetTempHighLord()
+        {
+            return GetMemberByTitle(AllianceTitle.TEMP_LEADER);
+        }
+
+        private AllianceMemberData GetMemberByTitle(int title)
+        {
+            foreach (AllianceMemberData member in members.datas.Values)
+            {
+                if (member.title == title)
+                    return member;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The alliance's name for a title, or the title's rank ("R4") when it has none.
+        /// </summary>
+        public string GetTitleName(int title)
+        {
+            if (title > 0 && title < titleNames.Length && !string.IsNullOrEmpty(titleNames[title]))
+                return titleNames[title];
+            return AllianceTitle.TitleToRank(title);
+        }
 
         /// <summary>
         /// The name with its tag: "[ABC] Name".
@@ -94,6 +139,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "sacrifice_crystal", ref SacrificeCrystal);
             changed |= DatabaseTools.UpdateData(data, "weekly_prestige", ref weeklyPrestige);
             changed |= DatabaseTools.UpdateData(data, "weekly_sacrifice_crystal", ref weeklySacrificeCrystal);
+            for (int title = 1; title < titleNames.Length; title++)
+                changed |= DatabaseTools.UpdateData(data, "title_" + title, ref titleNames[title]);
             return changed;
         }
     }
@@ -107,6 +154,10 @@ namespace DB
         public long uid;
         public long allianceId;
         public int title;
+        /// <summary>
+        /// One of AllianceMemberStatus: a full member, one asking to join, one invited...
+        /// </summary>
+        public int status;
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -116,6 +167,7 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "uid", ref uid);
             changed |= DatabaseTools.UpdateData(data, "alliance_id", ref allianceId);
             changed |= DatabaseTools.UpdateData(data, "title", ref title);
+            changed |= DatabaseTools.UpdateData(data, "status", ref status);
             return changed;
         }
 
@@ -175,6 +227,10 @@ namespace DB
     public class AllianceDB : BaseDB<AllianceData>
     {
         public event System.Action<long> onDataChanged;
+        /// <summary>
+        /// Raised when a known alliance's row changed (not when a new one was added).
+        /// </summary>
+        public event System.Action<long> onDataUpdate;
 
         protected override string KeyName
         {
@@ -190,6 +246,23 @@ namespace DB
         protected override void OnDataChanged(long id)
         {
             Publish_OnDataChanged(id);
+        }
+
+        protected override void OnDataUpdated(long id)
+        {
+            if (onDataUpdate != null)
+                onDataUpdate(id);
+        }
+
+        /// <summary>
+        /// Raises the update and change events for an alliance changed outside its own row (its
+        /// diplomacy ties).
+        /// </summary>
+        public void Publish_OnDataUpdate(long allianceId)
+        {
+            if (onDataUpdate != null)
+                onDataUpdate(allianceId);
+            Publish_OnDataChanged(allianceId);
         }
     }
 }

@@ -25,6 +25,11 @@ namespace DB
         public long AcOre;
         public long AcOreLostSpeed;
         public long MaxTroopsCount;
+        public long Durability;
+        /// <summary>
+        /// The job of the fortress's running construction, repair or demolition; 0 for none.
+        /// </summary>
+        public long JobId;
         /// <summary>
         /// The ids of the marches stationed in the fortress.
         /// </summary>
@@ -48,6 +53,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "ac_ore", ref AcOre);
             changed |= DatabaseTools.UpdateData(data, "ac_ore_lost_speed", ref AcOreLostSpeed);
             changed |= DatabaseTools.UpdateData(data, "max_troops", ref MaxTroopsCount);
+            changed |= DatabaseTools.UpdateData(data, "durability", ref Durability);
+            changed |= DatabaseTools.UpdateData(data, "job_id", ref JobId);
             changed |= UpdateTroops(data["troops"] as ArrayList);
             return changed;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace DB
@@ -21,6 +22,12 @@ namespace DB
         public long Durability;
         public int ClearAway;
         public State CurrentState;
+        public Coordinate Location;
+
+        public long AllianceID
+        {
+            get { return allianceId; }
+        }
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -32,6 +39,9 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "config_id", ref ConfigId);
             changed |= DatabaseTools.UpdateData(data, "durability", ref Durability);
             changed |= DatabaseTools.UpdateData(data, "clear_away", ref ClearAway);
+            changed |= DatabaseTools.UpdateData(data, "k", ref Location.K);
+            changed |= DatabaseTools.UpdateData(data, "x", ref Location.X);
+            changed |= DatabaseTools.UpdateData(data, "y", ref Location.Y);
             string state = null;
             if (DatabaseTools.UpdateData(data, "state", ref state))
             {
@@ -45,9 +55,80 @@ namespace DB
 
     public class AllianceValhallaDB : BaseDB<AllianceValhallaData>
     {
+        public event Action<AllianceValhallaData> OnDataUpdate;
+        public event Action<AllianceValhallaData> OnDataRemove;
+
         protected override string KeyName
         {
             get { return "building_id"; }
+        }
+
+        protected override void OnDataChanged(long id)
+        {
+            if (OnDataUpdate != null)
+                OnDataUpdate(Get(id));
+        }
+
+        /// <summary>
+        /// Takes out the buildings that are gone (rows or ids), unless the table has newer data.
+        /// </summary>
+        public void RemoveDatas(object orgDatas, long updateTime)
+        {
+            ArrayList rows = orgDatas as ArrayList;
+            if (rows == null)
+                return;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                long id = 0;
+                if (!DatabaseTools.UpdateData(rows[i] as Hashtable, "building_id", ref id) && !DatabaseTools.UpdateData(rows[i], ref id))
+                    continue;
+                AllianceValhallaData data;
+                if (!_datas.TryGetValue(id, out data) || !data.CheckUpdateTime(updateTime))
+                    continue;
+                _datas.Remove(id);
+                if (OnDataRemove != null)
+                    OnDataRemove(data);
+            }
+        }
+
+        /// <summary>
+        /// The hall at x, y in any kingdom, or null.
+        /// </summary>
+        public AllianceValhallaData Get(long x, long y)
+        {
+            foreach (AllianceValhallaData data in _datas.Values)
+            {
+                if (data.Location.X == x && data.Location.Y == y)
+                    return data;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The hall at location (kingdom included), or null.
+        /// </summary>
+        public AllianceValhallaData GetDataByCoordinate(Coordinate location)
+        {
+            foreach (AllianceValhallaData data in _datas.Values)
+            {
+                if (data.Location.K == location.K && data.Location.X == location.X && data.Location.Y == location.Y)
+                    return data;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The player's alliance's hall of valor, or null.
+        /// </summary>
+        public AllianceValhallaData GetMyValhallaData()
+        {
+            long allianceId = PlayerData.inst.allianceId;
+            foreach (AllianceValhallaData data in _datas.Values)
+            {
+                if (data.allianceId == allianceId)
+                    return data;
+            }
+            return null;
         }
 
         /// <summary>

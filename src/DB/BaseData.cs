@@ -12,6 +12,14 @@ namespace DB
         private long _updateTime;
 
         /// <summary>
+        /// The payload as a row; false when it is not one.
+        /// </summary>
+        public static bool CheckAndParseOrgData(object orgData, out Hashtable data)
+        {
+            return DatabaseTools.CheckAndParseOrgData(orgData, out data);
+        }
+
+        /// <summary>
         /// True when a change made at updateTime is not older than this row.
         /// </summary>
         public bool CheckUpdateTime(long updateTime)

@@ -17,6 +17,47 @@ namespace DB
         /// The troops staying in the city, by troop id (infantry_t1 ...).
         /// </summary>
         public Dictionary<string, long> troops = new Dictionary<string, long>();
+        /// <summary>
+        /// Server times until which a new peace shield / alert cannot be put up.
+        /// </summary>
+        public long peaceShieldCdEndTime;
+        public long peaceShieldAlertCdEndTime;
+        // The steel the city holds (forging spends it).
+        public long steel;
+        /// <summary>
+        /// How many marches the city can have out at once.
+        /// </summary>
+        public int marchSlot;
+        // The time-limited artifacts bought, by purchased index.
+        public Dictionary<long, ArtifactLimitedData> ArtifactsLimited = new Dictionary<long, ArtifactLimitedData>();
+
+        /// <summary>
+        /// Null when no artifact was bought under that index.
+        /// </summary>
+        public ArtifactLimitedData GetArtifactLimitedDataByPurchasedId(long purchasedIndex)
+        {
+            ArtifactLimitedData data;
+            ArtifactsLimited.TryGetValue(purchasedIndex, out data);
+            return data;
+        }
+
+        public long LeftPeaceShieldCdTime
+        {
+            get { return System.Math.Max(0L, peaceShieldCdEndTime - NetServerTime.inst.ServerTimestamp); }
+        }
+
+        public long LeftPeaceShieldAlertCdTime
+        {
+            get { return System.Math.Max(0L, peaceShieldAlertCdEndTime - NetServerTime.inst.ServerTimestamp); }
+        }
+
+        /// <summary>
+        /// The kingdom the city stands in now.
+        /// </summary>
+        public long current_world_id
+        {
+            get { return cityLocation.K; }
+        }
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -30,8 +71,31 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "k", ref cityLocation.K);
             changed |= DatabaseTools.UpdateData(data, "x", ref cityLocation.X);
             changed |= DatabaseTools.UpdateData(data, "y", ref cityLocation.Y);
+            changed |= DatabaseTools.UpdateData(data, "peace_shield_cd_time", ref peaceShieldCdEndTime);
+            changed |= DatabaseTools.UpdateData(data, "peace_shield_alert_cd_time", ref peaceShieldAlertCdEndTime);
+            changed |= DatabaseTools.UpdateData(data, "steel", ref steel);
+            changed |= DatabaseTools.UpdateData(data, "march_slot", ref marchSlot);
+            changed |= UpdateArtifactsLimited(data["artifacts_limited"] as ArrayList);
             changed |= UpdateTroops(data["city_troop"] as Hashtable);
             return changed;
+        }
+
+        /// <summary>
+        /// Takes the list of bought time-limited artifacts (rows with a purchased_index); the list
+        /// replaces the one held.
+        /// </summary>
+        private bool UpdateArtifactsLimited(ArrayList rows)
+        {
+            if (rows == null)
+                return false;
+            ArtifactsLimited.Clear();
+            for (int i = 0; i < rows.Count; i++)
+            {
+                ArtifactLimitedData limited = new ArtifactLimitedData();
+                limited.Decode(rows[i] as Hashtable);
+                ArtifactsLimited[limited.PurchasedIndex] = limited;
+            }
+            return true;
         }
 
         /// <summary>

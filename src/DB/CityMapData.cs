@@ -15,6 +15,10 @@ namespace DB
         public int typeId;
         public int level;
         public long collectTime;
+        /// <summary>The building's prestige (glory) level.</summary>
+        public int gloryLevel;
+        /// <summary>The plot the building stands on.</summary>
+        public long slotId;
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -27,15 +31,35 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "type_id", ref typeId);
             changed |= DatabaseTools.UpdateData(data, "level", ref level);
             changed |= DatabaseTools.UpdateData(data, "collect_time", ref collectTime);
+            changed |= DatabaseTools.UpdateData(data, "glory_level", ref gloryLevel);
+            changed |= DatabaseTools.UpdateData(data, "slot_id", ref slotId);
             return changed;
         }
     }
 
     public class CityMapDB : BaseDB<CityMapData>
     {
+        /// <summary>Raised with the row when a building arrives that was not known yet.</summary>
+        public event System.Action<CityMapData> onDataCreated;
+
+        /// <summary>Raised with the row when a known building changed (an upgrade finished...).</summary>
+        public event System.Action<CityMapData> onDataUpdated;
+
         protected override string KeyName
         {
             get { return "building_id"; }
+        }
+
+        protected override void OnDataCreated(long id)
+        {
+            if (onDataCreated != null)
+                onDataCreated(Get(id));
+        }
+
+        protected override void OnDataUpdated(long id)
+        {
+            if (onDataUpdated != null)
+                onDataUpdated(Get(id));
         }
 
         /// <summary>

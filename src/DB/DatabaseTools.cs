@@ -53,6 +53,20 @@ namespace DB
             return data != null && UpdateData(data[key], ref field);
         }
 
+        /// <summary>
+        /// A list value: taken when the key holds one that is not the list already held.
+        /// </summary>
+        public static bool UpdateData(Hashtable data, string key, ref ArrayList field)
+        {
+            if (data == null)
+                return false;
+            ArrayList value = data[key] as ArrayList;
+            if (value == null || value == field)
+                return false;
+            field = value;
+            return true;
+        }
+
         public static bool UpdateData(Hashtable data, string key, ref string field)
         {
             if (data == null || data[key] == null)

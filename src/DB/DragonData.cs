@@ -14,20 +14,77 @@ namespace DB
         }
 
         public long uid;
+        public string Name = string.Empty;
+        public int Level;
+        public long Xp;
+        public Tendency tendency;
+        // The tendency's boost as a fraction (0.25 for 25%).
+        public float TendencyBonus;
+        // The march the dragon is on, 0 when it is at home.
+        public long MarchId;
+        // The job of the phantom dragon while one is summoned, else 0.
+        public long PhantomJobID;
+        // The emblem item in each emblem slot, 0 for an empty slot.
+        public long[] EmblemItemIDList = new long[0];
+
+        public long Uid
+        {
+            get { return uid; }
+        }
 
         public override bool Decode(System.Collections.Hashtable data, long updateTime)
         {
             if (!base.Decode(data, updateTime))
                 return false;
-            return DatabaseTools.UpdateData(data, "uid", ref uid);
+            bool changed = DatabaseTools.UpdateData(data, "uid", ref uid);
+            changed |= DatabaseTools.UpdateData(data, "name", ref Name);
+            changed |= DatabaseTools.UpdateData(data, "level", ref Level);
+            changed |= DatabaseTools.UpdateData(data, "xp", ref Xp);
+            int tendencyValue = (int)tendency;
+            if (DatabaseTools.UpdateData(data, "tendency", ref tendencyValue))
+            {
+                tendency = (Tendency)tendencyValue;
+                changed = true;
+            }
+            changed |= DatabaseTools.UpdateData(data, "tendency_bonus", ref TendencyBonus);
+            changed |= DatabaseTools.UpdateData(data, "march_id", ref MarchId);
+            changed |= DatabaseTools.UpdateData(data, "phantom_job_id", ref PhantomJobID);
+            System.Collections.ArrayList emblems = null;
+            if (DatabaseTools.UpdateData(data, "emblems", ref emblems))
+            {
+                EmblemItemIDList = new long[emblems.Count];
+                for (int i = 0; i < emblems.Count; i++)
+                    DatabaseTools.UpdateData(emblems[i], ref EmblemItemIDList[i]);
+                changed = true;
+            }
+            return changed;
         }
     }
 
     public class DragonDB : BaseDB<DragonData>
     {
+        /// <summary>
+        /// Gets the uid of the dragon's owner when a dragon was added or changed.
+        /// </summary>
+        public event System.Action<long> onDataChanged;
+
+        protected override void OnDataChanged(long id)
+        {
+            if (onDataChanged != null)
+                onDataChanged(id);
+        }
+
         protected override string KeyName
         {
             get { return "uid"; }
+        }
+
+        /// <summary>
+        /// The dragons by their owner's uid.
+        /// </summary>
+        public System.Collections.Generic.Dictionary<long, DragonData> Datas
+        {
+            get { return _datas; }
         }
     }
 
@@ -38,5 +95,9 @@ namespace DB
     {
         public int level;
         public DragonData.Tendency tendency;
+        /// <summary>
+        /// Whether the dragon marches with the troops (an attack show draws it only then).
+        /// </summary>
+        public bool isDragonIn;
     }
 }

@@ -115,6 +115,36 @@ namespace DB
         }
 
         /// <summary>
+        /// Every piece the player holds, worn or not.
+        /// </summary>
+        public List<InventoryItemData> GetMyItems()
+        {
+            long uid = PlayerData.inst.uid;
+            List<InventoryItemData> list = new List<InventoryItemData>();
+            foreach (InventoryItemData item in _datas.Values)
+            {
+                if (item.uid == uid)
+                    list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The pieces the player wears.
+        /// </summary>
+        public List<InventoryItemData> GetMyEquippedItems()
+        {
+            long uid = PlayerData.inst.uid;
+            List<InventoryItemData> list = new List<InventoryItemData>();
+            foreach (InventoryItemData item in _datas.Values)
+            {
+                if (item.uid == uid && item.isEquipped)
+                    list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>
         /// True when the player has a piece of the slot type equipmentType that is not worn.
         /// </summary>
         public bool HasMyEquipmentByType(int equipmentType)

@@ -77,6 +77,68 @@ namespace DB
         private bool _isAcMarch;
 
         /// <summary>
+        /// The city the march goes to; 0 when its target is not a city.
+        /// </summary>
+        public long targetCityId;
+
+        /// <summary>
+        /// The rally the march belongs to; 0 for a march of its own.
+        /// </summary>
+        public long rallyId;
+
+        /// <summary>
+        /// The job that times the march; 0 for none.
+        /// </summary>
+        public long jobId;
+
+        /// <summary>
+        /// The length of the march, kept with its inverse for the progress bars.
+        /// </summary>
+        public class TimeDuration
+        {
+            public long duration;
+            public float oneOverTimeDuration;
+
+            public void Set(long startTime, long endTime)
+            {
+                duration = endTime - startTime;
+                oneOverTimeDuration = duration > 0 ? 1f / duration : 0f;
+            }
+        }
+
+        public TimeDuration timeDuration = new TimeDuration();
+
+        /// <summary>
+        /// The troops marching, by troop id.
+        /// </summary>
+        public TroopsInfo troopsInfo = new TroopsInfo();
+
+        /// <summary>
+        /// Where the owner sent the march from.
+        /// </summary>
+        public Coordinate ownerLocation
+        {
+            get { return startLocation; }
+        }
+
+        /// <summary>
+        /// True when the march belongs to a mega rally.
+        /// </summary>
+        public bool IsSuperRally()
+        {
+            RallyData rally = DBManager.inst.DB_Rally.Get(rallyId);
+            return rally != null && rally.IsSuperRally();
+        }
+
+        /// <summary>
+        /// True while the march is on its way out to its target.
+        /// </summary>
+        public bool IsExpedition
+        {
+            get { return state == MarchState.marching; }
+        }
+
+        /// <summary>
         /// The dragon marching along, or null.
         /// </summary>
         public DragonInfo dragon;
@@ -152,6 +214,11 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "start_time", ref startTime);
             changed |= DatabaseTools.UpdateData(data, "end_time", ref endTime);
             changed |= DatabaseTools.UpdateData(data, "is_ac_march", ref _isAcMarch);
+            changed |= DatabaseTools.UpdateData(data, "target_city_id", ref targetCityId);
+            changed |= DatabaseTools.UpdateData(data, "rally_id", ref rallyId);
+            changed |= DatabaseTools.UpdateData(data, "job_id", ref jobId);
+            changed |= UpdateTroops(data["troops"] as Hashtable);
+            timeDuration.Set(startTime, endTime);
             return changed;
         }
 
@@ -162,6 +229,26 @@ namespace DB
         public void Dispose()
         {
             dragon = null;
+        }
+
+        /// <summary>
+        /// troops: troop id to count. A troop id the unit table does not know is left out.
+        /// </summary>
+        private bool UpdateTroops(Hashtable troops)
+        {
+            if (troops == null)
+                return false;
+            Dictionary<string, Unit> units = new Dictionary<string, Unit>();
+            foreach (DictionaryEntry entry in troops)
+            {
+                string troopId = entry.Key.ToString();
+                int count = 0;
+                DatabaseTools.UpdateData(entry.Value, ref count);
+                if (ConfigManager.inst.DB_Unit_Statistics.GetData(troopId) != null)
+                    units[troopId] = new Unit(troopId, count);
+            }
+            troopsInfo.troops = units;
+            return true;
         }
 
         /// <summary>
@@ -201,5 +288,19 @@ namespace DB
     public class TroopsInfo
     {
         public Dictionary<string, Unit> troops = new Dictionary<string, Unit>();
+
+        /// <summary>
+        /// All the troops of every kind.
+        /// </summary>
+        public long totalCount
+        {
+            get
+            {
+                long count = 0;
+                foreach (Unit unit in troops.Values)
+                    count += unit.Count;
+                return count;
+            }
+        }
     }
 }

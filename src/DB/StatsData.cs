@@ -11,6 +11,10 @@ namespace DB
     {
         public string name = string.Empty;
         public long count;
+        /// <summary>
+        /// When the counter last changed (server seconds).
+        /// </summary>
+        public long mtime;
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -19,6 +23,7 @@ namespace DB
             bool changed = false;
             changed |= DatabaseTools.UpdateData(data, "name", ref name);
             changed |= DatabaseTools.UpdateData(data, "count", ref count);
+            changed |= DatabaseTools.UpdateData(data, "mtime", ref mtime);
             return changed;
         }
     }
@@ -35,6 +40,21 @@ namespace DB
             StatsData data;
             _datas.TryGetValue(name, out data);
             return data;
+        }
+
+        /// <summary>
+        /// Sets a counter here, as the server will have it after a request that changes it: row
+        /// holds its "name" and new "value", taken at updateTime.
+        /// </summary>
+        public void Update(Hashtable row, long updateTime)
+        {
+            Hashtable stat = new Hashtable();
+            stat["name"] = row["name"];
+            stat["count"] = row["value"];
+            stat["mtime"] = updateTime / 1000;
+            ArrayList rows = new ArrayList();
+            rows.Add(stat);
+            UpdateDatas(rows, updateTime);
         }
 
         public void UpdateDatas(object orgDatas, long updateTime)

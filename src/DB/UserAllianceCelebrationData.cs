@@ -14,6 +14,11 @@ namespace DB
         public long Point;
         public List<int> ClaimedChest = new List<int>();
 
+        public long AllianceId
+        {
+            get { return allianceId; }
+        }
+
         public override bool Decode(Hashtable data, long updateTime)
         {
             if (!base.Decode(data, updateTime))
@@ -43,6 +48,14 @@ namespace DB
     /// </summary>
     public class UserAllianceCelebrationDB : BaseDB<UserAllianceCelebrationData>
     {
+        public event System.Action<UserAllianceCelebrationData> onDataChanged;
+
+        protected override void OnDataChanged(long id)
+        {
+            if (onDataChanged != null)
+                onDataChanged(Get(id));
+        }
+
         protected override string KeyName
         {
             get { return "uid"; }

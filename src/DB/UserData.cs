@@ -40,6 +40,13 @@ namespace DB
         public long power;
         public long vipPoint;
         /// <summary>
+        /// The valor coins the player earned in the hall of valor, spent in its store.
+        /// </summary>
+        public long ValorCoin;
+        // The dragon emblem essence (smelting gives it, enhancing emblems spends it).
+        public long EmblemEssence;
+        public long dragon_power;
+        /// <summary>
         /// When the account was created, in server seconds.
         /// </summary>
         public long CTime;
@@ -52,6 +59,36 @@ namespace DB
         public long AcGroupId;
         public long AcAllianceId;
         public long AcEndTime;
+
+        /// <summary>
+        /// The days of the player's daily sign-in streak and when the player last signed in, in
+        /// server seconds.
+        /// </summary>
+        public int signInDays;
+        public long signInTime;
+
+        /// <summary>
+        /// When the player's timer chest can next be opened, in server seconds.
+        /// </summary>
+        public long timeChestUpdateTime;
+
+        /// <summary>
+        /// When the player last logged in, in server seconds.
+        /// </summary>
+        public long lastLogin;
+
+        /// <summary>
+        /// The player's switches kept on the server ("setting"), by setting id: 1 on, 0 off.
+        /// </summary>
+        public Hashtable settings = new Hashtable();
+
+        /// <summary>
+        /// The kingdom title the king gave the player (0: none), the name of the kingdom group the
+        /// player's kingdom belongs to and the player's motto.
+        /// </summary>
+        public int Title;
+        public string groupName = string.Empty;
+        public string signature = string.Empty;
 
         /// <summary>
         /// True while the city stands outside the home kingdom.
@@ -69,9 +106,66 @@ namespace DB
             get { return GetPortraitIconPath(portrait); }
         }
 
+        public static string BuildPortraitPath(long portrait)
+        {
+            return GetPortraitIconPath((int)portrait);
+        }
+
         public bool IsForeigner
         {
             get { return current_world_id != world_id; }
+        }
+
+        /// <summary>
+        /// The full picture of the player's portrait.
+        /// </summary>
+        public string PortraitPath
+        {
+            get { return "Texture/Hero/player_portrait_" + portrait; }
+        }
+
+        /// <summary>
+        /// True when the player is the king of the home kingdom's wonder.
+        /// </summary>
+        public bool IsKing
+        {
+            get
+            {
+                WonderData wonder = DBManager.inst.DB_Wonder.Get(world_id);
+                return wonder != null && wonder.KING_UID == uid;
+            }
+        }
+
+        /// <summary>
+        /// The name with the alliance tag in front, "(TAG)Name"; the bare name outside an alliance.
+        /// </summary>
+        public string userName_Alliance_Name
+        {
+            get
+            {
+                AllianceData alliance = allianceId == 0 ? null : DBManager.inst.DB_Alliance.Get(allianceId);
+                if (alliance == null || string.IsNullOrEmpty(alliance.allianceAcronym))
+                    return userName;
+                return "(" + alliance.allianceAcronym + ")" + userName;
+            }
+        }
+
+        /// <summary>
+        /// userName_Alliance_Name with the home kingdom in front: "#12 (TAG)Name".
+        /// </summary>
+        public string userName_Kingdom_Alliance_Name
+        {
+            get { return "#" + world_id + " " + userName_Alliance_Name; }
+        }
+
+        /// <summary>
+        /// Whether the server-kept switch of this setting id is on; off until the server sent it.
+        /// </summary>
+        public bool IsSettingOn(int settingId)
+        {
+            object value = settings[settingId.ToString()];
+            long on;
+            return value != null && long.TryParse(value.ToString(), out on) && on != 0;
         }
 
         public override bool Decode(Hashtable data, long updateTime)
@@ -100,11 +194,30 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "alliance_id", ref allianceId);
             changed |= DatabaseTools.UpdateData(data, "power", ref power);
             changed |= DatabaseTools.UpdateData(data, "vip_points", ref vipPoint);
+            changed |= DatabaseTools.UpdateData(data, "valor_coin", ref ValorCoin);
+            changed |= DatabaseTools.UpdateData(data, "emblem_essence", ref EmblemEssence);
+            changed |= DatabaseTools.UpdateData(data, "dragon_power", ref dragon_power);
             changed |= DatabaseTools.UpdateData(data, "ctime", ref CTime);
             changed |= DatabaseTools.UpdateData(data, "gold", ref currency.gold);
             changed |= DatabaseTools.UpdateData(data, "ac_group_id", ref AcGroupId);
             changed |= DatabaseTools.UpdateData(data, "ac_alliance_id", ref AcAllianceId);
             changed |= DatabaseTools.UpdateData(data, "ac_end_time", ref AcEndTime);
+            changed |= DatabaseTools.UpdateData(data, "sign_in_days", ref signInDays);
+            changed |= DatabaseTools.UpdateData(data, "sign_in_time", ref signInTime);
+            changed |= DatabaseTools.UpdateData(data, "time_chest_update_time", ref timeChestUpdateTime);
+            changed |= DatabaseTools.UpdateData(data, "last_login", ref lastLogin);
+            changed |= DatabaseTools.UpdateData(data, "title", ref Title);
+            changed |= DatabaseTools.UpdateData(data, "group_name", ref groupName);
+            changed |= DatabaseTools.UpdateData(data, "signature", ref signature);
+            Hashtable settingData = data["setting"] as Hashtable;
+            if (settingData != null)
+            {
+                foreach (DictionaryEntry entry in settingData)
+                {
+                    settings[entry.Key.ToString()] = entry.Value;
+                }
+                changed = true;
+            }
             return changed;
         }
 

@@ -12,14 +12,21 @@ namespace UI
 		{
 			public string popupType;
 			public UIControler.UIParameter param;
+			public int priority;
 		}
 
-		private readonly Queue<Entry> _queue = new Queue<Entry>();
+		private readonly List<Entry> _queue = new List<Entry>();
 		private Popup _current;
 
 		public void OpenPopup(string popupType, UIControler.UIParameter param = null)
 		{
-			_queue.Enqueue(new Entry { popupType = popupType, param = param });
+			OpenPopup(popupType, param, 0);
+		}
+
+		/// <summary>Waiting popups open highest priority first; equal ones in the order they came.</summary>
+		public void OpenPopup(string popupType, UIControler.UIParameter param, int priority)
+		{
+			_queue.Add(new Entry { popupType = popupType, param = param, priority = priority });
 			OpenNext();
 		}
 
@@ -27,7 +34,16 @@ namespace UI
 		{
 			while (_current == null && _queue.Count > 0)
 			{
-				Entry entry = _queue.Dequeue();
+				int next = 0;
+				for (int i = 1; i < _queue.Count; i++)
+				{
+					if (_queue[i].priority > _queue[next].priority)
+					{
+						next = i;
+					}
+				}
+				Entry entry = _queue[next];
+				_queue.RemoveAt(next);
 				UIManager.inst.AutoOpen = true;
 				_current = UIManager.inst.OpenPopup(entry.popupType, entry.param);
 				UIManager.inst.AutoOpen = false;

@@ -238,11 +238,11 @@ namespace UI
 			}
 		}
 
-		public void CloseAllPopup()
+		public void CloseAllPopup(UIControler.UIParameter param = null)
 		{
 			while (_popups.Count > 0)
 			{
-				ClosePopup(_popups[_popups.Count - 1].ID);
+				ClosePopup(_popups[_popups.Count - 1].ID, param);
 			}
 		}
 
@@ -278,6 +278,26 @@ namespace UI
 				cancelButtonText = cancelText,
 				buttonState = buttonState,
 				onConfirm = onConfirm
+			});
+		}
+
+		/// <summary>
+		/// The same with an action for each button: onConfirm for the confirm button, onCancel for the
+		/// cancel button; onClose runs whenever the box closes.
+		/// </summary>
+		public void ShowConfirmationBox(string title, string content, string confirmText, string cancelText,
+			ChooseConfirmationBox.ButtonState buttonState, Action onCancel, Action onConfirm, Action onClose = null)
+		{
+			OpenPopup("ChooseConfirmationBox", new ChooseConfirmationBox.Parameter
+			{
+				title = title,
+				content = content,
+				confirmButtonText = confirmText,
+				cancelButtonText = cancelText,
+				buttonState = buttonState,
+				onConfirm = onConfirm,
+				onCancel = onCancel,
+				onClose = onClose
 			});
 		}
 		#endregion

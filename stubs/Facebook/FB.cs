@@ -35,6 +35,21 @@ namespace Facebook.Unity
 		}
 
 		/// <summary>
+		/// Loads the platform's Facebook GameObject once started, then removes itself.
+		/// </summary>
+		internal abstract class CompiledFacebookLoader : MonoBehaviour
+		{
+			protected abstract FacebookGameObject FBGameObject { get; }
+
+			public void Start()
+			{
+				FacebookGameObject fbGameObject = FBGameObject;
+				Debug.Log("[FB] loaded " + fbGameObject.GetType().Name);
+				Object.Destroy(this);
+			}
+		}
+
+		/// <summary>
 		/// As the SDK does, a call before Init is refused.
 		/// </summary>
 		static void Log(string message)

@@ -23,5 +23,14 @@ namespace Ixnelix
 		{
 			_currencyWhitelist = whitelist;
 		}
+
+		/// <summary>
+		/// Asks the store to deliver again the purchases it completed; no store here, so there is
+		/// never anything to restore.
+		/// </summary>
+		public void RestoreIAPCompletedTransactions()
+		{
+			UnityEngine.Debug.Log("[IxnelixPayment] restore: no completed purchases");
+		}
 	}
 }

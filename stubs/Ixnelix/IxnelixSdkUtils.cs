@@ -66,6 +66,14 @@ namespace Ixnelix
 			return CultureInfo.CurrentCulture.Name.Replace('-', '_');
 		}
 
+		/// <summary>
+		/// The device's region as a two-letter code, e.g. "US"; empty when the machine has no region.
+		/// </summary>
+		public string GetCountry()
+		{
+			return CultureInfo.CurrentCulture.Name.Length == 0 ? string.Empty : new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName;
+		}
+
 		public string GetAndroidIMEI()
 		{
 			return string.Empty;

@@ -184,6 +184,15 @@ public class UILabel : UIWidget
 	}
 
 	/// <summary>
+	/// The size of the printed text. Nothing lays glyphs out here: text fills the widget (as in
+	/// GetUrlAtPosition), no text takes no room.
+	/// </summary>
+	public Vector2 printedSize
+	{
+		get { return mText.Length == 0 ? Vector2.zero : new Vector2(mWidth, mHeight); }
+	}
+
+	/// <summary>
 	/// The target of the [url=...] link at the world position, or null. Nothing lays glyphs out
 	/// here: the text runs on one line across the widget's width, each character taking an equal
 	/// share.

@@ -28,7 +28,7 @@ static class Program
 	static void ReadTouches()
 	{
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while ((line = System.Console.ReadLine()) != null)
 		{
 			if (line.StartsWith("click ", StringComparison.Ordinal))
 				lock (taps)

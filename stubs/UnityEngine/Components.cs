@@ -5,12 +5,30 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
+		public string sortingLayerName = "Default";
+		public int sortingOrder;
+		public int sortingLayerID;
+		public Material sharedMaterial = new Material();
+
+		/// <summary>Like Unity's: the renderer's own material, which is its shared one until set.</summary>
+		public Material material
+		{
+			get { return sharedMaterial; }
+			set { sharedMaterial = value; }
+		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Color color = Color.white;
-		public int sortingOrder;
 	}
 
 	/// <summary>3D text; keeps its text, draws nothing.</summary>
@@ -30,6 +48,18 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly System.Collections.Generic.Dictionary<string, Color> colors = new System.Collections.Generic.Dictionary<string, Color>();
+		public int renderQueue = 2000;
+		public Shader shader;
+		public Texture mainTexture;
+
+		public Material()
+		{
+		}
+
+		public Material(Shader shader)
+		{
+			this.shader = shader;
+		}
 
 		public void SetColor(string name, Color color)
 		{
@@ -52,6 +82,33 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
+	}
+
+	/// <summary>A 2D collider: its box is offset from the object's position; no physics runs.</summary>
+	public class Collider2D : Component
+	{
+		public bool enabled = true;
+		public Vector2 offset;
+
+		/// <summary>The world-space box around the collider.</summary>
+		public virtual Bounds bounds
+		{
+			get { return new Bounds(transform.TransformPoint(offset), Vector3.zero); }
+		}
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size = Vector2.one;
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 scale = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(offset), new Vector3(size.x * scale.x, size.y * scale.y, 0f));
+			}
+		}
 	}
 
 	public struct RaycastHit
@@ -97,6 +154,8 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 
+		public float startSize = 1f;
+
 		public void Play()
 		{
 			isPlaying = true;
@@ -105,6 +164,11 @@ namespace UnityEngine
 		public void Stop()
 		{
 			isPlaying = false;
+		}
+
+		/// <summary>Removes the live particles; the stand-in has none.</summary>
+		public void Clear()
+		{
 		}
 	}
 
@@ -140,6 +204,11 @@ namespace UnityEngine
 			state = stateName;
 		}
 
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			state = stateName;
+		}
+
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			return new AnimatorStateInfo(state);
@@ -153,6 +222,12 @@ namespace UnityEngine
 		internal AnimatorStateInfo(string name)
 		{
 			this.name = name;
+		}
+
+		/// <summary>The state's clip length in seconds; the stand-in plays no clips, so 0.</summary>
+		public float length
+		{
+			get { return 0f; }
 		}
 
 		public bool IsName(string name)
@@ -179,10 +254,55 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
+		public Texture2D()
+		{
+		}
+
+		public Texture2D(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+
+		/// <summary>
+		/// Takes an encoded image; nothing is decoded for drawing, only a PNG's size is read.
+		/// False for no data.
+		/// </summary>
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length == 0)
+				return false;
+			if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+			{
+				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+			}
+			return true;
+		}
+	}
+
+	/// <summary>A part of a texture to draw as a 2D sprite.</summary>
+	public sealed class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		/// <summary>In pixels from the rect's corner, as Unity reports it.</summary>
+		public Vector2 pivot { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+		{
+			Sprite sprite = new Sprite();
+			sprite.texture = texture;
+			sprite.rect = rect;
+			sprite.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
+			return sprite;
+		}
 	}
 
 	public sealed class AssetBundle : Object

@@ -58,6 +58,26 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		public static int globalMaximumLOD = int.MaxValue;
+
+		/// <summary>No shaders are compiled here: every name gives a shader that keeps the name.</summary>
+		public static Shader Find(string name)
+		{
+			return new Shader { name = name };
+		}
+	}
+
+	/// <summary>The project's sorting layers are project settings that are not here: only Unity's "Default" (id 0) is known.</summary>
+	public struct SortingLayer
+	{
+		public static string IDToName(int id)
+		{
+			return id == 0 ? "Default" : "<unknown layer>";
+		}
+
+		public static int NameToID(string name)
+		{
+			return name == "Default" ? 0 : -1;
+		}
 	}
 
 	public struct LayerMask
@@ -117,5 +137,12 @@ namespace UnityEngine
 	{
 		public static int width = 720;
 		public static int height = 1280;
+
+		/// <summary>Changes the size the game draws at; there is no window to resize.</summary>
+		public static void SetResolution(int w, int h, bool fullscreen)
+		{
+			width = w;
+			height = h;
+		}
 	}
 }

@@ -63,6 +63,12 @@ namespace UnityEngine
 			return Placeholder(path, type);
 		}
 
+		/// <summary>Frees the loaded assets nothing refers to; the stand-in holds none, so it is done at once.</summary>
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation { isDone = true };
+		}
+
 		/// <summary>A blank asset for the path, as described at the top of this file.</summary>
 		public static Object Placeholder(string path, Type type)
 		{

@@ -144,6 +144,12 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
+		/// <summary>Turns the transform by angle degrees about its own axis.</summary>
+		public void Rotate(Vector3 axis, float angle)
+		{
+			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+		}
+
 		public Vector3 lossyScale
 		{
 			get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
@@ -153,6 +159,17 @@ namespace UnityEngine
 		{
 			Vector3 inParent = localRotation * Vector3.Scale(localScale, p) + localPosition;
 			return m_Parent == null ? inParent : m_Parent.TransformPoint(inParent);
+		}
+
+		public Vector3 forward
+		{
+			get { return rotation * Vector3.forward; }
+		}
+
+		/// <summary>A direction turned from local to world space; scale does not apply.</summary>
+		public Vector3 TransformDirection(Vector3 direction)
+		{
+			return rotation * direction;
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)

@@ -26,5 +26,19 @@ namespace I2.Loc
 			}
 			return text;
 		}
+
+		/// <summary>
+		/// Like GetWithPara with the contents named by their place: {0} is the first, {1} the
+		/// second...
+		/// </summary>
+		public static string GetWithMultyContents(string Term, bool FixForRTL, params string[] contents)
+		{
+			string text = Get(Term, FixForRTL);
+			for (int i = 0; i < contents.Length; i++)
+			{
+				text = text.Replace("{" + i + "}", contents[i]);
+			}
+			return text;
+		}
 	}
 }

@@ -21,5 +21,13 @@ namespace Ixnelix.Abstract
 		public abstract void RestoreIAPCompletedTransactions();
 
 		public abstract void SetCurrencyWhitelist(string whitelist);
+
+		/// <summary>
+		/// Keeps a helper object of the wrapper alive across scene loads.
+		/// </summary>
+		protected static void DontDestroyOnLoad(UnityEngine.Object target)
+		{
+			UnityEngine.Object.DontDestroyOnLoad(target);
+		}
 	}
 }

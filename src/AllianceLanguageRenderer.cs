@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// One language choice of a list: holds its locale code and shows the language's own name.
+/// </summary>
+public class AllianceLanguageRenderer : MonoBehaviour
+{
+	public UILabel m_Label;
+
+	public string m_Locale;
+
+	public void Set(string locale)
+	{
+		m_Locale = locale;
+		m_Label.text = Language.Instance.GetLanguageName(locale);
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// One package of the anniversary sale: its poster, name, price and how many purchases are left.
+/// </summary>
+public class AnniversaryIapSlot : MonoBehaviour
+{
+	public UITexture m_Icon;
+	public UILabel m_Name;
+	public UILabel m_Price;
+	public UILabel m_LeftCount;
+
+	private AnniversaryIapMainInfo _iapMainInfo;
+
+	/// <summary>
+	/// Purchases left of the package; 0 means sold out.
+	/// </summary>
+	public long LeftCount
+	{
+		get { return _iapMainInfo == null ? 0 : AnniversaryIapPayload.Instance.GetIapPackageRemained(_iapMainInfo.internalId); }
+	}
+
+	public void SetData(AnniversaryIapMainInfo iapMainInfo)
+	{
+		_iapMainInfo = iapMainInfo;
+		BuilderFactory.Instance.HandyBuild(m_Icon, iapMainInfo.IconPath, null);
+		m_Name.text = iapMainInfo.Name;
+		IAPPackageInfo packageInfo = iapMainInfo.IapPackageInfo;
+		m_Price.text = packageInfo != null ? PaymentManager.Instance.GetFormattedPrice(packageInfo.productId, packageInfo.pay_id) : string.Empty;
+		m_LeftCount.text = LeftCount.ToString();
+	}
+
+	public void ClearData()
+	{
+		BuilderFactory.Instance.Release(m_Icon);
+		_iapMainInfo = null;
+	}
+}

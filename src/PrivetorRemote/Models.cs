@@ -1,0 +1,5 @@
+// The namespace of the remote data models. The dungeon satchel screens import it without using any
+// of its types yet.
+namespace PrivetorRemote.Models
+{
+}
