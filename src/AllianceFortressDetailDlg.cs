@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using UI;
+using DB;
 
 /// <summary>
 /// Detail view of an alliance fortress at a map coordinate: garrison slots, a state hint, and

@@ -2,9 +2,7 @@ using System;
 using I2.Loc;
 using DB;
 using UI;
-using Ash;
 using UnityEngine;
-using Component;
 
 /// <summary>
 /// One empty slot in the rally list; it starts locked, and once unlocked it shows a join button

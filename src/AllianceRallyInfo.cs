@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Ash;
 using System;
 using I2.Loc;
-using Component;
 using DB;
 using UI;
 

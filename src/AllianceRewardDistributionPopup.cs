@@ -9,7 +9,7 @@
  */
 using DB;
 using Pathfinding.Serialization.JsonFx;
-using Reward;
+using static Reward;
 using System;
 using System.Collections;
 using System.Collections.Generic;

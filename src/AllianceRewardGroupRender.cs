@@ -6,7 +6,7 @@
  * AllianceRewardGroupData carries the rank bounds, fund, honor and item-to-count maps that
  * AllianceRewardInstructionPopup fills in.
  */
-using Reward;
+using static Reward;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;

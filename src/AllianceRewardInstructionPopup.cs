@@ -4,7 +4,7 @@
  * individual reward lists are filtered into item-to-count maps and handed to a group render. On
  * close, each group clears its own rows before it is destroyed.
  */
-using Reward;
+using static Reward;
 using System.Collections.Generic;
 using UI;
 using UnityEngine;

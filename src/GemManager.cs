@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// The player's gems: putting them into equipment sockets and taking them out through the
@@ -117,5 +118,32 @@ public class GemManager
     {
         GameConfigInfo info = ConfigManager.inst.DB_GameConfig.GetData("gem_bag_capacity");
         return info != null ? info.ValueInt : 0;
+    }
+
+    /// <summary>
+    /// The gems as the bag lists them: gems alike (same row, same experience, both out of a
+    /// socket) share one entry with their count, in the order of the list.
+    /// </summary>
+    public List<GemDataWrapper> GetGemDataWrapper(List<DB.GemData> gems)
+    {
+        List<GemDataWrapper> wrappers = new List<GemDataWrapper>();
+        for (int i = 0; i < gems.Count; i++)
+        {
+            GemDataWrapper same = null;
+            for (int j = 0; j < wrappers.Count && !gems[i].Inlaid; j++)
+            {
+                DB.GemData other = wrappers[j].GemData;
+                if (!other.Inlaid && other.ConfigId == gems[i].ConfigId && other.Exp == gems[i].Exp)
+                {
+                    same = wrappers[j];
+                    break;
+                }
+            }
+            if (same != null)
+                same.GemCount++;
+            else
+                wrappers.Add(new GemDataWrapper(gems[i], 1));
+        }
+        return wrappers;
     }
 }

@@ -11,9 +11,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UI;
 using Pathfinding.Serialization.JsonFx;
-using Soccer;
-using A3.Runtime;
-using PVPSystem;
 
 public class IAPDailySuccessPopup : BaseReportPopup
 {

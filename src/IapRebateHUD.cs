@@ -1,5 +1,4 @@
 using UnityEngine;
-using NgLib;
 
 /// <summary>
 /// Store badge for the rebate event. It shows the claimable count and the time left, and refreshes

@@ -5,7 +5,6 @@
  * applies.
  */
 using I2.Loc;
-using Kingdoms.LeaderboardUtils;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UI;
 using UnityEngine;
 using System;
-using Coordinate = NewMap.Coordinate;
 using I2.Loc;
 
 public class RandomTeleportUse : ItemBaseUse

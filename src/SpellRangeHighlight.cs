@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using PVPMapData;
 using I2.Loc;
 using UI;
 
