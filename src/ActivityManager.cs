@@ -2,7 +2,7 @@
 /// The running activities the boot and the screens read: the alliance war round and the pit
 /// activity. OnGameModeReady loads the activity state once the game mode is up.
 /// </summary>
-public class ActivityManager
+public partial class ActivityManager
 {
 	private static ActivityManager _intance;
 
@@ -22,6 +22,12 @@ public class ActivityManager
 	public PitActivityData pitData = new PitActivityData();
 
 	/// <summary>
+	/// The fallen knight event; filled by LoadKnightActivityData, which raises onActivityDataUpdate.
+	/// </summary>
+	public KnightActivityData knightData = new KnightActivityData();
+	public event System.Action onActivityDataUpdate;
+
+	/// <summary>
 	/// Raised when the running time-limit activity moves on to its next round, and when it ends.
 	/// </summary>
 	public event System.Action OnTimeLimitActivityStartNewRound;
@@ -33,6 +39,31 @@ public class ActivityManager
 	public void OnGameModeReady()
 	{
 		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, null, true, false);
+		LoadKnightActivityData();
+		LoadFestivalActivityData();
+		LoadKingdomTaskData();
+		StartWatchActivities();
+	}
+
+	/// <summary>
+	/// Asks the server for the fallen knight event's state (action named like the time-limit
+	/// one), keeps it in knightData and tells the listeners.
+	/// </summary>
+	public void LoadKnightActivityData()
+	{
+		RequestManager.inst.SendLoader("activity:getKnightActivityState", null, delegate (bool ret, object data)
+		{
+			if (ret)
+			{
+				KnightActivityData knight = new KnightActivityData();
+				knight.Decode(data as System.Collections.Hashtable);
+				knightData = knight;
+				if (onActivityDataUpdate != null)
+					onActivityDataUpdate();
+				if (OnActivtyRefresh != null)
+					OnActivtyRefresh();
+			}
+		}, true, false);
 	}
 
 	/// <summary>

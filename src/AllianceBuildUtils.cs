@@ -7,7 +7,7 @@ using I2.Loc;
 /// Lookups shared by the alliance building dialogs: the building on a tile of a given kind, its
 /// name, state, durability, stationed marches and, in an alliance war, its ore.
 /// </summary>
-public static class AllianceBuildUtils
+public static partial class AllianceBuildUtils
 {
     /// <summary>
     /// The alliance building of that kind standing at location, or null.
@@ -66,10 +66,10 @@ public static class AllianceBuildUtils
         if (tileType == TileType.AllianceFortress)
         {
             AllianceFortressData fortress = DBManager.inst.DB_AllianceFortress.GetDataByCoordinate(location);
-            return fortress != null ? new List<long>(fortress.Troops) : new List<long>();
+            return fortress != null ? new List<long>(fortress.Troops.Values) : new List<long>();
         }
         AllianceBuildingData data = GetBuildingData(tileType, location);
-        return data != null ? new List<long>(data.Troops) : new List<long>();
+        return data != null ? new List<long>(data.Troops.Values) : new List<long>();
     }
 
     /// <summary>
@@ -163,7 +163,7 @@ public static class AllianceBuildUtils
     /// </summary>
     public static List<long> GetSlotData(AllianceFortressData fortressData)
     {
-        return new List<long>(fortressData.Troops);
+        return new List<long>(fortressData.Troops.Values);
     }
 
     /// <summary>
@@ -171,13 +171,7 @@ public static class AllianceBuildUtils
     /// </summary>
     public static long GetMyTroopId(AllianceFortressData fortressData)
     {
-        for (int i = 0; i < fortressData.Troops.Count; i++)
-        {
-            MarchData march = DBManager.inst.DB_March.Get(fortressData.Troops[i]);
-            if (march != null && march.ownerUid == PlayerData.inst.uid)
-                return fortressData.Troops[i];
-        }
-        return 0;
+        return StationedTroops.MyMarchId(fortressData.Troops);
     }
 
     public static bool HasAllianceFortress(long allianceId)
@@ -267,14 +261,7 @@ public static class AllianceBuildUtils
     /// </summary>
     public static long GetCurrentTroopCount(AllianceFortressData fortressData)
     {
-        long count = 0;
-        for (int i = 0; i < fortressData.Troops.Count; i++)
-        {
-            MarchData march = DBManager.inst.DB_March.Get(fortressData.Troops[i]);
-            if (march != null)
-                count += march.troopsInfo.totalCount;
-        }
-        return count;
+        return StationedTroops.CountTroops(fortressData.Troops);
     }
 
     /// <summary>

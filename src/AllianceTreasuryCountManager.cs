@@ -24,8 +24,20 @@ public class AllianceTreasuryCountManager
 		get { return _unopendChestCount; }
 	}
 
+	public int UnOpenedChestCount
+	{
+		get { return _unopendChestCount; }
+	}
+
+	/// <summary>
+	/// Raised with the new count whenever the count of unopened chests is set.
+	/// </summary>
+	public event System.Action<int> OnTreasuryCountChanged;
+
 	public void SetUnopendChestCount(int count)
 	{
 		_unopendChestCount = count;
+		if (OnTreasuryCountChanged != null)
+			OnTreasuryCountChanged(count);
 	}
 }

@@ -71,6 +71,14 @@ public class AllianceWarActivityData
 		}
 	}
 
+	/// <summary>
+	/// No round is scheduled: the server sent no sign-up start or no close time.
+	/// </summary>
+	public bool IsEmpty()
+	{
+		return RegisterStartTime <= 0 || CloseTime <= 0;
+	}
+
 	private static List<AllianceGroupData> DecodeGroup(ArrayList rows)
 	{
 		List<AllianceGroupData> list = new List<AllianceGroupData>();

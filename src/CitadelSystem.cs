@@ -53,6 +53,17 @@ public class CitadelSystem : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Leaves the city for the world map behind the cloud cover.
+	/// </summary>
+	public void OnLoadWorldMap()
+	{
+		UI.UIManager.inst.Cloud.CoverCloud(() =>
+		{
+			GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
+		});
+	}
+
 	/// <summary>Shows the city: its background and its map.</summary>
 	public void Show()
 	{
@@ -162,7 +173,7 @@ public class CitadelSystem : MonoBehaviour
 		UI.UIManager.inst.OpenDlg("WallDefense");
 	}
 
-	private BuildingController GetBuildingByType(string type)
+	public BuildingController GetBuildingByType(string type)
 	{
 		for (int i = 0; i < GobBuildings.Count; i++)
 		{
@@ -185,5 +196,23 @@ public class CitadelSystem : MonoBehaviour
 		{
 			CMP.gameObject.SetActive(active);
 		}
+	}
+
+	/// <summary>
+	/// Opens the level-up popup of the next dragon level not announced yet (the stat
+	/// "last_notify_dragon_level" keeps the last one announced); nothing when all are.
+	/// </summary>
+	public void OpenDragonLevelUpPopUp()
+	{
+		DB.DragonData dragon = PlayerData.inst.dragonData;
+		if (dragon == null)
+			return;
+		DB.StatsData notified = DB.DBManager.inst.DB_Stats.Get("last_notify_dragon_level");
+		long lastLevel = notified != null ? notified.count : 1;
+		if (dragon.Level <= lastLevel)
+			return;
+		DragonLevelUpPopup.Parameter param = new DragonLevelUpPopup.Parameter();
+		param.level = (int)lastLevel + 1;
+		UI.UIManager.inst.OpenPopup("Dragon/DragonLevelUpPopup", param);
 	}
 }

@@ -54,7 +54,7 @@ public class CityTimerbar : MonoBehaviour
 		}
 		long left = job.LeftTime();
 		timeLabel.text = Utils.FormatTime(left, true);
-		long total = job.EndTime - job.StartTime;
+		long total = job.EndTime() - job.StartTime();
 		progressSlider.value = total > 0 ? Mathf.Clamp01(1f - (float)left / total) : 1f;
 	}
 }

@@ -14,9 +14,17 @@ public class ActivityMainInfo
     [Config(Name = "image")]
     public string image;
 
+    [Config(Name = "loc_description_id")]
+    public string locDescription;
+
     public string LocName
     {
         get { return Utils.XLAT(locName); }
+    }
+
+    public string LocDescription
+    {
+        get { return Utils.XLAT(locDescription); }
     }
 }
 

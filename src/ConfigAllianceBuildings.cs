@@ -32,6 +32,16 @@ public class AllianceBuildingStaticInfo
 
     [Config(Name = "invalid_durability")]
     public long InvalidDurability;
+
+    /// <summary>
+    /// In an alliance war: the ore of the building that cannot be plundered, and the amount the
+    /// building is meant to hold.
+    /// </summary>
+    [Config(Name = "ac_ore_protect")]
+    public long AcOreProtect;
+
+    [Config(Name = "ac_ore_recommend")]
+    public long AcOreRecommend;
 }
 
 public class ConfigAllianceBuildings : ConfigTable<AllianceBuildingStaticInfo>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// An equipment piece: the localization key of its name, the slot it goes in (type), its quality,
 /// the hero level it needs (heroLevelMin), the dragon tendency it suits and the set it belongs to
@@ -31,6 +33,10 @@ public class ConfigEquipmentMainInfo
 
     [Config(Name = "suit_group")]
     public int suitGroup;
+
+    // The gem sockets of the piece, one entry per socket: the kind of gem it takes.
+    [Config(Name = "gem_slots")]
+    public List<GemConstant.GemType> gemSlots = new List<GemConstant.GemType>();
 
     public string LocName
     {

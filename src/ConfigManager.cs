@@ -64,6 +64,8 @@ public class ConfigManager
     public ConfigAbyssCost DB_AbyssSpeedUp = new ConfigAbyssCost();
 
     public ConfigAllianceBuildings DB_AllianceBuildings = new ConfigAllianceBuildings();
+    public ConfigParliamentHero DB_ParliamentHero = new ConfigParliamentHero();
+    public ConfigParliament DB_Parliament = new ConfigParliament();
     public ConfigAllianceBanner DB_AllianceBanner = new ConfigAllianceBanner();
     public ConfigAllianceCelebrationMain DB_AllianceCelebrationMain = new ConfigAllianceCelebrationMain();
     public ConfigAllianceCelebrationReward DB_AllianceCelebrationReward = new ConfigAllianceCelebrationReward();
@@ -103,6 +105,17 @@ public class ConfigManager
     public ConfigPlayerTalent DB_PlayerTalent = new ConfigPlayerTalent();
     public ConfigMerlinTrialsMain DB_MerlinTrialsMain = new ConfigMerlinTrialsMain();
     public ConfigMerlinTrialsShopSpecific DB_MerlinTrialsShopSpecific = new ConfigMerlinTrialsShopSpecific();
+    // Merlin trials and tower, kingdom (G3)
+    public ConfigMerlinTrialsGroup DB_MerlinTrialsGroup = new ConfigMerlinTrialsGroup();
+    public ConfigMerlinTrialsShop DB_MerlinTrialsShop = new ConfigMerlinTrialsShop();
+    public ConfigFestivalVisit DB_FestivalVisit = new ConfigFestivalVisit();
+    public ConfigMonsterDisplay DB_MonsterDisplay = new ConfigMonsterDisplay();
+    public ConfigWonderTitle DB_WonderTitle = new ConfigWonderTitle();
+    public ConfigKingdomTaskReward DB_KingdomTaskReward = new ConfigKingdomTaskReward();
+    public ConfigKingdomBuff DB_KingdomBuff = new ConfigKingdomBuff();
+    public ConfigFestivalActives DB_FestivalActives = new ConfigFestivalActives();
+    public ConfigMagicTowerMain DB_MagicTowerMain = new ConfigMagicTowerMain();
+    public ConfigMagicTowerShop DB_MagicTowerShop = new ConfigMagicTowerShop();
     public ConfigVerificationReward DB_VerificationReward = new ConfigVerificationReward();
     public ConfigLordTitleMain DB_LordTitleMain = new ConfigLordTitleMain();
     public ConfigDragonKnightTalent DB_DragonKnightTalent = new ConfigDragonKnightTalent();
@@ -123,6 +136,9 @@ public class ConfigManager
     public ConfigQuestLinkHud DB_QuestLinkHud = new ConfigQuestLinkHud();
     public ConfigDiceMain DB_DiceMain = new ConfigDiceMain();
     public ConfigFallenKnightMain DB_FallenKnightMain = new ConfigFallenKnightMain();
+    /// <summary>Not loaded from a file: null until the client creates it (alliance quests).</summary>
+    public ConfigAllianceQuest DB_AllianceQuest;
+    public ConfigActivityPriority DB_ActivityPriority = new ConfigActivityPriority();
     public ConfigFallenKnightDifficult DB_FallenKnightDifficult = new ConfigFallenKnightDifficult();
     public ConfigFallenKnightScoreReq DB_FallenKnightScoreReq = new ConfigFallenKnightScoreReq();
     public ConfigFallenKnightRankReward DB_FallenKnightRankReward = new ConfigFallenKnightRankReward();
@@ -154,6 +170,13 @@ public class ConfigManager
     public ConfigBuildingGloryMain DB_BuildingGloryMain = new ConfigBuildingGloryMain();
     public ConfigTreasury DB_Treasury = new ConfigTreasury();
     // End of city buildings (G4)
+    // Alliance screens and world map (G6)
+    public ConfigActivityMainSub DB_AllianceActivityMainSub = new ConfigActivityMainSub();
+    public ConfigAllianceActivityReward DB_AllianceActivityReward = new ConfigAllianceActivityReward();
+    public Config_AllianceWarRewards DB_AllianceWarRewards = new Config_AllianceWarRewards();
+    public ConfigWorldEncount DB_WorldEncount = new ConfigWorldEncount();
+    public ConfigTempleSkill DB_TempleSkill = new ConfigTempleSkill();
+    // End of alliance screens and world map (G6)
     public ConfigAchievement DB_Achievement = new ConfigAchievement();
     public ConfigAchievementMain DB_AchievementMain = new ConfigAchievementMain();
     private ConfigEquipmentMain _heroEquipmentMain = new ConfigEquipmentMain();
@@ -166,6 +189,8 @@ public class ConfigManager
     private ConfigEquipmentScrollChipCombine _dragonKnightEquipmentScrollChipCombine = new ConfigEquipmentScrollChipCombine();
     private ConfigEquipmentProperty _heroEquipmentProperty = new ConfigEquipmentProperty();
     private ConfigEquipmentProperty _dragonKnightEquipmentProperty = new ConfigEquipmentProperty();
+    private ConfigEquipmentSuitEnhance _heroEquipmentSuitEnhance = new ConfigEquipmentSuitEnhance();
+    private ConfigEquipmentSuitEnhance _dragonKnightEquipmentSuitEnhance = new ConfigEquipmentSuitEnhance();
 
     /// <summary>
     /// The config file of each table and the table's BuildDB.
@@ -206,6 +231,8 @@ public class ConfigManager
         files.Add("abyss_teleport.json", DB_AbyssTeleport.BuildDB);
         files.Add("abyss_speedup.json", DB_AbyssSpeedUp.BuildDB);
         files.Add("alliance_buildings.json", DB_AllianceBuildings.BuildDB);
+        files.Add("parliament_hero.json", DB_ParliamentHero.BuildDB);
+        files.Add("parliament.json", DB_Parliament.BuildDB);
         files.Add("alliance_banner.json", DB_AllianceBanner.BuildDB);
         files.Add("alliance_celebration_main.json", DB_AllianceCelebrationMain.BuildDB);
         files.Add("alliance_celebration_reward.json", DB_AllianceCelebrationReward.BuildDB);
@@ -243,6 +270,17 @@ public class ConfigManager
         files.Add("player_talent.json", DB_PlayerTalent.BuildDB);
         files.Add("merlin_trials_main.json", DB_MerlinTrialsMain.BuildDB);
         files.Add("merlin_trials_shop_specific.json", DB_MerlinTrialsShopSpecific.BuildDB);
+        // Merlin trials and tower, kingdom (G3)
+        files.Add("merlin_trials_group.json", DB_MerlinTrialsGroup.BuildDB);
+        files.Add("merlin_trials_shop.json", DB_MerlinTrialsShop.BuildDB);
+        files.Add("festival_visit.json", DB_FestivalVisit.BuildDB);
+        files.Add("monster_display.json", DB_MonsterDisplay.BuildDB);
+        files.Add("wonder_title.json", DB_WonderTitle.BuildDB);
+        files.Add("kingdom_task_reward.json", DB_KingdomTaskReward.BuildDB);
+        files.Add("kingdom_buff.json", DB_KingdomBuff.BuildDB);
+        files.Add("festival_actives.json", DB_FestivalActives.BuildDB);
+        files.Add("magic_tower_main.json", DB_MagicTowerMain.BuildDB);
+        files.Add("magic_tower_shop.json", DB_MagicTowerShop.BuildDB);
         files.Add("verification_reward.json", DB_VerificationReward.BuildDB);
         files.Add("lord_title_main.json", DB_LordTitleMain.BuildDB);
         files.Add("dragon_knight_talent.json", DB_DragonKnightTalent.BuildDB);
@@ -263,6 +301,7 @@ public class ConfigManager
         files.Add("quest_link_hud.json", DB_QuestLinkHud.BuildDB);
         files.Add("dice_main.json", DB_DiceMain.BuildDB);
         files.Add("fallen_knight_main.json", DB_FallenKnightMain.BuildDB);
+        files.Add("activity_priority.json", DB_ActivityPriority.BuildDB);
         files.Add("fallen_knight_difficult.json", DB_FallenKnightDifficult.BuildDB);
         files.Add("fallen_knight_score_req.json", DB_FallenKnightScoreReq.BuildDB);
         files.Add("fallen_knight_rank_reward.json", DB_FallenKnightRankReward.BuildDB);
@@ -294,6 +333,13 @@ public class ConfigManager
         files.Add("building_glory_main.json", DB_BuildingGloryMain.BuildDB);
         files.Add("treasury.json", DB_Treasury.BuildDB);
         // End of city buildings files (G4)
+        // Alliance screens and world map files (G6)
+        files.Add("alliance_activity_main_sub.json", DB_AllianceActivityMainSub.BuildDB);
+        files.Add("alliance_activity_reward.json", DB_AllianceActivityReward.BuildDB);
+        files.Add("alliance_war_rewards.json", DB_AllianceWarRewards.BuildDB);
+        files.Add("world_encounter.json", DB_WorldEncount.BuildDB);
+        files.Add("temple_skill.json", DB_TempleSkill.BuildDB);
+        // End of alliance screens and world map files (G6)
         files.Add("achievement.json", DB_Achievement.BuildDB);
         files.Add("achievement_main.json", DB_AchievementMain.BuildDB);
         files.Add("equipment_main.json", _heroEquipmentMain.BuildDB);
@@ -306,6 +352,8 @@ public class ConfigManager
         files.Add("dk_equipment_scroll_chip_combine.json", _dragonKnightEquipmentScrollChipCombine.BuildDB);
         files.Add("equipment_property.json", _heroEquipmentProperty.BuildDB);
         files.Add("dk_equipment_property.json", _dragonKnightEquipmentProperty.BuildDB);
+        files.Add("equipment_suit_enhance.json", _heroEquipmentSuitEnhance.BuildDB);
+        files.Add("dk_equipment_suit_enhance.json", _dragonKnightEquipmentSuitEnhance.BuildDB);
         return files;
     }
 
@@ -372,5 +420,10 @@ public class ConfigManager
     public ConfigEquipmentProperty GetEquipmentProperty(BagType bagType)
     {
         return bagType == BagType.DragonKnight ? _dragonKnightEquipmentProperty : _heroEquipmentProperty;
+    }
+
+    public ConfigEquipmentSuitEnhance GetEquipmentSuitEnhance(BagType bagType)
+    {
+        return bagType == BagType.DragonKnight ? _dragonKnightEquipmentSuitEnhance : _heroEquipmentSuitEnhance;
     }
 }

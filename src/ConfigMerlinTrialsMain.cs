@@ -17,6 +17,13 @@ public class MerlinTrialsMainInfo
     [Config(Name = "trial_id")]
     public int trialId;
 
+    /// <summary>
+    /// The level of its trial group the battle belongs to; a group's battles are fought level by
+    /// level in internal id order.
+    /// </summary>
+    [Config(Name = "level")]
+    public int level;
+
     [Config(Name = "icon")]
     public string icon;
 
@@ -68,5 +75,20 @@ public class ConfigMerlinTrialsMain : ConfigTable<MerlinTrialsMainInfo>
     public MerlinTrialsMainInfo Get(long internalId)
     {
         return GetByInternalID(internalId);
+    }
+
+    /// <summary>
+    /// The battles of one trial group, in internal id order (the order they are fought in).
+    /// </summary>
+    public List<MerlinTrialsMainInfo> GetGroupBattles(int trialId)
+    {
+        List<MerlinTrialsMainInfo> rows = GetRows();
+        List<MerlinTrialsMainInfo> list = new List<MerlinTrialsMainInfo>();
+        for (int i = 0; i < rows.Count; i++)
+        {
+            if (rows[i].trialId == trialId)
+                list.Add(rows[i]);
+        }
+        return list;
     }
 }

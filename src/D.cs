@@ -23,6 +23,11 @@ public static class D
         Debug.LogWarning(Format(message));
     }
 
+    public static void warn(string format, params object[] args)
+    {
+        warn(string.Format(format, args));
+    }
+
     private static string Format(string message)
     {
         if (string.IsNullOrEmpty(UserId))

@@ -32,8 +32,23 @@ public class DragonKnightSystem
 		get { return _dungeonData != null; }
 	}
 
+	private RoomManager _roomManager = new RoomManager();
+
+	/// <summary>The rooms of the current run; each run entered starts with a new one.</summary>
+	public RoomManager RoomManager
+	{
+		get { return _roomManager; }
+	}
+
+	/// <summary>
+	/// The battle scene's controller while the scene is loaded (it hands itself over); null
+	/// otherwise.
+	/// </summary>
+	public DragonKnightController Controller { get; set; }
+
 	public void SetData(DragonKnightDungeonData dungeonData)
 	{
 		_dungeonData = dungeonData;
+		_roomManager = new RoomManager();
 	}
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using DB;
 
 /// <summary>
@@ -28,5 +29,40 @@ public static class DragonKnightUtils
 			DragonKnightData data = DBManager.inst.DB_DragonKnight.GetDragonKnightData(0L);
 			return data == null ? 0 : data.MaxDungeonLevel;
 		}
+	}
+
+	private const string GUARD_SKILL_PATH = "Prefab/DragonKnight/Objects/Guards/";
+
+	/// <summary>
+	/// Plays a guard's clip from its script (GUARD_SKILL_PATH + name): the script names the clip
+	/// ("Take") and, per animation event of the clip, the actions to run; those are handed to the
+	/// model's GuardEventReceiver before the clip starts. Without a script nothing plays.
+	/// </summary>
+	public static void UpdateAndPlay(string name, RoundPlayer player)
+	{
+		Animation animation = player.Animation;
+		TextAsset script = AssetManager.Instance.HandyLoad(GUARD_SKILL_PATH + name, typeof(TextAsset)) as TextAsset;
+		GuardSkill skill = GuardSkillParser.Parse(animation.gameObject, script);
+		if (skill == null)
+		{
+			D.warn("[DragonKnightUtils]UpdateAndPlay: no guard skill script. name = {0}", name);
+			return;
+		}
+
+		GuardEventReceiver receiver = animation.GetComponent<GuardEventReceiver>();
+		if (receiver == null)
+		{
+			receiver = animation.gameObject.AddComponent<GuardEventReceiver>();
+		}
+		receiver.Player = player;
+		for (int i = 0; i < skill.EventDataList.Count; i++)
+		{
+			GuardEventData eventData = skill.EventDataList[i];
+			if (eventData.Actions != null)
+			{
+				receiver.SetEventData(eventData);
+			}
+		}
+		animation.Play(skill.Take);
 	}
 }

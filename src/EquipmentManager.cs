@@ -71,6 +71,15 @@ public class EquipmentManager
 	}
 
 	/// <summary>
+	/// Starts forging the equipment of the scroll scrollId in the bag's forge queue; the scroll,
+	/// steel and materials are spent by the server.
+	/// </summary>
+	public void Forge(BagType bagType, long scrollId, Action<bool, object> callback)
+	{
+		RequestManager.inst.SendRequest(RequestName(bagType, "forgeEquipment"), Utils.Hash("scroll_id", scrollId), callback, true);
+	}
+
+	/// <summary>
 	/// Combines count scrolls out of the fragment chipId; the reply names the new scroll in
 	/// "item_property_id".
 	/// </summary>

@@ -40,14 +40,14 @@ public class JobHandle
 		get { return _uid; }
 	}
 
-	public long StartTime
+	public long StartTime()
 	{
-		get { return _startTime; }
+		return _startTime;
 	}
 
-	public long EndTime
+	public long EndTime()
 	{
-		get { return _endTime; }
+		return _endTime;
 	}
 
 	/// <summary>

@@ -18,6 +18,12 @@ public class KingdomBossStaticInfo
     [Config(Name = "talk")]
     public string talk;
 
+    /// <summary>
+    /// The monster type of its model (see ConfigWorldEncounter.GetMonsterPrefabPath).
+    /// </summary>
+    [Config(Name = "model")]
+    public string model;
+
     [Config(Name = "unit_damage")]
     public long unitDamege;
 

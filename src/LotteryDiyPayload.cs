@@ -1,3 +1,4 @@
+using System.Collections;
 /// <summary>
 /// The custom lottery feature's client state.
 /// </summary>
@@ -52,5 +53,31 @@ public class LotteryDiyPayload
 	/// </summary>
 	public void Initialize()
 	{
+	}
+
+	/// <summary>
+	/// Fetches the event state first, then opens group picking when the previous draw round is
+	/// finished and resumes the draw screen otherwise; a failed request opens nothing. The action
+	/// and screen names follow the sibling lucky-draw feature ("casino:*", "Marksman/Marksman*Dlg").
+	/// </summary>
+	public void ShowFirstLotteryScene()
+	{
+		Hashtable postData = new Hashtable();
+		postData.Add("uid", PlayerData.inst.uid);
+		MessageHub.inst.GetPortByAction("casino:getLotteryInfo").SendRequest(postData, (ret, data) =>
+		{
+			if (ret)
+			{
+				_lotteryData.Decode(data as Hashtable);
+				if (_lotteryData.IsPrevLotteryFinished)
+				{
+					UI.UIManager.inst.OpenDlg("LotteryDiy/LotteryDiyPickDlg", null, true);
+				}
+				else
+				{
+					UI.UIManager.inst.OpenDlg("LotteryDiy/LotteryDiyPlayDlg", null, true);
+				}
+			}
+		}, true);
 	}
 }

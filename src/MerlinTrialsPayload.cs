@@ -18,6 +18,14 @@ public class MerlinTrialsPayload
 	}
 
 	/// <summary>
+	/// The picture of the Merlin coin, the trials' exchange currency.
+	/// </summary>
+	public string MerlinCoinImagePath
+	{
+		get { return "Texture/MerlinTrials/icon_merlin_coin"; }
+	}
+
+	/// <summary>
 	/// Called by the boot with the other payloads. The client code shows no server action or push
 	/// for this feature, so there is nothing to load or register here.
 	/// </summary>

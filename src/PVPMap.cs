@@ -30,6 +30,22 @@ public class PVPMap : MonoBehaviour
     /// </summary>
     public Coordinate CurrentLocation { get; private set; }
 
+    /// <summary>
+    /// A tile to show once the game is on the world map, set by whoever switches to it; the map
+    /// goes there on its next frame in world map mode and forgets it.
+    /// </summary>
+    public static Coordinate? PendingGotoRequest;
+
+    private void Update()
+    {
+        if (PendingGotoRequest.HasValue && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode)
+        {
+            Coordinate target = PendingGotoRequest.Value;
+            PendingGotoRequest = null;
+            GotoLocation(target);
+        }
+    }
+
     private void Awake()
     {
         Resources = new GameObject("Resources").transform;
@@ -84,5 +100,22 @@ public class PVPMap : MonoBehaviour
             TweenPosition.Begin(cameraTransform.gameObject, 0.5f, target, true);
         else
             cameraTransform.position = target;
+    }
+
+    /// <summary>
+    /// Whether the player is in a kingdom other than their own.
+    /// </summary>
+    public bool IsForeigner()
+    {
+        return PlayerData.inst.userData.IsForeigner;
+    }
+
+    /// <summary>
+    /// Whether the location lies in the shared land (the pit world the player is in), where
+    /// players from every kingdom may act.
+    /// </summary>
+    public static bool InHeitudi(Coordinate location)
+    {
+        return MapUtils.IsPitWorld(location.K);
     }
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// The world map's data: the kingdom the player was placed in, and the tiles of the blocks the
 /// map has loaded. MapData exists from Initialize on.
 /// </summary>
-public class PVPMapData
+public class PVPMapData : DynamicMapData
 {
     /// <summary>
     /// Tiles are loaded and refreshed in square blocks of this many tiles a side.
@@ -68,7 +68,7 @@ public class PVPMapData
     /// <summary>
     /// The tile (kingdom and place in it) at a place of the whole world map.
     /// </summary>
-    public Coordinate ConvertWorldCoordinateToKXY(WorldCoordinate location)
+    public override Coordinate ConvertWorldCoordinateToKXY(WorldCoordinate location)
     {
         int kingdomX = FloorDiv(location.X, MiniMapCamera.KINGDOM_WIDTH);
         int kingdomY = FloorDiv(location.Y, MiniMapCamera.KINGDOM_HEIGHT);
@@ -81,12 +81,12 @@ public class PVPMapData
     /// Where the tile lies on the map, in map units, laid out as the world map lays out the
     /// kingdom in view (see ConvertTileKXYToWorldPosition).
     /// </summary>
-    public UnityEngine.Vector3 ConvertWorldCoordinateToPixelPosition(WorldCoordinate location)
+    public override UnityEngine.Vector3 ConvertWorldCoordinateToPixelPosition(WorldCoordinate location)
     {
         return PVPSystem.Instance.Map.TilePosition(ConvertWorldCoordinateToKXY(location));
     }
 
-    public UnityEngine.Vector3 ConvertWorldCoordinateToWorldPosition(WorldCoordinate location)
+    public override UnityEngine.Vector3 ConvertWorldCoordinateToWorldPosition(WorldCoordinate location)
     {
         return ConvertTileKXYToWorldPosition(ConvertWorldCoordinateToKXY(location));
     }
@@ -95,7 +95,7 @@ public class PVPMapData
     /// The tile nearest to a point of the map (in map units), as a place of the whole world map;
     /// the map shows the kingdom the player is in.
     /// </summary>
-    public WorldCoordinate ConvertPixelPositionToWorldCoordinate(UnityEngine.Vector3 position)
+    public override WorldCoordinate ConvertPixelPositionToWorldCoordinate(UnityEngine.Vector3 position)
     {
         PVPMap map = PVPSystem.Instance.Map;
         int y = UnityEngine.Mathf.RoundToInt(-position.y / (map.tileHeight * 0.5f));
@@ -104,10 +104,20 @@ public class PVPMapData
         return new WorldCoordinate(kingdom.X * MiniMapCamera.KINGDOM_WIDTH + x, kingdom.Y * MiniMapCamera.KINGDOM_HEIGHT + y);
     }
 
-    public WorldCoordinate ConvertWorldPositionToWorldCoordinate(UnityEngine.Vector3 position)
+    public override WorldCoordinate ConvertWorldPositionToWorldCoordinate(UnityEngine.Vector3 position)
     {
         PVPMap map = PVPSystem.Instance.Map;
         return ConvertPixelPositionToWorldCoordinate(map.transform.InverseTransformPoint(position));
+    }
+
+    /// <summary>
+    /// The place of the whole world map of a tile: the inverse of ConvertWorldCoordinateToKXY.
+    /// </summary>
+    public override WorldCoordinate ConvertTileKXYToWorldCoordinate(Coordinate location)
+    {
+        WorldCoordinate kingdom = HelixArrayCalaculater.GetCoordinate((int)location.K);
+        return new WorldCoordinate(kingdom.X * MiniMapCamera.KINGDOM_WIDTH + (int)location.X,
+            kingdom.Y * MiniMapCamera.KINGDOM_HEIGHT + (int)location.Y);
     }
 
     private static int FloorDiv(int value, int divisor)
@@ -143,12 +153,14 @@ public class PVPMapData
     public void SetTile(TileData tile)
     {
         _tiles[tile.Location] = tile;
+        global::MapData.NotifyBlockData();
+        NotifyEnterKingdomBlock();
     }
 
     /// <summary>
     /// The loaded tile at location; null when the map has not loaded it.
     /// </summary>
-    public TileData GetReferenceAt(Coordinate location)
+    public override TileData GetReferenceAt(Coordinate location)
     {
         TileData tile;
         _tiles.TryGetValue(location, out tile);
@@ -161,6 +173,7 @@ public class PVPMapData
     /// </summary>
     public void RefreshBlock(Coordinate location, Action<bool, object> callback)
     {
+        NotifyRequestKingdomBlock();
         long blockX = location.X / BLOCK_SIZE;
         long blockY = location.Y / BLOCK_SIZE;
         List<Coordinate> stale = new List<Coordinate>();
@@ -192,6 +205,16 @@ public class PVPMapData
     public TileData GetSingleNearMonster(Coordinate location)
     {
         return GetNearest(location, tile => tile.TileType == TileType.Encounter);
+    }
+
+    /// <summary>
+    /// The closest loaded free ground tile (Terrain) in the kingdom of location, where a city can
+    /// be placed; location itself only when includeLocation. Null when there is none.
+    /// </summary>
+    public TileData GetNearEmptyTileForCity(Coordinate location, bool includeLocation)
+    {
+        return GetNearest(location, tile =>
+            tile.TileType == TileType.Terrain && (includeLocation || !tile.Location.Equals(location)));
     }
 
     private TileData GetNearest(Coordinate location, Predicate<TileData> match)

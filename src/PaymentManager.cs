@@ -63,9 +63,22 @@ public class PaymentManager : MonoBehaviour
 
     public void Initialize()
     {
+        // The store of the build's channel: the channel defines first, then the store channel.
         if (CustomDefine.IsHeroDefine())
         {
             _wrapper = HeroIapAndroid.Instance;
+        }
+        else if (CustomDefine.IsSQWanPackage())
+        {
+            _wrapper = SQWanIapAndroid.Instance;
+        }
+        else if (CustomDefine.IsCNDefine())
+        {
+            _wrapper = AlipayWechatAndroid.Instance;
+        }
+        else if (CustomDefine.GetChannel() == "amazon")
+        {
+            _wrapper = AmazonIapAndroid.Instance;
         }
 
         if (_wrapper == null)

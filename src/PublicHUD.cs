@@ -18,6 +18,28 @@ public class PublicHUD : MonoBehaviour
 	public GameObject buildingMovePanel;
 	public GameObject[] buildingMoveSteps;
 
+	/// <summary>The spinner shown while the world map loads a kingdom block.</summary>
+	public GameObject KingdomSpin;
+
+	/// <summary>The group quest button; its tip shows the quest a group row leads to.</summary>
+	public GroupQuestBtn mGroupQuestBtn;
+
+	/// <summary>The talent skills' mini panel; its detail panel hides it when it opens the talent tree.</summary>
+	public TalentMiniDlg talentMiniDlg;
+
+	/// <summary>The HUD parts of each location, indexed by GAME_LOCATION; SwitchToPart shows one.</summary>
+	public GameObject[] locationParts;
+
+	/// <summary>Shows the HUD part of the location and hides the parts of the others.</summary>
+	public void SwitchToPart(GAME_LOCATION location)
+	{
+		for (int i = 0; i < locationParts.Length; i++)
+		{
+			if (locationParts[i] != null)
+				locationParts[i].SetActive(i == (int)location);
+		}
+	}
+
 	/// <summary>Shows the move hint of the step (1: pick a building, 2: pick where it goes).</summary>
 	public void ShowBuildingMovePanel(int step)
 	{
@@ -41,6 +63,14 @@ public class PublicHUD : MonoBehaviour
 	public void HideHUD()
 	{
 		SetShow(false);
+	}
+
+	/// <summary>
+	/// The HUD's activity button: opens the activity screen.
+	/// </summary>
+	public void OnActivityBtPressed()
+	{
+		UI.UIManager.inst.OpenDlg("Activity/ActivityMainDlg", null, true, true, true);
 	}
 
 	private void SetShow(bool show)

@@ -85,6 +85,22 @@ public class TileData
     }
 
     /// <summary>
+    /// The kingdom's wonder when the tile holds it, else null.
+    /// </summary>
+    public DB.WonderData WonderData
+    {
+        get { return TileType == TileType.Wonder ? DB.DBManager.inst.DB_Wonder.Get(Location.K) : null; }
+    }
+
+    /// <summary>
+    /// The wonder tower on the tile (ResourceId is its tower id), else null.
+    /// </summary>
+    public DB.WonderTowerData WonderTowerData
+    {
+        get { return TileType == TileType.WonderTower ? DB.DBManager.inst.DB_WonderTower.Get(Location.K, ResourceId) : null; }
+    }
+
+    /// <summary>
     /// The kingdom boss standing on the tile, or null.
     /// </summary>
     public DB.KingdomBossData KingdomBossData
@@ -103,4 +119,44 @@ public class TileData
     }
 
     public SpellAbleState CurrentSpellAbleState;
+
+    /// <summary>
+    /// The alliance magic records (DB_AllianceMagic ids) of the spells cast on or charging at the
+    /// tile.
+    /// </summary>
+    public System.Collections.Generic.List<long> MagicIds = new System.Collections.Generic.List<long>();
+
+    /// <summary>
+    /// The marches attacking the tile now.
+    /// </summary>
+    public System.Collections.Generic.List<long> Attackers = new System.Collections.Generic.List<long>();
+
+    /// <summary>
+    /// The player's last scout of the tile (its report mail); null when the tile was not scouted.
+    /// </summary>
+    public ScoutCacheData ScoutData;
+
+    /// <summary>
+    /// Records the march as attacking the tile and tells the monster shown on it, if any.
+    /// </summary>
+    public void AddAttacker(long marchId)
+    {
+        if (!Attackers.Contains(marchId))
+            Attackers.Add(marchId);
+        if (TileView != null)
+        {
+            foreach (MonsterAnimEvent animEvent in TileView.GetComponentsInChildren<MonsterAnimEvent>(true))
+                animEvent.AddAttacker(marchId);
+        }
+    }
+
+    public void RemoveAttacker(long marchId)
+    {
+        Attackers.Remove(marchId);
+        if (TileView != null)
+        {
+            foreach (MonsterAnimEvent animEvent in TileView.GetComponentsInChildren<MonsterAnimEvent>(true))
+                animEvent.RemoveAttacker(marchId);
+        }
+    }
 }

@@ -83,6 +83,19 @@ public class VfxManager
         return effect.GetComponent<IVfx>();
     }
 
+    public IVfx GetVfxByGuid(long guid)
+    {
+        return Get(guid);
+    }
+
+    /// <summary>
+    /// Like CreateAndPlay with a parent: the effect plays at the target's transform.
+    /// </summary>
+    public long CreateAndPlay(string path, IVfxTarget target)
+    {
+        return CreateAndPlay(path, target.transform);
+    }
+
     public void Delete(IVfx vfx)
     {
         if (vfx != null)

@@ -23,9 +23,13 @@ namespace DB
         /// </summary>
         public int ClearAway;
         /// <summary>
-        /// The ids of the marches stationed in the building.
+        /// The job of the building's running construction, repair or demolition; 0 for none.
         /// </summary>
-        public List<long> Troops = new List<long>();
+        public long JobId;
+        /// <summary>
+        /// The marches stationed in the building: player uid to that player's march id.
+        /// </summary>
+        public Dictionary<long, long> Troops = new Dictionary<long, long>();
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -52,7 +56,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "durability", ref Durability);
             changed |= DatabaseTools.UpdateData(data, "max_troops", ref MaxTroopsCount);
             changed |= DatabaseTools.UpdateData(data, "clear_away", ref ClearAway);
-            changed |= UpdateTroops(data["troops"] as ArrayList);
+            changed |= DatabaseTools.UpdateData(data, "job_id", ref JobId);
+            changed |= StationedTroops.Update(data, "troops", ref Troops);
             return changed;
         }
 
@@ -66,7 +71,7 @@ namespace DB
 
         public bool HasMarch(long marchId)
         {
-            return Troops.Contains(marchId);
+            return Troops.ContainsValue(marchId);
         }
 
         /// <summary>
@@ -74,33 +79,15 @@ namespace DB
         /// </summary>
         public long MyTroopId
         {
-            get
-            {
-                for (int i = 0; i < Troops.Count; i++)
-                {
-                    MarchData march = DBManager.inst.DB_March.Get(Troops[i]);
-                    if (march != null && march.ownerUid == PlayerData.inst.uid)
-                        return Troops[i];
-                }
-                return 0;
-            }
+            get { return StationedTroops.MyMarchId(Troops); }
         }
 
-        private bool UpdateTroops(ArrayList troops)
+        /// <summary>
+        /// The troops of the marches stationed in the building.
+        /// </summary>
+        public long CurrentTroopsCount
         {
-            if (troops == null)
-                return false;
-            List<long> marchIds = new List<long>();
-            for (int i = 0; i < troops.Count; i++)
-            {
-                long marchId = 0;
-                if (DatabaseTools.UpdateData(troops[i], ref marchId))
-                    marchIds.Add(marchId);
-            }
-            if (marchIds.Count == Troops.Count && marchIds.TrueForAll(Troops.Contains))
-                return false;
-            Troops = marchIds;
-            return true;
+            get { return StationedTroops.CountTroops(Troops); }
         }
     }
 

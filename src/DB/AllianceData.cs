@@ -65,6 +65,7 @@ namespace DB
         /// The members' open requests for resources (table "alliance_trade").
         /// </summary>
         public AllianceTradesContainer trades = new AllianceTradesContainer();
+        public AllianceDiplomacyContainer diplomacy = new AllianceDiplomacyContainer();
 
         /// <summary>
         /// The leader (title 6), or null when the server sent no such member.

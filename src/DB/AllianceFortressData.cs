@@ -24,6 +24,10 @@ namespace DB
         public long AcOwnerAllianceID;
         public long AcOre;
         public long AcOreLostSpeed;
+        /// <summary>
+        /// In an alliance war: the ore the holding alliance has plundered from the fortress.
+        /// </summary>
+        public long AcOwnerLootOre;
         public long MaxTroopsCount;
         public long Durability;
         /// <summary>
@@ -31,9 +35,13 @@ namespace DB
         /// </summary>
         public long JobId;
         /// <summary>
-        /// The ids of the marches stationed in the fortress.
+        /// The marches stationed in the fortress: player uid to that player's march id.
         /// </summary>
-        public List<long> Troops = new List<long>();
+        public Dictionary<long, long> Troops = new Dictionary<long, long>();
+        /// <summary>
+        /// In an alliance war, the marches stationed there, kept apart from Troops.
+        /// </summary>
+        public Dictionary<long, long> AcTroops = new Dictionary<long, long>();
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -52,10 +60,12 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "ac_owner_alliance_id", ref AcOwnerAllianceID);
             changed |= DatabaseTools.UpdateData(data, "ac_ore", ref AcOre);
             changed |= DatabaseTools.UpdateData(data, "ac_ore_lost_speed", ref AcOreLostSpeed);
+            changed |= DatabaseTools.UpdateData(data, "ac_owner_loot_ore", ref AcOwnerLootOre);
             changed |= DatabaseTools.UpdateData(data, "max_troops", ref MaxTroopsCount);
             changed |= DatabaseTools.UpdateData(data, "durability", ref Durability);
             changed |= DatabaseTools.UpdateData(data, "job_id", ref JobId);
-            changed |= UpdateTroops(data["troops"] as ArrayList);
+            changed |= StationedTroops.Update(data, "troops", ref Troops);
+            changed |= StationedTroops.Update(data, "ac_troops", ref AcTroops);
             return changed;
         }
 
@@ -77,27 +87,7 @@ namespace DB
 
         public bool HasMarch(long marchId)
         {
-            return Troops.Contains(marchId);
-        }
-
-        /// <summary>
-        /// troops: the march ids stationed now; replaces the list when it differs.
-        /// </summary>
-        private bool UpdateTroops(ArrayList troops)
-        {
-            if (troops == null)
-                return false;
-            List<long> marchIds = new List<long>();
-            for (int i = 0; i < troops.Count; i++)
-            {
-                long marchId = 0;
-                if (DatabaseTools.UpdateData(troops[i], ref marchId))
-                    marchIds.Add(marchId);
-            }
-            if (marchIds.Count == Troops.Count && marchIds.TrueForAll(Troops.Contains))
-                return false;
-            Troops = marchIds;
-            return true;
+            return Troops.ContainsValue(marchId);
         }
     }
 }

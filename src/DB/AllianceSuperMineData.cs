@@ -7,6 +7,28 @@ namespace DB
     /// </summary>
     public class AllianceSuperMineData : AllianceBuildingData
     {
+        /// <summary>
+        /// The resources left in the mine, the per second speed of the march gathering there and
+        /// when that march began (0 when none gathers).
+        /// </summary>
+        public long Resources;
+        public double GatherSpeed;
+        public long GatherStartTime;
+
+        public long SuperMineId
+        {
+            get { return buildingId; }
+        }
+
+        protected override bool DecodeFields(System.Collections.Hashtable data)
+        {
+            bool changed = base.DecodeFields(data);
+            changed |= DatabaseTools.UpdateData(data, "resources", ref Resources);
+            changed |= DatabaseTools.UpdateData(data, "gather_speed", ref GatherSpeed);
+            changed |= DatabaseTools.UpdateData(data, "gather_start_time", ref GatherStartTime);
+            return changed;
+        }
+
         public long AllianceId
         {
             get { return allianceId; }

@@ -16,6 +16,32 @@ namespace DB
         public long AcOwnerAllianceID;
         public long AcOre;
         public long AcOreLostSpeed;
+        /// <summary>
+        /// The alliance whose troops hold the temple now; 0 when nobody does.
+        /// </summary>
+        public long OwnerAllianceID;
+        /// <summary>
+        /// In an alliance war: the ore the holding alliance has plundered from the temple.
+        /// </summary>
+        public long AcOwnerLootOre;
+
+        public long templeId
+        {
+            get { return buildingId; }
+        }
+
+        /// <summary>
+        /// The troops of the alliance war marches stationed in the temple.
+        /// </summary>
+        public long CurrentAcTroopsCount
+        {
+            get { return AllianceBuildUtils.GetAllianceBuildingCurrentTroopCount(Location, TileType.AllianceTemple, true); }
+        }
+        /// <summary>
+        /// In an alliance war, the marches stationed there (player uid to march id), kept apart
+        /// from Troops.
+        /// </summary>
+        public Dictionary<long, long> AcTroops = new Dictionary<long, long>();
 
         public long GetOreLostSpeed()
         {
@@ -28,6 +54,9 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "ac_owner_alliance_id", ref AcOwnerAllianceID);
             changed |= DatabaseTools.UpdateData(data, "ac_ore", ref AcOre);
             changed |= DatabaseTools.UpdateData(data, "ac_ore_lost_speed", ref AcOreLostSpeed);
+            changed |= DatabaseTools.UpdateData(data, "owner_alliance_id", ref OwnerAllianceID);
+            changed |= DatabaseTools.UpdateData(data, "ac_owner_loot_ore", ref AcOwnerLootOre);
+            changed |= StationedTroops.Update(data, "ac_troops", ref AcTroops);
             return changed;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace DB
 {
@@ -23,10 +24,36 @@ namespace DB
         public int ClearAway;
         public State CurrentState;
         public Coordinate Location;
+        public long MaxTroopsCount;
+        /// <summary>
+        /// The marches stationed in the hall: player uid to that player's march id.
+        /// </summary>
+        public Dictionary<long, long> Troops = new Dictionary<long, long>();
+
+        public long BuildingID
+        {
+            get { return buildingId; }
+        }
 
         public long AllianceID
         {
             get { return allianceId; }
+        }
+
+        /// <summary>
+        /// The troops of the marches stationed in the hall.
+        /// </summary>
+        public long CurrentTroopsCount
+        {
+            get { return StationedTroops.CountTroops(Troops); }
+        }
+
+        /// <summary>
+        /// The player's march stationed in the hall; 0 when the player has none there.
+        /// </summary>
+        public long MyTroopId
+        {
+            get { return StationedTroops.MyMarchId(Troops); }
         }
 
         public override bool Decode(Hashtable data, long updateTime)
@@ -39,6 +66,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "config_id", ref ConfigId);
             changed |= DatabaseTools.UpdateData(data, "durability", ref Durability);
             changed |= DatabaseTools.UpdateData(data, "clear_away", ref ClearAway);
+            changed |= DatabaseTools.UpdateData(data, "max_troops", ref MaxTroopsCount);
+            changed |= StationedTroops.Update(data, "troops", ref Troops);
             changed |= DatabaseTools.UpdateData(data, "k", ref Location.K);
             changed |= DatabaseTools.UpdateData(data, "x", ref Location.X);
             changed |= DatabaseTools.UpdateData(data, "y", ref Location.Y);

@@ -25,6 +25,21 @@ namespace DB
         // The steel the city holds (forging spends it).
         public long steel;
         /// <summary>
+        /// The wall defense the server stored, and when the player last raised it by hand.
+        /// </summary>
+        public long defenseValue;
+        public long lastCityDefenseTime;
+
+        /// <summary>
+        /// The levels of the city's buildings the map shows (the "buildings" table of the row).
+        /// </summary>
+        public class CityBuildingsInfo
+        {
+            public int level_stronghold;
+        }
+
+        public CityBuildingsInfo buildings = new CityBuildingsInfo();
+        /// <summary>
         /// How many marches the city can have out at once.
         /// </summary>
         public int marchSlot;
@@ -74,9 +89,14 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "peace_shield_cd_time", ref peaceShieldCdEndTime);
             changed |= DatabaseTools.UpdateData(data, "peace_shield_alert_cd_time", ref peaceShieldAlertCdEndTime);
             changed |= DatabaseTools.UpdateData(data, "steel", ref steel);
+            changed |= DatabaseTools.UpdateData(data, "defense_value", ref defenseValue);
+            changed |= DatabaseTools.UpdateData(data, "last_city_defense_time", ref lastCityDefenseTime);
             changed |= DatabaseTools.UpdateData(data, "march_slot", ref marchSlot);
             changed |= UpdateArtifactsLimited(data["artifacts_limited"] as ArrayList);
             changed |= UpdateTroops(data["city_troop"] as Hashtable);
+            Hashtable cityBuildings = data["buildings"] as Hashtable;
+            if (cityBuildings != null)
+                changed |= DatabaseTools.UpdateData(cityBuildings, "level_stronghold", ref buildings.level_stronghold);
             return changed;
         }
 

@@ -54,6 +54,7 @@ namespace DB
         public AlliancePortalDB DB_AlliancePortal = new AlliancePortalDB();
         public AllianceHospitalDB DB_AllianceHospital = new AllianceHospitalDB();
         public AllianceTempleDB DB_AllianceTemple = new AllianceTempleDB();
+        public LegendCardDB DB_LegendCard = new LegendCardDB();
         public RallyDB DB_Rally = new RallyDB();
         public DragonKnightDungeonDB DB_DragonKnightDungeon = new DragonKnightDungeonDB();
         public QuestDB DB_Quest = new QuestDB();
@@ -61,7 +62,9 @@ namespace DB
         public LegendTempleDB DB_LegendTemple = new LegendTempleDB();
         public AchievementDB DB_Achievements = new AchievementDB();
         public AllianceBossDB DB_AllianceBoss = new AllianceBossDB();
+        public TimerQuestDB DB_Local_TimerQuest = new TimerQuestDB();
         public WonderDB DB_Wonder = new WonderDB();
+        public WonderTowerDB DB_WonderTower = new WonderTowerDB();
         public WorldBossDB DB_WorldBossDB = new WorldBossDB();
         public TalentDB DB_Talent = new TalentDB();
         public ContactsDB DB_Contacts = new ContactsDB();
@@ -70,6 +73,8 @@ namespace DB
         public DragonKnightTalentDB DB_DragonKnightTalent = new DragonKnightTalentDB();
         public ArtifactDB DB_Artifact = new ArtifactDB();
         public GemDB DB_Gems = new GemDB();
+        public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
+        public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
         private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
@@ -119,6 +124,7 @@ namespace DB
             DB_AlliancePortal.UpdateDatas(tables["alliance_portal"], serverTime);
             DB_AllianceHospital.UpdateDatas(tables["alliance_hospital"], serverTime);
             DB_AllianceTemple.UpdateDatas(tables["alliance_temple"], serverTime);
+            DB_LegendCard.UpdateDatas(tables["legend_card"], serverTime);
             DB_Rally.UpdateDatas(tables["rally"], serverTime);
             DB_DragonKnightDungeon.UpdateDatas(tables["dragon_knight_dungeon"], serverTime);
             DB_Quest.UpdateDatas(tables["quest"], serverTime);
@@ -127,6 +133,7 @@ namespace DB
             DB_Achievements.UpdateDatas(tables["achievement"], serverTime);
             DB_AllianceBoss.UpdateDatas(tables["alliance_boss"], serverTime);
             DB_Wonder.UpdateDatas(tables["wonder"], serverTime);
+            DB_WonderTower.UpdateDatas(tables["wonder_tower"], serverTime);
             DB_WorldBossDB.UpdateDatas(tables["world_boss"], serverTime);
             DB_Talent.UpdateDatas(tables["talent"], serverTime);
             DB_Contacts.UpdateDatas(tables[ServerConst.str_contacts_json_key], serverTime);
@@ -135,6 +142,8 @@ namespace DB
             DB_DragonKnightTalent.UpdateDatas(tables["dragon_knight_talent"], serverTime);
             DB_Artifact.UpdateDatas(tables["artifact"], serverTime);
             DB_Gems.UpdateDatas(tables["gem"], serverTime);
+            DB_AllianceMagic.UpdateDatas(tables[AllianceMagicData.Params.KEY], serverTime);
+            DB_ZoneBorder.UpdateDatas(tables[ZoneBorderData.Params.KEY], serverTime);
             _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);
             _dragonKnightInventory.UpdateDatas(tables["dragon_knight_inventory"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);

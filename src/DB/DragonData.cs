@@ -99,5 +99,9 @@ namespace DB
         /// Whether the dragon marches with the troops (an attack show draws it only then).
         /// </summary>
         public bool isDragonIn;
+        /// <summary>
+        /// When a phantom dragon's loan ends; 0 for the player's own dragon.
+        /// </summary>
+        public long phantomEndTime;
     }
 }

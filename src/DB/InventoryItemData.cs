@@ -21,6 +21,10 @@ namespace DB
         /// </summary>
         public long freezeEndTime;
         public BagType bagType;
+        /// <summary>
+        /// The gems in the piece's sockets: socket index to gem id; an empty socket has no entry.
+        /// </summary>
+        public Dictionary<int, long> gems = new Dictionary<int, long>();
 
         public override bool Decode(Hashtable data, long updateTime)
         {
@@ -33,6 +37,8 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "enhanced", ref enhanced);
             changed |= DatabaseTools.UpdateData(data, "equipped", ref isEquipped);
             changed |= DatabaseTools.UpdateData(data, "freeze_end_time", ref freezeEndTime);
+            if (data.ContainsKey("gems"))
+                changed |= DatabaseTools.UpdateData(data["gems"], gems);
             return changed;
         }
 
@@ -135,6 +141,20 @@ namespace DB
         public List<InventoryItemData> GetMyEquippedItems()
         {
             long uid = PlayerData.inst.uid;
+            List<InventoryItemData> list = new List<InventoryItemData>();
+            foreach (InventoryItemData item in _datas.Values)
+            {
+                if (item.uid == uid && item.isEquipped)
+                    list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The pieces the player uid wears (the player's own or a profile looked at).
+        /// </summary>
+        public List<InventoryItemData> GetEquippedItems(long uid)
+        {
             List<InventoryItemData> list = new List<InventoryItemData>();
             foreach (InventoryItemData item in _datas.Values)
             {

@@ -144,6 +144,32 @@ namespace DB
         public DragonInfo dragon;
 
         /// <summary>
+        /// The id of the dragon marching along; 0 without one.
+        /// </summary>
+        public long dragonId;
+
+        public bool withDragon
+        {
+            get { return dragon != null && dragon.isDragonIn; }
+        }
+
+        /// <summary>
+        /// The player's own dragon marches along.
+        /// </summary>
+        public bool HasRealDragon()
+        {
+            return withDragon && dragon.phantomEndTime <= 0;
+        }
+
+        /// <summary>
+        /// A phantom dragon (one lent for a time, ending at phantomEndTime) marches along.
+        /// </summary>
+        public bool HasPhantomDragon()
+        {
+            return withDragon && dragon.phantomEndTime > 0;
+        }
+
+        /// <summary>
         /// True for a march of the alliance war, which fights with the alliance war troops and
         /// takes a slot of its own.
         /// </summary>
@@ -218,6 +244,7 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "rally_id", ref rallyId);
             changed |= DatabaseTools.UpdateData(data, "job_id", ref jobId);
             changed |= UpdateTroops(data["troops"] as Hashtable);
+            changed |= UpdateDragon(data["dragon"] as Hashtable);
             timeDuration.Set(startTime, endTime);
             return changed;
         }
@@ -248,6 +275,25 @@ namespace DB
                     units[troopId] = new Unit(troopId, count);
             }
             troopsInfo.troops = units;
+            return true;
+        }
+
+        /// <summary>
+        /// dragon: the dragon marching along (uid, level, tendency, phantom_end_time).
+        /// </summary>
+        private bool UpdateDragon(Hashtable data)
+        {
+            if (data == null)
+                return false;
+            if (dragon == null)
+                dragon = new DragonInfo();
+            int tendency = (int)dragon.tendency;
+            DatabaseTools.UpdateData(data, "uid", ref dragonId);
+            DatabaseTools.UpdateData(data, "level", ref dragon.level);
+            DatabaseTools.UpdateData(data, "tendency", ref tendency);
+            DatabaseTools.UpdateData(data, "phantom_end_time", ref dragon.phantomEndTime);
+            dragon.tendency = (DragonData.Tendency)tendency;
+            dragon.isDragonIn = true;
             return true;
         }
 

@@ -45,6 +45,8 @@ namespace DB
         public long ValorCoin;
         // The dragon emblem essence (smelting gives it, enhancing emblems spends it).
         public long EmblemEssence;
+        // The Merlin coins won in the Merlin trials, spent in the trials' exchange store.
+        public long MerlinCoin;
         public long dragon_power;
         /// <summary>
         /// When the account was created, in server seconds.
@@ -196,6 +198,7 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "vip_points", ref vipPoint);
             changed |= DatabaseTools.UpdateData(data, "valor_coin", ref ValorCoin);
             changed |= DatabaseTools.UpdateData(data, "emblem_essence", ref EmblemEssence);
+            changed |= DatabaseTools.UpdateData(data, "merlin_coin", ref MerlinCoin);
             changed |= DatabaseTools.UpdateData(data, "dragon_power", ref dragon_power);
             changed |= DatabaseTools.UpdateData(data, "ctime", ref CTime);
             changed |= DatabaseTools.UpdateData(data, "gold", ref currency.gold);

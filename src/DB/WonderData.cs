@@ -14,26 +14,40 @@ namespace DB
         public string State = string.Empty;
         public long MaxTroopsCount;
         /// <summary>
-        /// The ids of the marches holding the wonder.
+        /// The marches holding the wonder: player uid to that player's march id.
         /// </summary>
-        public List<long> Troops = new List<long>();
+        public Dictionary<long, long> Troops = new Dictionary<long, long>();
 
         /// <summary>
         /// The troops of the marches holding the wonder.
         /// </summary>
         public long CurrentTroopsCount
         {
-            get
-            {
-                long count = 0;
-                for (int i = 0; i < Troops.Count; i++)
-                {
-                    MarchData march = DBManager.inst.DB_March.Get(Troops[i]);
-                    if (march != null)
-                        count += march.troopsInfo.totalCount;
-                }
-                return count;
-            }
+            get { return StationedTroops.CountTroops(Troops); }
+        }
+
+        /// <summary>
+        /// The player's march holding the wonder; 0 when the player has none there.
+        /// </summary>
+        public long MyTroopId
+        {
+            get { return StationedTroops.MyMarchId(Troops); }
+        }
+
+        /// <summary>
+        /// The wonder is under protection ("protected") and cannot be attacked.
+        /// </summary>
+        public bool CanShowPeaceShield
+        {
+            get { return State == "protected"; }
+        }
+
+        /// <summary>
+        /// The kingdom war for the wonder is running ("fighting").
+        /// </summary>
+        public bool CanShowGoldenSword
+        {
+            get { return State == "fighting"; }
         }
 
         public override bool Decode(Hashtable data, long updateTime)
@@ -45,19 +59,7 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "king_uid", ref KING_UID);
             changed |= DatabaseTools.UpdateData(data, "state", ref State);
             changed |= DatabaseTools.UpdateData(data, "max_troops", ref MaxTroopsCount);
-            ArrayList troops = data["troops"] as ArrayList;
-            if (troops != null)
-            {
-                List<long> marchIds = new List<long>();
-                for (int i = 0; i < troops.Count; i++)
-                {
-                    long marchId = 0;
-                    if (DatabaseTools.UpdateData(troops[i], ref marchId))
-                        marchIds.Add(marchId);
-                }
-                Troops = marchIds;
-                changed = true;
-            }
+            changed |= StationedTroops.Update(data, "troops", ref Troops);
             return changed;
         }
     }

@@ -63,6 +63,8 @@ namespace UI
 
 		private readonly List<Dialog> _dialogs = new List<Dialog>();
 		private readonly Dictionary<string, Dialog> _dialogCache = new Dictionary<string, Dialog>();
+		/// <summary>Each dialog's isOcclusive as made, before an OpenDlg overrode it.</summary>
+		private readonly Dictionary<Dialog, bool> _dialogOwnOcclusive = new Dictionary<Dialog, bool>();
 		private readonly List<Popup> _popups = new List<Popup>();
 		private readonly Dictionary<string, UIControler> _systemBlockers = new Dictionary<string, UIControler>();
 		private int _lastPopupID;
@@ -308,14 +310,25 @@ namespace UI
 			toastManager.AddBasicToast(key);
 		}
 
+		/// <summary>
+		/// Shows as a toast what wearing a piece changed: benefits gained and lost, set bonus gained
+		/// and lost.
+		/// </summary>
+		public void ShowEquipmentSuitBenefitChangeTip(List<Benefits.BenefitValuePair> allAddedBenefit, List<Benefits.BenefitValuePair> allRemovedBenefit,
+			ConfigEquipmentSuitEnhanceInfo addEquipmentSuitEnhance, ConfigEquipmentSuitEnhanceInfo delEquipmentSuitEnhance)
+		{
+			toast.Show(EquipmentBenefitChange.Describe(allAddedBenefit, allRemovedBenefit, addEquipmentSuitEnhance, delEquipmentSuitEnhance));
+		}
+
 		#region Dialogs
 		/// <summary>
 		/// Puts the dialog on top of the dialog stack. A dialog already in the stack moves to the top
 		/// and opens again with the new parameter. hidePrevious hides the dialog below instead of only
 		/// taking its focus; hideHUD hides the public HUD until the dialogs are closed; closePopups
-		/// closes every popup first.
+		/// closes every popup first. occlusive, when given, says whether the dialog stops the city and
+		/// world cameras this time; null keeps the dialog's own setting.
 		/// </summary>
-		public void OpenDlg(string dlgType, UIControler.UIParameter param = null, bool hidePrevious = true, bool hideHUD = true, bool closePopups = true)
+		public void OpenDlg(string dlgType, UIControler.UIParameter param = null, bool hidePrevious = true, bool hideHUD = true, bool closePopups = true, bool? occlusive = null)
 		{
 			if (closePopups)
 			{
@@ -330,6 +343,14 @@ namespace UI
 			{
 				dlg.Close();
 			}
+			// Set only while the dialog is closed, so that its _Show and _Hide stay paired.
+			bool ownOcclusive;
+			if (!_dialogOwnOcclusive.TryGetValue(dlg, out ownOcclusive))
+			{
+				ownOcclusive = dlg.isOcclusive;
+				_dialogOwnOcclusive.Add(dlg, ownOcclusive);
+			}
+			dlg.isOcclusive = occlusive.HasValue ? occlusive.Value : ownOcclusive;
 
 			Dialog previous = TopDialog;
 			if (previous != null)

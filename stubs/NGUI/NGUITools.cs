@@ -29,6 +29,12 @@ public static class NGUITools
 		return go;
 	}
 
+	/// <summary>Like AddChild with a prefab object: instantiates the component's object.</summary>
+	public static GameObject AddChild(GameObject parent, Component prefab)
+	{
+		return AddChild(parent, prefab.gameObject);
+	}
+
 	/// <summary>Puts the object and all its children on the layer.</summary>
 	public static void SetLayer(GameObject go, int layer)
 	{

@@ -29,6 +29,7 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Color color = Color.white;
+		public Sprite sprite;
 	}
 
 	/// <summary>3D text; keeps its text, draws nothing.</summary>
@@ -125,6 +126,17 @@ namespace UnityEngine
 		{
 			clip = animation;
 			return true;
+		}
+
+		/// <summary>Clips end at once here, so none is ever playing.</summary>
+		public bool isPlaying
+		{
+			get { return false; }
+		}
+
+		public void CrossFade(string animation)
+		{
+			clip = animation;
 		}
 	}
 
@@ -250,6 +262,17 @@ namespace UnityEngine
 	public sealed class AnimationEvent
 	{
 		public int intParameter;
+		/// <summary>The clip of the Animator state that fired the event.</summary>
+		public AnimatorClipInfo animatorClipInfo;
+	}
+
+	public class AnimationClip : Object
+	{
+	}
+
+	public struct AnimatorClipInfo
+	{
+		public AnimationClip clip { get; set; }
 	}
 
 	public class Texture : Object

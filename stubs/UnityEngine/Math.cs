@@ -567,6 +567,19 @@ namespace UnityEngine
 			rng = new System.Random(seed);
 		}
 
+		static int _seed;
+
+		/// <summary>The old seed property: setting it restarts the generator from that seed.</summary>
+		public static int seed
+		{
+			get { return _seed; }
+			set
+			{
+				_seed = value;
+				rng = new System.Random(value);
+			}
+		}
+
 		public static float value
 		{
 			get { return (float)rng.NextDouble(); }

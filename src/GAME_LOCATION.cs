@@ -1,0 +1,10 @@
+/// <summary>
+/// Where the player is, for the public HUD's layout: the kingdom map, or the Merlin tower's floor or
+/// kingdom view.
+/// </summary>
+public enum GAME_LOCATION
+{
+	KINGDOM,
+	MERLIN_TOWER_FLOOR,
+	MERLIN_TOWER_KINGDOM
+}
