@@ -69,6 +69,13 @@ public class RunningGame : IDisposable
 			return client.UploadString("http://127.0.0.1:" + Port + "/api/", "{\"class\":\"" + cls + "\",\"method\":\"" + method + "\",\"params\":{}}");
 	}
 
+	/// <summary>The calls the server received, as it lists them.</summary>
+	public string Received()
+	{
+		using (WebClient client = new WebClient())
+			return client.DownloadString("http://127.0.0.1:" + Port + "/received");
+	}
+
 	static bool Until(Func<bool> done, double seconds)
 	{
 		Stopwatch watch = Stopwatch.StartNew();

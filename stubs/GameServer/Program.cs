@@ -36,6 +36,7 @@ namespace GameServer
 		readonly string _data;
 		readonly JObject _player;
 		readonly JObject _init;
+		int _orders;
 		readonly RtmServer _rtm;
 
 		/// <summary>Every API call the client made, in order.</summary>
@@ -131,6 +132,12 @@ namespace GameServer
 				payload["chat_token"] = _player["chat_token"];
 				reply["payload"] = payload;
 				reply["data"] = _init["data"].DeepClone();
+				return reply;
+			}
+			if (action == "player:validateAndCreateOrder")
+			{
+				// Every package can be bought: a new order for the store purchase that follows.
+				reply["payload"] = new JObject { { "can_buy", 1 }, { "order_id", "order-" + ++_orders } };
 				return reply;
 			}
 			if (action == "Achievement:collectReward")
