@@ -38,10 +38,11 @@ public partial class ActivityManager
 	/// </summary>
 	public void OnGameModeReady()
 	{
-		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, null, true, false);
+		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, OnTimeLimitActivityLoaded, true, false);
 		LoadKnightActivityData();
 		LoadFestivalActivityData();
 		LoadKingdomTaskData();
+		LoadHubActivityData();
 		StartWatchActivities();
 	}
 
@@ -80,16 +81,21 @@ public partial class ActivityManager
 	{
 		RequestManager.inst.SendRequest("activity:getIntegralActivityState", null, delegate (bool ret, object data)
 		{
-			if (ret)
-			{
-				RoundActivityData activity = new RoundActivityData();
-				activity.Type = ActivityBaseData.ActivityType.TimeLimit;
-				activity.Decode(data as System.Collections.Hashtable);
-				CurrentTimeLimitActivity = activity;
-			}
+			OnTimeLimitActivityLoaded(ret, data);
 			if (onLoaded != null)
 				onLoaded();
 		}, true);
+	}
+
+	private void OnTimeLimitActivityLoaded(bool ret, object data)
+	{
+		if (ret)
+		{
+			RoundActivityData activity = new RoundActivityData();
+			activity.Type = ActivityBaseData.ActivityType.TimeLimit;
+			activity.Decode(data as System.Collections.Hashtable);
+			CurrentTimeLimitActivity = activity;
+		}
 	}
 
 	/// <summary>

@@ -109,11 +109,11 @@ public class AllianceBuildingConstructSlotContainer : MonoBehaviour
             case TileType.AllianceWarehouse:
                 return _tileData.WareHouseData != null ? _tileData.WareHouseData.State : string.Empty;
             case TileType.AllianceSuperMine:
-                return _tileData.SuperMineData != null ? _tileData.SuperMineData.State : string.Empty;
+                return _tileData.SuperMineData != null ? ((AllianceBuildingData)_tileData.SuperMineData).State : string.Empty;
             case TileType.AlliancePortal:
-                return _tileData.PortalData != null ? _tileData.PortalData.State : string.Empty;
+                return _tileData.PortalData != null ? ((AllianceBuildingData)_tileData.PortalData).State : string.Empty;
             case TileType.AllianceHospital:
-                return _tileData.HospitalData != null ? _tileData.HospitalData.State : string.Empty;
+                return _tileData.HospitalData != null ? ((AllianceBuildingData)_tileData.HospitalData).State : string.Empty;
             case TileType.AllianceTemple:
                 return _tileData.TempleData != null ? _tileData.TempleData.State : string.Empty;
         }

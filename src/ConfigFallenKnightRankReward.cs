@@ -1,25 +1,15 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A rank reward of the fallen knight event: Type 0 is for a player's rank, 1 for an alliance's;
-/// ranks MinRank to MaxRank get the alliance fund and honor and up to six item rewards (item id
-/// and count, as text).
+/// What a fallen knight event reward gives: the alliance fund and honor and up to six item rewards
+/// (item id and count, as text).
 /// </summary>
-public class FallenKnightRankRewardInfo
+public class FallenKnightRewards
 {
     public long internalId;
 
     [Config(Name = "id")]
     public string ID;
-
-    [Config(Name = "type")]
-    public int Type;
-
-    [Config(Name = "min_rank")]
-    public int MinRank;
-
-    [Config(Name = "max_rank")]
-    public int MaxRank;
 
     [Config(Name = "reward_fund")]
     public long RewardFund;
@@ -62,6 +52,23 @@ public class FallenKnightRankRewardInfo
 
     [Config(Name = "rank_reward_value_6")]
     public string RankRewardValue_6;
+}
+
+/// <summary>
+/// A rank reward of the fallen knight event: Type 0 is for a player's rank, 1 for an alliance's;
+/// ranks MinRank to MaxRank get the alliance fund and honor and up to six item rewards (item id
+/// and count, as text).
+/// </summary>
+public class FallenKnightRankRewardInfo : FallenKnightRewards
+{
+    [Config(Name = "type")]
+    public int Type;
+
+    [Config(Name = "min_rank")]
+    public int MinRank;
+
+    [Config(Name = "max_rank")]
+    public int MaxRank;
 }
 
 public class ConfigFallenKnightRankReward : ConfigTable<FallenKnightRankRewardInfo>

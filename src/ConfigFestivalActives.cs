@@ -18,6 +18,14 @@ public class FestivalActivesInfo
 public class ConfigFestivalActives : ConfigTable<FestivalActivesInfo>
 {
     /// <summary>
+    /// The festival activity of the internal id; null when there is none.
+    /// </summary>
+    public FestivalActivesInfo GetData(long internalId)
+    {
+        return GetByInternalID(internalId);
+    }
+
+    /// <summary>
     /// The first activity (by internal id) of the type; null when there is none.
     /// </summary>
     public FestivalActivesInfo GetDataByType(string type)

@@ -12,16 +12,12 @@ public class GameConfigInfo
     public string ValueString = string.Empty;
 
     /// <summary>
-    /// 0 when the value is not a number.
+    /// 0 when the value is not a number. A float, as the callers do float maths with it; the whole
+    /// number forms below are read from the full value.
     /// </summary>
-    public double Value
+    public float Value
     {
-        get
-        {
-            double value = 0;
-            DB.DatabaseTools.UpdateData(ValueString, ref value);
-            return value;
-        }
+        get { return (float)ParseValue(); }
     }
 
     /// <summary>
@@ -29,7 +25,7 @@ public class GameConfigInfo
     /// </summary>
     public int ValueInt
     {
-        get { return (int)Value; }
+        get { return (int)ParseValue(); }
     }
 
     /// <summary>
@@ -37,7 +33,14 @@ public class GameConfigInfo
     /// </summary>
     public long ValueLong
     {
-        get { return (long)Value; }
+        get { return (long)ParseValue(); }
+    }
+
+    private double ParseValue()
+    {
+        double value = 0;
+        DB.DatabaseTools.UpdateData(ValueString, ref value);
+        return value;
     }
 }
 

@@ -22,6 +22,10 @@ public class WorldBossStaticInfo
     [Config(Name = "stamina_cost")]
     public int StaminaCost;
 
+    // The monster model shown for the boss.
+    [Config(Name = "type")]
+    public string Type;
+
     public string LocalName
     {
         get { return Utils.XLAT(name); }

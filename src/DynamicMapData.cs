@@ -34,6 +34,11 @@ public abstract class DynamicMapData
 
     public abstract WorldCoordinate ConvertPixelPositionToWorldCoordinate(Vector3 position);
 
+    public Vector3 ConvertTileKXYToWorldPosition(Coordinate location)
+    {
+        return ConvertWorldCoordinateToWorldPosition(ConvertTileKXYToWorldCoordinate(location));
+    }
+
     public abstract WorldCoordinate ConvertWorldPositionToWorldCoordinate(Vector3 position);
 
     /// <summary>

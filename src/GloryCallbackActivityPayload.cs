@@ -19,7 +19,7 @@ using I2.Loc;
 /// Lazily created singleton. The nested data types read Activity and CallbackUser back through
 /// Instance, so they see a value only after Init or DecodeUserData has filled it.
 /// </summary>
-public class GloryCallbackActivityPayload
+public partial class GloryCallbackActivityPayload
 {
     private static GloryCallbackActivityPayload _instance = null;
 

@@ -12,3 +12,17 @@ namespace Server
 namespace Services.SimpleTime
 {
 }
+
+// Namespaces that PVPController imports (using Development; using Deviant.MathUtils; using
+// TutorialStep;) but takes nothing from.
+namespace Development
+{
+}
+
+namespace Deviant.MathUtils
+{
+}
+
+namespace TutorialStep
+{
+}

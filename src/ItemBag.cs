@@ -341,4 +341,117 @@ public class ItemBag
         if (_newItems.Remove(internalId) && OnNewItemChange != null)
             OnNewItemChange();
     }
+
+    /// <summary>
+    /// The resource keys a requirement table (BuildingResPopUp.requireRes) may hold; its other keys
+    /// are item ids. Each key maps to the amount needed.
+    /// </summary>
+    private static readonly string[] RequireResourceKeys = { "food", "wood", "ore", "silver" };
+
+    /// <summary>
+    /// The resources the city lacks for the requirement: resource icon path to the amount missing.
+    /// </summary>
+    public static Dictionary<string, long> CalculateLackResources(Hashtable requireRes)
+    {
+        Dictionary<string, long> lack = new Dictionary<string, long>();
+        foreach (string key in RequireResourceKeys)
+        {
+            long missing = GetLackResource(requireRes, key);
+            if (missing > 0)
+                lack["Texture/BuildingConstruction/" + key + "_icon"] = missing;
+        }
+        return lack;
+    }
+
+    /// <summary>
+    /// The items the player lacks for the requirement: item icon path to the count missing.
+    /// </summary>
+    public static Dictionary<string, long> CalculateLackItems(Hashtable requireRes)
+    {
+        Dictionary<string, long> lack = new Dictionary<string, long>();
+        foreach (DictionaryEntry entry in requireRes)
+        {
+            ItemStaticInfo item = GetRequiredItem(entry.Key.ToString());
+            long missing = item != null ? GetLackItem(item, entry.Value) : 0;
+            if (missing > 0)
+                lack[item.ImagePath] = missing;
+        }
+        return lack;
+    }
+
+    /// <summary>
+    /// The gold that buys what the requirement lacks: missing items at their shop price, missing
+    /// resources through the cheapest shop offer of that resource's items (per unit it gives).
+    /// </summary>
+    public static int CalculateCost(Hashtable requireRes)
+    {
+        long gold = 0;
+        foreach (string key in RequireResourceKeys)
+        {
+            long missing = GetLackResource(requireRes, key);
+            if (missing > 0)
+                gold += GetResourceGold((ItemType)Enum.Parse(typeof(ItemType), key), missing);
+        }
+        foreach (DictionaryEntry entry in requireRes)
+        {
+            ItemStaticInfo item = GetRequiredItem(entry.Key.ToString());
+            long missing = item != null ? GetLackItem(item, entry.Value) : 0;
+            ShopStaticInfo shop = missing > 0 ? ConfigManager.inst.DB_Shop.GetShopInfoByItemInternalId(item.internalId) : null;
+            if (shop != null)
+                gold += shop.Price * missing;
+        }
+        return (int)gold;
+    }
+
+    private static long GetLackResource(Hashtable requireRes, string key)
+    {
+        long need = 0;
+        if (!requireRes.ContainsKey(key) || !DatabaseTools.UpdateData(requireRes[key], ref need))
+            return 0;
+        return need - GetCurrentResource(key);
+    }
+
+    private static long GetCurrentResource(string key)
+    {
+        CityResourceInfo.ResourceType type = (CityResourceInfo.ResourceType)Enum.Parse(typeof(CityResourceInfo.ResourceType), key.ToUpper());
+        return (long)PlayerData.inst.playerCityData.resources.GetCurrentResource(type);
+    }
+
+    /// <summary>
+    /// The item a requirement key names; null for a resource key or an unknown id.
+    /// </summary>
+    private static ItemStaticInfo GetRequiredItem(string key)
+    {
+        if (Array.IndexOf(RequireResourceKeys, key) >= 0)
+            return null;
+        return ConfigManager.inst.DB_Items.GetItem(key);
+    }
+
+    private static long GetLackItem(ItemStaticInfo item, object required)
+    {
+        long need = 0;
+        DatabaseTools.UpdateData(required, ref need);
+        return need - Instance.GetItemCount(item.internalId);
+    }
+
+    /// <summary>
+    /// Gold for amount of a resource, bought as whole items of the offer that gives the most per
+    /// gold; 0 when the shop sells none.
+    /// </summary>
+    private static long GetResourceGold(ItemType type, long amount)
+    {
+        long best = 0;
+        List<ItemStaticInfo> items = ConfigManager.inst.DB_Items.GetItemListByType(type);
+        for (int i = 0; i < items.Count; i++)
+        {
+            ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopInfoByItemInternalId(items[i].internalId);
+            long perItem = (long)items[i].Value;
+            if (shop == null || perItem <= 0)
+                continue;
+            long gold = (amount + perItem - 1) / perItem * shop.Price;
+            if (best == 0 || gold < best)
+                best = gold;
+        }
+        return best;
+    }
 }

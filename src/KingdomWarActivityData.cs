@@ -64,6 +64,14 @@ public class KingdomWarActivityData
         }
     }
 
+    /// <summary>
+    /// No war announced: the server sent no schedule.
+    /// </summary>
+    public bool IsEmpty()
+    {
+        return StartTime <= 0 || EndTime <= 0;
+    }
+
     public bool IsInWar
     {
         get

@@ -5,7 +5,7 @@ using UnityEngine;
 /// the right and each row is half a tile below the one before. Resources holds the objects placed
 /// on resource tiles.
 /// </summary>
-public class PVPMap : MonoBehaviour
+public partial class PVPMap : MonoBehaviour
 {
     /// <summary>
     /// Size of one tile in world units.
@@ -36,8 +36,32 @@ public class PVPMap : MonoBehaviour
     /// </summary>
     public static Coordinate? PendingGotoRequest;
 
+    /// <summary>
+    /// The tile under the centre of the view, taken every frame. ForceUpdate makes the next frame
+    /// take it again even if it did not change.
+    /// </summary>
+    public Coordinate CurrentKXY;
+    public bool ForceUpdate;
+
+    // Set by Setup (PVPMap.Teleport.cs).
+    private DynamicMapData m_MapData;
+
+    private void UpdateCurrentKXY()
+    {
+        if (m_MapData == null)
+            return;
+        Vector3 center = UI.UIManager.inst.tileCamera.transform.position;
+        Coordinate kxy = m_MapData.ConvertWorldCoordinateToKXY(m_MapData.ConvertWorldPositionToWorldCoordinate(center));
+        if (ForceUpdate || !kxy.Equals(CurrentKXY))
+        {
+            ForceUpdate = false;
+            CurrentKXY = kxy;
+        }
+    }
+
     private void Update()
     {
+        UpdateCurrentKXY();
         if (PendingGotoRequest.HasValue && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode)
         {
             Coordinate target = PendingGotoRequest.Value;

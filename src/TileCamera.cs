@@ -49,6 +49,34 @@ public class TileCamera : MonoBehaviour
 	public void Translate(Vector3 offset)
 	{
 		transform.position += offset;
+		if (ActiveKingdomOnly && PVPMapData.MapData != null)
+			ClampToKingdom(PVPMapData.MapData, PlayerData.inst.playerCityData.cityLocation.K);
+	}
+
+	/// <summary>
+	/// While set, the view cannot be moved out of the kingdom the player's city stands in.
+	/// </summary>
+	public bool ActiveKingdomOnly;
+
+	/// <summary>
+	/// Keeps the view's centre on the kingdom's playable tiles, (1, 1) to (1279, 2559); world y
+	/// drops as tile Y grows.
+	/// </summary>
+	private void ClampToKingdom(DynamicMapData mapData, long kingdom)
+	{
+		Coordinate upperLeft = new Coordinate();
+		upperLeft.K = kingdom;
+		upperLeft.X = 1;
+		upperLeft.Y = 1;
+		Coordinate bottomRight = upperLeft;
+		bottomRight.X = 1279;
+		bottomRight.Y = 2559;
+		Vector3 a = mapData.ConvertTileKXYToWorldPosition(upperLeft);
+		Vector3 b = mapData.ConvertTileKXYToWorldPosition(bottomRight);
+		Vector3 position = transform.position;
+		position.x = Mathf.Clamp(position.x, a.x, b.x);
+		position.y = Mathf.Clamp(position.y, b.y, a.y);
+		transform.position = position;
 	}
 
 	public void StartAutoZoom()

@@ -137,6 +137,43 @@ public class TileData
     public ScoutCacheData ScoutData;
 
     /// <summary>
+    /// The zone border of the alliance fortress on the tile; null when it has none.
+    /// </summary>
+    public DB.ZoneBorderData ZoneBorder;
+
+    /// <summary>
+    /// Redraws the tile's view when it is on screen.
+    /// </summary>
+    public void UpdateUI()
+    {
+        if (TileView != null)
+            TileView.UpdateUI();
+    }
+
+    /// <summary>
+    /// Takes the fortress's zone border; the view draws the border mesh from it when it is on
+    /// screen (message OnZoneBorderUpdate).
+    /// </summary>
+    public void BuildZoneBorderMesh(DB.ZoneBorderData borderData)
+    {
+        ZoneBorder = borderData;
+        if (TileView != null)
+            TileView.BroadcastMessage("OnZoneBorderUpdate", borderData, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>
+    /// The fortress on the tile is gone: its border and alliance go with it and the view redraws.
+    /// </summary>
+    public void OnDestroyFortress()
+    {
+        ZoneBorder = null;
+        BuildingAllianceID = 0;
+        if (TileView != null)
+            TileView.BroadcastMessage("OnZoneBorderUpdate", null, SendMessageOptions.DontRequireReceiver);
+        UpdateUI();
+    }
+
+    /// <summary>
     /// Records the march as attacking the tile and tells the monster shown on it, if any.
     /// </summary>
     public void AddAttacker(long marchId)

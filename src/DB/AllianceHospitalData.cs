@@ -10,6 +10,22 @@ namespace DB
     public class AllianceHospitalData : AllianceBuildingData
     {
         /// <summary>
+        /// Whether the building is built up (AllianceBuildingData.IsComplete). The name hides the
+        /// inherited string field State here; code that reads that string goes through
+        /// AllianceBuildingData.
+        /// </summary>
+        public new enum State
+        {
+            UNCOMPLETE,
+            COMPLETE,
+        }
+
+        public State CurrentState
+        {
+            get { return IsComplete ? State.COMPLETE : State.UNCOMPLETE; }
+        }
+
+        /// <summary>
         /// The wounded being healed: member uid to unit id to the troops of that unit.
         /// </summary>
         public Dictionary<long, Dictionary<string, AllianceHospitalHealingData>> InjuredTroops = new Dictionary<long, Dictionary<string, AllianceHospitalHealingData>>();

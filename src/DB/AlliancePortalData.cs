@@ -9,6 +9,22 @@ namespace DB
     public class AlliancePortalData : AllianceBuildingData
     {
         /// <summary>
+        /// Whether the building is built up (AllianceBuildingData.IsComplete). The name hides the
+        /// inherited string field State here; code that reads that string goes through
+        /// AllianceBuildingData.
+        /// </summary>
+        public new enum State
+        {
+            UNCOMPLETE,
+            COMPLETE,
+        }
+
+        public State CurrentState
+        {
+            get { return IsComplete ? State.COMPLETE : State.UNCOMPLETE; }
+        }
+
+        /// <summary>
         /// Whether the alliance can summon its boss at the portal now.
         /// </summary>
         public enum BossSummonState

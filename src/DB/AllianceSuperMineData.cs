@@ -8,6 +8,22 @@ namespace DB
     public class AllianceSuperMineData : AllianceBuildingData
     {
         /// <summary>
+        /// Whether the building is built up (AllianceBuildingData.IsComplete). The name hides the
+        /// inherited string field State here; code that reads that string goes through
+        /// AllianceBuildingData.
+        /// </summary>
+        public new enum State
+        {
+            UNCOMPLETE,
+            COMPLETE,
+        }
+
+        public State CurrentState
+        {
+            get { return IsComplete ? State.COMPLETE : State.UNCOMPLETE; }
+        }
+
+        /// <summary>
         /// The resources left in the mine, the per second speed of the march gathering there and
         /// when that march began (0 when none gathers).
         /// </summary>

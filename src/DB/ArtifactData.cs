@@ -44,6 +44,19 @@ namespace DB
         }
 
         /// <summary>
+        /// The first held artifact that matches; null when none does.
+        /// </summary>
+        public ArtifactData Find(Predicate<ArtifactData> match)
+        {
+            foreach (ArtifactData data in _datas.Values)
+            {
+                if (match(data))
+                    return data;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// The artifact as held in a world; null when nobody there holds it.
         /// </summary>
         public ArtifactData GetArtifactData(long worldId, long artifactId)

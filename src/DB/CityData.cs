@@ -40,6 +40,10 @@ namespace DB
 
         public CityBuildingsInfo buildings = new CityBuildingsInfo();
         /// <summary>
+        /// The resources the city holds.
+        /// </summary>
+        public CityResourceInfo resources = new CityResourceInfo();
+        /// <summary>
         /// How many marches the city can have out at once.
         /// </summary>
         public int marchSlot;
@@ -54,6 +58,31 @@ namespace DB
             ArtifactLimitedData data;
             ArtifactsLimited.TryGetValue(purchasedIndex, out data);
             return data;
+        }
+
+        /// <summary>
+        /// The id of the artifact with that active effect (e.g. "space_sword") that the city's
+        /// owner holds in any world; 0 when the owner holds none.
+        /// </summary>
+        public long GetSpecificArtifact(string activeEffect)
+        {
+            ArtifactData held = DBManager.inst.DB_Artifact.Find(delegate(ArtifactData data)
+            {
+                if (data.OwnerUid != cityOwnerId)
+                    return false;
+                ArtifactInfo info = ConfigManager.inst.DB_Artifact.Get(data.ArtifactId);
+                return info != null && info.activeEffect == activeEffect;
+            });
+            return held != null ? held.ArtifactId : 0;
+        }
+
+        /// <summary>
+        /// Whether the city's owner holds the artifact in the world the city stands in now.
+        /// </summary>
+        public bool HasAvailableArtifact(long artifactId)
+        {
+            ArtifactData held = DBManager.inst.DB_Artifact.GetArtifactData(current_world_id, artifactId);
+            return held != null && held.OwnerUid == cityOwnerId;
         }
 
         public long LeftPeaceShieldCdTime
@@ -94,6 +123,7 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "march_slot", ref marchSlot);
             changed |= UpdateArtifactsLimited(data["artifacts_limited"] as ArrayList);
             changed |= UpdateTroops(data["city_troop"] as Hashtable);
+            changed |= resources.Decode(data["resources"] as Hashtable);
             Hashtable cityBuildings = data["buildings"] as Hashtable;
             if (cityBuildings != null)
                 changed |= DatabaseTools.UpdateData(cityBuildings, "level_stronghold", ref buildings.level_stronghold);

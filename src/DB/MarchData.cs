@@ -219,6 +219,19 @@ namespace DB
         /// A row whose march type this client does not know is refused, so it is not filed under
         /// another kind.
         /// </summary>
+        /// <summary>
+        /// The seconds a scout needs from one tile to another: the straight distance between them
+        /// on the world map times the game setting "scout_time_per_tile".
+        /// </summary>
+        public static double CalcScoutTime(Coordinate from, Coordinate to)
+        {
+            WorldCoordinate a = PVPMapData.MapData.ConvertTileKXYToWorldCoordinate(from);
+            WorldCoordinate b = PVPMapData.MapData.ConvertTileKXYToWorldCoordinate(to);
+            double dx = a.X - b.X;
+            double dy = a.Y - b.Y;
+            return System.Math.Sqrt(dx * dx + dy * dy) * ConfigManager.inst.DB_GameConfig.GetData("scout_time_per_tile").Value;
+        }
+
         public override bool Decode(Hashtable data, long updateTime)
         {
             if (data == null || (data["type"] != null && !Enum.IsDefined(typeof(MarchType), data["type"].ToString())))
