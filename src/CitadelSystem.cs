@@ -54,13 +54,20 @@ public class CitadelSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the city for the world map behind the cloud cover.
+	/// Leaves the city for the world map behind the cloud cover, which lifts once the map is set up
+	/// (the first time).
 	/// </summary>
 	public void OnLoadWorldMap()
 	{
 		UI.UIManager.inst.Cloud.CoverCloud(() =>
 		{
 			GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
+			if (PVPSystem.Instance.Controller == null)
+			{
+				PVPMapData.Initialize();
+				PVPSystem.Instance.Setup(PVPMapData.MapData);
+			}
+			UI.UIManager.inst.Cloud.PokeCloud(null);
 		});
 	}
 

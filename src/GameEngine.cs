@@ -47,7 +47,38 @@ public class GameEngine : MonoBehaviour
 	/// <summary>Set by the first of the opening film and the loading to end; the second starts the game.</summary>
 	public bool canStartGame;
 
-	public GameMode CurrentGameMode = GameMode.LoadingMode;
+	private GameMode _currentGameMode = GameMode.LoadingMode;
+
+	/// <summary>
+	/// The mode the game is in. Going back to the city shows it and lifts the cloud cover the
+	/// switch was made behind; entering the world map hides the city (the caller sets the map up).
+	/// </summary>
+	public GameMode CurrentGameMode
+	{
+		get { return _currentGameMode; }
+		set
+		{
+			GameMode previous = _currentGameMode;
+			_currentGameMode = value;
+			if (value == previous)
+			{
+				return;
+			}
+			Debug.Log("GameEngine: game mode " + value);
+			if (value == GameMode.CityMode && previous != GameMode.LoadingMode)
+			{
+				CitadelSystem.inst.Show();
+				if (UI.UIManager.inst.Cloud.gameObject.activeSelf)
+				{
+					UI.UIManager.inst.Cloud.PokeCloud(null);
+				}
+			}
+			else if (value == GameMode.PVPMode)
+			{
+				CitadelSystem.inst.ForceHide();
+			}
+		}
+	}
 
 	/// <summary>Raised when a game mode has been entered.</summary>
 	public event Action OnGameModeReady;
@@ -122,7 +153,6 @@ public class GameEngine : MonoBehaviour
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
 		_isReady = true;
-		Debug.Log("GameEngine: game mode " + CurrentGameMode);
 		if (OnGameModeReady != null)
 		{
 			OnGameModeReady();

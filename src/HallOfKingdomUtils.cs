@@ -20,10 +20,7 @@ public static class HallOfKingdomUtils
         PendingKingSkill = skillInfo;
         if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
         {
-            UIManager.inst.Cloud.CoverCloud(delegate()
-            {
-                GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
-            });
+            CitadelSystem.inst.OnLoadWorldMap();
         }
         UIManager.inst.toast.Show(Utils.XLAT("throne_king_skill_select_target"), null, 3f, false);
     }

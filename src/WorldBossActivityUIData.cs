@@ -37,10 +37,7 @@ public class WorldBossActivityUIData : ActivityBaseUIData
 		UIManager.inst.CloseDlg(null);
 		if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
 		{
-			UIManager.inst.Cloud.CoverCloud(delegate ()
-			{
-				GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
-			});
+			CitadelSystem.inst.OnLoadWorldMap();
 		}
 	}
 }
