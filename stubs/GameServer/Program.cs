@@ -37,6 +37,9 @@ namespace GameServer
 		readonly JObject _player;
 		readonly JObject _init;
 		int _orders;
+
+		/// <summary>Every mail sent, to whoever it went.</summary>
+		readonly List<JObject> _mails = new List<JObject>();
 		readonly RtmServer _rtm;
 
 		/// <summary>Every API call the client made, in order.</summary>
@@ -140,6 +143,16 @@ namespace GameServer
 				reply["payload"] = new JObject { { "can_buy", 1 }, { "order_id", "order-" + ++_orders } };
 				return reply;
 			}
+			if (action == "Mail:sendMail")
+			{
+				reply["payload"] = SendMail((JObject)request["params"]);
+				return reply;
+			}
+			if (action == "Mail:getList")
+			{
+				reply["payload"] = GetMails((JObject)request["params"]);
+				return reply;
+			}
 			if (action == "Achievement:collectReward")
 			{
 				CollectAchievement((JObject)request["params"], reply);
@@ -186,6 +199,52 @@ namespace GameServer
 				changed["consumables"] = new JArray(item.DeepClone());
 			}
 			reply["data"] = changed;
+		}
+
+		/// <summary>
+		/// A player's message to each of to_uids (category 0, messages); the reply lists the new mails
+		/// that reached the sender's own inbox.
+		/// </summary>
+		JArray SendMail(JObject param)
+		{
+			long uid = (long)_player["uid"];
+			JArray own = new JArray();
+			foreach (JToken to in (JArray)param["to_uids"])
+			{
+				JObject mail = new JObject
+				{
+					{ "mail_id", _mails.Count + 1 }, { "uid", (long)to }, { "from_uid", uid },
+					{ "category", 0 }, { "type", 0 }, { "status", 0 },
+					{ "ctime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "text", param["text"] }
+				};
+				_mails.Add(mail);
+				if ((long)to == uid)
+					own.Add(mail.DeepClone());
+			}
+			return own;
+		}
+
+		/// <summary>
+		/// A page of the player's mails of a category, newest first, below last_mail_id (0: from the
+		/// newest); last_mail_id of the reply is the lowest id listed.
+		/// </summary>
+		JObject GetMails(JObject param)
+		{
+			long uid = (long)_player["uid"];
+			long below = (long)param["last_mail_id"];
+			JArray list = new JArray();
+			long lowest = below;
+			for (int i = _mails.Count - 1; i >= 0; i--)
+			{
+				JObject mail = _mails[i];
+				long id = (long)mail["mail_id"];
+				if ((long)mail["uid"] == uid && (int)mail["category"] == (int)param["category"] && (below == 0 || id < below))
+				{
+					list.Add(mail.DeepClone());
+					lowest = id;
+				}
+			}
+			return new JObject { { "list", list }, { "last_mail_id", lowest } };
 		}
 
 		/// <summary>The player's row of a table whose key column holds id; null if there is none.</summary>
