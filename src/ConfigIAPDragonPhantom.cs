@@ -1,41 +1,14 @@
-using UnityEngine;
-
 /// <summary>
 /// The store offer of a phantom dragon item: the item it sells, what it costs (pay_id) and the
 /// store group the purchase is reported under.
 /// </summary>
-public class IAPDragonPhantom
+public class IAPDragonPhantom : IAPPayInfo
 {
-    public long internalId;
-
-    [Config(Name = "id")]
-    public string id;
-
     [Config(Name = "item_id")]
     public long itemId;
 
-    [Config(Name = "pay_id")]
-    public string pay_id;
-
     [Config(Name = "group_name")]
     public string IapGroupName;
-
-    /// <summary>
-    /// The store product of pay_id, found as IAPPackageInfo.productId finds it.
-    /// </summary>
-    public string productId
-    {
-        get
-        {
-            if (PaymentManager.Instance.IsOpenConfigMerge)
-                return ConfigManager.inst.DB_IAPPlatform_New.GetProductID(pay_id);
-
-            IAPPlatformInfo platformInfo = ConfigManager.inst.DB_IAPPlatform.Get(Application.platform, pay_id);
-            if (platformInfo != null)
-                return platformInfo.product_id;
-            return string.Empty;
-        }
-    }
 }
 
 public class ConfigIAPDragonPhantom : ConfigTable<IAPDragonPhantom>

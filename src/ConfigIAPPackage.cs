@@ -1,18 +1,8 @@
-using UnityEngine;
-
 /// <summary>
 /// One store package: what it costs (pay_id), the gold it gives and its reward groups.
 /// </summary>
-public class IAPPackageInfo
+public class IAPPackageInfo : IAPPayInfo
 {
-    public long internalId;
-
-    [Config(Name = "id")]
-    public string id;
-
-    [Config(Name = "pay_id")]
-    public string pay_id;
-
     [Config(Name = "gold")]
     public int gold;
 
@@ -27,24 +17,6 @@ public class IAPPackageInfo
 
     [Config(Name = "alliance_reward_group")]
     public string alliance_reward_group;
-
-    /// <summary>
-    /// The store product of pay_id: from the merged platform table when PaymentManager enables it,
-    /// otherwise from the table of the running platform; empty for an unknown pay_id.
-    /// </summary>
-    public string productId
-    {
-        get
-        {
-            if (PaymentManager.Instance.IsOpenConfigMerge)
-                return ConfigManager.inst.DB_IAPPlatform_New.GetProductID(pay_id);
-
-            IAPPlatformInfo platformInfo = ConfigManager.inst.DB_IAPPlatform.Get(Application.platform, pay_id);
-            if (platformInfo != null)
-                return platformInfo.product_id;
-            return string.Empty;
-        }
-    }
 }
 
 public class ConfigIAPPackage : ConfigTable<IAPPackageInfo>

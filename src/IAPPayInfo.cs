@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// A row of a store table sold through pay_id: its product in the store.
+/// </summary>
+public class IAPPayInfo
+{
+    public long internalId;
+
+    [Config(Name = "id")]
+    public string id;
+
+    [Config(Name = "pay_id")]
+    public string pay_id;
+
+    /// <summary>
+    /// The store product of pay_id: from the merged platform table when PaymentManager enables it,
+    /// otherwise from the table of the running platform; empty for an unknown pay_id.
+    /// </summary>
+    public string productId
+    {
+        get
+        {
+            if (PaymentManager.Instance.IsOpenConfigMerge)
+                return ConfigManager.inst.DB_IAPPlatform_New.GetProductID(pay_id);
+
+            IAPPlatformInfo platformInfo = ConfigManager.inst.DB_IAPPlatform.Get(Application.platform, pay_id);
+            if (platformInfo != null)
+                return platformInfo.product_id;
+            return string.Empty;
+        }
+    }
+}
