@@ -51,7 +51,8 @@ public class GameEngine : MonoBehaviour
 
 	/// <summary>
 	/// The mode the game is in. Going back to the city shows it and lifts the cloud cover the
-	/// switch was made behind; entering the world map hides the city (the caller sets the map up).
+	/// switch was made behind; entering another mode (the world map, a dragon knight dungeon) hides
+	/// the city, and the caller sets that mode's system up.
 	/// </summary>
 	public GameMode CurrentGameMode
 	{
@@ -73,7 +74,7 @@ public class GameEngine : MonoBehaviour
 					UI.UIManager.inst.Cloud.PokeCloud(null);
 				}
 			}
-			else if (value == GameMode.PVPMode)
+			else if (value != GameMode.LoadingMode && value != GameMode.CityMode)
 			{
 				CitadelSystem.inst.ForceHide();
 			}
