@@ -1,6 +1,8 @@
 // Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
-// path's last part names, with its serialized component and GameObject fields filled by blank objects.
+// path's last part names (or, for a prefab whose script has another name, the components that a file
+// <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
+// fields filled by blank objects.
 using System;
 using System.IO;
 using System.Reflection;
@@ -80,9 +82,14 @@ namespace UnityEngine
 				return blank;
 			}
 			GameObject go = NewAsset(last, null);
-			Type named = FindType(last);
-			if (named != null && typeof(Component).IsAssignableFrom(named))
-				Fill(go.AttachComponent(named, false), go);
+			string prefab = Path.Combine(Root, path + ".prefab");
+			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
+			foreach (string name in names)
+			{
+				Type named = FindType(name.Trim());
+				if (named != null && typeof(Component).IsAssignableFrom(named))
+					Fill(go.AttachComponent(named, false), go);
+			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
 			if (typeof(Component).IsAssignableFrom(type))
