@@ -41,5 +41,6 @@ public class ConfigAllianceQuest : ConfigTable<AllianceQuestInfo>
         info.ID = questId.ToString();
         m_DataByInternalID[questId] = info;
         m_DataByID[info.ID] = info;
+        RowsChanged();
     }
 }

@@ -11,9 +11,21 @@ public abstract class ConfigTable<T> where T : new()
     protected Dictionary<string, T> m_DataByID = new Dictionary<string, T>();
     protected Dictionary<long, T> m_DataByInternalID = new Dictionary<long, T>();
 
+    /// <summary>The rows in internal id order, sorted once after each change; null until asked for.</summary>
+    private List<T> m_Rows;
+
     public virtual void BuildDB(object res)
     {
         new ConfigParse().Parse<T, string>(res as Hashtable, "id", out m_DataByID, out m_DataByInternalID);
+        m_Rows = null;
+    }
+
+    /// <summary>
+    /// For a table that changes its rows after BuildDB: GetRows sorts them again.
+    /// </summary>
+    protected void RowsChanged()
+    {
+        m_Rows = null;
     }
 
     protected T GetByID(string id)
@@ -32,15 +44,18 @@ public abstract class ConfigTable<T> where T : new()
     }
 
     /// <summary>
-    /// All rows in internal id order.
+    /// All rows in internal id order, a new list on each call.
     /// </summary>
     protected List<T> GetRows()
     {
-        List<long> keys = new List<long>(m_DataByInternalID.Keys);
-        keys.Sort();
-        List<T> rows = new List<T>(keys.Count);
-        for (int i = 0; i < keys.Count; i++)
-            rows.Add(m_DataByInternalID[keys[i]]);
-        return rows;
+        if (m_Rows == null)
+        {
+            List<long> keys = new List<long>(m_DataByInternalID.Keys);
+            keys.Sort();
+            m_Rows = new List<T>(keys.Count);
+            for (int i = 0; i < keys.Count; i++)
+                m_Rows.Add(m_DataByInternalID[keys[i]]);
+        }
+        return new List<T>(m_Rows);
     }
 }

@@ -50,6 +50,7 @@ public class ConfigWonderTitle : ConfigTable<WonderTitleInfo>
                 m_DataByID.Remove(old.id);
             m_DataByInternalID[pair.Key] = pair.Value;
         }
+        RowsChanged();
         foreach (KeyValuePair<string, WonderTitleInfo> pair in byId)
         {
             m_DataByID[pair.Key] = pair.Value;
