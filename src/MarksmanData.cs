@@ -107,11 +107,7 @@ public class MarksmanData
     /// </summary>
     public long PropsCount
     {
-        get
-        {
-            ConsumableItemData data = DBManager.inst.DB_Item.Get(_propsId);
-            return data != null ? data.quantity : 0;
-        }
+        get { return DBManager.inst.DB_Item.GetQuantity(_propsId); }
     }
 
     public string PropsName

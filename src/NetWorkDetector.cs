@@ -77,12 +77,12 @@ public class NetWorkDetector
 		return _readyRestart;
 	}
 
-	/// <summary>title and description may be localisation keys or text already localised.</summary>
+	/// <summary>title and description are text already localised, as every caller passes them.</summary>
 	public void RetryTip(Action onRetry, string title, string description)
 	{
 		MessageBoxWith1Button.Parameter p = new MessageBoxWith1Button.Parameter();
-		p.Title = ScriptLocalization.Get(title, true);
-		p.Content = ScriptLocalization.Get(description, true);
+		p.Title = title;
+		p.Content = description;
 		p.Okay = ScriptLocalization.Get("id_uppercase_okay", true);
 		p.OkayCallback = onRetry;
 		UIManager.inst.OpenPopup("MessageBoxWith1Button", p);

@@ -74,6 +74,10 @@ public class TaskManager
 
 	private void OnUpdate(double delta)
 	{
+		if (_tasks.Count == 0)
+		{
+			return;
+		}
 		foreach (AutoRetryTask task in new List<AutoRetryTask>(_tasks.Values))
 		{
 			if (task.armed && Time.realtimeSinceStartup >= task.dueTime)
