@@ -140,14 +140,7 @@ namespace DB
         /// </summary>
         public List<InventoryItemData> GetMyEquippedItems()
         {
-            long uid = PlayerData.inst.uid;
-            List<InventoryItemData> list = new List<InventoryItemData>();
-            foreach (InventoryItemData item in _datas.Values)
-            {
-                if (item.uid == uid && item.isEquipped)
-                    list.Add(item);
-            }
-            return list;
+            return GetEquippedItems(PlayerData.inst.uid);
         }
 
         /// <summary>
