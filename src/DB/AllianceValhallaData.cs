@@ -98,26 +98,10 @@ namespace DB
                 OnDataUpdate(Get(id));
         }
 
-        /// <summary>
-        /// Takes out the buildings that are gone (rows or ids), unless the table has newer data.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, AllianceValhallaData data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long id = 0;
-                if (!DatabaseTools.UpdateData(rows[i] as Hashtable, "building_id", ref id) && !DatabaseTools.UpdateData(rows[i], ref id))
-                    continue;
-                AllianceValhallaData data;
-                if (!_datas.TryGetValue(id, out data) || !data.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(id);
-                if (OnDataRemove != null)
-                    OnDataRemove(data);
-            }
+            if (OnDataRemove != null)
+                OnDataRemove(data);
         }
 
         /// <summary>

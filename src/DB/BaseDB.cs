@@ -52,6 +52,36 @@ namespace DB
         }
 
         /// <summary>
+        /// orgDatas: the rows (or bare ids) of the rows that are gone. A row is taken out unless the
+        /// table holds newer data of it; OnDataRemoved then tells the table's listeners.
+        /// </summary>
+        public void RemoveDatas(object orgDatas, long updateTime)
+        {
+            ArrayList rows = orgDatas as ArrayList;
+            if (rows == null)
+                return;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                long key = 0;
+                Hashtable row = rows[i] as Hashtable;
+                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref key) : !DatabaseTools.UpdateData(rows[i], ref key))
+                    continue;
+                T data = Get(key);
+                if (data == null || !data.CheckUpdateTime(updateTime))
+                    continue;
+                _datas.Remove(key);
+                OnDataRemoved(key, data);
+            }
+        }
+
+        /// <summary>
+        /// Called after a row was taken out by RemoveDatas.
+        /// </summary>
+        protected virtual void OnDataRemoved(long id, T data)
+        {
+        }
+
+        /// <summary>
         /// Called after a new row was added, before OnDataChanged.
         /// </summary>
         protected virtual void OnDataCreated(long id)

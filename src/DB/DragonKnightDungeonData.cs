@@ -185,27 +185,10 @@ namespace DB
             return Get(uid != 0 ? uid : PlayerData.inst.uid);
         }
 
-        /// <summary>
-        /// orgDatas: the rows (or uids) of the runs that ended.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, DragonKnightDungeonData data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long uid = 0;
-                Hashtable row = rows[i] as Hashtable;
-                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref uid) : !DatabaseTools.UpdateData(rows[i], ref uid))
-                    continue;
-                DragonKnightDungeonData dungeon = Get(uid);
-                if (dungeon == null || !dungeon.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(uid);
-                if (onDataRemove != null)
-                    onDataRemove(dungeon);
-            }
+            if (onDataRemove != null)
+                onDataRemove(data);
         }
 
         protected override void OnDataCreated(long id)

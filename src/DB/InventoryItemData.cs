@@ -190,29 +190,12 @@ namespace DB
                 _datas.Remove(others[i]);
         }
 
-        /// <summary>
-        /// orgDatas: the rows (or ids) of the items that left the bag.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, InventoryItemData data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long itemId = 0;
-                Hashtable row = rows[i] as Hashtable;
-                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref itemId) : !DatabaseTools.UpdateData(rows[i], ref itemId))
-                    continue;
-                InventoryItemData item = Get(itemId);
-                if (item == null || !item.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(itemId);
-                if (onDataRemoved != null)
-                    onDataRemoved(item.uid, itemId);
-                if (onDataChanged != null)
-                    onDataChanged(item.uid, itemId);
-            }
+            if (onDataRemoved != null)
+                onDataRemoved(data.uid, id);
+            if (onDataChanged != null)
+                onDataChanged(data.uid, id);
         }
 
         protected override void OnDataCreated(long id)

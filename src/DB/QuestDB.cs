@@ -19,27 +19,10 @@ namespace DB
             get { return "quest_id"; }
         }
 
-        /// <summary>
-        /// orgDatas: the rows (or ids) of the quests that are gone.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, QuestData2 data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long questId = 0;
-                Hashtable row = rows[i] as Hashtable;
-                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref questId) : !DatabaseTools.UpdateData(rows[i], ref questId))
-                    continue;
-                QuestData2 quest = Get(questId);
-                if (quest == null || !quest.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(questId);
-                if (onDataRemoved != null)
-                    onDataRemoved(questId);
-            }
+            if (onDataRemoved != null)
+                onDataRemoved(id);
         }
 
         /// <summary>

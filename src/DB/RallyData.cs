@@ -192,27 +192,10 @@ namespace DB
             base.UpdateDatas(orgDatas, updateTime);
         }
 
-        /// <summary>
-        /// orgDatas: the rows (or ids) of the rallies that ended.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, RallyData data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long rallyId = 0;
-                Hashtable row = rows[i] as Hashtable;
-                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref rallyId) : !DatabaseTools.UpdateData(rows[i], ref rallyId))
-                    continue;
-                RallyData rally = Get(rallyId);
-                if (rally == null || !rally.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(rallyId);
-                if (onRallyTargetDataRemove != null)
-                    onRallyTargetDataRemove(rallyId);
-            }
+            if (onRallyTargetDataRemove != null)
+                onRallyTargetDataRemove(id);
         }
 
         /// <summary>

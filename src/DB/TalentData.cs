@@ -67,27 +67,10 @@ namespace DB
             get { return "talent_id"; }
         }
 
-        /// <summary>
-        /// orgDatas: the rows (or ids) of the talents that are gone.
-        /// </summary>
-        public void RemoveDatas(object orgDatas, long updateTime)
+        protected override void OnDataRemoved(long id, TalentData data)
         {
-            ArrayList rows = orgDatas as ArrayList;
-            if (rows == null)
-                return;
-            for (int i = 0; i < rows.Count; i++)
-            {
-                long talentId = 0;
-                Hashtable row = rows[i] as Hashtable;
-                if (row != null ? !DatabaseTools.UpdateData(row, KeyName, ref talentId) : !DatabaseTools.UpdateData(rows[i], ref talentId))
-                    continue;
-                TalentData talent = Get(talentId);
-                if (talent == null || !talent.CheckUpdateTime(updateTime))
-                    continue;
-                _datas.Remove(talentId);
-                if (onDataRemoved != null)
-                    onDataRemoved(talentId);
-            }
+            if (onDataRemoved != null)
+                onDataRemoved(id);
         }
 
         /// <summary>
