@@ -13,9 +13,14 @@ public class AllianceBuildingModelController : MonoBehaviour
 
     public void Reset()
     {
+        SetBuilt(true);
+    }
+
+    protected void SetBuilt(bool built)
+    {
         if (_built != null)
-            _built.SetActive(true);
+            _built.SetActive(built);
         if (_underConstruction != null)
-            _underConstruction.SetActive(false);
+            _underConstruction.SetActive(!built);
     }
 }

@@ -1,31 +1,6 @@
-using System;
-using UI;
-
 /// <summary>
-/// The player's rename popup, opened from the player profile; closeCallBack runs when it closes, so the profile can show
-/// what was changed.
+/// The player's rename popup: see PlayerProfileEditPopup.
 /// </summary>
-public class PlayerProfileRenamePopup : Popup
+public class PlayerProfileRenamePopup : PlayerProfileEditPopup
 {
-	public class Parameter : Popup.PopupParameter
-	{
-		public Action closeCallBack;
-	}
-
-	private Parameter _parameter;
-
-	public override void OnOpen(UIControler.UIParameter orgParam)
-	{
-		base.OnOpen(orgParam);
-		_parameter = orgParam as Parameter;
-	}
-
-	public override void OnClose(UIControler.UIParameter orgParam)
-	{
-		base.OnClose(orgParam);
-		if (_parameter != null && _parameter.closeCallBack != null)
-		{
-			_parameter.closeCallBack();
-		}
-	}
 }

@@ -23,28 +23,23 @@ public class WorldBossActivityPayload
 	/// </summary>
 	public bool NeedToRefreshActivityMainDlg;
 
-	private HubPort _port;
+	private bool _listening;
 
+	/// <summary>
+	/// Listens, once, to the end of world bosses that KingdomBossPayload relays.
+	/// </summary>
 	public void Initialize()
 	{
-		if (_port != null)
+		if (_listening)
 			return;
-		_port = MessageHub.inst.GetPortByAction("world_boss_end");
-		_port.AddEvent(OnWorldBossEnd);
+		_listening = true;
+		KingdomBossPayload.Instance.Initialize();
+		KingdomBossPayload.Instance.OnKingdomBossFinish += OnWorldBossEnd;
 	}
 
-	private void OnWorldBossEnd(object result)
+	private void OnWorldBossEnd()
 	{
 		NeedToRefreshActivityMainDlg = true;
 		ActivityManager.Intance.LoadWorldBossActivityData();
-	}
-
-	public void Dispose()
-	{
-		if (_port != null)
-		{
-			_port.RemoveEvent(OnWorldBossEnd);
-			_port = null;
-		}
 	}
 }

@@ -306,7 +306,7 @@ namespace GameServer
 			Reply(context, 200, file.EndsWith(".json") ? "application/json" : "application/octet-stream", File.ReadAllBytes(file));
 		}
 
-		static void ReplyJson(HttpListenerContext context, JToken json)
+		internal static void ReplyJson(HttpListenerContext context, JToken json)
 		{
 			Reply(context, 200, "application/json", Encoding.UTF8.GetBytes(json.ToString(Formatting.None)));
 		}

@@ -79,12 +79,7 @@ namespace GameServer
 			{
 				reply = Answer(subPath, ctx.Request.QueryString, body);
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
-			ctx.Response.StatusCode = 200;
-			ctx.Response.ContentType = "application/json";
-			ctx.Response.ContentLength64 = bytes.Length;
-			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			ctx.Response.OutputStream.Close();
+			Server.ReplyJson(ctx, reply);
 		}
 
 		JObject Answer(string call, NameValueCollection query, string body)

@@ -33,12 +33,7 @@ namespace I2.Loc
 		/// </summary>
 		public static string GetWithMultyContents(string Term, bool FixForRTL, params string[] contents)
 		{
-			string text = Get(Term, FixForRTL);
-			for (int i = 0; i < contents.Length; i++)
-			{
-				text = text.Replace("{" + i + "}", contents[i]);
-			}
-			return text;
+			return QuadaNo.Localization.Instance.GetWithMultyContents(Term, FixForRTL, contents);
 		}
 	}
 }
