@@ -53,20 +53,9 @@ public class BaseReportPopup : Popup
 		UIManager.inst.CloseAllPopup();
 		if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
 		{
-			UIManager.inst.Cloud.CoverCloud(() => {
-				CitadelSystem.inst.ForceHide();
-				GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.PVPMode;
-				if (PVPSystem.Instance.Controller == null)
-				{
-					PVPMapData.Initialize();
-					PVPSystem.Instance.Setup(PVPMapData.MapData);
-				}
-				Utils.ExecuteInSecs(0f, () => {
-					UIManager.inst.Cloud.PokeCloud(() => {
-						PVPSystem.Instance.Map.GotoLocation(location, false);
-						UIManager.inst.tileCamera.StartAutoZoom();
-					});
-				});
+			CitadelSystem.inst.OnLoadWorldMap(() => {
+				PVPSystem.Instance.Map.GotoLocation(location, false);
+				UIManager.inst.tileCamera.StartAutoZoom();
 			});
 		}
 		else

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -54,10 +55,10 @@ public class CitadelSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaves the city for the world map behind the cloud cover, which lifts once the map is set up
-	/// (the first time).
+	/// Leaves the city for the world map behind the cloud cover, which lifts a frame after the map
+	/// is set up (the first time); onShown runs once it has lifted.
 	/// </summary>
-	public void OnLoadWorldMap()
+	public void OnLoadWorldMap(Action onShown = null)
 	{
 		UI.UIManager.inst.Cloud.CoverCloud(() =>
 		{
@@ -67,7 +68,7 @@ public class CitadelSystem : MonoBehaviour
 				PVPMapData.Initialize();
 				PVPSystem.Instance.Setup(PVPMapData.MapData);
 			}
-			UI.UIManager.inst.Cloud.PokeCloud(null);
+			Utils.ExecuteInSecs(0f, () => UI.UIManager.inst.Cloud.PokeCloud(onShown));
 		});
 	}
 
