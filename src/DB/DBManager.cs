@@ -65,7 +65,12 @@ namespace DB
         public TimerQuestDB DB_Local_TimerQuest = new TimerQuestDB();
         public WonderDB DB_Wonder = new WonderDB();
         public WonderTowerDB DB_WonderTower = new WonderTowerDB();
-        public WorldBossDB DB_WorldBossDB = new WorldBossDB();
+
+        /// <summary>The world bosses: the rows of DB_KingdomBoss (both read table "world_boss").</summary>
+        public KingdomBossDB DB_WorldBossDB
+        {
+            get { return DB_KingdomBoss; }
+        }
         public TalentDB DB_Talent = new TalentDB();
         public ContactsDB DB_Contacts = new ContactsDB();
         public LegendDB DB_Legend = new LegendDB();
@@ -134,7 +139,6 @@ namespace DB
             DB_AllianceBoss.UpdateDatas(tables["alliance_boss"], serverTime);
             DB_Wonder.UpdateDatas(tables["wonder"], serverTime);
             DB_WonderTower.UpdateDatas(tables["wonder_tower"], serverTime);
-            DB_WorldBossDB.UpdateDatas(tables["world_boss"], serverTime);
             DB_Talent.UpdateDatas(tables["talent"], serverTime);
             DB_Contacts.UpdateDatas(tables[ServerConst.str_contacts_json_key], serverTime);
             DB_Legend.UpdateDatas(tables["legend"], serverTime);

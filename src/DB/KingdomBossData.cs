@@ -3,23 +3,20 @@ using System.Collections;
 namespace DB
 {
     /// <summary>
-    /// A kingdom boss standing on the map (table "world_boss"): which boss it is (configId, a row of
-    /// the kingdom boss config), where it stands and the troops it has left.
+    /// A kingdom boss standing on the map (table "world_boss"): a world boss (configId also names a
+    /// row of the kingdom boss config) with where it stands and the troops it has left.
     /// </summary>
-    public class KingdomBossData : BaseData
+    public class KingdomBossData : WorldBossData
     {
-        public long bossId;
-        public long configId;
         public Coordinate Location;
         public long troops;
 
         public override bool Decode(Hashtable data, long updateTime)
         {
-            if (!base.Decode(data, updateTime))
+            // A row older than the one held changes nothing; the world boss part reads the ids.
+            if (data == null || !CheckUpdateTime(updateTime))
                 return false;
-            bool changed = false;
-            changed |= DatabaseTools.UpdateData(data, "boss_id", ref bossId);
-            changed |= DatabaseTools.UpdateData(data, "config_id", ref configId);
+            bool changed = base.Decode(data, updateTime);
             changed |= DatabaseTools.UpdateData(data, "k", ref Location.K);
             changed |= DatabaseTools.UpdateData(data, "x", ref Location.X);
             changed |= DatabaseTools.UpdateData(data, "y", ref Location.Y);

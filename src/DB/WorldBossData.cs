@@ -21,12 +21,4 @@ namespace DB
             return changed;
         }
     }
-
-    public class WorldBossDB : BaseDB<WorldBossData>
-    {
-        protected override string KeyName
-        {
-            get { return "boss_id"; }
-        }
-    }
 }
