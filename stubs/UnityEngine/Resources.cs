@@ -147,7 +147,9 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The game's component classes by name, for the assemblies counted in indexedAssemblies.</summary>
 		static readonly System.Collections.Generic.Dictionary<string, Type> types = new System.Collections.Generic.Dictionary<string, Type>();
+		static int indexedAssemblies = -1;
 
 		/// <summary>Loads the game's scripts, Assembly-CSharp, as the player does at start.</summary>
 		static void LoadGameAssembly()
@@ -168,7 +170,21 @@ namespace UnityEngine
 			if (types.TryGetValue(name, out found))
 				return found;
 			LoadGameAssembly();
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+			if (assemblies.Length != indexedAssemblies)
+			{
+				IndexTypes(assemblies);
+				types.TryGetValue(name, out found);
+			}
+			return found;
+		}
+
+		/// <summary>Files every component class of the loaded assemblies by name, the first of a name kept.</summary>
+		static void IndexTypes(Assembly[] assemblies)
+		{
+			indexedAssemblies = assemblies.Length;
+			types.Clear();
+			foreach (Assembly a in assemblies)
 			{
 				if (a == typeof(Object).Assembly || a.GlobalAssemblyCache)
 					continue;
@@ -181,12 +197,12 @@ namespace UnityEngine
 				{
 					all = Array.FindAll(e.Types, t => t != null);
 				}
-				found = Array.Find(all, t => t.Name == name && !t.IsNested && !t.IsAbstract && typeof(Component).IsAssignableFrom(t));
-				if (found != null)
-					break;
+				foreach (Type t in all)
+				{
+					if (!t.IsNested && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && !types.ContainsKey(t.Name))
+						types.Add(t.Name, t);
+				}
 			}
-			types[name] = found;
-			return found;
 		}
 	}
 }
