@@ -86,7 +86,7 @@ namespace DB
         /// <summary>
         /// The newest server time data was loaded with.
         /// </summary>
-        private long _lastServerTime;
+        public long LastServerTime { get; private set; }
 
         /// <summary>
         /// Applies the tables in data, taken by the server at serverTime; tables it does not name
@@ -97,8 +97,8 @@ namespace DB
             Hashtable tables = data as Hashtable;
             if (tables == null)
                 return;
-            if (serverTime > _lastServerTime)
-                _lastServerTime = serverTime;
+            if (serverTime > LastServerTime)
+                LastServerTime = serverTime;
             DB_User.UpdateDatas(tables["user"], serverTime);
             DB_City.UpdateDatas(tables["city"], serverTime);
             DB_CityMap.UpdateDatas(tables["city_map"], serverTime);
@@ -167,7 +167,7 @@ namespace DB
         /// </summary>
         public void UpdateDatas(object data)
         {
-            LoadDatas(data, _lastServerTime);
+            LoadDatas(data, LastServerTime);
         }
     }
 }

@@ -170,26 +170,18 @@ namespace DB
         public event Action<long> onRallyDataChanged;
         public event Action<long> onRallyTargetDataRemove;
 
-        private long _lastUpdateTime;
-
         protected override string KeyName
         {
             get { return "rally_id"; }
         }
 
         /// <summary>
-        /// Applies rows that came without a time of their own, as at the newest time seen so far.
+        /// Applies rows that came without a time of their own, as at the newest time the player's
+        /// data was loaded with.
         /// </summary>
         public void Update(object orgDatas)
         {
-            UpdateDatas(orgDatas, _lastUpdateTime);
-        }
-
-        public new void UpdateDatas(object orgDatas, long updateTime)
-        {
-            if (updateTime > _lastUpdateTime)
-                _lastUpdateTime = updateTime;
-            base.UpdateDatas(orgDatas, updateTime);
+            UpdateDatas(orgDatas, DBManager.inst.LastServerTime);
         }
 
         protected override void OnDataRemoved(long id, RallyData data)
