@@ -24,9 +24,12 @@ namespace DB
                 Hashtable row = rows[i] as Hashtable;
                 if (row == null)
                     continue;
-                AllianceStoreData probe = new AllianceStoreData();
-                probe.Decode(row, 0);
-                AllianceStoreDataKey key = probe.Key;
+                long allianceId = 0, internalId = 0;
+                string storeType = string.Empty;
+                DatabaseTools.UpdateData(row, "alliance_id", ref allianceId);
+                DatabaseTools.UpdateData(row, "store_type", ref storeType);
+                DatabaseTools.UpdateData(row, "internal_id", ref internalId);
+                AllianceStoreDataKey key = new AllianceStoreDataKey(allianceId, storeType, internalId);
                 AllianceStoreData data;
                 if (!_datas.TryGetValue(key, out data))
                 {
