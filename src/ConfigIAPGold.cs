@@ -11,18 +11,6 @@ public class IAPGoldInfo : IAPPayInfo
     public int type;
 }
 
-public class ConfigIAPGold : ConfigTable<IAPGoldInfo>
+public class ConfigIAPGold : ConfigIAPPayTable<IAPGoldInfo>
 {
-    /// <summary>
-    /// The gold package sold as the store product; null when none is.
-    /// </summary>
-    public IAPGoldInfo GetByProductId(string productId)
-    {
-        foreach (IAPGoldInfo info in m_DataByInternalID.Values)
-        {
-            if (info.productId == productId)
-                return info;
-        }
-        return null;
-    }
 }

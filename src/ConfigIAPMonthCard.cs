@@ -10,18 +10,10 @@ public class IAPMonthCardInfo : IAPPayInfo
     public string description;
 }
 
-public class ConfigIAPMonthCard : ConfigTable<IAPMonthCardInfo>
+public class ConfigIAPMonthCard : ConfigIAPPayTable<IAPMonthCardInfo>
 {
-    /// <summary>
-    /// The month card sold as the store product; null when none is.
-    /// </summary>
     public IAPMonthCardInfo GetIAPMonthCardInfoByProductId(string productId)
     {
-        foreach (IAPMonthCardInfo info in m_DataByInternalID.Values)
-        {
-            if (info.productId == productId)
-                return info;
-        }
-        return null;
+        return GetByProductId(productId);
     }
 }

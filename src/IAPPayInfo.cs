@@ -31,3 +31,22 @@ public class IAPPayInfo
         }
     }
 }
+
+/// <summary>
+/// A store table of rows sold through pay_id.
+/// </summary>
+public class ConfigIAPPayTable<T> : ConfigTable<T> where T : IAPPayInfo, new()
+{
+    /// <summary>
+    /// The row sold as the store product; null when none is.
+    /// </summary>
+    public T GetByProductId(string productId)
+    {
+        foreach (T info in m_DataByInternalID.Values)
+        {
+            if (info.productId == productId)
+                return info;
+        }
+        return null;
+    }
+}

@@ -128,8 +128,7 @@ public class PaymentManager : MonoBehaviour
         {
             return string.Empty;
         }
-        double value = CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price;
-        return GetCurrencyCode(productId, payId) + value.ToString("f2");
+        return GetCurrencyCode(productId, payId) + DefaultPrice(priceInfo).ToString("f2");
     }
 
     /// <summary>
@@ -148,6 +147,12 @@ public class PaymentManager : MonoBehaviour
         {
             return 0;
         }
+        return DefaultPrice(priceInfo);
+    }
+
+    /// <summary>The configured price, in yuan for the Chinese channels.</summary>
+    private static double DefaultPrice(ConfigIAPFakePriceInfo priceInfo)
+    {
         return CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price;
     }
 
@@ -176,7 +181,7 @@ public class PaymentManager : MonoBehaviour
             ConfigIAPFakePriceInfo priceInfo = ConfigManager.inst.DB_IAPPrice.Get(productId);
             if (priceInfo != null && !prices.ContainsKey(productId))
             {
-                prices.Add(productId, CustomDefine.IsCNDefine() ? priceInfo.cny : priceInfo.price);
+                prices.Add(productId, DefaultPrice(priceInfo));
             }
         }
         return prices;
