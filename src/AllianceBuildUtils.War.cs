@@ -63,8 +63,7 @@ public static partial class AllianceBuildUtils
         AllianceBuildingData data = GetBuildingData(tileType, location);
         if (data == null)
             return 0;
-        JobHandle job = JobManager.Instance.GetJob(data.JobId);
-        return job != null ? job.LeftTime() : 0;
+        return JobLeftTime(data.JobId);
     }
 
     /// <summary>
@@ -175,7 +174,6 @@ public static partial class AllianceBuildUtils
 
     private static long GetPortalCoolDownTime(AlliancePortalData portal)
     {
-        JobHandle job = JobManager.Instance.GetJob(portal.JobId);
-        return job != null ? job.LeftTime() : 0;
+        return JobLeftTime(portal.JobId);
     }
 }

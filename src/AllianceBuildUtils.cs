@@ -278,7 +278,15 @@ public static partial class AllianceBuildUtils
     /// </summary>
     public static long GetBuildingJobLeftTime(AllianceFortressData fortressData)
     {
-        JobHandle job = JobManager.Instance.GetJob(fortressData.JobId);
+        return JobLeftTime(fortressData.JobId);
+    }
+
+    /// <summary>
+    /// The seconds left of the job; 0 when it is not running.
+    /// </summary>
+    private static long JobLeftTime(long jobId)
+    {
+        JobHandle job = JobManager.Instance.GetJob(jobId);
         return job != null ? job.LeftTime() : 0;
     }
 
