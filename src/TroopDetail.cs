@@ -59,55 +59,41 @@ public class TroopDetail
 
 	public long CalculateTroop()
 	{
-		long total = 0;
-		if (troops != null)
-			foreach (UnitDetail unit in troops.Values)
-				total += unit.count;
-		return total;
+		return Sum(unit => unit.count);
 	}
 
 	public long CalculateTroopSurvived()
 	{
-		long total = 0;
-		if (troops != null)
-			foreach (UnitDetail unit in troops.Values)
-				total += unit.survived;
-		return total;
+		return Sum(unit => unit.survived);
 	}
 
 	public long CalculateTroopWounded()
 	{
-		long total = 0;
-		if (troops != null)
-			foreach (UnitDetail unit in troops.Values)
-				total += unit.wounded;
-		return total;
+		return Sum(unit => unit.wounded);
 	}
 
 	public long CalculateTroopLost()
 	{
-		long total = 0;
-		if (troops != null)
-			foreach (UnitDetail unit in troops.Values)
-				total += unit.dead;
-		return total;
+		return Sum(unit => unit.dead);
 	}
 
 	public long CalculateTroopKill()
 	{
-		long total = 0;
-		if (troops != null)
-			foreach (UnitDetail unit in troops.Values)
-				total += unit.kill;
-		return total;
+		return Sum(unit => unit.kill);
 	}
 
 	public long CalculatePowerLost()
 	{
+		return Sum(unit => unit.power_lost);
+	}
+
+	/// <summary>A figure summed over every unit; 0 with no troops.</summary>
+	private long Sum(System.Func<UnitDetail, long> figure)
+	{
 		long total = 0;
 		if (troops != null)
 			foreach (UnitDetail unit in troops.Values)
-				total += unit.power_lost;
+				total += figure(unit);
 		return total;
 	}
 }
