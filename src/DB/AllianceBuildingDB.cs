@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -100,16 +101,34 @@ namespace DB
     {
         protected Dictionary<long, T> _datas = new Dictionary<long, T>();
 
-        protected virtual void OnCreated(T data)
+        /// <summary>Each specific event is followed by onDataChanged.</summary>
+        public event Action<T> onDataChanged;
+        public event Action<T> onDataCreate;
+        public event Action<T> onDataUpdate;
+        public event Action<T> onDataRemove;
+
+        private void OnCreated(T data)
         {
+            if (onDataCreate != null)
+                onDataCreate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
         }
 
-        protected virtual void OnUpdated(T data)
+        private void OnUpdated(T data)
         {
+            if (onDataUpdate != null)
+                onDataUpdate(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
         }
 
-        protected virtual void OnRemoved(T data)
+        private void OnRemoved(T data)
         {
+            if (onDataRemove != null)
+                onDataRemove(data);
+            if (onDataChanged != null)
+                onDataChanged(data);
         }
 
         public void UpdateDatas(object orgDatas, long updateTime)

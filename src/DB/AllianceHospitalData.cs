@@ -106,35 +106,6 @@ namespace DB
 
     public class AllianceHospitalDB : AllianceBuildingDB<AllianceHospitalData>
     {
-        public event Action<AllianceHospitalData> onDataChanged;
-        public event Action<AllianceHospitalData> onDataCreate;
-        public event Action<AllianceHospitalData> onDataUpdate;
-        public event Action<AllianceHospitalData> onDataRemove;
-
-        protected override void OnCreated(AllianceHospitalData data)
-        {
-            if (onDataCreate != null)
-                onDataCreate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnUpdated(AllianceHospitalData data)
-        {
-            if (onDataUpdate != null)
-                onDataUpdate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnRemoved(AllianceHospitalData data)
-        {
-            if (onDataRemove != null)
-                onDataRemove(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
         public AllianceHospitalData GetMyHospitalData()
         {
             return GetMyData();

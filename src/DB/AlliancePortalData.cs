@@ -55,35 +55,6 @@ namespace DB
 
     public class AlliancePortalDB : AllianceBuildingDB<AlliancePortalData>
     {
-        public event Action<AlliancePortalData> onDataChanged;
-        public event Action<AlliancePortalData> onDataCreate;
-        public event Action<AlliancePortalData> onDataUpdate;
-        public event Action<AlliancePortalData> onDataRemove;
-
-        protected override void OnCreated(AlliancePortalData data)
-        {
-            if (onDataCreate != null)
-                onDataCreate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnUpdated(AlliancePortalData data)
-        {
-            if (onDataUpdate != null)
-                onDataUpdate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnRemoved(AlliancePortalData data)
-        {
-            if (onDataRemove != null)
-                onDataRemove(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
         /// <summary>
         /// The player's alliance's portal, or null.
         /// </summary>

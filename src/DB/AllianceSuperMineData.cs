@@ -61,34 +61,5 @@ namespace DB
 
     public class AllianceSuperMineDB : AllianceBuildingDB<AllianceSuperMineData>
     {
-        public event Action<AllianceSuperMineData> onDataChanged;
-        public event Action<AllianceSuperMineData> onDataCreate;
-        public event Action<AllianceSuperMineData> onDataUpdate;
-        public event Action<AllianceSuperMineData> onDataRemove;
-
-        protected override void OnCreated(AllianceSuperMineData data)
-        {
-            if (onDataCreate != null)
-                onDataCreate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnUpdated(AllianceSuperMineData data)
-        {
-            if (onDataUpdate != null)
-                onDataUpdate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnRemoved(AllianceSuperMineData data)
-        {
-            if (onDataRemove != null)
-                onDataRemove(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
     }
 }

@@ -63,34 +63,11 @@ namespace DB
 
     public class AllianceTempleDB : AllianceBuildingDB<AllianceTempleData>
     {
-        public event Action<AllianceTempleData> onDataChanged;
-        public event Action<AllianceTempleData> onDataCreate;
-        public event Action<AllianceTempleData> onDataUpdate;
-        public event Action<AllianceTempleData> onDataRemoved;
-
-        protected override void OnCreated(AllianceTempleData data)
+        /// <summary>The temple's callers name its remove event onDataRemoved.</summary>
+        public event Action<AllianceTempleData> onDataRemoved
         {
-            if (onDataCreate != null)
-                onDataCreate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
+            add { onDataRemove += value; }
+            remove { onDataRemove -= value; }
         }
-
-        protected override void OnUpdated(AllianceTempleData data)
-        {
-            if (onDataUpdate != null)
-                onDataUpdate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnRemoved(AllianceTempleData data)
-        {
-            if (onDataRemoved != null)
-                onDataRemoved(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
     }
 }

@@ -20,35 +20,6 @@ namespace DB
 
     public class AllianceWarehouseDB : AllianceBuildingDB<AllianceWareHouseData>
     {
-        public event Action<AllianceWareHouseData> onDataChanged;
-        public event Action<AllianceWareHouseData> onDataCreate;
-        public event Action<AllianceWareHouseData> onDataUpdate;
-        public event Action<AllianceWareHouseData> onDataRemove;
-
-        protected override void OnCreated(AllianceWareHouseData data)
-        {
-            if (onDataCreate != null)
-                onDataCreate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnUpdated(AllianceWareHouseData data)
-        {
-            if (onDataUpdate != null)
-                onDataUpdate(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
-        protected override void OnRemoved(AllianceWareHouseData data)
-        {
-            if (onDataRemove != null)
-                onDataRemove(data);
-            if (onDataChanged != null)
-                onDataChanged(data);
-        }
-
         public AllianceWareHouseData GetMyWarehouseData()
         {
             return GetMyData();
