@@ -12,7 +12,7 @@ public static partial class AllianceBuildUtils
     /// <summary>
     /// The alliance building of that kind standing at location, or null.
     /// </summary>
-    private static AllianceBuildingData GetBuildingData(TileType tileType, Coordinate location)
+    internal static AllianceBuildingData GetBuildingData(TileType tileType, Coordinate location)
     {
         switch (tileType)
         {

@@ -104,20 +104,8 @@ public class AllianceBuildingConstructSlotContainer : MonoBehaviour
             return string.Empty;
         if (_tileData.TileType == TileType.AllianceFortress)
             return _tileData.FortressData != null ? _tileData.FortressData.State : string.Empty;
-        switch (_tileData.TileType)
-        {
-            case TileType.AllianceWarehouse:
-                return _tileData.WareHouseData != null ? _tileData.WareHouseData.State : string.Empty;
-            case TileType.AllianceSuperMine:
-                return _tileData.SuperMineData != null ? ((AllianceBuildingData)_tileData.SuperMineData).State : string.Empty;
-            case TileType.AlliancePortal:
-                return _tileData.PortalData != null ? ((AllianceBuildingData)_tileData.PortalData).State : string.Empty;
-            case TileType.AllianceHospital:
-                return _tileData.HospitalData != null ? ((AllianceBuildingData)_tileData.HospitalData).State : string.Empty;
-            case TileType.AllianceTemple:
-                return _tileData.TempleData != null ? _tileData.TempleData.State : string.Empty;
-        }
-        return string.Empty;
+        AllianceBuildingData building = AllianceBuildUtils.GetBuildingData(_tileData.TileType, _tileData.Location);
+        return building != null ? building.State : string.Empty;
     }
 
     private void OnSecond(int time)
