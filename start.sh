@@ -4,8 +4,10 @@
 # ("click <object name>" lines), e.g.  echo "click OpeningSkip" | ./start.sh 60
 set -euo pipefail
 cd "$(dirname "$0")"
-# The port that the packaged settings (assets/StreamingAssets/game_settings.json) point the game at.
-PORT=18090
+# The port that the packaged settings (assets/StreamingAssets/game_settings.json) point the game at;
+# another (PORT=...) points the game at it through GAME_SERVER_URL.
+PORT=${PORT:-18090}
+if [ "$PORT" != 18090 ]; then export GAME_SERVER_URL="http://127.0.0.1:$PORT/"; fi
 dotnet build stubs/GameServer/GameServer.csproj -o build/GameServer -nologo -v q
 dotnet build stubs/Player/Player.csproj -o build/Player -nologo -v q
 mono build/GameServer/GameServer.exe "$PORT" > build/server.log 2>&1 &

@@ -14,7 +14,8 @@ using Xunit;
 /// </summary>
 public class RunningGame : IDisposable
 {
-	public const int Port = 18191;
+	/// <summary>A free port of this machine, so that several test runs can go at once.</summary>
+	public static readonly int Port = FreePort();
 	Process server;
 
 	/// <summary>Whether, with no server, the boot offered the retry popup and stayed not ready.</summary>
@@ -47,6 +48,15 @@ public class RunningGame : IDisposable
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
 		Until(Answers, 20);
+	}
+
+	static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
 	}
 
 	static bool Answers()

@@ -1,11 +1,16 @@
 // Stand-in for the game's servers, for one player on this machine: the gate server (the manifest),
 // the config, bundle and translation CDNs (files) and the game API server (call init and the
 // "Class:method" calls). It answers from the files of its data folder; the player's data (the init
-// reply's tables) is kept in memory and changed by the calls that change it. Usage: GameServer <port> [data folder]; it listens on http://127.0.0.1:<port>/.
+// reply's tables: data/init.json's payload, and one file a table under data/tables/) is kept in
+// memory and changed by the calls that change it. A call that changes it is a method of Server
+// marked [Action("Class:method")] (any file of this folder may add one). Usage: GameServer <port>
+// [data folder]; it listens on http://127.0.0.1:<port>/.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -30,7 +35,19 @@ namespace GameServer
 		}
 	}
 
-	class Server
+	/// <summary>Marks a method of Server, (JObject params, JObject reply), as the answer to a call.</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	class ActionAttribute : Attribute
+	{
+		public readonly string Name;
+
+		public ActionAttribute(string name)
+		{
+			Name = name;
+		}
+	}
+
+	partial class Server
 	{
 		readonly string _prefix;
 		readonly string _data;
@@ -42,6 +59,9 @@ namespace GameServer
 		readonly List<JObject> _mails = new List<JObject>();
 		readonly RtmServer _rtm;
 
+		/// <summary>The [Action] methods by their call, in lower case (actions come in either case).</summary>
+		readonly Dictionary<string, Action<JObject, JObject>> _actions = new Dictionary<string, Action<JObject, JObject>>();
+
 		/// <summary>Every API call the client made, in order.</summary>
 		readonly JArray _received = new JArray();
 
@@ -51,6 +71,15 @@ namespace GameServer
 			_data = data;
 			_player = JObject.Parse(File.ReadAllText(Path.Combine(data, "player.json")));
 			_init = JObject.Parse(File.ReadAllText(Path.Combine(data, "init.json")));
+			JObject tables = new JObject();
+			foreach (string file in Directory.GetFiles(Path.Combine(data, "tables"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
+				tables[Path.GetFileNameWithoutExtension(file)] = JArray.Parse(File.ReadAllText(file));
+			_init["data"] = tables;
+			foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				foreach (ActionAttribute action in method.GetCustomAttributes(typeof(ActionAttribute), false))
+					_actions[action.Name.ToLowerInvariant()] = (Action<JObject, JObject>)Delegate.CreateDelegate(typeof(Action<JObject, JObject>), this, method);
+			}
 			_rtm = new RtmServer((uid, token) => uid == (long)_player["uid"] && token == (string)_player["chat_token"]);
 		}
 
@@ -137,25 +166,10 @@ namespace GameServer
 				reply["data"] = _init["data"].DeepClone();
 				return reply;
 			}
-			if (action == "player:validateAndCreateOrder")
+			Action<JObject, JObject> answer;
+			if (_actions.TryGetValue(action.ToLowerInvariant(), out answer))
 			{
-				// Every package can be bought: a new order for the store purchase that follows.
-				reply["payload"] = new JObject { { "can_buy", 1 }, { "order_id", "order-" + ++_orders } };
-				return reply;
-			}
-			if (action == "Mail:sendMail")
-			{
-				reply["payload"] = SendMail((JObject)request["params"]);
-				return reply;
-			}
-			if (action == "Mail:getList")
-			{
-				reply["payload"] = GetMails((JObject)request["params"]);
-				return reply;
-			}
-			if (action == "Achievement:collectReward")
-			{
-				CollectAchievement((JObject)request["params"], reply);
+				answer((JObject)request["params"] ?? new JObject(), reply);
 				return reply;
 			}
 
@@ -169,10 +183,30 @@ namespace GameServer
 			return reply;
 		}
 
+		[Action("player:validateAndCreateOrder")]
+		void CreateOrder(JObject param, JObject reply)
+		{
+			// Every package can be bought: a new order for the store purchase that follows.
+			reply["payload"] = new JObject { { "can_buy", 1 }, { "order_id", "order-" + ++_orders } };
+		}
+
+		[Action("Mail:sendMail")]
+		void SendMail(JObject param, JObject reply)
+		{
+			reply["payload"] = SendMail(param);
+		}
+
+		[Action("Mail:getList")]
+		void GetMails(JObject param, JObject reply)
+		{
+			reply["payload"] = GetMails(param);
+		}
+
 		/// <summary>
 		/// A reached achievement (status 1) becomes claimed (2) and its reward items go to the bag;
 		/// the reply's data holds the changed rows.
 		/// </summary>
+		[Action("Achievement:collectReward")]
 		void CollectAchievement(JObject param, JObject reply)
 		{
 			long id = (long)param["achievement_id"];
@@ -293,10 +327,24 @@ namespace GameServer
 			return null;
 		}
 
-		/// <summary>The CDNs: a path is a file under data/files.</summary>
+		/// <summary>
+		/// The CDNs: a path is a file under data/files. The config CDN's VersionList.json names every
+		/// config file of its folder, each with a hash of its content as its version.
+		/// </summary>
 		void ServeFile(HttpListenerContext context, string path)
 		{
 			string root = Path.Combine(_data, "files");
+			if (path == "/configs/VersionList.json")
+			{
+				JObject versions = new JObject();
+				using (MD5 md5 = MD5.Create())
+				{
+					foreach (string config in Directory.GetFiles(Path.Combine(root, "configs"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
+						versions[Path.GetFileName(config)] = BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(config))).Replace("-", "").Substring(0, 8).ToLowerInvariant();
+				}
+				ReplyJson(context, versions);
+				return;
+			}
 			string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path).TrimStart('/')));
 			if (!file.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
 			{
