@@ -16,6 +16,7 @@ public class RunningGame : IDisposable
 {
 	/// <summary>A free port of this machine, so that several test runs can go at once.</summary>
 	public static readonly int Port = FreePort();
+	public static readonly int ConsolePort = FreePort();
 	Process server;
 
 	/// <summary>Whether, with no server, the boot offered the retry popup and stayed not ready.</summary>
@@ -25,7 +26,8 @@ public class RunningGame : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Port + "/");
-		foreach (string name in new[] { "GameEngine", "OpeningCinematicManager", "TutorialManager" })
+		Environment.SetEnvironmentVariable("CONSOLE_PORT", ConsolePort.ToString());
+		foreach (string name in new[] { "GameEngine", "OpeningCinematicManager", "TutorialManager", "DebugMenu", "Console" })
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)).name = name;
 
 		RetryOfferedWithNoServer = RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>() != null, 30) && !GameEngine.IsReady();

@@ -1,9 +1,10 @@
 // Stand-in for the Unity player: loads the start scene and runs the frame loop until the game quits
 // or the seconds given on the command line have passed. The scene's objects are GameEngine and the
-// managers that the loading finds in the scene (OpeningCinematicManager, TutorialManager); as there
-// is no scene file, each is a blank placeholder of its prefab. Touches come from standard input: a
-// line "click <name>" taps the active object of that name when it is on screen, as NGUI's UICamera
-// sends OnClick to the object under a touch.
+// managers that the loading finds in the scene (OpeningCinematicManager, TutorialManager), the debug
+// menus (DebugMenu) and the remote console (Console); as there is no scene file, each is a blank
+// placeholder of its prefab. Touches and keys come from standard input: a line "click <name>" taps
+// the active object of that name when it is on screen, as NGUI's UICamera sends OnClick to the
+// object under a touch; a line "key <KeyCode>" (e.g. "key F2") presses and releases that key.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +13,7 @@ using UnityEngine;
 
 static class Program
 {
-	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager" };
+	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "DebugMenu", "Console" };
 	static readonly Queue<string> taps = new Queue<string>();
 
 	static int Main(string[] args)
@@ -30,9 +31,15 @@ static class Program
 		string line;
 		while ((line = System.Console.ReadLine()) != null)
 		{
+			KeyCode key;
 			if (line.StartsWith("click ", StringComparison.Ordinal))
 				lock (taps)
 					taps.Enqueue(line.Substring(6).Trim());
+			else if (line.StartsWith("key ", StringComparison.Ordinal) && Enum.TryParse(line.Substring(4).Trim(), out key))
+			{
+				System.Console.WriteLine("Player: key " + key + " released");
+				EngineHost.ReleaseKey(key);
+			}
 		}
 	}
 

@@ -341,12 +341,35 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>No keyboard or touch device is attached: no key is ever pressed.</summary>
+	/// <summary>
+	/// No keyboard or touch device is attached; the host program releases keys for it
+	/// (EngineHost.ReleaseKey), each seen as released during the next frame.
+	/// </summary>
 	public static class Input
 	{
+		static readonly System.Collections.Generic.HashSet<KeyCode> pending = new System.Collections.Generic.HashSet<KeyCode>();
+		static readonly System.Collections.Generic.HashSet<KeyCode> released = new System.Collections.Generic.HashSet<KeyCode>();
+
 		public static bool GetKeyUp(KeyCode key)
 		{
-			return false;
+			return released.Contains(key);
+		}
+
+		internal static void Release(KeyCode key)
+		{
+			lock (pending)
+				pending.Add(key);
+		}
+
+		/// <summary>At the start of a frame: the keys released since the last frame become this frame's.</summary>
+		internal static void NextFrame()
+		{
+			released.Clear();
+			lock (pending)
+			{
+				released.UnionWith(pending);
+				pending.Clear();
+			}
 		}
 	}
 

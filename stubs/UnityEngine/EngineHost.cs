@@ -54,12 +54,19 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A key of the host's keyboard was released: the game sees it on the next frame.</summary>
+		public static void ReleaseKey(KeyCode key)
+		{
+			Input.Release(key);
+		}
+
 		public static void Frame()
 		{
 			double now = clock.Elapsed.TotalSeconds;
 			float real = lastFrame == 0 ? 0.02f : (float)(now - lastFrame);
 			lastFrame = now;
 			Time.Advance(Math.Min(real, Time.maximumDeltaTime));
+			Input.NextFrame();
 
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{

@@ -5,6 +5,7 @@
 // fields filled by blank objects.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 
@@ -179,14 +180,18 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Files every component class of the loaded assemblies by name, the first of a name kept.</summary>
+		/// <summary>
+		/// Files every component class of the loaded assemblies by name, the first of a name kept; the
+		/// engine's own (BoxCollider, ...) come after the game's.
+		/// </summary>
 		static void IndexTypes(Assembly[] assemblies)
 		{
 			indexedAssemblies = assemblies.Length;
 			types.Clear();
-			foreach (Assembly a in assemblies)
+			Assembly engine = typeof(Object).Assembly;
+			foreach (Assembly a in Array.FindAll(assemblies, x => x != engine).Concat(new[] { engine }))
 			{
-				if (a == typeof(Object).Assembly || a.GlobalAssemblyCache)
+				if (a.GlobalAssemblyCache)
 					continue;
 				Type[] all;
 				try
