@@ -1,4 +1,5 @@
 using System;
+using I2.Loc;
 using UnityEngine;
 
 /// <summary>
@@ -120,6 +121,47 @@ public class GameEngine : MonoBehaviour
 	{
 		Instance = this;
 		DontDestroyOnLoad(gameObject);
+		PushManager.inst.OnKickedOutCallback += OnKickedOut;
+		PushManager.inst.ConsistentErrorCallback += OnPushConsistentError;
+	}
+
+	/// <summary>Another device took the account's push connection: the player restarts or quits.</summary>
+	private void OnKickedOut()
+	{
+		NetWorkDetector.Instance.RestartOrQuitGame(ScriptLocalization.Get("network_error_description", true), ScriptLocalization.Get("network_error_title", true));
+	}
+
+	/// <summary>
+	/// The push server keeps refusing the token once the game runs: the player restarts or quits, as
+	/// the loading offers when it meets the same refusal (ConnectRTMState).
+	/// </summary>
+	private void OnPushConsistentError()
+	{
+		if (_isReady)
+		{
+			NetWorkDetector.Instance.RestartOrQuitGame(ScriptLocalization.Get("data_error_initialization3_description", true), ScriptLocalization.Get("data_error_title", true));
+		}
+	}
+
+	/// <summary>
+	/// Going to the background schedules the local notifications from the game's state; coming back
+	/// clears them and follows the notification the app was opened from.
+	/// </summary>
+	private void OnApplicationPause(bool paused)
+	{
+		if (!_isReady)
+		{
+			return;
+		}
+		if (paused)
+		{
+			NotificationManager.Instance.Start();
+		}
+		else
+		{
+			NotificationManager.Instance.Initialize();
+			NotificationManager.Instance.CheckNotificationData();
+		}
 	}
 
 	private void Start()
@@ -154,6 +196,8 @@ public class GameEngine : MonoBehaviour
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
 		_isReady = true;
+		NotificationManager.Instance.Initialize();
+		NotificationManager.Instance.CheckNotificationData();
 		if (OnGameModeReady != null)
 		{
 			OnGameModeReady();

@@ -82,6 +82,38 @@ public class LinkerHub
     }
 
     /// <summary>
+    /// Shows the city at the first building of the type and selects it.
+    /// </summary>
+    public void LHFocusConstantBuilding(LPFocusConstantBuilding building)
+    {
+        FocusBuilding(CitadelSystem.inst.GetBuildingByType(building.buildingType));
+    }
+
+    /// <summary>
+    /// Shows the city at the building of the id (or, if it is gone, one of its type) and selects it.
+    /// </summary>
+    public void LHFocusSpecificBuilding(LPFocusSpecificBuilding building)
+    {
+        BuildingController controller = CitadelSystem.inst.GetBuildControllerFromBuildingItem(CityManager.inst.FindBuildingItem(building.id));
+        FocusBuilding(controller != null ? controller : CitadelSystem.inst.GetBuildingByType(building.buildingType));
+    }
+
+    private void FocusBuilding(BuildingController building)
+    {
+        if (building == null)
+        {
+            D.warn("LinkerHub: the building is not in the city");
+            return;
+        }
+        if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.CityMode)
+            GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
+        Transform camera = UI.UIManager.inst.cityCamera.transform;
+        Vector3 position = building.transform.position;
+        camera.position = new Vector3(position.x, position.y, camera.position.z);
+        building.OnClick();
+    }
+
+    /// <summary>
     /// Puts a hint of the given kind on target, replacing the one shown before. onHintClicked runs
     /// when the player taps the hint.
     /// </summary>

@@ -4,7 +4,8 @@
 // menus (DebugMenu) and the remote console (Console); as there is no scene file, each is a blank
 // placeholder of its prefab. Touches and keys come from standard input: a line "click <name>" taps
 // the active object of that name when it is on screen, as NGUI's UICamera sends OnClick to the
-// object under a touch; a line "key <KeyCode>" (e.g. "key F2") presses and releases that key.
+// object under a touch; a line "key <KeyCode>" (e.g. "key F2") presses and releases that key; the
+// lines "pause" and "resume" send the app to the background and back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,6 +36,9 @@ static class Program
 			if (line.StartsWith("click ", StringComparison.Ordinal))
 				lock (taps)
 					taps.Enqueue(line.Substring(6).Trim());
+			else if (line == "pause" || line == "resume")
+				lock (taps)
+					taps.Enqueue(line);
 			else if (line.StartsWith("key ", StringComparison.Ordinal) && Enum.TryParse(line.Substring(4).Trim(), out key))
 			{
 				System.Console.WriteLine("Player: key " + key + " released");
@@ -50,6 +54,11 @@ static class Program
 		{
 			if (taps.Count == 0)
 				return;
+			if (taps.Peek() == "pause" || taps.Peek() == "resume")
+			{
+				EngineHost.SetPaused(taps.Dequeue() == "pause");
+				return;
+			}
 			GameObject target = GameObject.Find(taps.Peek());
 			if (target == null)
 				return;

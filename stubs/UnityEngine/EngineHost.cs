@@ -54,6 +54,16 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The app goes to the background (true) or comes back (false): each active behaviour gets OnApplicationPause.</summary>
+		public static void SetPaused(bool paused)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.isActiveAndEnabled)
+					Invoke(b, "OnApplicationPause", paused);
+			}
+		}
+
 		/// <summary>A key of the host's keyboard was released: the game sees it on the next frame.</summary>
 		public static void ReleaseKey(KeyCode key)
 		{
