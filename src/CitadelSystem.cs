@@ -9,6 +9,8 @@ public class CitadelSystem : MonoBehaviour
 {
 	private static CitadelSystem _inst;
 
+	private const string BEGINNER_TUTORIAL = "beginner";
+
 	public GameObject citybggo;
 	public CityMapPrefabs CMP;
 	public GameObject idleEffectGOB;
@@ -32,16 +34,44 @@ public class CitadelSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts the tutorial steps still queued while the beginner tutorial is not finished.
+	/// While the beginner tutorial is not finished, starts its steps still queued, or loads them
+	/// from the step the player has reached (the first one for a new player) and starts them.
 	/// </summary>
 	public void CheckTutorial()
 	{
 		TutorialManager tutorial = TutorialManager.Instance;
-		if (!tutorial.CheckTutorialIsFinish() && !tutorial.IsRunning && tutorial.DataQueue.Count > 0)
+		if (tutorial.CheckTutorialIsFinish() || tutorial.IsRunning)
+		{
+			return;
+		}
+		if (tutorial.DataQueue.Count > 0)
 		{
 			tutorial.Startup();
+			return;
 		}
+		NewTutorial.Instance.InitTutorial(BEGINNER_TUTORIAL);
+		NewTutorial.Instance.LoadTutorialData(NewTutorial.Instance.GetRecordPoint(BEGINNER_TUTORIAL));
 	}
+
+	/// <summary>
+	/// Starts what runs along with the city once it is up the first time: the timer bars over the
+	/// buildings, the timer chest, the idle building hints; then the tutorial.
+	/// </summary>
+	public void Startup()
+	{
+		if (TimerChest == null)
+		{
+			TimerBarManager.Instance.Startup();
+			TimerChest = gameObject.AddComponent<TimerChestManager>();
+			TimerChest.Init();
+			DB.DBManager.inst.DB_User.onDataChanged += TimerChest.OnDataChanged;
+			BuildingHintManager.Instance.Init();
+		}
+		CheckTutorial();
+	}
+
+	/// <summary>The timer chest of the city; null until the city has started.</summary>
+	public TimerChestManager TimerChest { get; private set; }
 
 	/// <summary>
 	/// Offers the daily sign-in once the tutorial is done and the player has not signed in today.
@@ -72,10 +102,11 @@ public class CitadelSystem : MonoBehaviour
 		});
 	}
 
-	/// <summary>Shows the city: its background and its map.</summary>
+	/// <summary>Shows the city: its background and its map with the player's buildings.</summary>
 	public void Show()
 	{
 		SetCityActive(true);
+		PlaceBuildings();
 	}
 
 	/// <summary>Hides the city at once, e.g. when the world map covers it.</summary>
@@ -192,6 +223,127 @@ public class CitadelSystem : MonoBehaviour
 			}
 		}
 		return null;
+	}
+
+	/// <summary>The buildings standing in the city, by building id.</summary>
+	private readonly Dictionary<long, BuildingControllerNew> _placed = new Dictionary<long, BuildingControllerNew>();
+
+	private bool _followsCityMap;
+
+	/// <summary>
+	/// Puts up a building for each row of the player's city map not standing yet, and from then on
+	/// follows the table: a new row is put up, a changed one refreshed, a removed one taken down.
+	/// </summary>
+	private void PlaceBuildings()
+	{
+		if (CMP == null)
+		{
+			return;
+		}
+		if (!_followsCityMap)
+		{
+			_followsCityMap = true;
+			DB.DBManager.inst.DB_CityMap.onDataCreated += OnCityMapChanged;
+			DB.DBManager.inst.DB_CityMap.onDataUpdated += OnCityMapChanged;
+			DB.DBManager.inst.DB_CityMap.onDataRemoved += OnCityMapRemoved;
+		}
+		List<DB.CityMapData> rows = DB.DBManager.inst.DB_CityMap.GetByUid_CityId(PlayerData.inst.uid, PlayerData.inst.cityId);
+		for (int i = 0; i < rows.Count; i++)
+		{
+			OnCityMapChanged(rows[i]);
+		}
+	}
+
+	/// <summary>
+	/// A building whose level takes it to another look (CityManager's icon level) is put up again
+	/// from that look's prefab; otherwise it reads its row again.
+	/// </summary>
+	private void OnCityMapChanged(DB.CityMapData row)
+	{
+		if (CMP == null || row == null || row.uid != PlayerData.inst.uid || row.cityId != PlayerData.inst.cityId)
+		{
+			return;
+		}
+		CityManager.BuildingItem item = CityManager.inst.GetBuildingFromID(row.buildingId);
+		BuildingControllerNew building;
+		if (_placed.TryGetValue(row.buildingId, out building) && building != null)
+		{
+			if (CityManager.inst.GetIconLevelFromBuildingLevel(building.Level, item.mType) == CityManager.inst.GetIconLevelFromBuildingLevel(item.mLevel, item.mType))
+			{
+				building.RefreshStats();
+				return;
+			}
+			TakeDown(row.buildingId);
+		}
+		PutUp(item);
+	}
+
+	private void OnCityMapRemoved(DB.CityMapData row)
+	{
+		TakeDown(row.buildingId);
+	}
+
+	/// <summary>
+	/// Makes the building from the prefab of its type and look (Prefab/City/&lt;type&gt;_l&lt;n&gt;, as the
+	/// loading caches them) under the map's building layer, named after its type, on its plot.
+	/// </summary>
+	private void PutUp(CityManager.BuildingItem item)
+	{
+		int iconLevel = CityManager.inst.GetIconLevelFromBuildingLevel(item.mLevel, item.mType);
+		GameObject prefab = AssetManager.Instance.HandyLoad("Prefab/City/" + item.mType + "_l" + iconLevel, null) as GameObject;
+		if (prefab == null)
+		{
+			return;
+		}
+		GameObject go = Utils.DuplicateGOB(prefab, BuildingLayer);
+		go.name = item.mType;
+		BuildingControllerNew building = go.GetComponent<BuildingControllerNew>();
+		if (building == null)
+		{
+			// A building type with no behaviour of its own is a plain building.
+			building = go.AddComponent<BuildingControllerNew>();
+		}
+		building.mBuildingItem = item;
+		building.SetMapLocation(item.mSlotid);
+		building.InitBuilding();
+		_placed[item.mID] = building;
+	}
+
+	private void TakeDown(long buildingId)
+	{
+		BuildingControllerNew building;
+		if (!_placed.TryGetValue(buildingId, out building))
+		{
+			return;
+		}
+		_placed.Remove(buildingId);
+		if (building != null)
+		{
+			building.Dispose();
+			CityPlotController.SetVisible(building.mBuildingItem.mSlotid, true);
+			Destroy(building.gameObject);
+		}
+	}
+
+	/// <summary>The map's building layer, MapRoot/buildings, made when the map has none.</summary>
+	private Transform BuildingLayer
+	{
+		get
+		{
+			GameObject root = MapRoot;
+			if (root == null)
+			{
+				root = new GameObject("MapRoot");
+				root.transform.parent = CMP.transform;
+			}
+			GameObject layer = Utils.FindChild(root, "buildings");
+			if (layer == null)
+			{
+				layer = new GameObject("buildings");
+				layer.transform.parent = root.transform;
+			}
+			return layer.transform;
+		}
 	}
 
 	private void SetCityActive(bool active)

@@ -153,6 +153,7 @@ public class GameEngine : MonoBehaviour
 		ConfigManager.inst.LoadAll();
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
+		CitadelSystem.inst.Startup();
 		_isReady = true;
 		if (OnGameModeReady != null)
 		{

@@ -45,6 +45,9 @@ namespace DB
         /// <summary>Raised with the row when a known building changed (an upgrade finished...).</summary>
         public event System.Action<CityMapData> onDataUpdated;
 
+        /// <summary>Raised with the row when a building has gone from the table.</summary>
+        public event System.Action<CityMapData> onDataRemoved;
+
         protected override string KeyName
         {
             get { return "building_id"; }
@@ -60,6 +63,12 @@ namespace DB
         {
             if (onDataUpdated != null)
                 onDataUpdated(Get(id));
+        }
+
+        protected override void OnDataRemoved(long id, CityMapData data)
+        {
+            if (onDataRemoved != null)
+                onDataRemoved(data);
         }
 
         /// <summary>
