@@ -195,6 +195,7 @@ public class GameEngine : MonoBehaviour
 		ConfigManager.inst.LoadAll();
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
+		CitadelSystem.inst.Startup();
 		_isReady = true;
 		NotificationManager.Instance.Initialize();
 		NotificationManager.Instance.CheckNotificationData();
