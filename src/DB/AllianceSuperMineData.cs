@@ -55,7 +55,12 @@ namespace DB
         /// </summary>
         public long CurrentTroopId
         {
-            get { return Troops.Count > 0 ? Troops[0] : 0; }
+            get
+            {
+                foreach (long marchId in Troops.Values)
+                    return marchId;
+                return 0;
+            }
         }
     }
 

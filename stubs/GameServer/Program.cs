@@ -74,6 +74,7 @@ namespace GameServer
 			JObject tables = new JObject();
 			foreach (string file in Directory.GetFiles(Path.Combine(data, "tables"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
 				tables[Path.GetFileNameWithoutExtension(file)] = JArray.Parse(File.ReadAllText(file));
+			MoveTimes(tables);
 			_init["data"] = tables;
 			foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			{
