@@ -1,6 +1,7 @@
 // Stand-in for the RTM chat server, served by the game-server stand-in under /rtm/. It keeps users'
 // sessions, groups, undelivered messages and the message history in memory. A call is
-// <call>?uid=<uid>&session=<key>&... with a message's text (or, for auth, the token) as the body;
+// <call>?uid=<uid>&session=<key>&... with a message's text (or, for auth, the token) as the body,
+// or gate?uid=<uid>&session=<key> with a binary Thrift request as the body (RtmGate reads it);
 // every answer is a JSON object {"ok": true, ...} or {"ok": false, "code", "reason"}.
 //   auth                                    token as body -> session
 //   bye                                     ends the session
@@ -70,14 +71,24 @@ namespace GameServer
 		public void Handle(HttpListenerContext ctx, string subPath)
 		{
 			string body;
-			using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+			NameValueCollection query = new NameValueCollection(ctx.Request.QueryString);
+			if (subPath == "gate")
 			{
-				body = reader.ReadToEnd();
+				MemoryStream request = new MemoryStream();
+				ctx.Request.InputStream.CopyTo(request);
+				subPath = RtmGate.Read(request.ToArray(), query, out body);
+			}
+			else
+			{
+				using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+				{
+					body = reader.ReadToEnd();
+				}
 			}
 			JObject reply;
 			lock (_sessions)
 			{
-				reply = Answer(subPath, ctx.Request.QueryString, body);
+				reply = Answer(subPath, query, body);
 			}
 			Server.ReplyJson(ctx, reply);
 		}

@@ -1,6 +1,9 @@
 // Stand-in for the RTM chat client: one user's connection to the RTM server. Login authenticates
 // the user with the token the game server issued and opens a session; while it lasts the client
 // polls the server every second for what was pushed to the user and hands it to the processor.
+// The gate calls (auth, bye, messages, groups, online users, history) are written as binary Thrift
+// requests by the game's TThriftClientAdapter into a PacketBase, each posted to the server's "gate"
+// call with the reply handler the adapter stamped on the packet.
 // Every call answers through its RtmClientCallback; answers and pushes arrive on the main thread.
 using System;
 using System.Collections.Generic;
@@ -10,6 +13,8 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using Rtm.Connection;
 using Rtm.Rpc;
+using Rtm.Rpc.Adapter;
+using Rtm.Rpc.Container;
 
 namespace Rtm
 {
@@ -34,8 +39,23 @@ namespace Rtm
 		/// <summary>Message ids, unique per sender: milliseconds at start-up times 1000, counted up.</summary>
 		private static long _lastMid = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond * 1000;
 
+		/// <summary>The reply handler of a gate request.</summary>
+		private class GateReply : _RtmClientCallBack
+		{
+			public readonly Action<JObject> OnReply;
+			public readonly Action<RtmClientException> OnError;
+
+			public GateReply(Action<JObject> onReply, Action<RtmClientException> onError)
+			{
+				OnReply = onReply;
+				OnError = onError;
+			}
+		}
+
 		private readonly long _uid;
 		private readonly RtmClientProcessor _processor;
+		private readonly PacketBase _packet = new PacketBase();
+		private readonly TThriftClientAdapter _gate;
 		private string _endpoint;
 		private string _session;
 		/// <summary>Raised by every Login and Close; answers and pushes of an earlier session are dropped.</summary>
@@ -46,7 +66,16 @@ namespace Rtm
 		{
 			_uid = uid;
 			_processor = processor;
+			_gate = new TThriftClientAdapter(_packet);
+			_packet.OnFlush += SendGate;
 			RpcDispatcher.Ensure();
+		}
+
+		/// <summary>A request the adapter finished writing: posted to the gate of the current session.</summary>
+		private void SendGate(PacketBase packet, byte[] request)
+		{
+			GateReply reply = (GateReply)packet.cb;
+			RtmRpc.Call(_endpoint, Query("gate"), request, "application/x-thrift", reply.OnReply, reply.OnError);
 		}
 
 		public RtmClientStatus Status { get; private set; }
@@ -64,7 +93,7 @@ namespace Rtm
 			_endpoint = endpoint;
 			Status = RtmClientStatus.Connecting;
 			int generation = _generation;
-			RtmRpc.Call(endpoint, Query("auth"), token, reply =>
+			_gate.auth(0, _uid, token, null, null, new GateReply(reply =>
 			{
 				if (generation != _generation)
 				{
@@ -90,7 +119,7 @@ namespace Rtm
 					Status = RtmClientStatus.Closed;
 					cb.AuthException(e);
 				}
-			});
+			}));
 		}
 
 		/// <summary>Ends the session; the server forgets it and the processor hears nothing more of it.</summary>
@@ -98,7 +127,7 @@ namespace Rtm
 		{
 			if (Status == RtmClientStatus.Connected)
 			{
-				RtmRpc.Call(_endpoint, Query("bye"), null, reply => { }, e => { });
+				_gate.bye(new GateReply(reply => { }, e => { }));
 			}
 			Interlocked.Increment(ref _generation);
 			_session = null;
@@ -107,27 +136,27 @@ namespace Rtm
 
 		public void SendMessage(long to, byte mtype, string message, RtmClientCallback cb)
 		{
-			Request(Query("send", "to", to, "mtype", mtype, "mid", NextMid()), message,
+			Gate(r => _gate.send_msg(to, NextMid(), mtype, message, r),
 				reply => cb.SendCallback((int)reply["mtime"]), cb.SendException);
 		}
 
 		/// <summary>A message to the other members of the group.</summary>
 		public void SendGroupMessage(long groupId, byte mtype, string message, RtmClientCallback cb)
 		{
-			Request(Query("sendgroup", "gid", groupId, "mtype", mtype, "mid", NextMid()), message,
+			Gate(r => _gate.send_group_msg(groupId, NextMid(), mtype, message, r),
 				reply => cb.SendGroupCallback((int)reply["mtime"]), cb.SendGroupException);
 		}
 
 		/// <summary>A broadcast to the other members of the group; they get it through RecvMessageBroadcast.</summary>
 		public void BroadcastGroupMessage(long groupId, byte mtype, string message, RtmClientCallback cb)
 		{
-			Request(Query("broadcastgroup", "gid", groupId, "mtype", mtype, "mid", NextMid()), message,
+			Gate(r => _gate.send_broadcast_group_msg(groupId, NextMid(), mtype, message, r),
 				reply => cb.SendGroupCallback((int)reply["mtime"]), cb.SendGroupException);
 		}
 
 		public void JoinGroup(long groupId, RtmClientCallback cb)
 		{
-			Request(Query("join", "gid", groupId), null, reply => cb.SendCallback((int)reply["members"]), cb.SendException);
+			Gate(r => _gate.join_group(groupId, r), reply => cb.SendCallback((int)reply["members"]), cb.SendException);
 		}
 
 		public void LeaveGroup(long groupId, RtmClientCallback cb)
@@ -138,28 +167,28 @@ namespace Rtm
 		/// <summary>Which of the users are online.</summary>
 		public void GetOnlineUsers(List<long> uids, RtmClientCallback cb)
 		{
-			Request(Query("online", "uids", string.Join(",", uids)), null,
+			Gate(r => _gate.get_online_users(uids, r),
 				reply => cb.GetOnlineUsersCallback(reply["uids"].ToObject<List<long>>()), cb.GetOnlineUsersException);
 		}
 
 		/// <summary>Messages of type param.Msg_type sent to the user param.From_xid.</summary>
 		public void GetHistoryMsgNew(MsgParam param, RtmClientCallback cb)
 		{
-			Request(Query("history", "kind", "inbox", "id", param.From_xid, "mtype", param.Msg_type, "num", param.Num, "offset", param.Offset), null,
+			Gate(r => _gate.get_history_msg_new(Copy<MsgParamNew>(param), r),
 				reply => cb.HistoryMsgNewCallback(ToResult(reply)), cb.HistoryMsgNewException);
 		}
 
 		/// <summary>Messages of type param.Msg_type of the group param.From_xid.</summary>
 		public void GetGroupHistoryMsg(MsgParam param, RtmClientCallback cb)
 		{
-			Request(Query("history", "kind", "group", "id", param.From_xid, "mtype", param.Msg_type, "num", param.Num, "offset", param.Offset), null,
+			Gate(r => _gate.get_group_history_msg_new(Copy<MsgParamGroup>(param), r),
 				reply => cb.HistoryMsgCallback(ToResult(reply)), cb.HistoryMsgException);
 		}
 
 		/// <summary>The conversation with the user param.From_xid, messages of every type.</summary>
 		public void GetP2PHistoryMsg(MsgParam param, RtmClientCallback cb)
 		{
-			Request(Query("history", "kind", "p2p", "id", param.From_xid, "num", param.Num, "offset", param.Offset), null,
+			Gate(r => _gate.get_p2p_history_msg_new(Copy<MsgParamP2P>(param), r),
 				reply => cb.HistoryMsgP2PCallback(ToResult(reply)), cb.HistoryMsgP2PException);
 		}
 
@@ -173,6 +202,29 @@ namespace Rtm
 				return;
 			}
 			RtmRpc.Call(_endpoint, call, body, onReply, onError);
+		}
+
+		/// <summary>A gate call of the open session, written by call with its reply handler; without a session it fails at once.</summary>
+		private void Gate(Func<GateReply, int> call, Action<JObject> onReply, Action<RtmClientException> onError)
+		{
+			if (Status != RtmClientStatus.Connected)
+			{
+				RtmClientException e = new RtmClientException(NO_SESSION, "not logged in");
+				RpcDispatcher.Post(() => onError(e));
+				return;
+			}
+			call(new GateReply(onReply, onError));
+		}
+
+		/// <summary>The query as the record type of a history call.</summary>
+		private static T Copy<T>(MsgParam param) where T : MsgParam, new()
+		{
+			T copy = new T();
+			copy.From_xid = param.From_xid;
+			copy.Msg_type = param.Msg_type;
+			copy.Num = param.Num;
+			copy.Offset = param.Offset;
+			return copy;
 		}
 
 		/// <summary>call?uid=..&session=..&name=value..., values escaped.</summary>

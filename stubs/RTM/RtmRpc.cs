@@ -1,5 +1,5 @@
 // Stand-in for the RTM chat client's RPC layer: one call to the RTM server is one HTTP request to
-// <endpoint><call>, answered with a JSON object {"ok": true, ...} or {"ok": false, "code", "reason"}.
+// <endpoint><call> (a gate call's body is the Thrift request), answered with a JSON object {"ok": true, ...} or {"ok": false, "code", "reason"}.
 // Calls run on worker threads; their answers are queued and handed over on the main thread, in the
 // frame loop of a hidden GameObject.
 using System;
@@ -23,6 +23,12 @@ namespace Rtm.Rpc
 		/// <summary>Makes the call on this thread. body, when not null, is posted as UTF-8 text.</summary>
 		public static JObject Invoke(string endpoint, string call, string body)
 		{
+			return Invoke(endpoint, call, body == null ? null : Encoding.UTF8.GetBytes(body), "text/plain; charset=utf-8");
+		}
+
+		/// <summary>Makes the call on this thread. body, when not null, is posted as contentType.</summary>
+		public static JObject Invoke(string endpoint, string call, byte[] body, string contentType)
+		{
 			string text;
 			try
 			{
@@ -34,13 +40,12 @@ namespace Rtm.Rpc
 				request.ReadWriteTimeout = TIMEOUT;
 				if (body != null)
 				{
-					byte[] data = Encoding.UTF8.GetBytes(body);
 					request.Method = "POST";
-					request.ContentType = "text/plain; charset=utf-8";
-					request.ContentLength = data.Length;
+					request.ContentType = contentType;
+					request.ContentLength = body.Length;
 					using (Stream stream = request.GetRequestStream())
 					{
-						stream.Write(data, 0, data.Length);
+						stream.Write(body, 0, body.Length);
 					}
 				}
 				using (WebResponse response = request.GetResponse())
@@ -73,12 +78,17 @@ namespace Rtm.Rpc
 		/// <summary>Makes the call on a worker thread and hands the answer or the error over on the main thread.</summary>
 		public static void Call(string endpoint, string call, string body, Action<JObject> onReply, Action<RtmClientException> onError)
 		{
+			Call(endpoint, call, body == null ? null : Encoding.UTF8.GetBytes(body), "text/plain; charset=utf-8", onReply, onError);
+		}
+
+		public static void Call(string endpoint, string call, byte[] body, string contentType, Action<JObject> onReply, Action<RtmClientException> onError)
+		{
 			ThreadPool.QueueUserWorkItem(state =>
 			{
 				JObject reply;
 				try
 				{
-					reply = Invoke(endpoint, call, body);
+					reply = Invoke(endpoint, call, body, contentType);
 				}
 				catch (RtmClientException e)
 				{
