@@ -1,12 +1,22 @@
 // Stand-in for the Java side of the app on Android (reached through the engine's AndroidJavaObject
-// bridge): Unity's player class, whose currentActivity is the app's launcher activity. The activity
-// keeps the data of the notification the app was opened from (none here: no notification is
-// tapped on this machine) until the game clears it.
+// bridge): Unity's player class, whose currentActivity is the app's launcher activity, and whose
+// UnitySendMessage hands a plug-in's answer to a method of a named GameObject on the next frame.
+// The activity keeps the data of the notification the app was opened from (none here: no
+// notification is tapped on this machine) until the game clears it, and runs what is posted to its
+// UI thread at once (there is one thread here).
+using System.Collections.Generic;
+using UnityEngine;
+
 namespace com.unity3d.player
 {
 	public class UnityPlayer
 	{
 		public static readonly UnityPlayerActivity currentActivity = new UnityPlayerActivity();
+
+		public static void UnitySendMessage(string gameObject, string method, string message)
+		{
+			SendMessageRunner.Post(gameObject, method, message);
+		}
 	}
 
 	public class UnityPlayerActivity
@@ -29,6 +39,43 @@ namespace com.unity3d.player
 		{
 			notificationData = string.Empty;
 			gcmNotificationData = string.Empty;
+		}
+
+		public void runOnUiThread(AndroidJavaRunnable runnable)
+		{
+			runnable();
+		}
+	}
+
+	/// <summary>Delivers the UnitySendMessage calls from Update, a frame after they were made.</summary>
+	internal class SendMessageRunner : MonoBehaviour
+	{
+		static SendMessageRunner _instance;
+		readonly Queue<string[]> _pending = new Queue<string[]>();
+
+		public static void Post(string gameObject, string method, string message)
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("UnitySendMessage");
+				Object.DontDestroyOnLoad(go);
+				_instance = go.AddComponent<SendMessageRunner>();
+			}
+			_instance._pending.Enqueue(new[] { gameObject, method, message });
+		}
+
+		void Update()
+		{
+			int count = _pending.Count;
+			for (int i = 0; i < count; i++)
+			{
+				string[] call = _pending.Dequeue();
+				GameObject target = GameObject.Find(call[0]);
+				if (target != null)
+					target.SendMessage(call[1], call[2], SendMessageOptions.DontRequireReceiver);
+				else
+					Debug.LogWarning("UnitySendMessage: no GameObject " + call[0]);
+			}
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass). No Java VM runs here: a
 // Java class of a plug-in is stood in by a C# class of the same full name (package as namespace),
-// found by reflection; its methods and fields are called by name. A class with no stand-in is not
-// found, as on a device that lacks it.
+// or failing that of the same class name in a com.* namespace, found by reflection; its methods and
+// fields are called by name. A class with no stand-in is not found, as on a device that lacks it.
 using System;
 using System.Reflection;
 
@@ -42,6 +42,18 @@ namespace UnityEngine
 				Type t = a.GetType(className, false);
 				if (t != null)
 					return t;
+			}
+			// The app's own Java classes may stand in another package than the one a caller names.
+			string name = className.Substring(className.LastIndexOf('.') + 1);
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (a.GlobalAssemblyCache)
+					continue;
+				foreach (Type t in a.GetTypes())
+				{
+					if (t.Name == name && t.Namespace != null && t.Namespace.StartsWith("com.", StringComparison.Ordinal))
+						return t;
+				}
 			}
 			throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 		}
