@@ -290,19 +290,14 @@ public class CitadelSystem : MonoBehaviour
 	private void PutUp(CityManager.BuildingItem item)
 	{
 		int iconLevel = CityManager.inst.GetIconLevelFromBuildingLevel(item.mLevel, item.mType);
-		GameObject prefab = AssetManager.Instance.HandyLoad("Prefab/City/" + item.mType + "_l" + iconLevel, null) as GameObject;
+		BuildingControllerNew prefab = AssetManager.Instance.HandyLoad("Prefab/City/" + item.mType + "_l" + iconLevel, typeof(BuildingControllerNew)) as BuildingControllerNew;
 		if (prefab == null)
 		{
 			return;
 		}
-		GameObject go = Utils.DuplicateGOB(prefab, BuildingLayer);
+		GameObject go = Utils.DuplicateGOB(prefab.gameObject, BuildingLayer);
 		go.name = item.mType;
 		BuildingControllerNew building = go.GetComponent<BuildingControllerNew>();
-		if (building == null)
-		{
-			// A building type with no behaviour of its own is a plain building.
-			building = go.AddComponent<BuildingControllerNew>();
-		}
 		building.mBuildingItem = item;
 		building.SetMapLocation(item.mSlotid);
 		building.InitBuilding();

@@ -1,8 +1,8 @@
 /// <summary>
-/// One level of the dragon knight: the dungeon stamina (spirit) he starts a run with at that level,
-/// before his bonuses.
+/// One level of the dragon knight: the dungeon stamina (spirit) he starts a run with at that level
+/// and his battle attributes, before his bonuses.
 /// </summary>
-public class DragonKnightLevelInfo
+public class DragonKnightLevelInfo : DragonKnightBattleAttributes
 {
 	public long internalId;
 

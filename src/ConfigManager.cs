@@ -129,6 +129,7 @@ public class ConfigManager
     public ConfigDragonKnightTalentActive DB_DragonKnightTalentActive = new ConfigDragonKnightTalentActive();
     public ConfigDragonKnightItem DB_DragonKnightItem = new ConfigDragonKnightItem();
     public ConfigDragonKnightTalentTree DB_DragonKnightTalentTree = new ConfigDragonKnightTalentTree();
+    public ConfigDragonKnightMonster DB_DragonKnightMonster = new ConfigDragonKnightMonster();
     // End of dragon knight, dungeon and arena (G5)
     // Quests and events (G1)
     public ConfigQuest DB_Quest = new ConfigQuest();
@@ -294,6 +295,7 @@ public class ConfigManager
         files.Add("dragon_knight_talent_active.json", DB_DragonKnightTalentActive.BuildDB);
         files.Add("dragon_knight_item.json", DB_DragonKnightItem.BuildDB);
         files.Add("dragon_knight_talent_tree.json", DB_DragonKnightTalentTree.BuildDB);
+        files.Add("dragon_knight_monster.json", DB_DragonKnightMonster.BuildDB);
         // End of dragon knight, dungeon and arena files (G5)
         // Quests and events (G1)
         files.Add("quest.json", DB_Quest.BuildDB);

@@ -7,6 +7,8 @@ using DB;
 /// </summary>
 public class DragonKnightSystem
 {
+	private const string BATTLE_SCENE_PATH = "Prefab/DragonKnight/DragonKnightController";
+
 	private static DragonKnightSystem _instance;
 
 	public static DragonKnightSystem Instance
@@ -46,9 +48,17 @@ public class DragonKnightSystem
 	/// </summary>
 	public DragonKnightController Controller { get; set; }
 
+	/// <summary>
+	/// Takes the run's record and, for a run, puts up the battle scene when none stands (its
+	/// controller hands itself over as it wakes).
+	/// </summary>
 	public void SetData(DragonKnightDungeonData dungeonData)
 	{
 		_dungeonData = dungeonData;
 		_roomManager = new RoomManager();
+		if (dungeonData != null && Controller == null)
+		{
+			UnityEngine.Object.Instantiate(AssetManager.Instance.HandyLoad(BATTLE_SCENE_PATH, null));
+		}
 	}
 }

@@ -13,12 +13,15 @@ public class RoomManager
 
 	private readonly List<long> _searchPath = new List<long>();
 
+	private readonly IRoomEventProcessor _fight = new BattleRoomEventProcessor();
+
 	/// <summary>The room the knight is in; null before the first room is entered.</summary>
 	public Room CurrentRoom { get; private set; }
 
 	/// <summary>
 	/// The knight steps into room: it becomes the current room, joins the search path, and its
-	/// event is being dealt with until CurrentRoomEventCompelted (an empty room has nothing to do).
+	/// event is being dealt with until CurrentRoomEventCompelted (an empty room has nothing to do,
+	/// a fight starts).
 	/// </summary>
 	public void EnterRoom(Room room)
 	{
@@ -27,6 +30,10 @@ public class RoomManager
 		if (room.eventType == RoomEventType.EmptyEvent)
 		{
 			room.eventCompleted = true;
+		}
+		else if (room.eventType == RoomEventType.BattleEvent || room.eventType == RoomEventType.PVPEvent || room.eventType == RoomEventType.ArenaEvent)
+		{
+			_fight.ProcessRoomEvent(room);
 		}
 	}
 
