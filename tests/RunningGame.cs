@@ -27,7 +27,7 @@ public class RunningGame : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "boot-test-" + Guid.NewGuid().ToString("N")));
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + Port + "/");
 		Environment.SetEnvironmentVariable("CONSOLE_PORT", ConsolePort.ToString());
-		foreach (string name in new[] { "GameEngine", "OpeningCinematicManager", "TutorialManager", "DebugMenu", "Console" })
+		foreach (string name in new[] { "GameEngine", "OpeningCinematicManager", "TutorialManager", "PrefabManagerEx", "DebugMenu", "Console" })
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)).name = name;
 
 		RetryOfferedWithNoServer = RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>() != null, 30) && !GameEngine.IsReady();

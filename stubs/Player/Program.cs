@@ -1,11 +1,12 @@
 // Stand-in for the Unity player: loads the start scene and runs the frame loop until the game quits
 // or the seconds given on the command line have passed. The scene's objects are GameEngine and the
-// managers that the loading finds in the scene (OpeningCinematicManager, TutorialManager), the debug
-// menus (DebugMenu) and the remote console (Console); as there is no scene file, each is a blank
-// placeholder of its prefab. Touches and keys come from standard input: a line "click <name>" taps
-// the active object of that name when it is on screen, as NGUI's UICamera sends OnClick to the
-// object under a touch; a line "key <KeyCode>" (e.g. "key F2") presses and releases that key; the
-// lines "pause" and "resume" send the app to the background and back.
+// managers that the loading finds in the scene (OpeningCinematicManager, TutorialManager, the prefab
+// pool PrefabManagerEx), the debug menus (DebugMenu) and the remote console (Console); as there is
+// no scene file, each is a blank placeholder of its prefab. Touches and keys come from standard
+// input: a line "click <name>" taps the active object of that name when it is on screen, as NGUI's
+// UICamera sends OnClick to the object under a touch; a line "key <KeyCode>" (e.g. "key F2")
+// presses and releases that key; the lines "pause" and "resume" send the app to the background and
+// back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +15,7 @@ using UnityEngine;
 
 static class Program
 {
-	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "DebugMenu", "Console" };
+	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "PrefabManagerEx", "DebugMenu", "Console" };
 	static readonly Queue<string> taps = new Queue<string>();
 
 	static int Main(string[] args)
