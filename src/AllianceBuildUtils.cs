@@ -299,19 +299,53 @@ public static partial class AllianceBuildUtils
     }
 
     /// <summary>
-    /// Runs onLoaded once the fortress's troop limit (max_troops of its row) is known; the row
-    /// carries it, so that is at once.
+    /// Asks the server how many troops the fortress can hold and keeps the answer as its
+    /// MaxTroopsCount, as WonderUtils does for the wonder; onLoaded runs once the answer is in
+    /// (also when the request failed, with the limit known before).
     /// </summary>
     public static void LoadMaxTroopCount(AllianceFortressData fortressData, bool isAcMarch, Action onLoaded)
     {
-        onLoaded();
+        LoadCapacity(fortressData.Location, isAcMarch, fortressData.MaxTroopsCount, capacity =>
+        {
+            fortressData.MaxTroopsCount = capacity;
+            onLoaded();
+        });
     }
 
     /// <summary>
-    /// The same for the other alliance buildings.
+    /// The same for the other alliance buildings and the Valhalla.
     /// </summary>
     public static void LoadAllianceBuildingMaxTroopCount(Coordinate location, TileType tileType, bool isAcMarch, Action onLoaded)
     {
-        onLoaded();
+        AllianceBuildingData building = GetBuildingData(tileType, location);
+        AllianceValhallaData valhalla = tileType == TileType.AllianceValhalla ? DBManager.inst.DB_AllianceValhalla.GetDataByCoordinate(location) : null;
+        long known = building != null ? building.MaxTroopsCount : (valhalla != null ? valhalla.MaxTroopsCount : 0);
+        LoadCapacity(location, isAcMarch, known, capacity =>
+        {
+            if (building != null)
+                building.MaxTroopsCount = capacity;
+            if (valhalla != null)
+                valhalla.MaxTroopsCount = capacity;
+            onLoaded();
+        });
+    }
+
+    /// <summary>
+    /// "Map:getAllianceBuildingCapacity" (payload: capacity, as the wonder's) is our own reading:
+    /// the client names no call for an alliance building's capacity.
+    /// </summary>
+    private static void LoadCapacity(Coordinate location, bool isAcMarch, long known, Action<long> done)
+    {
+        RequestManager.inst.SendRequest("Map:getAllianceBuildingCapacity", Utils.Hash(
+            "k", location.K,
+            "x", location.X,
+            "y", location.Y,
+            "is_ac_march", isAcMarch ? 1 : 0), (ret, data) =>
+        {
+            long capacity = known;
+            if (ret)
+                WonderUtils.ReadCapacity(data, ref capacity);
+            done(capacity);
+        }, true);
     }
 }

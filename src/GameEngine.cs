@@ -52,7 +52,8 @@ public class GameEngine : MonoBehaviour
 	/// <summary>
 	/// The mode the game is in. Going back to the city shows it and lifts the cloud cover the
 	/// switch was made behind; entering another mode (the world map, a dragon knight dungeon) hides
-	/// the city, and the caller sets that mode's system up.
+	/// the city, and the caller sets that mode's system up (the world map's is set up and shown
+	/// here, and hidden on leaving it).
 	/// </summary>
 	public GameMode CurrentGameMode
 	{
@@ -77,6 +78,21 @@ public class GameEngine : MonoBehaviour
 			else if (value != GameMode.LoadingMode && value != GameMode.CityMode)
 			{
 				CitadelSystem.inst.ForceHide();
+			}
+			// The world map shows (at the player's city) while the game is in its mode; it is set
+			// up the first time.
+			if (value == GameMode.PVPMode)
+			{
+				if (PVPSystem.Instance.Controller == null)
+				{
+					PVPMapData.Initialize();
+					PVPSystem.Instance.Setup(PVPMapData.MapData);
+				}
+				PVPSystem.Instance.Controller.Show(true);
+			}
+			else if (previous == GameMode.PVPMode && PVPSystem.Instance.Controller != null)
+			{
+				PVPSystem.Instance.Controller.Hide();
 			}
 		}
 	}

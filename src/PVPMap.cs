@@ -37,8 +37,9 @@ public partial class PVPMap : MonoBehaviour
     public static Coordinate? PendingGotoRequest;
 
     /// <summary>
-    /// The tile under the centre of the view, taken every frame. ForceUpdate makes the next frame
-    /// take it again even if it did not change.
+    /// The tile under the centre of the view, taken every frame while the map is on view.
+    /// ForceUpdate makes the next frame take it again even if it did not change, and load its
+    /// block.
     /// </summary>
     public Coordinate CurrentKXY;
     public bool ForceUpdate;
@@ -48,14 +49,20 @@ public partial class PVPMap : MonoBehaviour
 
     private void UpdateCurrentKXY()
     {
-        if (m_MapData == null)
+        if (m_MapData == null || !UI.UIManager.inst.tileCamera.gameObject.activeInHierarchy)
             return;
         Vector3 center = UI.UIManager.inst.tileCamera.transform.position;
         Coordinate kxy = m_MapData.ConvertWorldCoordinateToKXY(m_MapData.ConvertWorldPositionToWorldCoordinate(center));
         if (ForceUpdate || !kxy.Equals(CurrentKXY))
         {
+            // The tiles come by blocks: a block of its own under the camera loads them again.
+            bool newBlock = ForceUpdate || kxy.K != CurrentKXY.K
+                || kxy.X / PVPMapData.BLOCK_SIZE != CurrentKXY.X / PVPMapData.BLOCK_SIZE
+                || kxy.Y / PVPMapData.BLOCK_SIZE != CurrentKXY.Y / PVPMapData.BLOCK_SIZE;
             ForceUpdate = false;
             CurrentKXY = kxy;
+            if (newBlock)
+                Utils.RefreshBlock(kxy);
         }
     }
 

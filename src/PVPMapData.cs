@@ -148,13 +148,18 @@ public class PVPMapData : DynamicMapData
     }
 
     /// <summary>
-    /// Stores the tile, replacing what was known about its location.
+    /// Stores the tile, replacing what was known about its location; a view showing the old tile
+    /// shows the new one.
     /// </summary>
     public void SetTile(TileData tile)
     {
+        TileData old;
+        if (_tiles.TryGetValue(tile.Location, out old) && old.TileView != null)
+        {
+            tile.TileView = old.TileView;
+            tile.TileView.Data = tile;
+        }
         _tiles[tile.Location] = tile;
-        global::MapData.NotifyBlockData();
-        NotifyEnterKingdomBlock();
     }
 
     /// <summary>
@@ -168,25 +173,62 @@ public class PVPMapData : DynamicMapData
     }
 
     /// <summary>
-    /// Forgets the tiles of the block that holds location, so that they are loaded again, and
-    /// then reports success.
+    /// Loads the block that holds location and the eight blocks around it, as the server has them
+    /// now: their tiles go to SetTile, and the marches and cities there come in the reply's data,
+    /// which reaches the tables before this; other players' marches outside these blocks are
+    /// dropped. The block events fire around the load; callback(ret, payload) follows.
+    /// "Map:loadBlock" ({k, x, y} of the block's top left tile; payload {tiles}) is our own
+    /// reading: the client names no call for it.
     /// </summary>
     public void RefreshBlock(Coordinate location, Action<bool, object> callback)
     {
         NotifyRequestKingdomBlock();
-        long blockX = location.X / BLOCK_SIZE;
-        long blockY = location.Y / BLOCK_SIZE;
-        List<Coordinate> stale = new List<Coordinate>();
-        foreach (Coordinate c in _tiles.Keys)
+        long left = location.X / BLOCK_SIZE * BLOCK_SIZE;
+        long top = location.Y / BLOCK_SIZE * BLOCK_SIZE;
+        RequestManager.inst.SendLoader("Map:loadBlock", Utils.Hash("k", location.K, "x", left, "y", top), (ret, data) =>
         {
-            if (c.K == location.K && c.X / BLOCK_SIZE == blockX && c.Y / BLOCK_SIZE == blockY)
-                stale.Add(c);
-        }
-        for (int i = 0; i < stale.Count; i++)
-            _tiles.Remove(stale[i]);
+            if (ret)
+            {
+                DB.DBManager.inst.DB_March.ClearThirdPartMarch(left, top);
+                Hashtable payload = data as Hashtable;
+                ArrayList tiles = payload != null ? payload["tiles"] as ArrayList : null;
+                for (int i = 0; tiles != null && i < tiles.Count; i++)
+                {
+                    TileData tile = DecodeTile(tiles[i] as Hashtable);
+                    if (tile != null)
+                        SetTile(tile);
+                }
+                global::MapData.NotifyBlockData();
+                NotifyEnterKingdomBlock();
+            }
+            if (callback != null)
+                callback(ret, data);
+        }, true, false);
+    }
 
-        if (callback != null)
-            callback(true, null);
+    /// <summary>
+    /// A tile row of a block: k, x, y, type (a TileType name), uid, alliance_id,
+    /// building_alliance_id, march_id, resource_id and value; null for a row of no known type.
+    /// </summary>
+    private static TileData DecodeTile(Hashtable row)
+    {
+        if (row == null || row["type"] == null || !Enum.IsDefined(typeof(TileType), row["type"].ToString()))
+            return null;
+        TileData tile = new TileData();
+        tile.TileType = (TileType)Enum.Parse(typeof(TileType), row["type"].ToString());
+        DB.DatabaseTools.UpdateData(row, "k", ref tile.Location.K);
+        DB.DatabaseTools.UpdateData(row, "x", ref tile.Location.X);
+        DB.DatabaseTools.UpdateData(row, "y", ref tile.Location.Y);
+        DB.DatabaseTools.UpdateData(row, "uid", ref tile.OwnerID);
+        DB.DatabaseTools.UpdateData(row, "alliance_id", ref tile.AllianceID);
+        DB.DatabaseTools.UpdateData(row, "building_alliance_id", ref tile.BuildingAllianceID);
+        DB.DatabaseTools.UpdateData(row, "march_id", ref tile.MarchID);
+        DB.DatabaseTools.UpdateData(row, "resource_id", ref tile.ResourceId);
+        DB.DatabaseTools.UpdateData(row, "value", ref tile.Value);
+        if (tile.OwnerID != 0)
+            tile.UserData = DB.DBManager.inst.DB_User.Get(tile.OwnerID);
+        tile.Position = PVPSystem.Instance.Map.TilePosition(tile.Location);
+        return tile;
     }
 
     /// <summary>

@@ -77,10 +77,29 @@ public class TeleportManager
 		AllianceWarPayload.Instance.Back(callback);
 	}
 
+	/// <summary>
+	/// Shows the world map (leaving the city for it), loads the target's block and puts the map in
+	/// teleport mode on a free tile next to the target, as the alliance war's teleport does; the
+	/// highlight sends the teleport once the player confirms there.
+	/// </summary>
 	private void StartTeleport(Coordinate target, TeleportMode mode)
 	{
 		_target = target;
 		_mode = mode;
+		if (GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode)
+			EnterTeleportMode(target, mode);
+		else
+			CitadelSystem.inst.OnLoadWorldMap(() => EnterTeleportMode(target, mode));
+	}
+
+	private void EnterTeleportMode(Coordinate target, TeleportMode mode)
+	{
 		PVPSystem.Instance.Map.GotoLocation(target);
+		Utils.RefreshBlock(target, (ret, data) =>
+		{
+			TileData freeTile = ret ? PVPMapData.MapData.GetNearEmptyTileForCity(target, false) : null;
+			if (freeTile != null)
+				PVPSystem.Instance.Map.EnterTeleportMode(freeTile.Location, mode);
+		});
 	}
 }

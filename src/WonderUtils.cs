@@ -64,7 +64,7 @@ public static class WonderUtils
     /// The reply's "capacity", raised to 0 when negative; a missing or unreadable one leaves
     /// capacity as it was.
     /// </summary>
-    private static void ReadCapacity(object data, ref long capacity)
+    internal static void ReadCapacity(object data, ref long capacity)
     {
         System.Collections.Hashtable reply = data as System.Collections.Hashtable;
         long result;

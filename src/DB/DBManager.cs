@@ -5,7 +5,11 @@ namespace DB
     /// <summary>
     /// The player's live data, one table per kind. The server sends it as a Hashtable of table
     /// name to rows (an ArrayList of Hashtables) with the server time it was taken at: in full in
-    /// the init reply, and in part with pushes.
+    /// the init reply, and in part with pushes. Rows that are gone come in the same Hashtable under
+    /// "remove": table name to what that table's RemoveDatas reads (march, city and user: the ids;
+    /// alliance_fortress: rows with fortress_id; the alliance buildings: rows with building_id or
+    /// the ids; bookmark: rows with their k, x and y; the other tables: rows with their key or the
+    /// ids). Removals are applied after the updates of the same Hashtable.
     /// </summary>
     public class DBManager
     {
@@ -80,6 +84,7 @@ namespace DB
         public GemDB DB_Gems = new GemDB();
         public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
         public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
+        public BookmarkDB DB_Bookmark = new BookmarkDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
         private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
@@ -150,7 +155,48 @@ namespace DB
             DB_ZoneBorder.UpdateDatas(tables[ZoneBorderData.Params.KEY], serverTime);
             _heroInventory.UpdateDatas(tables["hero_inventory"], serverTime);
             _dragonKnightInventory.UpdateDatas(tables["dragon_knight_inventory"], serverTime);
+            DB_Bookmark.UpdateDatas(tables["bookmark"], serverTime);
             JobManager.Instance.UpdateDatas(tables[ServerConst.str_jobs_json_key]);
+            RemoveDatas(tables["remove"] as Hashtable, serverTime);
+        }
+
+        /// <summary>
+        /// Hands each table the rows that are gone (see the class comment).
+        /// </summary>
+        private void RemoveDatas(Hashtable removed, long serverTime)
+        {
+            if (removed == null)
+                return;
+            DB_User.RemoveDatas(removed["user"], serverTime);
+            DB_City.RemoveDatas(removed["city"], serverTime);
+            DB_CityMap.RemoveDatas(removed["city_map"], serverTime);
+            DB_hero.RemoveDatas(removed["hero"], serverTime);
+            DB_Item.RemoveDatas(removed["consumables"], serverTime);
+            DB_Alliance.RemoveDatas(removed["alliance"], serverTime);
+            DB_AllianceValhalla.RemoveDatas(removed["alliance_valhalla"], serverTime);
+            DB_KingdomBoss.RemoveDatas(removed["world_boss"], serverTime);
+            DB_OfflineVerification.RemoveDatas(removed[OfflineVerificationData.Params.KEY], serverTime);
+            DB_March.RemoveDatas(removed["march"], serverTime);
+            DB_AllianceFortress.RemoveDatas(removed["alliance_fortress"], serverTime);
+            DB_AllianceWarehouse.RemoveDatas(removed["alliance_warehouse"], serverTime);
+            DB_AllianceSuperMine.RemoveDatas(removed["alliance_super_mine"], serverTime);
+            DB_AlliancePortal.RemoveDatas(removed["alliance_portal"], serverTime);
+            DB_AllianceHospital.RemoveDatas(removed["alliance_hospital"], serverTime);
+            DB_AllianceTemple.RemoveDatas(removed["alliance_temple"], serverTime);
+            DB_LegendCard.RemoveDatas(removed["legend_card"], serverTime);
+            DB_Rally.RemoveDatas(removed["rally"], serverTime);
+            DB_DragonKnightDungeon.RemoveDatas(removed["dragon_knight_dungeon"], serverTime);
+            DB_Quest.RemoveDatas(removed["quest"], serverTime);
+            DB_AllianceBoss.RemoveDatas(removed["alliance_boss"], serverTime);
+            DB_Talent.RemoveDatas(removed["talent"], serverTime);
+            DB_DragonKnightTalent.RemoveDatas(removed["dragon_knight_talent"], serverTime);
+            DB_Artifact.RemoveDatas(removed["artifact"], serverTime);
+            DB_Gems.RemoveDatas(removed["gem"], serverTime);
+            DB_AllianceMagic.RemoveDatas(removed[AllianceMagicData.Params.KEY], serverTime);
+            DB_ZoneBorder.RemoveDatas(removed[ZoneBorderData.Params.KEY], serverTime);
+            _heroInventory.RemoveDatas(removed["hero_inventory"], serverTime);
+            _dragonKnightInventory.RemoveDatas(removed["dragon_knight_inventory"], serverTime);
+            DB_Bookmark.RemoveDatas(removed["bookmark"], serverTime);
         }
 
         /// <summary>

@@ -36,6 +36,9 @@ namespace DB
             alliance_city_build,
             wonder_attack,
             wonder_reinforce,
+            gather,
+            encamp,
+            dig,
         }
 
         /// <summary>

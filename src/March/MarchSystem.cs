@@ -119,7 +119,8 @@ namespace March
 
         /// <summary>
         /// The first requirement a rally at target misses: a war rally building, an alliance,
-        /// and no other march at the wonder when the target is the wonder or a tower.
+        /// no other march at the wonder when the target is the wonder or a tower, and a free
+        /// march slot (of the alliance war's marches for an isAcMarch rally).
         /// </summary>
         public LocalMarchCheckType CanRally(Coordinate target, bool isAcMarch = false)
         {
@@ -129,6 +130,8 @@ namespace March
                 return LocalMarchCheckType.NoAlliance;
             if ((WonderUtils.IsWonder(target) || WonderUtils.IsWonderTower(target)) && HasMarchToWonder())
                 return LocalMarchCheckType.WonderMarchExists;
+            if (DBManager.inst.DB_March.GetUsedMarchSlotCount(isAcMarch) >= PlayerData.inst.playerCityData.marchSlot)
+                return LocalMarchCheckType.MarchSlotFull;
             return LocalMarchCheckType.OK;
         }
 

@@ -1,0 +1,75 @@
+using System.Linq;
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class MarchTests
+{
+	readonly RunningGame game;
+
+	public MarchTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	/// <summary>Opens the march dialog as the map's gather action does, picks count infantry and sends them.</summary>
+	static MarchData SendInfantry(Coordinate target, long count)
+	{
+		UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = target, marchType = MarchAllocDlg.MarchType.gather }, true, true, true);
+		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
+		MarchAllocTroopItem infantry = dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == "infantry_t1");
+		infantry.SetCount(count);
+		Assert.Equal(count.ToString(), dlg.labelTroopCount.text);
+		dlg.OnMarchPressed();
+		MarchData march = null;
+		Assert.True(RunningGame.RunFramesUntil(() => (march = DBManager.inst.DB_March.Marches.FirstOrDefault(m => m.targetLocation.Equals(target))) != null, 20));
+		return march;
+	}
+
+	[Fact]
+	public void AMarchSentFromTheMarchDialogReachesTheServerWithThePickedTroopsAndComesBackAsAMarchRow()
+	{
+		long before = PlayerData.inst.playerCityData.troops["infantry_t1"];
+		MarchData march = SendInfantry(new Coordinate(1, 104, 99), 200);
+
+		Assert.Contains("\"action\":\"PVP:startMarch\"", game.Received());
+		Assert.Contains("\"troops\":{\"infantry_t1\":200}", game.Received());
+		Assert.Equal(MarchData.MarchType.gather, march.type);
+		Assert.Equal(200, march.troopsInfo.troops["infantry_t1"].Count);
+		Assert.Equal(PlayerData.inst.uid, march.ownerUid);
+		Assert.Contains(march.marchId, DBManager.inst.DB_March.marchOwner);
+		Assert.Equal(before - 200, PlayerData.inst.playerCityData.troops["infantry_t1"]);
+		Assert.False(UIManager.inst.IsDlgExist("MarchAllocDlg"));
+	}
+
+	[Fact]
+	public void TheWorldMapEnteredFromTheCityHoldsTheTilesAroundThePlayersCity()
+	{
+		Coordinate city = PlayerData.inst.playerCityData.cityLocation;
+		CitadelSystem.inst.OnLoadWorldMap();
+		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.Controller != null && PVPSystem.Instance.Controller.IsReady, 20));
+
+		Assert.Equal(TileType.City, PVPMapData.MapData.GetReferenceAt(city).TileType);
+		Assert.Equal(PlayerData.inst.uid, PVPMapData.MapData.GetReferenceAt(city).OwnerID);
+		Assert.Equal(TileType.Terrain, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, city.X - 1, city.Y - 1)).TileType);
+		Assert.Equal(TileType.Resource1, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, 96, 97)).TileType);
+
+		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
+		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+	}
+
+	[Fact]
+	public void ARecalledMarchIsTakenOutOfItsTableByTheRemovalInTheReplyAndRaisesTheRemoveEvent()
+	{
+		MarchData march = SendInfantry(new Coordinate(1, 95, 104), 100);
+		long removed = 0;
+		DBManager.inst.DB_March.onDataRemove += id => removed = id;
+
+		GameEngine.Instance.marchSystem.Recall(march.marchId);
+		Assert.True(RunningGame.RunFramesUntil(() => removed == march.marchId, 20));
+		Assert.Null(DBManager.inst.DB_March.Get(march.marchId));
+		Assert.DoesNotContain(march.marchId, DBManager.inst.DB_March.marchOwner);
+	}
+}
