@@ -27,7 +27,10 @@ public partial class PVPMap
     {
         if (m_TeleportHighlight != null)
             Object.Destroy(m_TeleportHighlight.gameObject);
-        GameObject obj = PrefabManagerEx.Instance.Spawn("TeleportHighlight", transform);
+        // The highlight is a world map prefab (Prefab/Kingdom, as the march paths are); nothing
+        // registers it with PrefabManagerEx.
+        GameObject obj = MapUtils.Instantiate("Prefab/Kingdom/TeleportHighlight");
+        obj.transform.SetParent(transform, false);
         m_TeleportHighlight = obj.GetComponent<TeleportHighlight>();
         m_TeleportHighlight.InitCamera(UI.UIManager.inst.tileCamera);
         m_TeleportHighlight.OnCancel = EnterNormalMode;
