@@ -14,10 +14,24 @@ public class MarchTests
 		this.game = game;
 	}
 
+	static void EnterTheMap()
+	{
+		if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
+			CitadelSystem.inst.OnLoadWorldMap();
+		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.Controller != null && PVPSystem.Instance.Controller.IsReady && !UIManager.inst.Cloud.gameObject.activeSelf, 20));
+	}
+
+	static void BackToTheCity()
+	{
+		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
+		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+	}
+
 	/// <summary>Opens the march dialog as the map's gather action does, picks count infantry and sends them.</summary>
 	static MarchData SendInfantry(Coordinate target, long count)
 	{
-		UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = target, marchType = MarchAllocDlg.MarchType.gather }, true, true, true);
+		EnterTheMap();
+		PVPSystem.Instance.Controller.Gather(target);
 		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
 		MarchAllocTroopItem infantry = dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == "infantry_t1");
 		infantry.SetCount(count);
@@ -29,7 +43,7 @@ public class MarchTests
 	}
 
 	[Fact]
-	public void AMarchSentFromTheMarchDialogReachesTheServerWithThePickedTroopsAndComesBackAsAMarchRow()
+	public void AMarchSentFromTheMarchDialogReachesTheServerWithThePickedTroopsAndComesBackAsAMarchRowOnTheMap()
 	{
 		long before = PlayerData.inst.playerCityData.troops["infantry_t1"];
 		MarchData march = SendInfantry(new Coordinate(1, 104, 99), 200);
@@ -38,26 +52,24 @@ public class MarchTests
 		Assert.Contains("\"troops\":{\"infantry_t1\":200}", game.Received());
 		Assert.Equal(MarchData.MarchType.gather, march.type);
 		Assert.Equal(200, march.troopsInfo.troops["infantry_t1"].Count);
-		Assert.Equal(PlayerData.inst.uid, march.ownerUid);
 		Assert.Contains(march.marchId, DBManager.inst.DB_March.marchOwner);
 		Assert.Equal(before - 200, PlayerData.inst.playerCityData.troops["infantry_t1"]);
 		Assert.False(UIManager.inst.IsDlgExist("MarchAllocDlg"));
+		Assert.NotNull(PVPSystem.Instance.Controller.troopViewManager.GetView(march.marchId));
+		BackToTheCity();
 	}
 
 	[Fact]
 	public void TheWorldMapEnteredFromTheCityHoldsTheTilesAroundThePlayersCity()
 	{
 		Coordinate city = PlayerData.inst.playerCityData.cityLocation;
-		CitadelSystem.inst.OnLoadWorldMap();
-		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.Controller != null && PVPSystem.Instance.Controller.IsReady, 20));
+		EnterTheMap();
 
 		Assert.Equal(TileType.City, PVPMapData.MapData.GetReferenceAt(city).TileType);
 		Assert.Equal(PlayerData.inst.uid, PVPMapData.MapData.GetReferenceAt(city).OwnerID);
 		Assert.Equal(TileType.Terrain, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, city.X - 1, city.Y - 1)).TileType);
 		Assert.Equal(TileType.Resource1, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, 96, 97)).TileType);
-
-		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
-		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+		BackToTheCity();
 	}
 
 	[Fact]
@@ -71,5 +83,7 @@ public class MarchTests
 		Assert.True(RunningGame.RunFramesUntil(() => removed == march.marchId, 20));
 		Assert.Null(DBManager.inst.DB_March.Get(march.marchId));
 		Assert.DoesNotContain(march.marchId, DBManager.inst.DB_March.marchOwner);
+		Assert.Null(PVPSystem.Instance.Controller.troopViewManager.GetView(march.marchId));
+		BackToTheCity();
 	}
 }

@@ -32,6 +32,9 @@ namespace GameServer
 			{ "allianceValhallaAddTroop", "alliance_city_build" }
 		};
 
+		/// <summary>The last march id given: a march id is never given again, not even after its march is gone.</summary>
+		long _lastMarchId;
+
 		/// <summary>
 		/// Refused (ok 0) for a march kind it does not know, troops the city does not hold, or no free
 		/// march slot (the city's march_slot; scouts take none).
@@ -67,7 +70,7 @@ namespace GameServer
 			JObject user = Row("user", "uid", uid);
 			JObject march = new JObject
 			{
-				{ "march_id", Rows("march").Select(m => (long)m["march_id"]).DefaultIfEmpty(0).Max() + 1 },
+				{ "march_id", _lastMarchId = Math.Max(_lastMarchId, Rows("march").Select(m => (long)m["march_id"]).DefaultIfEmpty(0).Max()) + 1 },
 				{ "type", type }, { "state", "marching" },
 				{ "owner_uid", uid }, { "owner_alliance_id", (long?)user?["alliance_id"] ?? 0 },
 				{ "target_uid", param["target_uid"] ?? 0 }, { "target_city_id", param["target_city_id"] ?? 0 },
