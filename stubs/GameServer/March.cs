@@ -5,6 +5,7 @@
 // kept in the player's "march" table, which the init reply and the block loads carry. A recalled
 // march ("PVP:recallMarch", as the client's MarchSystem names it) is home at once: its troops go
 // back to the city, and the reply marks its row removed (data.remove.march, as DBManager reads it).
+// The map loads the player's marches again on each block ("PVP:loadUserMarch", MarchSystem's).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,6 +89,14 @@ namespace GameServer
 				march["dragon"] = new JObject { { "uid", uid }, { "level", dragon["level"] }, { "tendency", dragon["tendency"] } };
 			Rows("march").Add(march);
 			reply["data"] = new JObject { { "march", new JArray(march.DeepClone()) }, { "city", new JArray(city.DeepClone()) } };
+		}
+
+		/// <summary>The marches the player sends or that come at the player, in data.march.</summary>
+		[Action("PVP:loadUserMarch")]
+		void LoadUserMarch(JObject param, JObject reply)
+		{
+			long uid = (long)_player["uid"];
+			reply["data"] = new JObject { { "march", new JArray(Rows("march").Where(m => (long)m["owner_uid"] == uid || (long?)m["target_uid"] == uid).Select(m => m.DeepClone())) } };
 		}
 
 		[Action("PVP:recallMarch")]
