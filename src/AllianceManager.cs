@@ -78,6 +78,30 @@ public class AllianceManager
 	}
 
 	/// <summary>
+	/// Founds an alliance led by the player; the reply's tables hold it and the player's membership.
+	/// The call's name is our reading: the first commit names none.
+	/// </summary>
+	public void CreateAlliance(string name, string acronym, string language, System.Action<bool, object> callback)
+	{
+		System.Collections.Hashtable param = new System.Collections.Hashtable();
+		param["name"] = name;
+		param["acronym"] = acronym;
+		param["language"] = language;
+		MessageHub.inst.GetPortByAction("Alliance:createAlliance").SendRequest(param, callback, true);
+	}
+
+	/// <summary>
+	/// Invites the player uid to the player's alliance (a call named by us, as for CreateAlliance).
+	/// </summary>
+	public void InvitePlayer(long uid, System.Action<bool, object> callback)
+	{
+		System.Collections.Hashtable param = new System.Collections.Hashtable();
+		param["alliance_id"] = PlayerData.inst.allianceId;
+		param["uid"] = uid;
+		MessageHub.inst.GetPortByAction("Alliance:invitePlayer").SendRequest(param, callback, true);
+	}
+
+	/// <summary>
 	/// Withdraws the player's application to an alliance.
 	/// </summary>
 	public void RevokeApplication(long allianceId, System.Action<bool, object> callback)

@@ -3,6 +3,7 @@
 // glides on with the momentum of a drag. UIDragScrollView hands it presses and drags.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public delegate void OnDragNotification();

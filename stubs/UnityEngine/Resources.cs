@@ -2,7 +2,8 @@
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
-// fields filled by blank objects.
+// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
+// elements; "field = Name" gives the blank object of a GameObject field the component Name.
 using System;
 using System.IO;
 using System.Reflection;
@@ -83,8 +84,10 @@ namespace UnityEngine
 			}
 			GameObject go = NewAsset(last, null);
 			string prefab = Path.Combine(Root, path + ".prefab");
-			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
-			foreach (string name in names)
+			string[] lines = File.Exists(prefab) ? File.ReadAllLines(prefab) : new string[0];
+			string[] names = Array.FindAll(lines, l => l.IndexOf('=') < 0);
+			fieldLines = Array.FindAll(lines, l => l.IndexOf('=') >= 0);
+			foreach (string name in lines.Length == fieldLines.Length ? new[] { last } : names)
 			{
 				Type named = FindType(name.Trim());
 				if (named != null && typeof(Component).IsAssignableFrom(named))
@@ -92,6 +95,7 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
+			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
 			return go;
@@ -120,10 +124,39 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The "field = value" lines of the prefab file being placed.</summary>
+		static string[] fieldLines = new string[0];
+
+		static string FieldValue(string field)
+		{
+			foreach (string line in fieldLines)
+			{
+				int eq = line.IndexOf('=');
+				if (line.Substring(0, eq).Trim() == field)
+					return line.Substring(eq + 1).Trim();
+			}
+			return null;
+		}
+
 		static object Blank(Type type, string name, GameObject owner)
 		{
+			string setting = FieldValue(name);
 			if (type == typeof(GameObject))
-				return NewAsset(name, owner);
+			{
+				GameObject blank = NewAsset(name, owner);
+				Type named = setting != null ? FindType(setting) : null;
+				if (named != null && typeof(Component).IsAssignableFrom(named))
+					Fill(blank.AttachComponent(named, false), blank);
+				return blank;
+			}
+			int length;
+			if (type.IsArray && setting != null && int.TryParse(setting, out length))
+			{
+				Array array = Array.CreateInstance(type.GetElementType(), length);
+				for (int i = 0; i < length; i++)
+					array.SetValue(Blank(type.GetElementType(), name + i, owner), i);
+				return array;
+			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract)

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using DB;
+using UI;
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+/// <summary>
+/// A new player's way into an alliance, in the order a player takes it (the tests share the server's
+/// memory): applying to a private alliance, seeing the application, founding an alliance, inviting.
+/// </summary>
+[Collection("Running game")]
+[TestCaseOrderer("AllianceScreenTests+ByName", "Tests")]
+public class AllianceScreenTests
+{
+	readonly RunningGame game;
+
+	public AllianceScreenTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	public class ByName : ITestCaseOrderer
+	{
+		public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase
+		{
+			return testCases.OrderBy(t => t.TestMethod.Method.Name);
+		}
+	}
+
+	[Fact]
+	public void A_ApplyingToAPrivateAllianceFromTheJoinListSendsTheMessageToItsLeader()
+	{
+		UIManager.inst.OpenDlg("Alliance/AllianceJoinDlg");
+		AllianceJoinDlg dlg = Object.FindObjectOfType<AllianceJoinDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => dlg.GetComponentsInChildren<AllianceSearchItemRenderer>().Any(r => r.gameObject != dlg.m_AllianceItemPrefab && r.AllianceName == "Silver Hawks"), 10));
+		dlg.GetComponentsInChildren<AllianceSearchItemRenderer>().First(r => r.gameObject != dlg.m_AllianceItemPrefab && r.AllianceName == "Silver Hawks").OnItemClick();
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceJoinAndApplyDialog>() != null, 10));
+		AllianceJoinAndApplyDialog detail = Object.FindObjectOfType<AllianceJoinAndApplyDialog>();
+		Assert.True(detail.m_ApplyButton.gameObject.activeSelf);
+
+		detail.OnApplyClick();
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceApplication>() != null, 10));
+		Assert.True(DBManager.inst.DB_AllianceInviteApply.IsApplied(202));
+		Assert.True(detail.m_CancelButton.gameObject.activeSelf);
+		AllianceApplication popup = Object.FindObjectOfType<AllianceApplication>();
+		Assert.Equal("[SHK] Silver Hawks", popup.m_AllianceName.text);
+		popup.m_MessageInput.value = "Let me in";
+		popup.OnSendClick();
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceApplication>() == null, 10));
+		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Mail:sendMail" && (string)c["params"]["text"] == "Let me in" && (long)c["params"]["to_uids"][0] == 2002);
+		UIManager.inst.CloseDlg();
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void B_TheInvitesAndApplicationsDialogListsTheApplication()
+	{
+		UIManager.inst.OpenDlg("Alliance/AllianceMoreInvitesApplicantsDlg");
+		AllianceMoreInvitesApplicantsDlg dlg = Object.FindObjectOfType<AllianceMoreInvitesApplicantsDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => dlg.m_Grid.GetComponentsInChildren<AllianceSearchItemRenderer>().Length == 1, 10));
+		AllianceSearchItemRenderer row = dlg.m_Grid.GetComponentsInChildren<AllianceSearchItemRenderer>()[0];
+		Assert.Equal("Silver Hawks", row.AllianceName);
+		Assert.True(row.IsApplied);
+		Assert.False(dlg.m_Empty.activeSelf);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void C_CreatingAnAllianceMakesThePlayerItsLeaderForTwoHundredGold()
+	{
+		long gold = PlayerData.inst.userData.currency.gold;
+		AllianceCreatePopup popup = (AllianceCreatePopup)UIManager.inst.OpenPopup("Alliance/AllianceCreatePopup", null);
+		popup.m_NameInput.value = "Iron Wolves";
+		popup.m_TagInput.value = "NEW";
+		popup.OnCreateClick();
+		Assert.True(RunningGame.RunFramesUntil(() => popup.m_NameTip.text.Contains("1004021"), 10));
+		Assert.Equal(0, PlayerData.inst.allianceId);
+
+		popup.m_NameInput.value = "Dawn Riders";
+		popup.OnCreateClick();
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.allianceId > 0, 10));
+		AllianceData alliance = DBManager.inst.DB_Alliance.Get(PlayerData.inst.allianceId);
+		Assert.Equal("[NEW] Dawn Riders", alliance.allianceFullName);
+		Assert.Equal(6, alliance.members.Get(PlayerData.inst.uid).title);
+		Assert.Equal(gold - 200, PlayerData.inst.userData.currency.gold);
+		Assert.Null(Object.FindObjectOfType<AllianceCreatePopup>());
+	}
+
+	[Fact]
+	public void D_AMemberInvitesAPlayerAndAJoinIsRefusedOnceInAnAlliance()
+	{
+		AllianceInviteConfirmPopup invite = (AllianceInviteConfirmPopup)UIManager.inst.OpenPopup("Alliance/AllianceInviteConfirmPopup", new AllianceInviteConfirmPopup.Parameter { uid = 2003 });
+		invite.OnConfirmClick();
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceInviteConfirmPopup>() == null, 10));
+		Assert.Contains("Alliance:invitePlayer", game.Received());
+
+		AllianceJoinBPopup join = (AllianceJoinBPopup)UIManager.inst.OpenPopup("Alliance/AllianceJoinBPopup", null);
+		Assert.True(RunningGame.RunFramesUntil(() => join.m_JoinButton.gameObject.activeSelf, 10));
+		Assert.Equal("[IWF]Iron Wolves", join.m_AllianceName.text);
+		join.OnJoinClick();
+		RunningGame.RunFramesUntil(() => false, 1);
+		Assert.NotNull(Object.FindObjectOfType<AllianceJoinBPopup>());
+		UIManager.inst.ClosePopup(join.ID);
+	}
+}
