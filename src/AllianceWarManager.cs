@@ -60,6 +60,11 @@ public class AllianceWarManager
     public List<KnightWarData> knightMarches = new List<KnightWarData>();
 
     /// <summary>
+    /// Raised when a load of the wars has replaced the lists.
+    /// </summary>
+    public event Action onDataLoaded;
+
+    /// <summary>
     /// The logs loaded so far, newest first.
     /// </summary>
     public List<LogData> logs = new List<LogData>();
@@ -148,6 +153,8 @@ public class AllianceWarManager
                     knightMarches.Add(knight);
             }
         }
+        if (onDataLoaded != null)
+            onDataLoaded();
     }
 
     /// <summary>

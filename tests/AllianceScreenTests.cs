@@ -106,4 +106,21 @@ public class AllianceScreenTests
 		Assert.NotNull(Object.FindObjectOfType<AllianceJoinBPopup>());
 		UIManager.inst.ClosePopup(join.ID);
 	}
+
+	[Fact]
+	public void E_TheWarListShowsARallyOnAMemberFromTheDefendingSide()
+	{
+		UIManager.inst.OpenDlg("Alliance/AllianceWarMainDlg", new AllianceWar_MainDlg.Parameter { selectType = AllianceWar_MainDlg.Parameter.SelectType.war });
+		AllianceWar_MainDlg dlg = Object.FindObjectOfType<AllianceWar_MainDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_City_Rally_Defense>().Length == 1, 10));
+		AllianceWar_MainDlg_City_Rally_Defense slot = dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_City_Rally_Defense>()[0];
+		Assert.Equal("[NEW]Lord1001", slot.panel.aboveList.panel.ownerName.text);
+		Assert.Equal("[SHK]Hawkeye", slot.panel.belowList.panel.ownerName.text);
+		Assert.False(dlg.noWarTip.activeSelf);
+
+		dlg.OnKnightTab();
+		Assert.Empty(dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_Rally_Slot>());
+		Assert.True(dlg.noWarTip.activeSelf);
+		UIManager.inst.CloseDlg();
+	}
 }

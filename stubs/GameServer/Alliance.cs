@@ -25,7 +25,7 @@ namespace GameServer
 				if (_kingdom == null)
 				{
 					_kingdom = JObject.Parse(File.ReadAllText(Path.Combine(_data, "kingdom.json")));
-					foreach (string table in new[] { "alliance", "user", "alliance_member", "alliance_invite_apply" })
+					foreach (string table in new[] { "alliance", "user", "alliance_member", "alliance_invite_apply", "rally" })
 					{
 						if (_kingdom[table] == null)
 							_kingdom[table] = new JArray();
@@ -266,6 +266,49 @@ namespace GameServer
 				return;
 			}
 			((JArray)Kingdom["alliance_invite_apply"]).Add(new JObject { { "uid", uid }, { "alliance_id", allianceId }, { "status", 1 }, { "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() } });
+		}
+
+		long AllianceOf(long uid)
+		{
+			JObject user = uid == (long)_player["uid"] ? User() : Find((JArray)Kingdom["user"], "uid", uid);
+			return user != null ? (long?)user["alliance_id"] ?? 0 : 0;
+		}
+
+		/// <summary>
+		/// The rallies by or against a member of the player's alliance, with the troops on each side
+		/// (the rally's marches; the defending alliance's members); their rows and their players'
+		/// rows come in the data.
+		/// </summary>
+		[Action("Alliance:loadAllianceWar")]
+		void LoadAllianceWar(JObject param, JObject reply)
+		{
+			long allianceId = AllianceOf((long)_player["uid"]);
+			JArray wars = new JArray();
+			JArray rows = new JArray();
+			JArray users = new JArray();
+			foreach (JObject rally in ((JArray)Kingdom["rally"]).Cast<JObject>())
+			{
+				JObject row = (JObject)rally.DeepClone();
+				row["owner_alliance_id"] = AllianceOf((long)rally["owner_uid"]);
+				row["target_alliance_id"] = AllianceOf((long)rally["target_uid"]);
+				if (allianceId == 0 || ((long)row["owner_alliance_id"] != allianceId && (long)row["target_alliance_id"] != allianceId))
+					continue;
+				long defenders = ((JArray)Kingdom["alliance_member"]).Count(m => (long)m["alliance_id"] == (long)row["target_alliance_id"]);
+				wars.Add(new JObject { { "rally_id", rally["rally_id"] }, { "rally_count", Math.Max(1, ((JArray)rally["marches"] ?? new JArray()).Count) }, { "defense_count", Math.Max(1, defenders) } });
+				rows.Add(row);
+				foreach (JObject user in ((JArray)Kingdom["user"]).Cast<JObject>().Where(u => (long)u["uid"] == (long)rally["owner_uid"] || (long)u["uid"] == (long)rally["target_uid"]))
+					users.Add(user.DeepClone());
+			}
+			// A march on a member by no player the server knows is a fallen knight's.
+			JArray knights = new JArray();
+			foreach (JObject march in PlayerTable("march").Cast<JObject>())
+			{
+				long owner = (long?)march["owner_uid"] ?? 0;
+				if (allianceId != 0 && AllianceOf((long?)march["target_uid"] ?? 0) == allianceId && owner != (long)_player["uid"] && Find((JArray)Kingdom["user"], "uid", owner) == null)
+					knights.Add(new JObject { { "march_id", march["march_id"] }, { "defense_count", ((JArray)Kingdom["alliance_member"]).Count(m => (long)m["alliance_id"] == allianceId) } });
+			}
+			reply["payload"] = new JObject { { "rally", wars }, { "knight", knights } };
+			reply["data"] = new JObject { { "rally", rows }, { "user", users } };
 		}
 	}
 }
