@@ -118,6 +118,11 @@ public class AllianceScreenTests
 		Assert.Equal("[SHK]Hawkeye", slot.panel.belowList.panel.ownerName.text);
 		Assert.False(dlg.noWarTip.activeSelf);
 
+		slot.OnDetailClick();
+		AllianceRallyDetailPopUp detail = Object.FindObjectOfType<AllianceRallyDetailPopUp>();
+		Assert.Equal("Hawkeye", detail.rallyInfo.leaderName.text);
+		UIManager.inst.CloseDlg();
+
 		dlg.OnKnightTab();
 		Assert.Empty(dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_Rally_Slot>());
 		Assert.True(dlg.noWarTip.activeSelf);
