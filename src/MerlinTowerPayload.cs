@@ -62,10 +62,18 @@ public class MerlinTowerPayload
 	}
 
 	/// <summary>
-	/// Called by the boot with the other payloads. The client code shows no server action or push
-	/// for this feature, so there is nothing to load or register here.
+	/// Called by the boot with the other payloads: loads the player's tower state and trials
+	/// progress (the call's name is our reading; the first commit names none).
 	/// </summary>
 	public void Initialize()
 	{
+		RequestManager.inst.SendLoader("MagicTower:getUserInfo", null, delegate (bool ret, object data)
+		{
+			System.Collections.Hashtable info = data as System.Collections.Hashtable;
+			if (!ret || info == null)
+				return;
+			UserData.Decode(info["tower"] as System.Collections.Hashtable);
+			MerlinTrialsHelper.inst.Decode(info["trials"] as System.Collections.Hashtable);
+		}, true);
 	}
 }

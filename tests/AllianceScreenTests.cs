@@ -74,7 +74,7 @@ public class AllianceScreenTests
 	{
 		long gold = PlayerData.inst.userData.currency.gold;
 		AllianceCreatePopup popup = (AllianceCreatePopup)UIManager.inst.OpenPopup("Alliance/AllianceCreatePopup", null);
-		popup.m_NameInput.value = "Iron Wolves";
+		popup.m_NameInput.value = "Stone Bears";
 		popup.m_TagInput.value = "NEW";
 		popup.OnCreateClick();
 		Assert.True(RunningGame.RunFramesUntil(() => popup.m_NameTip.text.Contains("1004021"), 10));
@@ -100,7 +100,7 @@ public class AllianceScreenTests
 
 		AllianceJoinBPopup join = (AllianceJoinBPopup)UIManager.inst.OpenPopup("Alliance/AllianceJoinBPopup", null);
 		Assert.True(RunningGame.RunFramesUntil(() => join.m_JoinButton.gameObject.activeSelf, 10));
-		Assert.Equal("[IWF]Iron Wolves", join.m_AllianceName.text);
+		Assert.Equal("[STB]Stone Bears", join.m_AllianceName.text);
 		join.OnJoinClick();
 		RunningGame.RunFramesUntil(() => false, 1);
 		Assert.NotNull(Object.FindObjectOfType<AllianceJoinBPopup>());

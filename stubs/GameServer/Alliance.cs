@@ -30,6 +30,13 @@ namespace GameServer
 						if (_kingdom[table] == null)
 							_kingdom[table] = new JArray();
 					}
+					// The player's own alliance, its members and their players are the kingdom's too.
+					foreach (JObject row in PlayerTable("alliance").Cast<JObject>())
+						((JArray)_kingdom["alliance"]).Add(row.DeepClone());
+					foreach (JObject row in PlayerTable("alliance_member").Cast<JObject>())
+						((JArray)_kingdom["alliance_member"]).Add(row.DeepClone());
+					foreach (JObject row in PlayerTable("user").Cast<JObject>().Where(u => (long)u["uid"] != (long)_player["uid"]))
+						((JArray)_kingdom["user"]).Add(row.DeepClone());
 				}
 				return _kingdom;
 			}
@@ -286,17 +293,17 @@ namespace GameServer
 			JArray wars = new JArray();
 			JArray rows = new JArray();
 			JArray users = new JArray();
-			foreach (JObject rally in ((JArray)Kingdom["rally"]).Cast<JObject>())
+			foreach (JObject rally in ((JArray)Kingdom["rally"]).Concat(PlayerTable("rally")).Cast<JObject>())
 			{
 				JObject row = (JObject)rally.DeepClone();
-				row["owner_alliance_id"] = AllianceOf((long)rally["owner_uid"]);
-				row["target_alliance_id"] = AllianceOf((long)rally["target_uid"]);
+				row["owner_alliance_id"] = AllianceOf((long?)rally["owner_uid"] ?? 0);
+				row["target_alliance_id"] = AllianceOf((long?)rally["target_uid"] ?? 0);
 				if (allianceId == 0 || ((long)row["owner_alliance_id"] != allianceId && (long)row["target_alliance_id"] != allianceId))
 					continue;
 				long defenders = ((JArray)Kingdom["alliance_member"]).Count(m => (long)m["alliance_id"] == (long)row["target_alliance_id"]);
 				wars.Add(new JObject { { "rally_id", rally["rally_id"] }, { "rally_count", Math.Max(1, ((JArray)rally["marches"] ?? new JArray()).Count) }, { "defense_count", Math.Max(1, defenders) } });
 				rows.Add(row);
-				foreach (JObject user in ((JArray)Kingdom["user"]).Cast<JObject>().Where(u => (long)u["uid"] == (long)rally["owner_uid"] || (long)u["uid"] == (long)rally["target_uid"]))
+				foreach (JObject user in ((JArray)Kingdom["user"]).Cast<JObject>().Where(u => (long)u["uid"] == (long)row["owner_uid"] || (long)u["uid"] == (long?)row["target_uid"]))
 					users.Add(user.DeepClone());
 			}
 			// A march on a member by no player the server knows is a fallen knight's.
