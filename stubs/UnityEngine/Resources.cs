@@ -1,9 +1,10 @@
 // Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
-// <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
-// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
-// elements; "field = Name" gives the blank object of a GameObject field the component Name.
+// <path>.prefab under Resources/ names, one per line, by name or full name), with its serialized
+// component and GameObject fields filled by blank objects. A line "field = N" of that file gives an
+// array field N blank elements; "field = Name" gives the blank object of a GameObject field the
+// component Name.
 using System;
 using System.IO;
 using System.Reflection;
@@ -52,6 +53,9 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
+			// Unity finds nothing at no path.
+			if (string.IsNullOrEmpty(path))
+				return null;
 			if (type == typeof(TextAsset) || type == typeof(Object))
 			{
 				foreach (string ext in textExtensions)
@@ -232,8 +236,13 @@ namespace UnityEngine
 				}
 				foreach (Type t in all)
 				{
-					if (!t.IsNested && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && !types.ContainsKey(t.Name))
+					if (t.IsNested || t.IsAbstract || !typeof(Component).IsAssignableFrom(t))
+						continue;
+					if (!types.ContainsKey(t.Name))
 						types.Add(t.Name, t);
+					// A prefab file may name a class by its full name, where two share a name.
+					if (t.Namespace != null)
+						types[t.FullName] = t;
 				}
 			}
 		}
