@@ -46,7 +46,7 @@ public abstract class ConfigTable<T> where T : new()
     /// <summary>
     /// All rows in internal id order, a new list on each call.
     /// </summary>
-    protected List<T> GetRows()
+    public List<T> GetRows()
     {
         if (m_Rows == null)
         {

@@ -662,7 +662,7 @@ public class ValhallaPayload
     {
         Hashtable postData = new Hashtable();
         postData["servant_id"] = servantId;
-        MessageHub.inst.GetPortByAction("AllianceHallvalor:summonServant").SendRequest(postData, (System.Action<bool, object>)null, true);
+        MessageHub.inst.GetPortByAction("AllianceHallvalor:summonServant").SendRequest(postData, callback, true);
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 // Stand-in for the game server's pit (abyss) event calls, for the one player: the event's
 // registration window runs from an hour ago to a day from now, its rounds after that; who signed
-// up is kept in memory. "Abyss:signUp" is our reading: the client names no call for signing up.
+// up, the score and the claimed score rewards are kept in memory. "Abyss:signUp",
+// "Abyss:collectScoreReward" and "Abyss:leave" are our reading: the client names no call for them.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,7 +12,9 @@ namespace GameServer
 	partial class Server
 	{
 		long _pitSignupTime;
+		long _pitScore;
 		readonly JArray _pitSignups = new JArray();
+		readonly JArray _pitClaimed = new JArray();
 
 		JObject PitActivity()
 		{
@@ -27,6 +30,7 @@ namespace GameServer
 					}
 				}
 			};
+			activity["step_rewards"] = new JObject { { "total_score", _pitScore }, { "claimed", _pitClaimed.DeepClone() } };
 			activity["reg_info"] = _pitSignupTime == 0 ? null : new JObject { { "reg_time", _pitSignupTime }, { "round", 1 }, { "start_time", start }, { "end_time", start + 3600 }, { "entered", 0 } };
 			return activity;
 		}
@@ -65,6 +69,36 @@ namespace GameServer
 			user["gold"] = ((long?)user["gold"] ?? 0) - gold;
 			reply["payload"] = PitActivity();
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) } };
+		}
+
+		/// <summary>A score reward (config abyss_collect_reward) whose score is reached, once.</summary>
+		[Action("Abyss:collectScoreReward")]
+		void PitCollectScoreReward(JObject param, JObject reply)
+		{
+			string id = (string)param["reward_id"];
+			string config = Path.Combine(_data, "files", "configs", "abyss_collect_reward.json");
+			JToken reward = File.Exists(config) ? JObject.Parse(File.ReadAllText(config))[id ?? ""] : null;
+			if (reward == null || (long)reward["num_req"] > _pitScore || _pitClaimed.Any(c => (string)c == id))
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "reward " + id + " cannot be claimed";
+				return;
+			}
+			_pitClaimed.Add(long.Parse(id));
+			reply["payload"] = PitActivity();
+		}
+
+		/// <summary>Only a player in the pit can leave it.</summary>
+		[Action("Abyss:leave")]
+		void PitLeave(JObject param, JObject reply)
+		{
+			if (!((bool?)_init["payload"]["in_abyss"] ?? false))
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "not in the pit";
+				return;
+			}
+			_init["payload"]["in_abyss"] = false;
 		}
 	}
 }
