@@ -40,12 +40,7 @@ public class AllianceMoreInvitesApplicantsDlg : Dialog
 
 	void ClearList()
 	{
-		foreach (AllianceSearchItemRenderer item in m_Items)
-		{
-			item.transform.parent = null;
-			Destroy(item.gameObject);
-		}
-		m_Items.Clear();
+		Utils.DestroyRows(m_Items);
 		m_Shown.Clear();
 	}
 

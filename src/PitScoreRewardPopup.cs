@@ -27,17 +27,7 @@ public class PitScoreRewardPopup : Popup
 	public override void OnHide(UIControler.UIParameter orgParam)
 	{
 		base.OnHide(orgParam);
-		ClearRows();
-	}
-
-	void ClearRows()
-	{
-		foreach (UILabel row in _rows)
-		{
-			row.transform.parent = null;
-			Destroy(row.gameObject);
-		}
-		_rows.Clear();
+		Utils.DestroyRows(_rows);
 	}
 
 	AbyssCollectRewardInfo FirstClaimable()
@@ -53,7 +43,7 @@ public class PitScoreRewardPopup : Popup
 
 	void UpdateUI()
 	{
-		ClearRows();
+		Utils.DestroyRows(_rows);
 		PitActivityData data = PitExplorePayload.Instance.ActivityData;
 		scoreLabel.text = Utils.FormatThousands(data.CurrentScore.ToString());
 		foreach (AbyssCollectRewardInfo reward in ConfigManager.inst.DB_AbyssCollectReward.AllCollectRewardInfo)

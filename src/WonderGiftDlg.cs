@@ -36,17 +36,7 @@ public class WonderGiftDlg : Dialog
 	public override void OnClose(UIControler.UIParameter orgParam)
 	{
 		base.OnClose(orgParam);
-		ClearItems();
-	}
-
-	void ClearItems()
-	{
-		foreach (WonderGiftItem item in _items)
-		{
-			item.transform.parent = null;
-			Destroy(item.gameObject);
-		}
-		_items.Clear();
+		Utils.DestroyRows(_items);
 	}
 
 	/// <summary>
@@ -54,7 +44,7 @@ public class WonderGiftDlg : Dialog
 	/// </summary>
 	void UpdateUI(Hashtable log)
 	{
-		ClearItems();
+		Utils.DestroyRows(_items);
 		Dictionary<long, long> sent = new Dictionary<long, long>();
 		if (log != null)
 		{
