@@ -38,4 +38,23 @@ public class MerlinTrialsScreenTests
 		Assert.True(RunningGame.RunFramesUntil(() => collected == true, 10));
 		Assert.Equal(MerlinChestStatus.claimed, MerlinTrialsHelper.inst.GetChestStatus(1));
 	}
+
+	[Fact]
+	public void TheTowerBattleLogShowsTheNewestFightFirstAndOpensItsReport()
+	{
+		MerlinTower.MerlinTowerWarLogPop log = (MerlinTower.MerlinTowerWarLogPop)UIManager.inst.OpenPopup("MerlinTower/MerlinTowerWarLogPop", new MerlinTower.MerlinTowerWarLogPop.Parameter { PageIndex = 1 });
+		Assert.True(RunningGame.RunFramesUntil(() => log.pageLabel.text != "", 10));
+		Assert.True(log.viewButton.isEnabled);
+		Assert.Equal("1/1", log.pageLabel.text);
+		log.OnViewClick();
+		MerlinTower.MerlinTowerWarReportPopup report = Object.FindObjectOfType<MerlinTower.MerlinTowerWarReportPopup>();
+		Assert.Equal(ScriptLocalizationOf("alliance_battles_uppercase_defeat"), report.title.text);
+		UIManager.inst.ClosePopup(report.ID);
+		UIManager.inst.ClosePopup(log.ID);
+	}
+
+	static string ScriptLocalizationOf(string key)
+	{
+		return I2.Loc.ScriptLocalization.Get(key, true);
+	}
 }

@@ -1,8 +1,10 @@
 // Stand-in for the game server's Merlin tower and trials calls, for the one player: the state
-// (data/merlin.json) is kept in memory. "MagicTower:getUserInfo", "MerlinTrials:attack" and
+// (data/merlin.json: the tower, its battle log and the trials) is kept in memory.
+// "MagicTower:getUserInfo", "MagicTower:getBattleLog", "MerlinTrials:attack" and
 // "MerlinTrials:collectChest" are our reading: the client names no call for them. The battles of a
 // trial group (config merlin_trials_main) are fought in order; a march with troops beats the
 // battle it may attack.
+using System;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -31,7 +33,19 @@ namespace GameServer
 		[Action("MagicTower:getUserInfo")]
 		void MerlinInfo(JObject param, JObject reply)
 		{
-			reply["payload"] = Merlin.DeepClone();
+			reply["payload"] = new JObject { { "tower", Merlin["tower"].DeepClone() }, { "trials", Merlin["trials"].DeepClone() } };
+		}
+
+		const int TowerLogPage = 10;
+
+		/// <summary>A page (from 1) of the tower's fights, newest first.</summary>
+		[Action("MagicTower:getBattleLog")]
+		void TowerBattleLog(JObject param, JObject reply)
+		{
+			JArray logs = (JArray)Merlin["battle_log"];
+			int page = Math.Max(1, (int?)param["page"] ?? 1);
+			JArray list = new JArray(logs.Reverse().Skip((page - 1) * TowerLogPage).Take(TowerLogPage).Select(l => l.DeepClone()));
+			reply["payload"] = new JObject { { "logs", list }, { "page_count", (logs.Count + TowerLogPage - 1) / TowerLogPage } };
 		}
 
 		/// <summary>A battle may be attacked when it is not beaten and the one before it in its group is.</summary>
