@@ -54,15 +54,13 @@ public class KingdomTitleDlg : Dialog
 
 	public void OnNextClick()
 	{
-		if (_titles.Count > 0)
-			_index = (_index + 1) % _titles.Count;
+		_index = Utils.RingStep(_index, 1, _titles.Count);
 		UpdateUI();
 	}
 
 	public void OnPreviousClick()
 	{
-		if (_titles.Count > 0)
-			_index = (_index + _titles.Count - 1) % _titles.Count;
+		_index = Utils.RingStep(_index, -1, _titles.Count);
 		UpdateUI();
 	}
 

@@ -41,15 +41,13 @@ public class ValhallaAllianceSummonPopup : Popup
 
 	public void OnNextClick()
 	{
-		if (_heroes.Count > 0)
-			_index = (_index + 1) % _heroes.Count;
+		_index = Utils.RingStep(_index, 1, _heroes.Count);
 		UpdateUI();
 	}
 
 	public void OnPreviousClick()
 	{
-		if (_heroes.Count > 0)
-			_index = (_index + _heroes.Count - 1) % _heroes.Count;
+		_index = Utils.RingStep(_index, -1, _heroes.Count);
 		UpdateUI();
 	}
 
