@@ -2,10 +2,13 @@ using UnityEngine;
 
 /// <summary>
 /// The ring of action buttons shown around the tile the player touched on the kingdom map. Para
-/// holds the tile it was opened for.
+/// holds the tile it was opened for (Open, from the tile's view); the buttons fit the tile and run
+/// the map controller's action on the selected tile.
 /// </summary>
 public class KingdomTouchCircle : MonoBehaviour
 {
+	private const string PREFAB_PATH = "Prefab/Kingdom/KingdomTouchCircle";
+
 	public class Parameter
 	{
 		public TileData tData;
@@ -15,6 +18,15 @@ public class KingdomTouchCircle : MonoBehaviour
 	public static KingdomTouchCircle Instance { get; private set; }
 
 	public Parameter Para;
+
+	public UILabel title;
+	public GameObject infoButton;
+	public GameObject attackButton;
+	public GameObject scoutButton;
+	public GameObject gatherButton;
+	public GameObject encampButton;
+	public GameObject teleportButton;
+	public GameObject recallButton;
 
 	private void Awake()
 	{
@@ -27,6 +39,80 @@ public class KingdomTouchCircle : MonoBehaviour
 		{
 			Instance = null;
 		}
+	}
+
+	/// <summary>
+	/// Selects the tile on the map and shows the circle for it, loading the circle the first time.
+	/// </summary>
+	public static void Open(TileData tile)
+	{
+		if (tile == null || PVPSystem.Instance == null)
+			return;
+		if (Instance == null)
+			Object.Instantiate(Resources.Load<GameObject>(PREFAB_PATH), UI.UIManager.inst.transform);
+		PVPSystem.Instance.Map.SelectedTile = tile;
+		Instance.Para = new Parameter { tData = tile };
+		Instance.gameObject.SetActive(true);
+		Instance.UpdateButtons();
+	}
+
+	private void UpdateButtons()
+	{
+		TileData tile = Para.tData;
+		DB.MarchData march = DB.DBManager.inst.DB_March.Get(tile.MarchID);
+		bool ownMarch = march != null && march.ownerUid == PlayerData.inst.uid;
+		bool other = tile.OwnerID != 0 && tile.OwnerID != PlayerData.inst.uid;
+		bool resource = tile.TileType >= TileType.Resource1 && tile.TileType <= TileType.Resource4;
+		title.text = string.Format("X:{0} Y:{1}", tile.Location.X, tile.Location.Y);
+		infoButton.SetActive(true);
+		attackButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource));
+		scoutButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource));
+		gatherButton.SetActive(resource && march == null);
+		encampButton.SetActive(tile.TileType == TileType.Terrain);
+		teleportButton.SetActive(tile.TileType == TileType.Terrain);
+		recallButton.SetActive(ownMarch);
+	}
+
+	public void OnInfoClick()
+	{
+		PVPSystem.Instance.Controller.OnShowTileInfo();
+		Close();
+	}
+
+	public void OnAttackClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.AttackCurTile();
+	}
+
+	public void OnScoutClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.ScoutCurTile();
+	}
+
+	public void OnGatherClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.GatherCurTile();
+	}
+
+	public void OnEncampClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.EncampCurTile();
+	}
+
+	public void OnTeleportClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.Teleport2CurTile();
+	}
+
+	public void OnRecallClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RecallFromCurTile();
 	}
 
 	public void Close()

@@ -24,6 +24,14 @@ public class PVPTile : MonoBehaviour
     }
 
     /// <summary>
+    /// A touch on the tile opens the action circle for it.
+    /// </summary>
+    private void OnClick()
+    {
+        KingdomTouchCircle.Open(Data);
+    }
+
+    /// <summary>
     /// Brings the spell effects on the tile in step with its alliance magic.
     /// </summary>
     public void UpdateVFX()
