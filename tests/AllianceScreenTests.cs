@@ -114,7 +114,7 @@ public class AllianceScreenTests
 		AllianceWar_MainDlg dlg = Object.FindObjectOfType<AllianceWar_MainDlg>();
 		Assert.True(RunningGame.RunFramesUntil(() => dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_City_Rally_Defense>().Length == 1, 10));
 		AllianceWar_MainDlg_City_Rally_Defense slot = dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_City_Rally_Defense>()[0];
-		Assert.Equal("[NEW]Lord1001", slot.panel.aboveList.panel.ownerName.text);
+		Assert.Equal("[" + PlayerData.inst.allianceData.allianceAcronym + "]Lord1001", slot.panel.aboveList.panel.ownerName.text);
 		Assert.Equal("[SHK]Hawkeye", slot.panel.belowList.panel.ownerName.text);
 		Assert.False(dlg.noWarTip.activeSelf);
 
