@@ -1,8 +1,10 @@
 // Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
-// <path>.prefab under Resources/ names, one per line, "child: Component" for one on a child), with
-// its serialized component and GameObject fields filled by blank objects.
+// <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" for
+// one on a child), with its serialized component and GameObject fields filled by blank objects. A
+// line "field = N" of that file gives an array field N blank elements; "field = Name" gives the
+// blank object of a GameObject field the component Name.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,6 +19,9 @@ namespace UnityEngine
 
 		public TextAsset(byte[] bytes)
 		{
+			// Unity finds nothing at no path.
+			if (string.IsNullOrEmpty(path))
+				return null;
 			m_Bytes = bytes;
 		}
 
@@ -84,8 +89,10 @@ namespace UnityEngine
 			}
 			GameObject go = NewAsset(last, null);
 			string prefab = Path.Combine(Root, path + ".prefab");
-			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
-			foreach (string line in names)
+			string[] lines = File.Exists(prefab) ? File.ReadAllLines(prefab) : new string[0];
+			string[] names = Array.FindAll(lines, l => l.Trim().Length > 0 && l.IndexOf('=') < 0);
+			fieldLines = Array.FindAll(lines, l => l.IndexOf('=') >= 0);
+			foreach (string line in names.Length == 0 ? new[] { last } : names)
 			{
 				// "child: Component" puts the component on the prefab's child of that name.
 				int colon = line.IndexOf(':');
@@ -96,6 +103,7 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
+			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
 			return go;
@@ -131,10 +139,39 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The "field = value" lines of the prefab file being placed.</summary>
+		static string[] fieldLines = new string[0];
+
+		static string FieldValue(string field)
+		{
+			foreach (string line in fieldLines)
+			{
+				int eq = line.IndexOf('=');
+				if (line.Substring(0, eq).Trim() == field)
+					return line.Substring(eq + 1).Trim();
+			}
+			return null;
+		}
+
 		static object Blank(Type type, string name, GameObject owner)
 		{
+			string setting = FieldValue(name);
 			if (type == typeof(GameObject))
-				return NewAsset(name, owner);
+			{
+				GameObject blank = NewAsset(name, owner);
+				Type named = setting != null ? FindType(setting) : null;
+				if (named != null && typeof(Component).IsAssignableFrom(named))
+					Fill(blank.AttachComponent(named, false), blank);
+				return blank;
+			}
+			int length;
+			if (type.IsArray && setting != null && int.TryParse(setting, out length))
+			{
+				Array array = Array.CreateInstance(type.GetElementType(), length);
+				for (int i = 0; i < length; i++)
+					array.SetValue(Blank(type.GetElementType(), name + i, owner), i);
+				return array;
+			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract)
@@ -187,7 +224,7 @@ namespace UnityEngine
 				IndexTypes(assemblies);
 				types.TryGetValue(name, out found);
 			}
-			return found ?? typeof(Object).Assembly.GetType("UnityEngine." + name);
+			return found;
 		}
 
 		/// <summary>
@@ -214,8 +251,13 @@ namespace UnityEngine
 				}
 				foreach (Type t in all)
 				{
-					if (!t.IsNested && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && !types.ContainsKey(t.Name))
+					if (t.IsNested || t.IsAbstract || !typeof(Component).IsAssignableFrom(t))
+						continue;
+					if (!types.ContainsKey(t.Name))
 						types.Add(t.Name, t);
+					// A prefab file may name a class by its full name, where two share a name.
+					if (t.Namespace != null)
+						types[t.FullName] = t;
 				}
 			}
 		}
