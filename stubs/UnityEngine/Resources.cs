@@ -19,9 +19,6 @@ namespace UnityEngine
 
 		public TextAsset(byte[] bytes)
 		{
-			// Unity finds nothing at no path.
-			if (string.IsNullOrEmpty(path))
-				return null;
 			m_Bytes = bytes;
 		}
 
@@ -57,6 +54,9 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
+			// Unity finds nothing at no path.
+			if (string.IsNullOrEmpty(path))
+				return null;
 			if (type == typeof(TextAsset) || type == typeof(Object))
 			{
 				foreach (string ext in textExtensions)
