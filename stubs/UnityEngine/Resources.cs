@@ -4,7 +4,7 @@
 // <path>.prefab under Resources/ names, one per line, by name or full name), with its serialized
 // component and GameObject fields filled by blank objects. A line "field = N" of that file gives an
 // array field N blank elements; "field = Name" gives the blank object of a GameObject field the
-// component Name.
+// component Name, and a component field (of an abstract class, say) a blank of its subclass Name.
 using System;
 using System.IO;
 using System.Reflection;
@@ -163,6 +163,9 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				Type named = setting != null ? FindType(setting) : null;
+				if (named != null && type.IsAssignableFrom(named))
+					type = named;
 				if (type.IsAbstract)
 					return null;
 				Component c = NewAsset(name, owner).AttachComponent(type, false);
