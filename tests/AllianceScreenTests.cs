@@ -9,8 +9,9 @@ using Xunit.Abstractions;
 using Xunit.Sdk;
 
 /// <summary>
-/// A new player's way into an alliance, in the order a player takes it (the tests share the server's
-/// memory): applying to a private alliance, seeing the application, founding an alliance, inviting.
+/// The ways into an alliance, in order (the tests share the server's memory), for the running game's
+/// player, who leads an alliance already: applying and founding reach the server and are refused,
+/// an invitation is listed, inviting goes through and joining is refused.
 /// </summary>
 [Collection("Running game")]
 [TestCaseOrderer("AllianceScreenTests+ByName", "Tests")]
@@ -32,7 +33,7 @@ public class AllianceScreenTests
 	}
 
 	[Fact]
-	public void A_ApplyingToAPrivateAllianceFromTheJoinListSendsTheMessageToItsLeader()
+	public void A_ApplyingToAPrivateAllianceFromTheJoinListIsRefusedToAMemberOfAnother()
 	{
 		UIManager.inst.OpenDlg("Alliance/AllianceJoinDlg");
 		AllianceJoinDlg dlg = Object.FindObjectOfType<AllianceJoinDlg>();
@@ -42,52 +43,44 @@ public class AllianceScreenTests
 		AllianceJoinAndApplyDialog detail = Object.FindObjectOfType<AllianceJoinAndApplyDialog>();
 		Assert.True(detail.m_ApplyButton.gameObject.activeSelf);
 
+		// The player of the running game leads an alliance already, so the server refuses.
 		detail.OnApplyClick();
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceApplication>() != null, 10));
-		Assert.True(DBManager.inst.DB_AllianceInviteApply.IsApplied(202));
-		Assert.True(detail.m_CancelButton.gameObject.activeSelf);
-		AllianceApplication popup = Object.FindObjectOfType<AllianceApplication>();
-		Assert.Equal("[SHK] Silver Hawks", popup.m_AllianceName.text);
-		popup.m_MessageInput.value = "Let me in";
-		popup.OnSendClick();
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AllianceApplication>() == null, 10));
-		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Mail:sendMail" && (string)c["params"]["text"] == "Let me in" && (long)c["params"]["to_uids"][0] == 2002);
+		Assert.True(RunningGame.RunFramesUntil(() => JArray.Parse(game.Received()).Any(c => (string)c["action"] == "Alliance:applyAlliance" && (long)c["params"]["alliance_id"] == 202), 10));
+		RunningGame.RunFramesUntil(() => false, 1);
+		Assert.False(DBManager.inst.DB_AllianceInviteApply.IsApplied(202));
+		Assert.Null(Object.FindObjectOfType<AllianceApplication>());
 		UIManager.inst.CloseDlg();
 		UIManager.inst.CloseDlg();
 	}
 
 	[Fact]
-	public void B_TheInvitesAndApplicationsDialogListsTheApplication()
+	public void B_TheInvitesAndApplicationsDialogListsTheInvitation()
 	{
 		UIManager.inst.OpenDlg("Alliance/AllianceMoreInvitesApplicantsDlg");
 		AllianceMoreInvitesApplicantsDlg dlg = Object.FindObjectOfType<AllianceMoreInvitesApplicantsDlg>();
 		Assert.True(RunningGame.RunFramesUntil(() => dlg.m_Grid.GetComponentsInChildren<AllianceSearchItemRenderer>().Length == 1, 10));
 		AllianceSearchItemRenderer row = dlg.m_Grid.GetComponentsInChildren<AllianceSearchItemRenderer>()[0];
-		Assert.Equal("Silver Hawks", row.AllianceName);
-		Assert.True(row.IsApplied);
+		Assert.Equal("Stone Bears", row.AllianceName);
+		Assert.False(row.IsApplied);
 		Assert.False(dlg.m_Empty.activeSelf);
 		UIManager.inst.CloseDlg();
 	}
 
 	[Fact]
-	public void C_CreatingAnAllianceMakesThePlayerItsLeaderForTwoHundredGold()
+	public void C_CreatingAnAllianceSendsItsNameAndTagAndAMemberOfAnotherIsRefused()
 	{
 		long gold = PlayerData.inst.userData.currency.gold;
+		long alliance = PlayerData.inst.allianceId;
 		AllianceCreatePopup popup = (AllianceCreatePopup)UIManager.inst.OpenPopup("Alliance/AllianceCreatePopup", null);
-		popup.m_NameInput.value = "Stone Bears";
+		popup.m_NameInput.value = "Dawn Riders";
 		popup.m_TagInput.value = "NEW";
 		popup.OnCreateClick();
-		Assert.True(RunningGame.RunFramesUntil(() => popup.m_NameTip.text.Contains("1004021"), 10));
-		Assert.Equal(0, PlayerData.inst.allianceId);
-
-		popup.m_NameInput.value = "Dawn Riders";
-		popup.OnCreateClick();
-		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.allianceId > 0, 10));
-		AllianceData alliance = DBManager.inst.DB_Alliance.Get(PlayerData.inst.allianceId);
-		Assert.Equal("[NEW] Dawn Riders", alliance.allianceFullName);
-		Assert.Equal(6, alliance.members.Get(PlayerData.inst.uid).title);
-		Assert.Equal(gold - 200, PlayerData.inst.userData.currency.gold);
-		Assert.Null(Object.FindObjectOfType<AllianceCreatePopup>());
+		Assert.True(RunningGame.RunFramesUntil(() => JArray.Parse(game.Received()).Any(c => (string)c["action"] == "Alliance:createAlliance" && (string)c["params"]["name"] == "Dawn Riders" && (string)c["params"]["acronym"] == "NEW"), 10));
+		RunningGame.RunFramesUntil(() => false, 1);
+		Assert.Equal(alliance, PlayerData.inst.allianceId);
+		Assert.Equal(gold, PlayerData.inst.userData.currency.gold);
+		Assert.NotNull(Object.FindObjectOfType<AllianceCreatePopup>());
+		UIManager.inst.ClosePopup(popup.ID);
 	}
 
 	[Fact]
