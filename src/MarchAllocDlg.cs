@@ -115,18 +115,23 @@ public class MarchAllocDlg : Dialog
 		labelTarget.text = string.Format("K:{0} X:{1} Y:{2}", _param.location.K, _param.location.X, _param.location.Y);
 		NGUITools.SetActive(labelEnergy.gameObject, _param.energyCost > 0);
 		labelEnergy.text = _param.energyCost.ToString();
-		foreach (KeyValuePair<string, long> troop in PlayerData.inst.playerCityData.troops)
+		Dictionary<string, long> troops = PlayerData.inst.playerCityData.troops;
+		List<Unit_StatisticsInfo> units = new List<Unit_StatisticsInfo>();
+		foreach (KeyValuePair<string, long> troop in troops)
 		{
 			Unit_StatisticsInfo unit = ConfigManager.inst.DB_Unit_Statistics.GetData(troop.Key);
-			if (unit == null || troop.Value <= 0)
-				continue;
+			if (unit != null && troop.Value > 0)
+				units.Add(unit);
+		}
+		units.Sort((a, b) => a.Priority.CompareTo(b.Priority));
+		for (int i = 0; i < units.Count; i++)
+		{
 			MarchAllocTroopItem item = NGUITools.AddChild(troopGrid.gameObject, troopTemplate.gameObject).GetComponent<MarchAllocTroopItem>();
 			item.gameObject.SetActive(true);
-			item.SetTroop(unit, troop.Value);
+			item.SetTroop(units[i], troops[units[i].ID]);
 			item.picker.onValueChanged += count => OnTroopCountChanged(item);
 			_items.Add(item);
 		}
-		_items.Sort((a, b) => a.Unit.Priority.CompareTo(b.Unit.Priority));
 		troopGrid.Reposition();
 		bool gathers = _param.marchType == MarchType.gather || _param.marchType == MarchType.dig;
 		dragonSlider.Refresh(gathers ? "gather" : "attack");

@@ -148,17 +148,10 @@ public class PVPMapData : DynamicMapData
     }
 
     /// <summary>
-    /// Stores the tile, replacing what was known about its location; a view showing the old tile
-    /// shows the new one.
+    /// Stores the tile, replacing what was known about its location.
     /// </summary>
     public void SetTile(TileData tile)
     {
-        TileData old;
-        if (_tiles.TryGetValue(tile.Location, out old) && old.TileView != null)
-        {
-            tile.TileView = old.TileView;
-            tile.TileView.Data = tile;
-        }
         _tiles[tile.Location] = tile;
     }
 
