@@ -65,8 +65,13 @@ public class TeleportManager
 	public void OnFortressTeleport(TeleportMode mode)
 	{
 		List<AllianceFortressData> buildings = DBManager.inst.DB_AllianceFortress.GetByAllianceId(PlayerData.inst.allianceId);
-		AllianceFortressData fortress = buildings.Find(b => ConfigManager.inst.DB_AllianceBuildings.Get(b.ConfigId).id == "alliance_fortress");
-		StartTeleport(fortress.Location, mode);
+		AllianceFortressData fortress = buildings.Find(b =>
+		{
+			AllianceBuildingStaticInfo info = ConfigManager.inst.DB_AllianceBuildings.Get(b.ConfigId);
+			return info != null && info.id == "alliance_fortress";
+		});
+		if (fortress != null)
+			StartTeleport(fortress.Location, mode);
 	}
 
 	/// <summary>
