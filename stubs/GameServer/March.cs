@@ -2,7 +2,8 @@
 // ("PVP:startMarch", our reading: the client names no call for it) leaves the player's city with
 // the troops picked, which the city's row gives up, and heads for the target at the pace that
 // data/map.json gives; the reply's data holds the new march row and the city row. The marches are
-// kept in the player's "march" table, which the init reply and the block loads carry. A recalled
+// kept in the player's "march" table, which the init reply and the block loads carry; a scout
+// ("PVP:startScout", MarchSystem's) goes the same way without troops. A recalled
 // march ("PVP:recallMarch", as the client's MarchSystem names it) is home at once: its troops go
 // back to the city, and the reply marks its row removed (data.remove.march, as DBManager reads it).
 // The map loads the player's marches again on each block ("PVP:loadUserMarch", MarchSystem's).
@@ -65,6 +66,30 @@ namespace GameServer
 				held[troop.Name] = (long)held[troop.Name] - (long)troop.Value;
 			city["city_troop"] = held;
 
+			JObject march = NewMarch(type, "marching", city, param);
+			march["troops"] = troops;
+			march["with_hero"] = param["with_hero"] ?? 0;
+			JObject dragon = Rows("dragon").OfType<JObject>().FirstOrDefault(d => (long)d["uid"] == uid);
+			if ((int?)param["with_dragon"] == 1 && dragon != null)
+				march["dragon"] = new JObject { { "uid", uid }, { "level", dragon["level"] }, { "tendency", dragon["tendency"] } };
+			reply["data"] = new JObject { { "march", new JArray(march.DeepClone()) }, { "city", new JArray(city.DeepClone()) } };
+		}
+
+		/// <summary>A scout (no troops, no march slot) from the player's city to (k, x, y).</summary>
+		[Action("PVP:startScout")]
+		void StartScout(JObject param, JObject reply)
+		{
+			JObject march = NewMarch("scout", "scouting", Row("city", "uid", (long)_player["uid"]), param);
+			reply["data"] = new JObject { { "march", new JArray(march.DeepClone()) } };
+		}
+
+		/// <summary>
+		/// A new march of the player from the city to (k, x, y) of param, leaving now at the pace of
+		/// data/map.json; it is added to the player's marches.
+		/// </summary>
+		JObject NewMarch(string type, string state, JObject city, JObject param)
+		{
+			long uid = (long)_player["uid"];
 			long k = (long)param["k"], x = (long)param["x"], y = (long)param["y"];
 			double dx = x - (long)city["x"], dy = y - (long)city["y"];
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -72,7 +97,7 @@ namespace GameServer
 			JObject march = new JObject
 			{
 				{ "march_id", _lastMarchId = Math.Max(_lastMarchId, Rows("march").Select(m => (long)m["march_id"]).DefaultIfEmpty(0).Max()) + 1 },
-				{ "type", type }, { "state", "marching" },
+				{ "type", type }, { "state", state },
 				{ "owner_uid", uid }, { "owner_alliance_id", (long?)user?["alliance_id"] ?? 0 },
 				{ "target_uid", param["target_uid"] ?? 0 }, { "target_city_id", param["target_city_id"] ?? 0 },
 				{ "rally_id", param["rally_id"] ?? 0 }, { "is_ac_march", (int?)param["is_ac_march"] == 1 },
@@ -81,14 +106,10 @@ namespace GameServer
 				{ "end_k", k }, { "end_x", x }, { "end_y", y },
 				{ "target_k", k }, { "target_x", x }, { "target_y", y },
 				{ "start_time", now },
-				{ "end_time", now + (long)Math.Ceiling(Math.Sqrt(dx * dx + dy * dy) * (double)MapData["march_seconds_per_tile"]) },
-				{ "troops", troops }, { "with_hero", param["with_hero"] ?? 0 }
+				{ "end_time", now + (long)Math.Ceiling(Math.Sqrt(dx * dx + dy * dy) * (double)MapData["march_seconds_per_tile"]) }
 			};
-			JObject dragon = Rows("dragon").OfType<JObject>().FirstOrDefault(d => (long)d["uid"] == uid);
-			if ((int?)param["with_dragon"] == 1 && dragon != null)
-				march["dragon"] = new JObject { { "uid", uid }, { "level", dragon["level"] }, { "tendency", dragon["tendency"] } };
 			Rows("march").Add(march);
-			reply["data"] = new JObject { { "march", new JArray(march.DeepClone()) }, { "city", new JArray(city.DeepClone()) } };
+			return march;
 		}
 
 		/// <summary>The marches the player sends or that come at the player, in data.march.</summary>
@@ -112,7 +133,7 @@ namespace GameServer
 			}
 			JObject city = Row("city", "uid", uid);
 			JObject held = city["city_troop"] as JObject ?? new JObject();
-			foreach (JProperty troop in ((JObject)march["troops"]).Properties())
+			foreach (JProperty troop in (march["troops"] as JObject ?? new JObject()).Properties())
 				held[troop.Name] = ((long?)held[troop.Name] ?? 0) + (long)troop.Value;
 			city["city_troop"] = held;
 			march.Remove();
