@@ -86,4 +86,16 @@ public class MarchTests
 		Assert.Null(PVPSystem.Instance.Controller.troopViewManager.GetView(march.marchId));
 		BackToTheCity();
 	}
+
+	[Fact]
+	public void APickBeyondTheRoomTheTargetHasLeftIsCutBackToIt()
+	{
+		UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = new Coordinate(1, 110, 110), desTroopCount = 150, marchType = MarchAllocDlg.MarchType.allianceFortressAddTroop }, true, true, true);
+		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
+		MarchAllocTroopItem infantry = dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == "infantry_t1");
+		infantry.SetCount(300);
+		Assert.Equal(150, infantry.Count);
+		Assert.Equal("150/150", dlg.labelTroopCount.text);
+		UIManager.inst.CloseDlg();
+	}
 }
