@@ -152,7 +152,7 @@ public class ConfigDragonKnightTalent : ConfigTalentTable<DragonKnightTalentInfo
     /// The highest level of a talent tree node the dragon knight has learned; null when the node
     /// has no level yet.
     /// </summary>
-    public DragonKnightTalentInfo GetCurrentLevelTalentByTalentTreeId(long talentTreeId)
+    public override DragonKnightTalentInfo GetCurrentLevelTalentByTalentTreeId(long talentTreeId)
     {
         DragonKnightTalentInfo result = null;
         foreach (DragonKnightTalentInfo info in m_DataByInternalID.Values)

@@ -101,7 +101,7 @@ public class ConfigPlayerTalent : ConfigTalentTable<PlayerTalentInfo>
     /// The level of a talent tree node the player owns on the talent page in use; null when the
     /// node has no level yet.
     /// </summary>
-    public PlayerTalentInfo GetCurrentLevelTalentByTalentTreeId(long talentTreeId)
+    public override PlayerTalentInfo GetCurrentLevelTalentByTalentTreeId(long talentTreeId)
     {
         PlayerTalentInfo result = null;
         foreach (PlayerTalentInfo info in m_DataByInternalID.Values)

@@ -29,6 +29,20 @@ public abstract class ConfigTalentTable<T> : ConfigTable<T> where T : class, new
     /// <summary>
     /// The top level row of a talent tree node; null when the node has no rows.
     /// </summary>
+    /// <summary>
+    /// The highest level of a talent tree node that is learned; null when the node has none.
+    /// </summary>
+    public abstract T GetCurrentLevelTalentByTalentTreeId(long talentTreeId);
+
+    /// <summary>
+    /// The level after the node's learned one (null at the top); current gets the learned one.
+    /// </summary>
+    public T GetNextLevelTalent(long talentTreeId, out T current)
+    {
+        current = GetCurrentLevelTalentByTalentTreeId(talentTreeId);
+        return GetTalentByTalentTreeIdAndLevel(talentTreeId, current == null ? 1 : Level(current) + 1);
+    }
+
     public T GetMaxLevelTalentByTalentTreeId(long talentTreeId)
     {
         T result = null;
@@ -38,5 +52,18 @@ public abstract class ConfigTalentTable<T> : ConfigTable<T> where T : class, new
                 result = info;
         }
         return result;
+    }
+
+    /// <summary>
+    /// The row of a talent tree node at that level; null when the node has no such level.
+    /// </summary>
+    public T GetTalentByTalentTreeIdAndLevel(long talentTreeId, int level)
+    {
+        foreach (T info in m_DataByInternalID.Values)
+        {
+            if (TreeId(info) == talentTreeId && Level(info) == level)
+                return info;
+        }
+        return null;
     }
 }

@@ -3,11 +3,12 @@ using DB;
 using UI;
 
 /// <summary>
-/// The popup that levels up one dragon knight talent tree node. While it is open it reports,
-/// through onTalentLvlUpFull, a talent of its node that the knight learns to the node's top level,
-/// with the node's tree (from 1).
+/// The popup that levels up one dragon knight talent tree node: it shows the node's name, level and
+/// what its next level does, and learns that level for a talent point (dragonKnight:selectSkill).
+/// While it is open it reports, through onTalentLvlUpFull, a talent of its node that the knight
+/// learns to the node's top level, with the node's tree (from 1).
 /// </summary>
-public class DragonKnightTalentEnhancePopup : Popup
+public class DragonKnightTalentEnhancePopup : TalentLearnPopup
 {
 	public class Parameter : PopupParameter
 	{
@@ -25,12 +26,24 @@ public class DragonKnightTalentEnhancePopup : Popup
 		if (param != null)
 			_talentTreeId = param.talentTreeId;
 		DBManager.inst.DB_DragonKnightTalent.onDataChanged += OnTalentChanged;
+		Draw();
 	}
 
-	public override void OnClose(UIControler.UIParameter orgParam)
+	protected override string LearnRequest
 	{
-		base.OnClose(orgParam);
-		DBManager.inst.DB_DragonKnightTalent.onDataChanged -= OnTalentChanged;
+		get { return "dragonKnight:selectSkill"; }
+	}
+
+	protected override void Draw()
+	{
+		DragonKnightData knight = PlayerData.inst.dragonKnightData;
+		ConfigDragonKnightTalent talents = ConfigManager.inst.DB_DragonKnightTalent;
+		DragonKnightTalentInfo current;
+		DragonKnightTalentInfo next = talents.GetNextLevelTalent(_talentTreeId, out current);
+		DragonKnightTalentInfo shown = next ?? current;
+		if (shown != null)
+			ShowNode(shown.LocName, shown.LocDescription, current == null ? 0 : current.level, shown.maxLevel, next == null ? 0 : next.internalId,
+				knight != null && knight.TalentPoint > 0 && talents.IsTalentTreeRequirementsComplete(_talentTreeId));
 	}
 
 	private void OnTalentChanged(long talentId)

@@ -59,7 +59,7 @@ public class EquipmentManager
 
 	public void Equip(BagType bagType, long itemId, Action<bool, object> callback)
 	{
-		RequestManager.inst.SendRequest(RequestName(bagType, "equip"), Utils.Hash("item_id", itemId), callback, true);
+		RequestManager.inst.SendRequest(bagType == BagType.DragonKnight ? "dragonKnight:equip" : ServerConst.str_hero_method_equip, Utils.Hash("item_id", itemId), callback, true);
 	}
 
 	/// <summary>
@@ -67,7 +67,15 @@ public class EquipmentManager
 	/// </summary>
 	public void ReplaceEquipment(BagType bagType, long oldItemId, long newItemId, Action<bool, object> callback)
 	{
-		RequestManager.inst.SendRequest(RequestName(bagType, "replaceEquipment"), Utils.Hash("old_item_id", oldItemId, "new_item_id", newItemId), callback, true);
+		RequestManager.inst.SendRequest(bagType == BagType.DragonKnight ? "dragonKnight:replaceEquipment" : ServerConst.str_hero_method_replaceEquipment, Utils.Hash("old_item_id", oldItemId, "new_item_id", newItemId), callback, true);
+	}
+
+	/// <summary>
+	/// Raises the piece itemId one enhance level; the reply's data holds the enhanced piece.
+	/// </summary>
+	public void Enhance(BagType bagType, long itemId, Action<bool, object> callback)
+	{
+		RequestManager.inst.SendRequest(bagType == BagType.DragonKnight ? "dragonKnight:enhance" : ServerConst.str_blacksmith_method_enhance, Utils.Hash("item_id", itemId), callback, true);
 	}
 
 	/// <summary>

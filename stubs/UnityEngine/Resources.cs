@@ -2,7 +2,8 @@
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
-// fields filled by blank objects.
+// fields filled by blank objects. A line "field = N" of that file gives the serialized arrays of that
+// name N blank elements (else arrays are empty).
 using System;
 using System.IO;
 using System.Reflection;
@@ -84,14 +85,21 @@ namespace UnityEngine
 			GameObject go = NewAsset(last, null);
 			string prefab = Path.Combine(Root, path + ".prefab");
 			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
+			System.Collections.Generic.Dictionary<string, int> lengths = new System.Collections.Generic.Dictionary<string, int>();
+			foreach (string name in names)
+			{
+				string[] length = name.Split('=');
+				if (length.Length == 2)
+					lengths[length[0].Trim()] = int.Parse(length[1]);
+			}
 			foreach (string name in names)
 			{
 				Type named = FindType(name.Trim());
 				if (named != null && typeof(Component).IsAssignableFrom(named))
-					Fill(go.AttachComponent(named, false), go);
+					Fill(go.AttachComponent(named, false), go, lengths);
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
-				Fill(go.AttachComponent(type, false), go);
+				Fill(go.AttachComponent(type, false), go, lengths);
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
 			return go;
@@ -108,19 +116,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>Gives each serialized field that is still null a blank value of its type.</summary>
-		static void Fill(object target, GameObject owner)
+		static void Fill(object target, GameObject owner, System.Collections.Generic.Dictionary<string, int> lengths = null)
 		{
 			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (Object.IsSerialized(f) && f.GetValue(target) == null)
-						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner, lengths));
 				}
 			}
 		}
 
-		static object Blank(Type type, string name, GameObject owner)
+		static object Blank(Type type, string name, GameObject owner, System.Collections.Generic.Dictionary<string, int> lengths)
 		{
 			if (type == typeof(GameObject))
 				return NewAsset(name, owner);
@@ -129,11 +137,17 @@ namespace UnityEngine
 				if (type.IsAbstract)
 					return null;
 				Component c = NewAsset(name, owner).AttachComponent(type, false);
-				Fill(c, c.gameObject);
+				Fill(c, c.gameObject, lengths);
 				return c;
 			}
 			if (type.IsArray)
-				return Array.CreateInstance(type.GetElementType(), 0);
+			{
+				int length;
+				Array array = Array.CreateInstance(type.GetElementType(), lengths != null && lengths.TryGetValue(name, out length) ? length : 0);
+				for (int i = 0; i < array.Length; i++)
+					array.SetValue(Blank(type.GetElementType(), name + i, owner, lengths), i);
+				return array;
+			}
 			if (type == typeof(string))
 				return "";
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
@@ -141,7 +155,7 @@ namespace UnityEngine
 			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object value = Activator.CreateInstance(type);
-				Fill(value, owner);
+				Fill(value, owner, lengths);
 				return value;
 			}
 			return null;
