@@ -37,14 +37,35 @@ public class EquipmentTalentTests
 		TalentTreeDlg tree = Object.FindObjectOfType<TalentTreeDlg>();
 		tree.OnTalentSlotClick(1);
 		TalentEnhanceDlg popup = Object.FindObjectOfType<TalentEnhanceDlg>();
-		Assert.Equal("1/2", popup.talentLevel.text);
+		// Node 1's levels are talents 1 and 2; the other tests may have reset the first.
+		int level = popup.talentLevel.text[0] - '0';
+		HeroData hero = DBManager.inst.DB_hero.Get(PlayerData.inst.uid);
+		int points = hero.skill_points;
 
 		popup.OnLearnClick();
-		Assert.True(RunningGame.RunFramesUntil(() => popup.talentLevel.text == "2/2", 20));
-		Assert.True(DBManager.inst.DB_Talent.IsTalentOwned(2));
-		Assert.Equal(1, DBManager.inst.DB_hero.Get(PlayerData.inst.uid).skill_points);
-		Assert.Contains("\"talent_id\":2", game.Received());
-		popup.OnLearnClick();
+		Assert.True(RunningGame.RunFramesUntil(() => popup.talentLevel.text == (level + 1) + "/2", 20));
+		Assert.True(DBManager.inst.DB_Talent.IsTalentOwned(level + 1));
+		Assert.Equal(points - 1, hero.skill_points);
+		Assert.Contains("\"talent_id\":" + (level + 1), game.Received());
+		UIManager.inst.ClosePopup(popup.ID);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void ResettingTheTalentsBuysTheResetItemAndGivesThePointsBack()
+	{
+		UIManager.inst.OpenDlg("Talent/TalentTreeDlg", new TalentTreeDlg.Parameter { index = 0 }, true);
+		HeroData hero = DBManager.inst.DB_hero.Get(PlayerData.inst.uid);
+		int points = hero.skill_points + DBManager.inst.DB_Talent.GetTalentTreeTalentCount(1);
+		long gold = PlayerData.inst.userData.currency.gold;
+		Object.FindObjectOfType<TalentTreeDlg>().OnResetButtonClick();
+
+		// None is held: one is bought from the shop offer.
+		Object.FindObjectOfType<UseOrBuyAndUseItemPopup>().OnButtonClick();
+		Assert.True(RunningGame.RunFramesUntil(() => !DBManager.inst.DB_Talent.CanReset(), 20));
+		Assert.Equal(points, hero.skill_points);
+		Assert.Equal(gold - 500, PlayerData.inst.userData.currency.gold);
+		Assert.Null(Object.FindObjectOfType<UseOrBuyAndUseItemPopup>());
 		UIManager.inst.CloseDlg();
 	}
 }
