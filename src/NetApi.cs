@@ -147,6 +147,11 @@ public class NetApi
         FacebookURL = manifest["facebook"] != null ? manifest["facebook"].ToString() : string.Empty;
         AssetsAddrs = ToList(manifest["assets_cdn"]);
         UpdateURL = manifest["update_url"] != null ? manifest["update_url"].ToString() : string.Empty;
+        if (manifest["payment"] != null)
+        {
+            // The payment server's base address, which the store wrappers add their paths to.
+            PaymentManager.Instance.PaymentUrl = manifest["payment"].ToString().TrimEnd('/');
+        }
         return true;
     }
 

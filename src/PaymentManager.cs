@@ -64,21 +64,37 @@ public class PaymentManager : MonoBehaviour
     public void Initialize()
     {
         // The store of the build's channel: the channel defines first, then the store channel.
+        _wrapper = null;
         if (CustomDefine.IsHeroDefine())
         {
             _wrapper = HeroIapAndroid.Instance;
         }
         else if (CustomDefine.IsSQWanPackage())
         {
+            // The SDK's manager makes the helper object that the store wrapper hears the SDK on.
+            SQWanSdkManager.Instance.CallRegisterContext();
+            SQWanSdkManager.Instance.CallInit();
             _wrapper = SQWanIapAndroid.Instance;
         }
         else if (CustomDefine.IsCNDefine())
         {
             _wrapper = AlipayWechatAndroid.Instance;
         }
+        else if (CustomDefine.IsU8Define())
+        {
+            _wrapper = U8IapAndroid.Instance;
+        }
         else if (CustomDefine.GetChannel() == "amazon")
         {
             _wrapper = AmazonIapAndroid.Instance;
+        }
+        else if (CustomDefine.GetChannel() == "samsung")
+        {
+            _wrapper = SamsungIapAndroid.Instance;
+        }
+        else if (CustomDefine.GetChannel() == "onestore")
+        {
+            _wrapper = OneStorePayAndroid.Instance;
         }
 
         if (_wrapper == null)
@@ -190,24 +206,25 @@ public class PaymentManager : MonoBehaviour
     public void BuyProduct(string productId, string packageId, string groupId, string orderId, Action<bool> callback)
     {
         Hashtable cargo = new Hashtable();
-        cargo["uid"] = PlayerData.inst.uid;
         cargo["package_id"] = packageId;
         cargo["group_id"] = groupId;
         cargo["order_id"] = orderId;
-        Buy(productId, cargo, callback);
+        Buy(productId, packageId, cargo, callback);
     }
 
     public void BuyIapProduct(string productId, string iapId, string packageName, string groupName, Action<bool> callback)
     {
         Hashtable cargo = new Hashtable();
-        cargo["uid"] = PlayerData.inst.uid;
         cargo["iap_id"] = iapId;
         cargo["package_name"] = packageName;
         cargo["group_name"] = groupName;
-        Buy(productId, cargo, callback);
+        Buy(productId, iapId, cargo, callback);
     }
 
-    private void Buy(string productId, Hashtable cargo, Action<bool> callback)
+    /// <summary>
+    /// The wrappers take the cargo as "uid|package or iap id|json|server id" and read its parts.
+    /// </summary>
+    private void Buy(string productId, string id, Hashtable cargo, Action<bool> callback)
     {
         _purchaseCallback = callback;
         if (_wrapper == null || !_wrapper.CanMakePurchases())
@@ -215,7 +232,9 @@ public class PaymentManager : MonoBehaviour
             FinishPurchase(false);
             return;
         }
-        _wrapper.Buy(productId, PlayerData.inst.userData.world_id.ToString(), Utils.Object2Json(cargo));
+        string serverId = PlayerData.inst.userData.world_id.ToString();
+        string throughCargo = string.Join("|", new string[] { PlayerData.inst.uid.ToString(), id, Utils.Object2Json(cargo), serverId });
+        _wrapper.Buy(productId, serverId, throughCargo);
     }
 
     /// <summary>

@@ -128,6 +128,10 @@ namespace GameServer
 					body = reader.ReadToEnd();
 				ReplyJson(context, Call(JObject.Parse(body)));
 			}
+			else if (path.StartsWith("/payment/") || path.StartsWith("/callback/"))
+			{
+				HandlePayment(context, path);
+			}
 			else if (path == "/received")
 			{
 				lock (_received)

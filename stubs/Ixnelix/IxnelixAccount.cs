@@ -1,7 +1,7 @@
 // Stand-in for the publisher SDK's account API. Sign-in gives the guest (express) account of this
-// device, whose id is made once and kept in PlayerPrefs; the sign-in services (email, social, channel)
-// and the account server are not here, so those calls answer with an error. Answers come a frame
-// later, as on the device.
+// device, whose id is made once and kept in PlayerPrefs (also for a U8 channel user); the sign-in
+// services (email, social) and the account server are not here, so those calls answer with an
+// error. Answers come a frame later, as on the device.
 using System;
 using Ixnelix.Internal;
 using UnityEngine;
@@ -75,10 +75,12 @@ namespace Ixnelix
 			Post(delegate { _delegate.OnLoginError(error); });
 		}
 
+		/// <summary>
+		/// The U8 channel's user, signed in by the channel SDK, gets this device's guest account.
+		/// </summary>
 		public void LoginWithU8(string appId, string uid, string token)
 		{
-			IxnelixError error = Unavailable("U8 sign-in");
-			Post(delegate { _delegate.OnLoginError(error); });
+			LoginGuest();
 		}
 
 		/// <summary>

@@ -138,7 +138,8 @@ namespace UnityEngine
 		/// <summary>Calls a message by name; exceptions are logged, as Unity does.</summary>
 		internal static object Invoke(Component target, string name, object arg)
 		{
-			MethodInfo m = Find(target.GetType(), name, arg == null ? 0 : 1) ?? (arg == null ? Find(target.GetType(), name, 1) : null);
+			// As in Unity, a message with a value also reaches a method that takes none.
+			MethodInfo m = Find(target.GetType(), name, arg == null ? 0 : 1) ?? Find(target.GetType(), name, arg == null ? 1 : 0);
 			if (m == null)
 				return null;
 			try
@@ -155,7 +156,7 @@ namespace UnityEngine
 
 		internal static bool Call(Component target, string name, object arg)
 		{
-			if (Find(target.GetType(), name, arg == null ? 0 : 1) == null && Find(target.GetType(), name, 1) == null)
+			if (Find(target.GetType(), name, 0) == null && Find(target.GetType(), name, 1) == null)
 				return false;
 			Invoke(target, name, arg);
 			return true;
