@@ -193,6 +193,7 @@ public class GameEngine : MonoBehaviour
 	public void StartGame()
 	{
 		ConfigManager.inst.LoadAll();
+		PaymentManager.Instance.RefreshProducts();
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
 		CitadelSystem.inst.Startup();

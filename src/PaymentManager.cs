@@ -109,6 +109,15 @@ public class PaymentManager : MonoBehaviour
         }
     }
 
+    /// <summary>Has the store list its products again, from the config tables loaded since it started.</summary>
+    public void RefreshProducts()
+    {
+        if (_wrapper != null && _wrapper.CanMakePurchases())
+        {
+            _wrapper.StartHelper();
+        }
+    }
+
     /// <summary>The currency of the prices the store reported; empty before it reported any.</summary>
     public string GetCurrencyCode()
     {
