@@ -64,6 +64,12 @@ public class StoreChannelTests
 	}
 
 	[Fact]
+	public void AnAmazonPurchaseEndsWithTheStoresFailure()
+	{
+		Assert.True(BuyWithChannel("", "amazon", "AmazonLog:OnPurchaseResponse", 10));
+	}
+
+	[Fact]
 	public void AU8PurchaseEndsWithTheSdksFailure()
 	{
 		Assert.True(BuyWithChannel("u8", "", "u8 payment return failed", 10));
