@@ -9,17 +9,10 @@
  */
 using UnityEngine;
 using UI;
-using Conditions.Custom;
 using System.Collections;
 using System.Collections.Generic;
 using DB;
 using Pathfinding.Serialization.JsonFx;
-using Lorrinor.ConfigVariables;
-using Lorrinor.Value;
-using Lorrinor.ConfigParser.Group;
-using Gaia;
-using Lorrinor.ConfigParser.Rule;
-using Lorrinor.ConfigParser;
 
 public class AllianceSacrificePopup : BaseReportPopup {
     #region constants

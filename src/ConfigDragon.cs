@@ -5,15 +5,12 @@ using System.Collections.Generic;
 /// power boost it gives (a fraction), the skill slots open at it and the rewards reaching it
 /// gives.
 /// </summary>
-public class DragonInfo
+public class DragonInfo : DB.DragonInfo
 {
     public long internalId;
 
     [Config(Name = "id")]
     public string id;
-
-    [Config(Name = "level")]
-    public int level;
 
     [Config(Name = "exp")]
     public long exp;

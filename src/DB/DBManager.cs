@@ -80,6 +80,7 @@ namespace DB
         public GemDB DB_Gems = new GemDB();
         public AllianceMagicDB DB_AllianceMagic = new AllianceMagicDB();
         public ZoneBorderDB DB_ZoneBorder = new ZoneBorderDB();
+        public UserTreasureChestDB DB_UserTreasureChest = new UserTreasureChestDB();
         private InventoryDB _heroInventory = new InventoryDB(BagType.Hero);
         private InventoryDB _dragonKnightInventory = new InventoryDB(BagType.DragonKnight);
 
@@ -138,6 +139,7 @@ namespace DB
             DB_Achievements.UpdateDatas(tables["achievement"], serverTime);
             DB_AllianceBoss.UpdateDatas(tables["alliance_boss"], serverTime);
             DB_Wonder.UpdateDatas(tables["wonder"], serverTime);
+            DB_UserTreasureChest.UpdateDatas(tables["user_treasure_chest"], serverTime);
             DB_WonderTower.UpdateDatas(tables["wonder_tower"], serverTime);
             DB_Talent.UpdateDatas(tables["talent"], serverTime);
             DB_Contacts.UpdateDatas(tables[ServerConst.str_contacts_json_key], serverTime);

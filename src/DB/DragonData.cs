@@ -93,6 +93,7 @@ namespace DB
     /// </summary>
     public class DragonInfo
     {
+        [Config(Name = "level")]
         public int level;
         public DragonData.Tendency tendency;
         /// <summary>

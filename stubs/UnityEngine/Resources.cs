@@ -1,8 +1,8 @@
 // Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
-// <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
-// fields filled by blank objects.
+// <path>.prefab under Resources/ names, one per line, "child: Component" for one on a child), with
+// its serialized component and GameObject fields filled by blank objects.
 using System;
 using System.IO;
 using System.Reflection;
@@ -84,11 +84,14 @@ namespace UnityEngine
 			GameObject go = NewAsset(last, null);
 			string prefab = Path.Combine(Root, path + ".prefab");
 			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
-			foreach (string name in names)
+			foreach (string line in names)
 			{
-				Type named = FindType(name.Trim());
+				// "child: Component" puts the component on the prefab's child of that name.
+				int colon = line.IndexOf(':');
+				GameObject owner = colon < 0 ? go : Child(go, line.Substring(0, colon).Trim());
+				Type named = FindType(line.Substring(colon + 1).Trim());
 				if (named != null && typeof(Component).IsAssignableFrom(named))
-					Fill(go.AttachComponent(named, false), go);
+					Fill(owner.AttachComponent(named, false), owner);
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
@@ -105,6 +108,13 @@ namespace UnityEngine
 			if (parent != null)
 				go.transform.SetParent(parent.transform, false);
 			return go;
+		}
+
+		/// <summary>The asset's child of that name, made when it has none yet.</summary>
+		static GameObject Child(GameObject go, string name)
+		{
+			Transform child = go.transform.Find(name);
+			return child != null ? child.gameObject : NewAsset(name, go);
 		}
 
 		/// <summary>Gives each serialized field that is still null a blank value of its type.</summary>
@@ -176,7 +186,7 @@ namespace UnityEngine
 				IndexTypes(assemblies);
 				types.TryGetValue(name, out found);
 			}
-			return found;
+			return found ?? typeof(Object).Assembly.GetType("UnityEngine." + name);
 		}
 
 		/// <summary>Files every component class of the loaded assemblies by name, the first of a name kept.</summary>

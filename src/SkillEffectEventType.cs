@@ -1,0 +1,9 @@
+/// <summary>
+/// A skill effect event; its Type is the event kind a SkillEffectEventHandler receives.
+/// </summary>
+public class SkillEffectEvent
+{
+	public enum Type
+	{
+	}
+}
