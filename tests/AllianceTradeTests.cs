@@ -1,3 +1,4 @@
+using System.Collections;
 using Rtm.Connection;
 using UI;
 using UnityEngine;
@@ -59,5 +60,47 @@ public class AllianceTradeTests
 		Assert.True(RunningGame.RunFramesUntil(() => library.mTable.GetComponentsInChildren<AllianceChestItem>().Length == 1, 10));
 		Assert.StartsWith("Lord1001  500  ", library.mTable.GetComponentInChildren<AllianceChestItem>().mInfo.text);
 		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void CollectingTheSacrificeRewardMarksTheMailReceived()
+	{
+		SystemMessage mail = new SystemMessage();
+		Hashtable row = Utils.Hash("mail_id", 9L, "category", 1, "attachment_status", 1, "attachment_expiration_time", NetServerTime.inst.ServerTimestamp + 3600,
+			"data", Utils.Hash("prestige", 120L, "sacrifice_crystal", 30L, "valor_coin", 15L), "attachment", Utils.Hash("item", Utils.Hash("2401", 1)));
+		mail.ApplyData(row);
+		BaseReportPopup.Parameter p = new BaseReportPopup.Parameter();
+		p.mail = mail;
+		p.hashtable = row;
+		AllianceSacrificePopup popup = (AllianceSacrificePopup)UIManager.inst.OpenPopup("AllianceSacrificePopup", p);
+		Assert.True(popup.collectBtn.isEnabled);
+
+		popup.collectBtn.onClick[0].Execute();
+		Assert.True(RunningGame.RunFramesUntil(() => mail.attachment_status == 2, 10));
+		Assert.False(popup.collectBtn.isEnabled);
+		UIManager.inst.CloseAllPopup();
+	}
+
+	[Fact]
+	public void TheMerlinAttackShowShowsTheTargetAndClosingEndsIt()
+	{
+		// The start scene's prefab pool, which the show's monster hands its model back to.
+		if (!PrefabManagerEx.IsAlive)
+			new GameObject("PrefabManagerEx").AddComponent<PrefabManagerEx>();
+		MerlinTower.MerlinTowerAttackShowPopup.Parameter p = new MerlinTower.MerlinTowerAttackShowPopup.Parameter();
+		p.para = new MerlinTowerAttackShowPara();
+		p.para.targetName = "Crystal";
+		p.para.troops = Utils.Hash("infantry_t1", 100);
+		p.towerData = new UserMerlinTowerData();
+		p.towerData.towerMainId = 1;
+		UIManager.inst.OpenPopup("MerlinTower/MerlinTowerAttackShowPopup", p);
+		MerlinTower.MerlinTowerAttackShowPopup popup = Object.FindObjectOfType<MerlinTower.MerlinTowerAttackShowPopup>();
+		Assert.True(RunningGame.RunFramesUntil(() => popup.tex.gameObject.activeSelf, 10));
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<AttackShowTargetMonster>() != null, 10));
+		Assert.Equal("Crystal", Object.FindObjectOfType<AttackShowTargetMonster>().nameLabel.text);
+
+		popup.OnCloseButtonClicked();
+		Assert.False(MerlinTowerAttachShowManager.Instance.IsRunning);
+		Assert.Null(Object.FindObjectOfType<MerlinTower.MerlinTowerAttackShowPopup>());
 	}
 }
