@@ -117,9 +117,11 @@ namespace GameServer
 
 			if (path == "/gateway")
 			{
-				// The manifest names this server's own addresses as {server}.
-				string manifest = File.ReadAllText(Path.Combine(_data, "gateway.json")).Replace("{server}", _prefix);
-				ReplyJson(context, JToken.Parse(manifest));
+				// The manifest names this server's own addresses as {server}; the config version is that
+				// of the config files as they are, so a client that holds older ones loads them again.
+				JObject manifest = JObject.Parse(File.ReadAllText(Path.Combine(_data, "gateway.json")).Replace("{server}", _prefix));
+				manifest["config_version"] = Version(ConfigVersions().ToString(Formatting.None));
+				ReplyJson(context, manifest);
 			}
 			else if ((path == "/api" || path == "/api/") && context.Request.HttpMethod == "POST")
 			{
@@ -332,6 +334,21 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>Each config file of the config folder with a hash of its content as its version.</summary>
+		JObject ConfigVersions()
+		{
+			JObject versions = new JObject();
+			foreach (string config in Directory.GetFiles(Path.Combine(_data, "files", "configs"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
+				versions[Path.GetFileName(config)] = Version(File.ReadAllText(config));
+			return versions;
+		}
+
+		static string Version(string content)
+		{
+			using (MD5 md5 = MD5.Create())
+				return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(content))).Replace("-", "").Substring(0, 8).ToLowerInvariant();
+		}
+
 		/// <summary>
 		/// The CDNs: a path is a file under data/files. The config CDN's VersionList.json names every
 		/// config file of its folder, each with a hash of its content as its version.
@@ -341,13 +358,7 @@ namespace GameServer
 			string root = Path.Combine(_data, "files");
 			if (path == "/configs/VersionList.json")
 			{
-				JObject versions = new JObject();
-				using (MD5 md5 = MD5.Create())
-				{
-					foreach (string config in Directory.GetFiles(Path.Combine(root, "configs"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
-						versions[Path.GetFileName(config)] = BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(config))).Replace("-", "").Substring(0, 8).ToLowerInvariant();
-				}
-				ReplyJson(context, versions);
+				ReplyJson(context, ConfigVersions());
 				return;
 			}
 			string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path).TrimStart('/')));
