@@ -1,0 +1,32 @@
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class AccountScreenTests
+{
+	public AccountScreenTests(RunningGame game)
+	{
+	}
+
+	[Fact]
+	public void AGiftCodeExchangedFromTheSettingsPopupPutsItsItemsInTheBagOnce()
+	{
+		long before = DBManager.inst.DB_Item.GetQuantity(2002);
+		GiftExchangePopup popup = (GiftExchangePopup)UIManager.inst.OpenPopup("GiftExchange/GiftExchangePopup", null);
+		popup.codeInput.value = " WELCOME2026 ";
+		popup.OnExchangeBtnPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Item.GetQuantity(2002) == before + 10, 10));
+		Assert.Null(Object.FindObjectOfType<GiftExchangePopup>());
+
+		// The code is spent: a second exchange is refused and the popup stays open.
+		popup = (GiftExchangePopup)UIManager.inst.OpenPopup("GiftExchange/GiftExchangePopup", null);
+		popup.codeInput.value = "WELCOME2026";
+		popup.OnExchangeBtnPressed();
+		RunningGame.RunFramesUntil(() => false, 1);
+		Assert.Equal(before + 10, DBManager.inst.DB_Item.GetQuantity(2002));
+		Assert.NotNull(Object.FindObjectOfType<GiftExchangePopup>());
+		UIManager.inst.CloseAllPopup(null);
+	}
+}
