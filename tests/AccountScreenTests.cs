@@ -6,8 +6,11 @@ using Xunit;
 [Collection("Running game")]
 public class AccountScreenTests
 {
+	readonly RunningGame game;
+
 	public AccountScreenTests(RunningGame game)
 	{
+		this.game = game;
 	}
 
 	[Fact]
@@ -28,5 +31,16 @@ public class AccountScreenTests
 		Assert.Equal(before + 10, DBManager.inst.DB_Item.GetQuantity(2002));
 		Assert.NotNull(Object.FindObjectOfType<GiftExchangePopup>());
 		UIManager.inst.CloseAllPopup(null);
+	}
+
+	[Fact]
+	public void RatingTheGameFromTheSettingsClosesThePromptAndAsksForTheCommentReward()
+	{
+		RecommendV2PopUp.Parameter data = new RecommendV2PopUp.Parameter();
+		RecommendV2PopUp popup = (RecommendV2PopUp)UIManager.inst.OpenPopup("PlatformRateEntarncePopup1", data);
+		Assert.False(popup.desc.gameObject.activeSelf);
+		popup.OnDisplay();
+		Assert.Null(Object.FindObjectOfType<RecommendV2PopUp>());
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"gift:commentReward\""), 10));
 	}
 }

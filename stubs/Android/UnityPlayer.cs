@@ -3,7 +3,8 @@
 // UnitySendMessage hands a plug-in's answer to a method of a named GameObject on the next frame.
 // The activity keeps the data of the notification the app was opened from (none here: no
 // notification is tapped on this machine) until the game clears it, and runs what is posted to its
-// UI thread at once (there is one thread here).
+// UI thread at once (there is one thread here). An activity it is asked to start for viewing an
+// address opens that address.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,6 +45,18 @@ namespace com.unity3d.player
 		public void runOnUiThread(AndroidJavaRunnable runnable)
 		{
 			runnable();
+		}
+
+		public string getPackageName()
+		{
+			return Application.identifier;
+		}
+
+		/// <summary>A view intent opens its address; the app starts no other activity.</summary>
+		public void startActivity(android.content.Intent intent)
+		{
+			if (intent.action == android.content.Intent.ACTION_VIEW)
+				Application.OpenURL(intent.data.ToString());
 		}
 	}
 

@@ -27,7 +27,20 @@ namespace UnityEngine
 		{
 			m_Type = type;
 			if (create)
-				m_Instance = Activator.CreateInstance(type, args ?? new object[0]);
+				m_Instance = Activator.CreateInstance(type, Unwrap(args));
+		}
+
+		/// <summary>The Java objects that arguments wrap, as the bridge hands them to Java.</summary>
+		static object[] Unwrap(object[] args)
+		{
+			args = args ?? new object[0];
+			for (int i = 0; i < args.Length; i++)
+			{
+				AndroidJavaObject wrapped = args[i] as AndroidJavaObject;
+				if (wrapped != null)
+					args[i] = wrapped.m_Instance;
+			}
+			return args;
 		}
 
 		internal AndroidJavaObject(object instance) : this(instance.GetType(), false, null)
@@ -60,7 +73,7 @@ namespace UnityEngine
 
 		object Invoke(string methodName, object[] args, BindingFlags flags)
 		{
-			args = args ?? new object[0];
+			args = Unwrap(args);
 			foreach (MethodInfo m in m_Type.GetMethods(flags | BindingFlags.Public))
 			{
 				if (m.Name == methodName && m.GetParameters().Length == args.Length)
