@@ -56,9 +56,11 @@ public class ConfigVIP_Level : ConfigTable<VIP_Level_Info>
         int result = 0;
         foreach (VIP_Level_Info info in m_DataByInternalID.Values)
         {
-            float value;
-            if (info.benefits.benefits.TryGetValue(benefitId, out value) && value != 0 && (result == 0 || info.Level < result))
-                result = info.Level;
+            foreach (Benefits.BenefitValuePair pair in info.benefits.GetBenefitsPairs(true))
+            {
+                if (pair.propertyDefinition != null && pair.propertyDefinition.ID == benefitId && (result == 0 || info.Level < result))
+                    result = info.Level;
+            }
         }
         return result;
     }
