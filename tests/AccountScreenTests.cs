@@ -43,4 +43,20 @@ public class AccountScreenTests
 		Assert.Null(Object.FindObjectOfType<RecommendV2PopUp>());
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"gift:commentReward\""), 10));
 	}
+
+	[Fact]
+	public void TappingAPieceOnTheProfilesEquipmentScreenWearsItInTheSlot()
+	{
+		PlayerEquipmentDialog.Parameter param = new PlayerEquipmentDialog.Parameter();
+		param.equipmentType = HeroItemType.WEAPON;
+		param.bagType = BagType.Hero;
+		UIManager.inst.OpenDlg("PlayerProfile/PlayerEquipmentDlg", param, true, true, true);
+		EquipmentRender[] tiles = Object.FindObjectOfType<PlayerEquipmentDialog>().grid.GetComponentsInChildren<EquipmentRender>();
+		Assert.Equal(new long[] { 302 }, System.Array.ConvertAll(tiles, t => t.componentData.itemId));
+		Assert.False(tiles[0].equiped.activeSelf);
+
+		tiles[0].OnClick();
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains(":equip\",\"params\":{\"item_id\":302}"), 10));
+		UIManager.inst.CloseDlg();
+	}
 }
