@@ -59,4 +59,17 @@ public class AccountScreenTests
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains(":equip\",\"params\":{\"item_id\":302}"), 10));
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void AModeratorsMailOfTheModeratorTypeLooksUpItsRecipientByName()
+	{
+		MailTypePopup popup = (MailTypePopup)UIManager.inst.OpenPopup("mail/MailTypePopup", null);
+		popup.OnModMailBtnPressed();
+		Assert.True(popup.modMailPage.activeSelf);
+		popup.recipientInput.value = " Lord1001 ";
+		popup.contentInput.value = "Please mind the chat rules.";
+		popup.OnSendBtnPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"Player:getUserInfoByUsername\",\"params\":{\"username\":\"Lord1001\"}"), 10));
+		UIManager.inst.CloseAllPopup(null);
+	}
 }
