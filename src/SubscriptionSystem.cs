@@ -10,6 +10,7 @@ public class SubscriptionSystem
     private bool _openSubscribe;
     private long _startTime;
     private long _expireTime;
+    private string _productId = string.Empty;
 
     /// <summary>Raised when fresh subscribe info shows the subscription active where it was not before.</summary>
     public event System.Action subscriptionSuccessEvent;
@@ -29,6 +30,17 @@ public class SubscriptionSystem
     public bool OpenSubscribe
     {
         get { return _openSubscribe; }
+    }
+
+    /// <summary>The store product that subscribes, as the server names it.</summary>
+    public string ProductId
+    {
+        get { return _productId; }
+    }
+
+    public long ExpireTime
+    {
+        get { return _expireTime; }
     }
 
     /// <summary>The player has subscribed at some time: the server gave a start time.</summary>
@@ -52,6 +64,7 @@ public class SubscriptionSystem
             if (ret && ht != null)
             {
                 DB.DatabaseTools.UpdateData(ht, "open_subscribe", ref _openSubscribe);
+                DB.DatabaseTools.UpdateData(ht, "product_id", ref _productId);
                 bool wasActive = HasStarted() && IsActive();
                 DB.DatabaseTools.UpdateData(ht, "start_time", ref _startTime);
                 DB.DatabaseTools.UpdateData(ht, "expire_time", ref _expireTime);

@@ -72,4 +72,18 @@ public class AccountScreenTests
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"Player:getUserInfoByUsername\",\"params\":{\"username\":\"Lord1001\"}"), 10));
 		UIManager.inst.CloseAllPopup(null);
 	}
+
+	[Fact]
+	public void SubscribingFromTheSubscriptionOfferStartsAPurchaseThatEndsUnpaid()
+	{
+		SubscibePopup popup = (SubscibePopup)UIManager.inst.OpenPopup("SubscibePopup");
+		Assert.True(popup.subscribeButton.gameObject.activeSelf);
+		// Toasts of earlier tests that still wait are dropped.
+		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
+		popup.OnSubscribeBtnPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => UIManager.inst.toast.label.text == Utils.XLAT("toast_iap_purchase_failed"), 10));
+		Assert.False(SubscriptionSystem.Instance.IsActive());
+		Assert.True(popup.subscribeButton.gameObject.activeSelf);
+		UIManager.inst.CloseAllPopup(null);
+	}
 }
