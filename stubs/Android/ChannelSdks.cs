@@ -136,12 +136,12 @@ namespace com.game.client
 	{
 		static string _gameObject;
 
-		public static void registerContext(AndroidJavaObject activity, string gameObject)
+		public static void registerContext(UnityPlayerActivity activity, string gameObject)
 		{
 			_gameObject = gameObject;
 		}
 
-		public static void init37sdk(AndroidJavaObject activity, string gameObject)
+		public static void init37sdk(UnityPlayerActivity activity, string gameObject)
 		{
 			_gameObject = gameObject;
 			UnityPlayer.UnitySendMessage(_gameObject, "OnInitSuccess", string.Empty);

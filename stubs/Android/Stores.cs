@@ -32,7 +32,7 @@ namespace com.game.client
 			SandBox = true;
 		}
 
-		public static void Pay(AndroidJavaObject activity, string orderInfo, string userData, string gameObject, string method)
+		public static void Pay(UnityPlayerActivity activity, string orderInfo, string userData, string gameObject, string method)
 		{
 			Debug.Log("AlipayFacade: pay " + orderInfo);
 			// 9000: paid; 6001: the user left the payment.
@@ -50,7 +50,7 @@ namespace com.game.client
 			return _appId != null;
 		}
 
-		public static void Init(AndroidJavaObject activity, string appId)
+		public static void Init(UnityPlayerActivity activity, string appId)
 		{
 			_appId = appId;
 		}
@@ -69,7 +69,7 @@ namespace com.game.client
 		static string _gameObject;
 		static int _purchases;
 
-		public static void init(AndroidJavaObject activity, string gameObject, int mode)
+		public static void init(UnityPlayerActivity activity, string gameObject, int mode)
 		{
 			_gameObject = gameObject;
 		}
@@ -106,7 +106,7 @@ namespace com.onestore.iap.unity
 		readonly string _gameObject;
 		int _requests;
 
-		public RequestAdapter(string gameObject, AndroidJavaObject activity, bool debug)
+		public RequestAdapter(string gameObject, UnityPlayerActivity activity, bool debug)
 		{
 			_gameObject = gameObject;
 		}
