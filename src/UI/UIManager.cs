@@ -195,9 +195,12 @@ namespace UI
 			if (below != null)
 			{
 				baseDepth = Math.Max(below.basePanelDepth, below.maxPanelDepth) + 1;
-				below.LoseFocus();
+				// A screen that opens a popup while it is still being opened itself has no focus
+				// to lose yet; asking it to would run its opening again.
+				if (below._state.isStatesFocused)
+					below.LoseFocus();
 			}
-			else if (TopDialog != null)
+			else if (TopDialog != null && TopDialog._state.isStatesFocused)
 			{
 				TopDialog.LoseFocus();
 			}
