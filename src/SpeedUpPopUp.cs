@@ -1,10 +1,12 @@
 using System.Collections;
+using System.Collections.Generic;
 using UI;
 using UnityEngine;
 
 /// <summary>
-/// Speeds up a running job with the player's speed-up items of speedupType. jobId -1 means the
-/// time is not a job's (the dragon knight dungeon cooldown); the server then picks it from the type.
+/// Speeds up a running job with the player's speed-up items of speedupType, one row each held
+/// kind. jobId -1 means the time is not a job's (the dragon knight dungeon cooldown); the server
+/// then picks it from the type.
 /// </summary>
 public class SpeedUpPopUp : Popup
 {
@@ -19,6 +21,7 @@ public class SpeedUpPopUp : Popup
 
 	[SerializeField]
 	private UILabel _labelLeftTime;
+	public ChoiceRows items;
 
 	private Parameter _parameter;
 
@@ -27,6 +30,13 @@ public class SpeedUpPopUp : Popup
 		base.OnOpen(orgParam);
 		_parameter = orgParam as Parameter;
 		UpdateLeftTime();
+		UpdateItems();
+	}
+
+	private void UpdateItems()
+	{
+		List<ItemStaticInfo> held = ConfigManager.inst.DB_Items.GetItemListByType(_parameter.speedupType).FindAll(item => ItemBag.Instance.GetItemCount(item.internalId) > 0);
+		items.Fill(held, item => item.ID, item => item.LocName + " x" + ItemBag.Instance.GetItemCount(item.internalId), item => OnUseItemClicked(item.internalId));
 	}
 
 	private void Update()
@@ -61,6 +71,10 @@ public class SpeedUpPopUp : Popup
 			if (ret && JobManager.Instance.GetUnfinishedJob(_parameter.jobId) == null)
 			{
 				OnCloseClicked();
+			}
+			else if (ret)
+			{
+				UpdateItems();
 			}
 		});
 	}

@@ -15,4 +15,17 @@ public class ScreenPathTests
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void TheSpeedUpPopupListsTheHeldSpeedUpsAndUsesTheOneTapped()
+	{
+		SpeedUpPopUp popup = (SpeedUpPopUp)UIManager.inst.OpenPopup("SpeedUpPopup", new SpeedUpPopUp.Parameter { jobId = -1, speedupType = ItemBag.ItemType.speedup });
+		Transform hour = popup.items.grid.transform.Find("shop_speedup_1h");
+		Assert.EndsWith("x2", hour.GetComponent<UILabel>().text);
+		Assert.NotNull(popup.items.grid.transform.Find("shop_speedup_5m"));
+		Assert.Null(popup.items.grid.transform.Find("shop_speedup_8h"));
+
+		hour.gameObject.SendMessage("OnClick");
+		Assert.True(RunningGame.RunFramesUntil(() => DB.DBManager.inst.DB_Item.GetQuantity(2002) == 1, 20));
+	}
 }
