@@ -28,4 +28,16 @@ public class ScreenPathTests
 		hour.gameObject.SendMessage("OnClick");
 		Assert.True(RunningGame.RunFramesUntil(() => DB.DBManager.inst.DB_Item.GetQuantity(2002) == 1, 20));
 	}
+
+	[Fact]
+	public void TheDragonRenameItemsPopupRenamesTheDragon()
+	{
+		DragonRenamePopup popup = (DragonRenamePopup)UIManager.inst.OpenPopup("Dragon/DragonRenamePopup", null);
+		Assert.Equal("Ember", popup.nameInput.value);
+
+		popup.nameInput.value = "Cinder";
+		popup.OnOkClick();
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.dragonData.Name == "Cinder", 20));
+		Assert.Null(Object.FindObjectOfType<DragonRenamePopup>());
+	}
 }

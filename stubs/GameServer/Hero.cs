@@ -1,6 +1,6 @@
 // Stand-in for the game server's hero and dragon knight calls on the player's data: enhancing a
-// piece of equipment, wearing one (the hero), and learning a talent. Each changes the player's rows and sends
-// them back in the reply's data.
+// piece of equipment, wearing one (the hero), learning a talent, and renaming the dragon or the
+// knight. Each changes the player's rows and sends them back in the reply's data.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -45,6 +45,25 @@ namespace GameServer
 		{
 			JObject knight = Row("dragon_knight", "uid", (long)_player["uid"]);
 			LearnTalent(param, reply, knight, "talent_point", "dragon_knight", "dragon_knight_talent", "dragon_knight_talent.json");
+		}
+
+		[Action("Dragon:rename")]
+		void RenameDragon(JObject param, JObject reply)
+		{
+			Rename(param, reply, "dragon");
+		}
+
+		[Action("dragonKnight:rename")]
+		void RenameKnight(JObject param, JObject reply)
+		{
+			Rename(param, reply, "dragon_knight");
+		}
+
+		void Rename(JObject param, JObject reply, string table)
+		{
+			JObject row = Row(table, "uid", (long)_player["uid"]);
+			row["name"] = param["name"];
+			reply["data"] = new JObject { { table, new JArray(row.DeepClone()) } };
 		}
 
 		/// <summary>
