@@ -24,4 +24,12 @@ public class ConfigAltarSummonRewardMain : ConfigTable<ConfigAltarSummonRewardMa
     {
         return GetByInternalID(internalId);
     }
+
+    /// <summary>
+    /// Every reward, in internal id order.
+    /// </summary>
+    public System.Collections.Generic.List<ConfigAltarSummonRewardMainInfo> GetAllData()
+    {
+        return GetRows();
+    }
 }

@@ -40,4 +40,20 @@ public class ScreenPathTests
 		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.dragonData.Name == "Cinder", 20));
 		Assert.Null(Object.FindObjectOfType<DragonRenamePopup>());
 	}
+
+	[Fact]
+	public void UsingAnAltarSummonGivesTheRewardPicked()
+	{
+		UIManager.inst.OpenDlg("AltarSummon/AltarSummonDialog", new AltarSummonDlg.Parameter { itemId = 2608 }, true, true, true);
+		AltarSummonDlg dlg = Object.FindObjectOfType<AltarSummonDlg>();
+		AltarSummonChooseItemComponent bronze = dlg.grid.transform.Find("altar_reward_chest_bronze").GetComponent<AltarSummonChooseItemComponent>();
+		bronze.OnItemChecked();
+		// The item lets one reward be picked.
+		dlg.grid.transform.Find("altar_reward_chest_silver").GetComponent<AltarSummonChooseItemComponent>().OnItemChecked();
+		Assert.Equal("1/1", dlg.pickedCount.text);
+
+		dlg.OnSummonClick();
+		Assert.True(RunningGame.RunFramesUntil(() => DB.DBManager.inst.DB_Item.GetQuantity(2601) == 2, 20));
+		Assert.Equal(0, DB.DBManager.inst.DB_Item.GetQuantity(2608));
+	}
 }

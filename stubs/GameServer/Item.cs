@@ -21,7 +21,7 @@ namespace GameServer
 			}
 			held["quantity"] = (long)held["quantity"] - count;
 			JObject changed = new JObject { { "consumables", new JArray(held.DeepClone()) } };
-			Use(id, changed);
+			Use(id, param, changed);
 			reply["data"] = changed;
 		}
 
@@ -38,17 +38,39 @@ namespace GameServer
 			}
 			user["gold"] = (long)user["gold"] - price;
 			JObject changed = new JObject { { "user", new JArray(user.DeepClone()) } };
-			Use((long)shop["item_internal_id"], changed);
+			Use((long)shop["item_internal_id"], param, changed);
 			reply["data"] = changed;
 		}
 
 		/// <summary>
-		/// What using the item does beyond spending it. The hero's talent reset unlearns every
-		/// talent of the talent page in use and gives back a point for each.
+		/// What using the item does beyond spending it. An altar summon gives the rewards picked
+		/// (reward_ids); the hero's talent reset unlearns every talent of the talent page in use and
+		/// gives back a point for each.
 		/// </summary>
-		void Use(long itemId, JObject changed)
+		void Use(long itemId, JObject param, JObject changed)
 		{
-			if ((string)Config("item.json")[itemId.ToString()]["id"] != "item_hero_skill_reset")
+			JToken item = Config("item.json")[itemId.ToString()];
+			if ((string)item["type"] == "altar_summon")
+			{
+				if (changed["consumables"] == null)
+					changed["consumables"] = new JArray();
+				JArray items = (JArray)changed["consumables"];
+				foreach (JToken id in (JArray)param["reward_ids"] ?? new JArray())
+				{
+					JToken reward = Config("altar_summon_reward_main.json")[(string)id];
+					if (reward == null)
+						continue;
+					JObject held = Row("consumables", "item_id", (long)reward["item_id"]);
+					if (held == null)
+					{
+						held = new JObject { { "item_id", (long)reward["item_id"] }, { "quantity", 0 } };
+						((JArray)_init["data"]["consumables"]).Add(held);
+					}
+					held["quantity"] = (long)held["quantity"] + (long)reward["item_count"];
+					items.Add(held.DeepClone());
+				}
+			}
+			if ((string)item["id"] != "item_hero_skill_reset")
 				return;
 			JObject hero = Row("hero", "uid", (long)_player["uid"]);
 			long group = (long)hero["skill_group_id"];
