@@ -1,0 +1,34 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class CityScreenTests
+{
+	readonly RunningGame game;
+
+	public CityScreenTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void AWishAtTheWishWellReachesTheServerAndAddsTheLevelsFoodToTheCity()
+	{
+		UIManager.inst.OpenDlg("WishWell/WishWellDlg");
+		WishWellDlg dlg = Object.FindObjectOfType<WishWellDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => WishWellPayload.Instance.gems > 0, 10));
+		int gems = WishWellPayload.Instance.gems;
+		double food = PlayerData.inst.playerCityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.FOOD);
+		Assert.Equal(ConfigManager.inst.DB_WishWell.GetWishWellDataByLevel(1).Food.ToString(), dlg.foodLabel.text);
+
+		dlg.OnFoodClicked();
+		Assert.True(RunningGame.RunFramesUntil(() => WishWellPayload.Instance.gems == gems - 1, 10));
+		Assert.Equal(food + ConfigManager.inst.DB_WishWell.GetWishWellDataByLevel(1).Food, PlayerData.inst.playerCityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.FOOD));
+		Assert.Equal((gems - 1).ToString(), dlg.gemsLabel.text);
+		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Wishing:wish" && (string)c["params"]["resource"] == "food");
+		UIManager.inst.CloseDlg();
+	}
+}
