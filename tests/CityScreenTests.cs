@@ -31,4 +31,24 @@ public class CityScreenTests
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Wishing:wish" && (string)c["params"]["resource"] == "food");
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void ShootingARewardOfTheLuckyArcherBoardSpendsTheStepsArrowsAndGivesItsItem()
+	{
+		MarksmanPayload.Instance.ShowFirstMarksmanScene();
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<MarksmanPlayDlg>() != null, 10));
+		MarksmanRewardItemRenderer[] board = Object.FindObjectOfType<MarksmanPlayDlg>().itemRoot.GetComponentsInChildren<MarksmanRewardItemRenderer>();
+		Assert.Equal(MarksmanPayload.Instance.TempMarksmanData.RewardDataList.Count, board.Length);
+		long arrows = MarksmanPayload.Instance.TempMarksmanData.PropsCount;
+		int cost = MarksmanPayload.Instance.NeedPropsCount2Shot;
+		LuckyArcherRewardsInfo reward = board[0].RewardData.Info;
+		long held = DB.DBManager.inst.DB_Item.GetQuantity(reward.itemId);
+
+		UIEventListener.Get(board[0].gameObject).onClick(board[0].gameObject);
+		Assert.True(RunningGame.RunFramesUntil(() => MarksmanPayload.Instance.CurrentShotStep == 2, 10));
+		Assert.Equal(arrows - cost + (reward.itemId == MarksmanPayload.Instance.TempMarksmanData.PropsId ? reward.value : 0), MarksmanPayload.Instance.TempMarksmanData.PropsCount);
+		Assert.True(DB.DBManager.inst.DB_Item.GetQuantity(reward.itemId) > held);
+		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "casino:luckyOpen");
+		UIManager.inst.CloseDlg();
+	}
 }

@@ -2,6 +2,10 @@
 // The wish well: its wishes (gems) start at the free wishes of the player's highest wish well level
 // (config wish_well) and are kept in memory; "Wishing:wish" is our reading (the client names no
 // call for a wish): it spends one and adds the level's amount of the resource to the city.
+// The lucky archer (casino:*): the stand-in's player has the feature unlocked and arrows (item
+// casino_lucky_arrow) in the bag; a board holds the rewards of a group (config lucky_archer_rewards),
+// a shot spends the step's arrows (lucky_archer_step_cost) and gives the reward's items, and the
+// round is over when every reward is shot.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -11,6 +15,10 @@ namespace GameServer
 	partial class Server
 	{
 		int? _wishGems;
+		const long LuckyArrow = 2604;
+		JArray _luckyBoard;
+		bool _luckyFinished;
+		int _luckyRefreshes;
 
 		JObject Config(string name)
 		{
@@ -60,6 +68,110 @@ namespace GameServer
 			city["resources"][resource] = (long)city["resources"][resource] + (long)row[resource];
 			reply["payload"] = WishWellState();
 			reply["data"] = new JObject { { "city", new JArray(city.DeepClone()) } };
+		}
+
+		JObject LuckyState()
+		{
+			if (_luckyBoard == null)
+				LuckyDeal(0);
+			return new JObject
+			{
+				{ "is_open", true }, { "props_id", LuckyArrow }, { "today_refresh", _luckyRefreshes },
+				{ "finished", _luckyFinished }, { "reward_list", _luckyBoard.DeepClone() }
+			};
+		}
+
+		/// <summary>A new board, every reward unshot, of the group (0: the first group).</summary>
+		void LuckyDeal(long group)
+		{
+			JProperty[] rewards = Config("lucky_archer_rewards").Properties().ToArray();
+			long chosen = group > 0 ? group : rewards.Select(p => (long)p.Value["group_id"]).Min();
+			_luckyBoard = new JArray(rewards.Where(p => (long)p.Value["group_id"] == chosen)
+				.Select((p, i) => new JObject { { "reward_id", long.Parse(p.Name) }, { "index", i }, { "opened_step", 0 } }));
+			_luckyFinished = false;
+		}
+
+		/// <summary>Adds count (or takes, when negative) of the item to the bag; the changed row.</summary>
+		JObject AddItem(long itemId, long count)
+		{
+			JObject item = Row("consumables", "item_id", itemId);
+			if (item == null)
+			{
+				item = new JObject { { "item_id", itemId }, { "quantity", 0 } };
+				((JArray)_init["data"]["consumables"]).Add(item);
+			}
+			item["quantity"] = (long)item["quantity"] + count;
+			return item;
+		}
+
+		/// <summary>Shoots the board's reward at index; false when it is shot or the arrows are too few.</summary>
+		bool LuckyShoot(int index, JArray changed)
+		{
+			JObject reward = _luckyBoard.Cast<JObject>().FirstOrDefault(r => (int)r["index"] == index);
+			int step = _luckyBoard.Count(r => (int)r["opened_step"] > 0) + 1;
+			JToken cost = Config("lucky_archer_step_cost")[step.ToString()];
+			long arrows = (long?)Row("consumables", "item_id", LuckyArrow)?["quantity"] ?? 0;
+			if (_luckyFinished || reward == null || (int)reward["opened_step"] > 0 || arrows < (cost == null ? 0 : (long)cost["cost"]))
+				return false;
+			changed.Add(AddItem(LuckyArrow, cost == null ? 0 : -(long)cost["cost"]).DeepClone());
+			JToken row = Config("lucky_archer_rewards")[(string)reward["reward_id"]];
+			changed.Add(AddItem((long)row["item_id"], (long)row["value"]).DeepClone());
+			reward["opened_step"] = step;
+			_luckyFinished = _luckyBoard.All(r => (int)r["opened_step"] > 0);
+			return true;
+		}
+
+		[Action("casino:getLuckyInfo")]
+		void LuckyInfo(JObject param, JObject reply)
+		{
+			reply["payload"] = LuckyState();
+		}
+
+		[Action("casino:luckyStart")]
+		void LuckyStart(JObject param, JObject reply)
+		{
+			LuckyState();
+			if (_luckyFinished)
+				LuckyDeal((long)Config("lucky_archer_rewards")[(string)_luckyBoard[0]["reward_id"]]["group_id"]);
+			reply["payload"] = LuckyState();
+		}
+
+		[Action("casino:luckyRefresh")]
+		void LuckyRefresh(JObject param, JObject reply)
+		{
+			_luckyRefreshes++;
+			LuckyDeal((long?)param["group_id"] ?? 0);
+			reply["payload"] = LuckyState();
+		}
+
+		[Action("casino:luckyOpen")]
+		void LuckyOpen(JObject param, JObject reply)
+		{
+			LuckyState();
+			JArray changed = new JArray();
+			if (!LuckyShoot((int)param["index"], changed))
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "cannot shoot";
+				return;
+			}
+			reply["payload"] = LuckyState();
+			reply["data"] = new JObject { { "consumables", changed } };
+		}
+
+		/// <summary>Shoots the unshot rewards in turn while the arrows last.</summary>
+		[Action("casino:luckyBatchOpen")]
+		void LuckyBatchOpen(JObject param, JObject reply)
+		{
+			LuckyState();
+			JArray changed = new JArray();
+			foreach (JObject reward in _luckyBoard.Cast<JObject>().ToArray())
+			{
+				if ((int)reward["opened_step"] == 0 && !LuckyShoot((int)reward["index"], changed))
+					break;
+			}
+			reply["payload"] = LuckyState();
+			reply["data"] = new JObject { { "consumables", changed } };
 		}
 	}
 }
