@@ -34,9 +34,13 @@ public class CityScreenTests
 		UILabel farm = dlg.rows.grid.transform.Find("farm").GetComponent<UILabel>();
 
 		farm.gameObject.SendMessage("OnClick");
-		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_CityMap.Get(5) != null, 20));
-		Assert.Equal(7, DBManager.inst.DB_CityMap.Get(5).slotId);
-		Assert.Equal(1101, DBManager.inst.DB_CityMap.Get(5).typeId);
+		Assert.True(RunningGame.RunFramesUntil(() => Built() != null, 20));
+		Assert.Equal(1101, Built().typeId);
+	}
+
+	static CityMapData Built()
+	{
+		return DBManager.inst.DB_CityMap.GetByUid_CityId(PlayerData.inst.uid, PlayerData.inst.cityId).Find(r => r.slotId == 7);
 	}
 
 	[Fact]

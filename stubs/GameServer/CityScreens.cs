@@ -20,20 +20,15 @@ namespace GameServer
 		bool _luckyFinished;
 		int _luckyRefreshes;
 
-		JObject Config(string name)
-		{
-			return JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", name + ".json")));
-		}
-
 		/// <summary>The wish_well row of the player's highest wish well; null with no well.</summary>
 		JToken WishWellLevel()
 		{
-			JObject buildings = Config("building");
+			JObject buildings = Config("building.json");
 			long uid = (long)_player["uid"];
 			int level = ((JArray)_init["data"]["city_map"]).Cast<JObject>()
 				.Where(b => (long)b["uid"] == uid && (string)buildings[(string)b["type_id"]]?["type"] == "wish_well")
 				.Select(b => (int)b["level"]).DefaultIfEmpty(0).Max();
-			return Config("wish_well").Properties().Select(p => p.Value).FirstOrDefault(r => (int)r["level"] == level);
+			return Config("wish_well.json").Properties().Select(p => p.Value).FirstOrDefault(r => (int)r["level"] == level);
 		}
 
 		JObject WishWellState()
@@ -84,7 +79,7 @@ namespace GameServer
 		/// <summary>A new board, every reward unshot, of the group (0: the first group).</summary>
 		void LuckyDeal(long group)
 		{
-			JProperty[] rewards = Config("lucky_archer_rewards").Properties().ToArray();
+			JProperty[] rewards = Config("lucky_archer_rewards.json").Properties().ToArray();
 			long chosen = group > 0 ? group : rewards.Select(p => (long)p.Value["group_id"]).Min();
 			_luckyBoard = new JArray(rewards.Where(p => (long)p.Value["group_id"] == chosen)
 				.Select((p, i) => new JObject { { "reward_id", long.Parse(p.Name) }, { "index", i }, { "opened_step", 0 } }));
@@ -109,12 +104,12 @@ namespace GameServer
 		{
 			JObject reward = _luckyBoard.Cast<JObject>().FirstOrDefault(r => (int)r["index"] == index);
 			int step = _luckyBoard.Count(r => (int)r["opened_step"] > 0) + 1;
-			JToken cost = Config("lucky_archer_step_cost")[step.ToString()];
+			JToken cost = Config("lucky_archer_step_cost.json")[step.ToString()];
 			long arrows = (long?)Row("consumables", "item_id", LuckyArrow)?["quantity"] ?? 0;
 			if (_luckyFinished || reward == null || (int)reward["opened_step"] > 0 || arrows < (cost == null ? 0 : (long)cost["cost"]))
 				return false;
 			changed.Add(AddItem(LuckyArrow, cost == null ? 0 : -(long)cost["cost"]).DeepClone());
-			JToken row = Config("lucky_archer_rewards")[(string)reward["reward_id"]];
+			JToken row = Config("lucky_archer_rewards.json")[(string)reward["reward_id"]];
 			changed.Add(AddItem((long)row["item_id"], (long)row["value"]).DeepClone());
 			reward["opened_step"] = step;
 			_luckyFinished = _luckyBoard.All(r => (int)r["opened_step"] > 0);
@@ -132,7 +127,7 @@ namespace GameServer
 		{
 			LuckyState();
 			if (_luckyFinished)
-				LuckyDeal((long)Config("lucky_archer_rewards")[(string)_luckyBoard[0]["reward_id"]]["group_id"]);
+				LuckyDeal((long)Config("lucky_archer_rewards.json")[(string)_luckyBoard[0]["reward_id"]]["group_id"]);
 			reply["payload"] = LuckyState();
 		}
 
