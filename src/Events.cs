@@ -47,6 +47,24 @@ public class Events
 	public event Action<Hashtable, bool> OnReceiveFavMail;
 	public event Action<int> onPowerIncreased;
 
+	public void Publish_OnCityRenamed(string name)
+	{
+		if (OnCityRenamed != null)
+			OnCityRenamed(name);
+	}
+
+	public void Publish_onPlayerStatChanged(PlayerStat stat, long oldValue, long newValue)
+	{
+		if (onPlayerStatChanged != null)
+			onPlayerStatChanged(new PlayerStatChangedArgs(stat, oldValue, newValue));
+	}
+
+	public void Publish_onPropertyValueChanged(int owner, string propertyID)
+	{
+		if (onPropertyValueChanged != null)
+			onPropertyValueChanged(new PropertyValueChangedArgs(owner, propertyID));
+	}
+
 	public void Publish_OnUpdateMail(Hashtable mail)
 	{
 		if (OnUpdateMail != null)

@@ -110,7 +110,13 @@ namespace DB
             bool changed = false;
             changed |= DatabaseTools.UpdateData(data, "city_id", ref cityId);
             changed |= DatabaseTools.UpdateData(data, "uid", ref cityOwnerId);
-            changed |= DatabaseTools.UpdateData(data, "name", ref cityName);
+            if (DatabaseTools.UpdateData(data, "name", ref cityName))
+            {
+                changed = true;
+                // The stronghold's screen shows the player's own city name.
+                if (GameEngine.IsAvailable && cityOwnerId == PlayerData.inst.uid)
+                    GameEngine.Instance.events.Publish_OnCityRenamed(cityName);
+            }
             changed |= DatabaseTools.UpdateData(data, "level", ref level);
             changed |= DatabaseTools.UpdateData(data, "k", ref cityLocation.K);
             changed |= DatabaseTools.UpdateData(data, "x", ref cityLocation.X);

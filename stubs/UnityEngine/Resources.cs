@@ -2,7 +2,9 @@
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line), with its serialized component and GameObject
-// fields filled by blank objects.
+// fields filled by blank objects. In that file a line "field: A B" gives the blank object of every
+// serialized field so named the components A and B, and "field[3]" gives an array field three blank
+// elements.
 using System;
 using System.IO;
 using System.Reflection;
@@ -84,6 +86,13 @@ namespace UnityEngine
 			GameObject go = NewAsset(last, null);
 			string prefab = Path.Combine(Root, path + ".prefab");
 			string[] names = File.Exists(prefab) ? File.ReadAllLines(prefab) : new[] { last };
+			fieldSpecs.Clear();
+			foreach (string line in names)
+			{
+				int mark = line.IndexOfAny(new[] { ':', '[' });
+				if (mark > 0)
+					fieldSpecs[line.Substring(0, mark).Trim()] = line.Substring(mark).Trim();
+			}
 			foreach (string name in names)
 			{
 				Type named = FindType(name.Trim());
@@ -92,6 +101,7 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
+			fieldSpecs.Clear();
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
 			return go;
@@ -120,20 +130,32 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>What the prefab file being read says of fields by name: ": components" or "[length]".</summary>
+		static readonly System.Collections.Generic.Dictionary<string, string> fieldSpecs = new System.Collections.Generic.Dictionary<string, string>();
+
 		static object Blank(Type type, string name, GameObject owner)
 		{
+			string spec;
+			fieldSpecs.TryGetValue(name, out spec);
 			if (type == typeof(GameObject))
-				return NewAsset(name, owner);
+				return WithComponents(NewAsset(name, owner), spec);
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				if (type.IsAbstract)
 					return null;
 				Component c = NewAsset(name, owner).AttachComponent(type, false);
 				Fill(c, c.gameObject);
+				WithComponents(c.gameObject, spec);
 				return c;
 			}
 			if (type.IsArray)
-				return Array.CreateInstance(type.GetElementType(), 0);
+			{
+				int length = spec != null && spec.StartsWith("[") ? int.Parse(spec.Trim('[', ']')) : 0;
+				Array array = Array.CreateInstance(type.GetElementType(), length);
+				for (int i = 0; i < length; i++)
+					array.SetValue(Blank(type.GetElementType(), name + i, owner), i);
+				return array;
+			}
 			if (type == typeof(string))
 				return "";
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
@@ -145,6 +167,20 @@ namespace UnityEngine
 				return value;
 			}
 			return null;
+		}
+
+		/// <summary>Gives the object the components that spec (": A B") names.</summary>
+		static GameObject WithComponents(GameObject go, string spec)
+		{
+			if (spec == null || !spec.StartsWith(":"))
+				return go;
+			foreach (string name in spec.Substring(1).Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				Type named = FindType(name);
+				if (named != null && go.GetComponent(named) == null)
+					Fill(go.AttachComponent(named, false), go);
+			}
+			return go;
 		}
 
 		/// <summary>The game's component classes by name, for the assemblies counted in indexedAssemblies.</summary>

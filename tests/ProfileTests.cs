@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Chat;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class ProfileTests
+{
+	readonly RunningGame game;
+
+	public ProfileTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void RenamingThePlayerReachesTheServerAndChangesTheUserRow()
+	{
+		bool closed = false;
+		UIManager.inst.OpenPopup("PlayerProfileRenamePopup", new PlayerProfileRenamePopup.Parameter { closeCallBack = () => closed = true });
+		PlayerProfileRenamePopup popup = Object.FindObjectOfType<PlayerProfileRenamePopup>();
+		popup.m_Input.value = "Lord Renamed";
+		popup.OnConfirmBtnClick();
+		Assert.True(RunningGame.RunFramesUntil(() => closed, 10));
+		Assert.Equal("Lord Renamed", PlayerData.inst.userData.userName);
+		Assert.Contains("Lord Renamed", game.Received());
+	}
+
+	[Fact]
+	public void ChangingTheMottoReachesTheServerAndChangesTheUserRow()
+	{
+		UIManager.inst.OpenPopup("PlayerProfileChangeMottoPopup", new PlayerProfileChangeMottoPopup.Parameter());
+		PlayerProfileChangeMottoPopup popup = Object.FindObjectOfType<PlayerProfileChangeMottoPopup>();
+		popup.m_Input.value = "Hold the wall";
+		popup.OnConfirmBtnClick();
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.userData.signature == "Hold the wall", 10));
+		Assert.Null(Object.FindObjectOfType<PlayerProfileChangeMottoPopup>());
+	}
+
+	[Fact]
+	public void AMessageSentFromTheChatScreenIsListedFromTheKingdomChannel()
+	{
+		UIManager.inst.OpenDlg("ChatDlg", new ChatDlg.Parameter(), true, true, true);
+		ChatDlg chat = Object.FindObjectOfType<ChatDlg>();
+		chat.m_Input.value = "Hello kingdom";
+		chat.OnSendBtnPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => System.Array.Exists(chat.m_MessageTable.GetComponentsInChildren<UILabel>(), l => l.text.EndsWith(": Hello kingdom")), 10));
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void AMailComposedToAPlayerByNameReachesTheServer()
+	{
+		PlayerData.inst.mail.ComposeMail(new List<string> { PlayerData.inst.userData.userName });
+		MailComposeDlg compose = Object.FindObjectOfType<MailComposeDlg>();
+		compose.m_ContentInput.value = "Meet at the gate";
+		compose.OnSendBtnPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("Meet at the gate"), 10));
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.mail.GetMailListOfType(MailCategory.Message).GetMail().Exists(m => m.GetBodyString() == "Meet at the gate"), 10));
+	}
+}
