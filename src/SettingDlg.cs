@@ -454,7 +454,7 @@ public class SettingDlg : UI.Dialog {
 	}
 
 	public void OnOpenHelpShift() {
-		UIManager.inst.OpenPopup("ContactServicePopup ", null);
+		UIManager.inst.OpenPopup("ContactServicePopup", null);
 	}
 	
 	public void OnViewNotificationHandler()

@@ -124,8 +124,14 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (Object.IsSerialized(f) && f.GetValue(target) == null)
+					if (!Object.IsSerialized(f))
+						continue;
+					object value = f.GetValue(target);
+					if (value == null)
 						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+					// A serializable class made by its owner's initialiser still gets its own fields filled.
+					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
+						Fill(value, owner);
 				}
 			}
 		}
