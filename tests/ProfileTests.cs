@@ -39,6 +39,18 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void BuyingFromTheStoreDialogMakesAnOrderAndEndsUnpaid()
+	{
+		Utils.ShowIAPStore();
+		IAPStorePackagePanel panel = Object.FindObjectOfType<IAPStoreDialog>().m_PackageSuit.m_PackageRenderer.m_Panel;
+		Assert.Equal("1,200", panel.m_GoldCount.text);
+		panel.OnBuyPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("gold_1"), 10));
+		Assert.False(PaymentManager.Instance.IsPaidUser);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
 	public void AMessageSentFromTheChatScreenIsListedFromTheKingdomChannel()
 	{
 		UIManager.inst.OpenDlg("ChatDlg", new ChatDlg.Parameter(), true, true, true);
