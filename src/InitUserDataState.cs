@@ -443,6 +443,7 @@ public class InitUserDataState : LoadBaseState
             {
                 NetApi.inst.RtmToken = preload["chat_token"].ToString();
             }
+            SwitchManager.Instance.Decode(preload["switch"] as Hashtable);
 
             // The server sends up to five linked accounts, as keys with suffixes 1 through 5. An
             // entry is added only when both its name and its type are present. A missing or

@@ -71,4 +71,12 @@ public class ProfileTests
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("Meet at the gate"), 10));
 		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.mail.GetMailListOfType(MailCategory.Message).GetMail().Exists(m => m.GetBodyString() == "Meet at the gate"), 10));
 	}
+
+	[Fact]
+	public void TheSettingsScreenShowsMoreGamesAsTheInitReplysSwitchSays()
+	{
+		UIManager.inst.OpenDlg("SettingDlg");
+		Assert.True(Object.FindObjectOfType<SettingDlg>().moreGameBt.activeSelf);
+		UIManager.inst.CloseDlg();
+	}
 }
