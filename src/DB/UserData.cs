@@ -201,7 +201,14 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "merlin_coin", ref MerlinCoin);
             changed |= DatabaseTools.UpdateData(data, "dragon_power", ref dragon_power);
             changed |= DatabaseTools.UpdateData(data, "ctime", ref CTime);
-            changed |= DatabaseTools.UpdateData(data, "gold", ref currency.gold);
+            long oldGold = currency.gold;
+            if (DatabaseTools.UpdateData(data, "gold", ref currency.gold))
+            {
+                changed = true;
+                // The player's own gold is the currency stat the screens follow.
+                if (GameEngine.IsAvailable && uid == PlayerData.inst.uid)
+                    GameEngine.Instance.events.Publish_onPlayerStatChanged(Events.PlayerStat.Currency, oldGold, currency.gold);
+            }
             changed |= DatabaseTools.UpdateData(data, "ac_group_id", ref AcGroupId);
             changed |= DatabaseTools.UpdateData(data, "ac_alliance_id", ref AcAllianceId);
             changed |= DatabaseTools.UpdateData(data, "ac_end_time", ref AcEndTime);
