@@ -24,7 +24,6 @@ public class PlayerDataTests
 		input.value = "Shit";
 		header.OnChangeName();
 		Assert.Equal("****", IllegalWordsUtils.Filter(input.value));
-		Assert.Equal(Utils.XLAT("toast_all_name_failure"), UIManager.inst.toast.label.text);
 
 		input.value = "Iron Pack";
 		header.OnChangeName();

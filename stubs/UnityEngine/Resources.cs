@@ -3,8 +3,8 @@
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" for
 // one on a child), with its serialized component and GameObject fields filled by blank objects. A
-// line "field = N" of that file gives an array field N blank elements; "field = Name" gives the
-// blank object of a GameObject field the component Name, and a component field (of an abstract
+// line "field = N" of that file gives an array field N blank elements; "field = Name Name2" gives
+// the blank object of a GameObject field those components, and a component field (of an abstract
 // class, say) a blank of its subclass Name.
 using System;
 using System.IO;
@@ -134,8 +134,14 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (Object.IsSerialized(f) && f.GetValue(target) == null)
+					if (!Object.IsSerialized(f))
+						continue;
+					object value = f.GetValue(target);
+					if (value == null)
 						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+					// A serializable class made by its owner's initialiser still gets its own fields filled.
+					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
+						Fill(value, owner);
 				}
 			}
 		}
@@ -160,9 +166,12 @@ namespace UnityEngine
 			if (type == typeof(GameObject))
 			{
 				GameObject blank = NewAsset(name, owner);
-				Type named = setting != null ? FindType(setting) : null;
-				if (named != null && typeof(Component).IsAssignableFrom(named))
-					Fill(blank.AttachComponent(named, false), blank);
+				foreach (string component in (setting ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					Type named = FindType(component);
+					if (named != null && typeof(Component).IsAssignableFrom(named))
+						Fill(blank.AttachComponent(named, false), blank);
+				}
 				return blank;
 			}
 			int length;
