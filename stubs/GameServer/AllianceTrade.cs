@@ -82,7 +82,7 @@ namespace GameServer
 			}
 			long now = NowSeconds();
 			chest["send_time"] = now;
-			JToken item = JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", "item.json")))[(string)chest["config_id"]];
+			JToken item = Config("item.json")[(string)chest["config_id"]];
 			_vault.Add(new JObject
 			{
 				{ "chest_id", chest["chest_id"] }, { "config_id", chest["config_id"] }, { "sender_uid", uid },

@@ -170,11 +170,6 @@ namespace GameServer
 			return row != null && (row["skill_group_ids"] == null || ((JArray)row["skill_group_ids"]).Any(g => (long)g == group));
 		}
 
-		JObject Config(string name)
-		{
-			return JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", name)));
-		}
-
 		static void Refuse(JObject reply, string msg)
 		{
 			reply["ok"] = 0;

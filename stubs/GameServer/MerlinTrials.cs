@@ -51,7 +51,7 @@ namespace GameServer
 		/// <summary>A battle may be attacked when it is not beaten and the one before it in its group is.</summary>
 		bool CanAttack(long battleId)
 		{
-			JObject battles = JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", "merlin_trials_main.json")));
+			JObject battles = Config("merlin_trials_main.json");
 			JToken battle = battles[battleId.ToString()];
 			if (battle == null || Trials("defeated").Any(id => (long)id == battleId))
 				return false;

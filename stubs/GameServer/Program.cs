@@ -226,7 +226,7 @@ namespace GameServer
 			}
 			row["status"] = 2;
 			JObject changed = new JObject { { "achievement", new JArray(row.DeepClone()) } };
-			JToken config = JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", "achievement.json")))[id.ToString()];
+			JToken config = Config("achievement.json")[id.ToString()];
 			long itemId = (long)config["item_id"];
 			if (itemId > 0)
 			{
@@ -286,6 +286,12 @@ namespace GameServer
 				}
 			}
 			return new JObject { { "list", list }, { "last_mail_id", lowest } };
+		}
+
+		/// <summary>A config file of the config CDN's folder, e.g. "item.json".</summary>
+		JObject Config(string name)
+		{
+			return JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", name)));
 		}
 
 		/// <summary>The player's row of a table whose key column holds id; null if there is none.</summary>
