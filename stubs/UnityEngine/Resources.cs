@@ -5,7 +5,8 @@
 // one on a child), with its serialized component and GameObject fields filled by blank objects. A
 // line "field = N" of that file gives an array field N blank elements; "field = Name" gives the
 // blank object of a GameObject field the component Name, and a component field (of an abstract
-// class, say) a blank of its subclass Name.
+// class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank under the
+// component's child Parent (for code that reads the field's parent).
 using System;
 using System.IO;
 using System.Linq;
@@ -175,6 +176,12 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				int slash = setting != null ? setting.IndexOf('/') : -1;
+				if (slash >= 0)
+				{
+					owner = Child(owner, setting.Substring(0, slash));
+					setting = setting.Substring(slash + 1);
+				}
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
