@@ -1,12 +1,12 @@
 // Stand-in for Unity's Resources and TextAsset. Text assets are files under the game's Resources/
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
-// <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" for
-// one on a child), with its serialized component and GameObject fields filled by blank objects. A
-// line "field = N" of that file gives an array field N blank elements; "field = Name" gives the
-// blank object of a GameObject field the component Name, and a component field (of an abstract
-// class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank under the
-// component's child Parent (for code that reads the field's parent).
+// <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
+// "child/grandchild: Component" for one on a child), with its serialized component and GameObject
+// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
+// elements; "field = Name" gives the blank object of a GameObject field the component Name, and a
+// component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
+// hangs that blank under the component's child Parent (for code that reads the field's parent).
 using System;
 using System.IO;
 using System.Linq;
@@ -121,11 +121,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>The asset's child of that name, made when it has none yet.</summary>
+		/// <summary>The asset's child at that path ("a/b"), made (with its missing parents) when it has none yet.</summary>
 		static GameObject Child(GameObject go, string name)
 		{
 			Transform child = go.transform.Find(name);
-			return child != null ? child.gameObject : NewAsset(name, go);
+			if (child != null)
+				return child.gameObject;
+			int slash = name.LastIndexOf('/');
+			return slash < 0 ? NewAsset(name, go) : NewAsset(name.Substring(slash + 1), Child(go, name.Substring(0, slash)));
 		}
 
 		/// <summary>Gives each serialized field that is still null a blank value of its type.</summary>
