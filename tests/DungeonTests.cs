@@ -38,4 +38,19 @@ public class DungeonTests
 		Assert.False(knight.IsDead);
 		Assert.True(BattleManager.Instance.RoundLogs.Count > 2);
 	}
+
+	[Fact]
+	public void APlayedFightWithARoomsMonstersRunsItsRoundsToAResult()
+	{
+		DragonKnightSystem.Instance.SetData(DBManager.inst.DB_DragonKnightDungeon.GetDragonKnightDungeonData());
+		Room room = new Room(8, RoomEventType.BattleEvent);
+		room.monsters.Add(new RoomMonsterGroup { Type = "goblin", GroupId = 1 });
+		DragonKnightSystem.Instance.RoomManager.EnterRoom(room);
+		RoundPlayer knight = BattleManager.Instance.GetPlayer(PlayerData.inst.uid);
+
+		// A goblin's round goes on only when the hit event of its attack clip has been raised.
+		Assert.True(RunningGame.RunFramesUntil(() => BattleManager.Instance.IsFinish, 30));
+		Assert.False(knight.IsDead);
+		Assert.True(BattleManager.Instance.GetPlayer(-1).IsDead && BattleManager.Instance.GetPlayer(-2).IsDead);
+	}
 }

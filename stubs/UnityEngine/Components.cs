@@ -117,14 +117,36 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 	}
 
-	/// <summary>Keeps the clip last played; nothing is animated.</summary>
+	/// <summary>
+	/// Keeps its clips and the clip last played; nothing is animated. A clip plays in no time: its
+	/// events are sent to the object's scripts as it is played (the intParameter, which Unity also
+	/// passes to a method taking an enum), and it has ended.
+	/// </summary>
 	public class Animation : Behaviour
 	{
 		internal string clip;
+		internal System.Collections.Generic.Dictionary<string, AnimationClip> clips = new System.Collections.Generic.Dictionary<string, AnimationClip>();
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			clips[newName] = clip;
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationClip found;
+			clips.TryGetValue(name, out found);
+			return found;
+		}
 
 		public bool Play(string animation)
 		{
 			clip = animation;
+			AnimationClip played = GetClip(animation);
+			if (played == null)
+				return false;
+			foreach (AnimationEvent e in played.events)
+				gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
 			return true;
 		}
 
@@ -136,7 +158,7 @@ namespace UnityEngine
 
 		public void CrossFade(string animation)
 		{
-			clip = animation;
+			Play(animation);
 		}
 	}
 
@@ -261,6 +283,7 @@ namespace UnityEngine
 
 	public sealed class AnimationEvent
 	{
+		public string functionName;
 		public int intParameter;
 		/// <summary>The clip of the Animator state that fired the event.</summary>
 		public AnimatorClipInfo animatorClipInfo;
@@ -268,6 +291,17 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
+		readonly System.Collections.Generic.List<AnimationEvent> m_Events = new System.Collections.Generic.List<AnimationEvent>();
+
+		public AnimationEvent[] events
+		{
+			get { return m_Events.ToArray(); }
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_Events.Add(evt);
+		}
 	}
 
 	public struct AnimatorClipInfo

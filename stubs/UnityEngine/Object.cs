@@ -201,6 +201,8 @@ namespace UnityEngine
 				Component copy = go.AttachComponent(c.GetType(), false);
 				if (c is Behaviour)
 					((Behaviour)copy).SetEnabledSilently(((Behaviour)c).enabled);
+				if (c is Animation)
+					((Animation)copy).clips = ((Animation)c).clips;
 				map[c] = copy;
 			}
 			foreach (Transform child in source.transform.children)

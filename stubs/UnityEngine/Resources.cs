@@ -6,7 +6,9 @@
 // fields filled by blank objects. A line "field = N" of that file gives an array field N blank
 // elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
 // a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
-// hangs that blank under the component's child Parent (for code that reads the field's parent).
+// hangs that blank under the component's child Parent (for code that reads the field's parent). A line
+// "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that calls
+// Function with N.
 using System;
 using System.IO;
 using System.Linq;
@@ -105,10 +107,24 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
+			foreach (string line in fieldLines)
+				AddClipEvent(go.GetComponent<Animation>(), line);
 			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
 			return go;
+		}
+
+		static void AddClipEvent(Animation animation, string line)
+		{
+			int eq = line.IndexOf('=');
+			string[] clip = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] call = line.Substring(eq + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (animation == null || clip.Length != 2 || clip[0] != "clip" || call.Length != 2)
+				return;
+			AnimationClip asset = animation.GetClip(clip[1]) ?? new AnimationClip { name = clip[1] };
+			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
+			animation.AddClip(asset, clip[1]);
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
