@@ -78,9 +78,7 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
 
 	public override void OnOpen(UIControler.UIParameter param) {
 		Parameter cparam = param as Parameter;
-		// Takes the uid directly with no null check on the cast, while OnShow only overwrites uid
-		// when a parameter is given.
-		uid = cparam.uid;
+		uid = cparam != null ? cparam.uid : PlayerData.inst.uid;
 	}
 
 	public override void OnClose(UIControler.UIParameter orgParam)

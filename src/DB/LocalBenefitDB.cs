@@ -50,7 +50,9 @@ namespace DB
                     data.id = id;
                     _datas.Add(id, data);
                 }
-                DatabaseTools.UpdateData(row, "total", ref data.total);
+                // The bonus is the player's as a whole: owner 0, for every owner's cached values.
+                if (DatabaseTools.UpdateData(row, "total", ref data.total) && GameEngine.IsAvailable)
+                    GameEngine.Instance.events.Publish_onPropertyValueChanged(0, id);
             }
         }
     }
