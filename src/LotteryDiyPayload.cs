@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 /// <summary>
 /// The custom lottery feature's client state.
 /// </summary>
@@ -58,17 +60,17 @@ public class LotteryDiyPayload
 	/// <summary>
 	/// Fetches the event state first, then opens group picking when the previous draw round is
 	/// finished and resumes the draw screen otherwise; a failed request opens nothing. The action
-	/// and screen names follow the sibling lucky-draw feature ("casino:*", "Marksman/Marksman*Dlg").
+	/// and screen names (here, pick and draw) follow the sibling lucky-draw feature ("casino:*",
+	/// "Marksman/Marksman*Dlg").
 	/// </summary>
 	public void ShowFirstLotteryScene()
 	{
 		Hashtable postData = new Hashtable();
 		postData.Add("uid", PlayerData.inst.uid);
-		MessageHub.inst.GetPortByAction("casino:getLotteryInfo").SendRequest(postData, (ret, data) =>
+		SendAndDecode("casino:getLotteryInfo", postData, (ret, data) =>
 		{
 			if (ret)
 			{
-				_lotteryData.Decode(data as Hashtable);
 				if (_lotteryData.IsPrevLotteryFinished)
 				{
 					UI.UIManager.inst.OpenDlg("LotteryDiy/LotteryDiyPickDlg", null, true);
@@ -77,6 +79,44 @@ public class LotteryDiyPayload
 				{
 					UI.UIManager.inst.OpenDlg("LotteryDiy/LotteryDiyPlayDlg", null, true);
 				}
+			}
+		});
+	}
+
+	/// <summary>
+	/// Sends the ids of the rewards picked from the rank pools; the reply's board is merged into the
+	/// event data before the callback runs.
+	/// </summary>
+	public void PickRewards(List<long> rewardIds, Action<bool, object> callback)
+	{
+		Hashtable postData = new Hashtable();
+		postData.Add("uid", PlayerData.inst.uid);
+		postData.Add("ids", new ArrayList(rewardIds));
+		SendAndDecode("casino:lotteryPick", postData, callback);
+	}
+
+	/// <summary>
+	/// Draws the board's slot at index (1..), spending the step's cost of the spend item.
+	/// </summary>
+	public void OpenLottery(int index, Action<bool, object> callback)
+	{
+		Hashtable postData = new Hashtable();
+		postData.Add("uid", PlayerData.inst.uid);
+		postData.Add("index", index);
+		SendAndDecode("casino:lotteryOpen", postData, callback);
+	}
+
+	private void SendAndDecode(string action, Hashtable postData, Action<bool, object> callback)
+	{
+		MessageHub.inst.GetPortByAction(action).SendRequest(postData, (ret, data) =>
+		{
+			if (ret)
+			{
+				_lotteryData.Decode(data as Hashtable);
+			}
+			if (callback != null)
+			{
+				callback(ret, data);
 			}
 		}, true);
 	}

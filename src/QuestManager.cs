@@ -1,16 +1,21 @@
 using System;
 
 /// <summary>
-/// Claims the rewards of the player's empire quests and of the finished quest group. The server's
+/// Claims the rewards of the player's empire and daily quests and of the finished quest group. The server's
 /// reply carries the changed quest rows, which update DBManager.DB_Quest.
 /// </summary>
 public class QuestManager
 {
     public event Action<QuestRewardAgent> OnQuestClaimed;
 
+    /// <summary>
+    /// A daily quest's reward is collected with the daily call, any other with the empire one.
+    /// </summary>
     public void ClaimQuest(long questId)
     {
-        RequestManager.inst.SendRequest(ServerConst.str_quest_method_collectEmpireQuestReward, Utils.Hash("city_id", PlayerData.inst.cityId, "quest_id", questId), delegate (bool ret, object data)
+        QuestInfo info = ConfigManager.inst.DB_Quest.GetData(questId);
+        bool daily = info != null && info.Category == ServerConst.str_quest_json_key_daily_quest;
+        RequestManager.inst.SendRequest(daily ? ServerConst.str_quest_method_collectDailyQuestReward : ServerConst.str_quest_method_collectEmpireQuestReward, Utils.Hash("city_id", PlayerData.inst.cityId, "quest_id", questId), delegate (bool ret, object data)
         {
             if (!ret)
                 return;

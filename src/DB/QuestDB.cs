@@ -30,18 +30,23 @@ namespace DB
         /// </summary>
         public List<QuestData2> GroupQuests
         {
-            get
+            get { return QuestsWhere(delegate (QuestInfo info) { return info.groupId > 0; }); }
+        }
+
+        /// <summary>
+        /// The quests whose config matches, in quest id order.
+        /// </summary>
+        private List<QuestData2> QuestsWhere(Predicate<QuestInfo> match)
+        {
+            List<QuestData2> list = new List<QuestData2>();
+            foreach (QuestData2 quest in _datas.Values)
             {
-                List<QuestData2> list = new List<QuestData2>();
-                foreach (QuestData2 quest in _datas.Values)
-                {
-                    QuestInfo info = quest.Info;
-                    if (info != null && info.groupId > 0)
-                        list.Add(quest);
-                }
-                list.Sort(delegate (QuestData2 a, QuestData2 b) { return a.QuestID.CompareTo(b.QuestID); });
-                return list;
+                QuestInfo info = quest.Info;
+                if (info != null && match(info))
+                    list.Add(quest);
             }
+            list.Sort(delegate (QuestData2 a, QuestData2 b) { return a.QuestID.CompareTo(b.QuestID); });
+            return list;
         }
 
         public int GroupQuestCompleteCount()
@@ -83,17 +88,20 @@ namespace DB
         }
 
         /// <summary>
-        /// The quests outside the groups: done ones first, then by config priority, then by id.
+        /// The daily quests (category "daily"), in quest id order.
+        /// </summary>
+        public List<QuestData2> DailyQuests
+        {
+            get { return QuestsWhere(delegate (QuestInfo info) { return info.Category == ServerConst.str_quest_json_key_daily_quest; }); }
+        }
+
+        /// <summary>
+        /// The quests outside the groups and the daily ones: done ones first, then by config
+        /// priority, then by id.
         /// </summary>
         private List<QuestData2> EmpireQuests()
         {
-            List<QuestData2> list = new List<QuestData2>();
-            foreach (QuestData2 quest in _datas.Values)
-            {
-                QuestInfo info = quest.Info;
-                if (info != null && info.groupId <= 0)
-                    list.Add(quest);
-            }
+            List<QuestData2> list = QuestsWhere(delegate (QuestInfo info) { return info.groupId <= 0 && info.Category != ServerConst.str_quest_json_key_daily_quest; });
             list.Sort(delegate (QuestData2 a, QuestData2 b)
             {
                 if (a.Status != b.Status)
