@@ -87,8 +87,25 @@ public class LotteryDiyTests
 		DailyActiviesPopup popup = Object.FindObjectOfType<DailyActiviesPopup>();
 		QuestItemRenderer[] rows = popup.grid.GetComponentsInChildren<QuestItemRenderer>();
 		Assert.Equal(DBManager.inst.DB_Quest.DailyQuests.Select(q => q.QuestID), rows.Select(r => r.QuestID));
-		Assert.Equal(2, rows.Length);
+		Assert.NotEmpty(rows);
 		Assert.Equal(DBManager.inst.DB_DailyActives.CurrentPoint.ToString(), popup.pointText.text);
+		popup.OnCloseBtnPressed();
+	}
+
+	[Fact]
+	public void ClaimingADoneDailyQuestSendsTheDailyCallAndTakesItsRowAndGivesItsItem()
+	{
+		DailyActiviesPopup popup = (DailyActiviesPopup)UIManager.inst.OpenPopup("DailyActivy/DailyActiviesPopup");
+		QuestItemRenderer done = popup.grid.GetComponentsInChildren<QuestItemRenderer>().First(r => DBManager.inst.DB_Quest.Get(r.QuestID).Status == 1);
+		long questId = done.QuestID;
+		QuestInfo info = ConfigManager.inst.DB_Quest.GetData(questId);
+		long held = DBManager.inst.DB_Item.GetQuantity(info.Reward_ID_1);
+
+		done.OnClaimButtonPress();
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Quest.Get(questId) == null, 10));
+		Assert.DoesNotContain(popup.grid.GetComponentsInChildren<QuestItemRenderer>(), r => r.QuestID == questId);
+		Assert.Equal(held + info.Reward_Value_1, DBManager.inst.DB_Item.GetQuantity(info.Reward_ID_1));
+		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Quest:collectDailyQuestReward" && (long)c["params"]["quest_id"] == questId);
 		popup.OnCloseBtnPressed();
 	}
 }

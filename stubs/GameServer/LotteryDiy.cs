@@ -2,9 +2,9 @@
 // pools, draw costs and free-draw rules and the player's top-up total are in data/lottery_diy.json;
 // today's score is the player's daily_active points. "casino:lotteryPick" and "casino:lotteryOpen"
 // are our reading (the client's LotteryDiyPayload names them): a pick of each rank's allowed count
-// lays the picked rewards face down on a shuffled board, a draw opens a slot for the step's cost of
-// the spend item and gives its reward. "casino:claim" (type 0: top-up draws, 1: the daily draws)
-// gives spend items.
+// puts the picked rewards on the board, and a draw of a closed slot, for the step's cost of the
+// spend item, gives it one of the rewards not yet won, at random. "casino:claim" (type 0: top-up
+// draws, 1: the daily draws) gives spend items.
 using System;
 using System.IO;
 using System.Linq;
@@ -37,18 +37,14 @@ namespace GameServer
 			return rows.Count > 0 ? (long)rows[0]["point"] : 0;
 		}
 
-		/// <summary>The event as the client decodes it; closed slots hide their reward.</summary>
+		/// <summary>The event as the client decodes it, with the board's slots keyed 1...</summary>
 		JObject LotteryState()
 		{
 			JObject state = (JObject)Lottery.DeepClone();
 			state["current_daily_score"] = DailyScore();
 			JObject board = new JObject();
 			for (int i = 0; i < _lotteryBoard.Count; i++)
-			{
-				JObject slot = (JObject)_lotteryBoard[i];
-				board[(i + 1).ToString()] = (int)slot["is_open"] == 1 ? slot.DeepClone()
-					: new JObject { { "id", 0 }, { "item_id", 0 }, { "number", 0 }, { "is_open", 0 }, { "step", 0 } };
-			}
+				board[(i + 1).ToString()] = _lotteryBoard[i].DeepClone();
 			// An empty list (not a table) clears the client's board.
 			state["item_list"] = board.Count > 0 ? (JToken)board : new JArray();
 			return state;
@@ -87,7 +83,7 @@ namespace GameServer
 				Refuse(reply, "unknown or repeated reward");
 				return;
 			}
-			_lotteryBoard = new JArray(picked.OrderBy(r => _lotteryRandom.Next()));
+			_lotteryBoard = picked;
 			foreach (JObject slot in _lotteryBoard)
 			{
 				slot["is_open"] = 0;
@@ -110,6 +106,11 @@ namespace GameServer
 				Refuse(reply, "cannot draw slot " + index);
 				return;
 			}
+			// The slot gets a reward drawn from those not yet won.
+			JObject[] closed = _lotteryBoard.Cast<JObject>().Where(s => (int)s["is_open"] == 0).ToArray();
+			JObject drawn = closed[_lotteryRandom.Next(closed.Length)];
+			_lotteryBoard[_lotteryBoard.IndexOf(drawn)] = slot.DeepClone();
+			_lotteryBoard[index - 1] = slot = drawn;
 			JArray changed = new JArray(AddItem(spendItem, -cost).DeepClone());
 			changed.Add(AddItem((long)slot["item_id"], (long)slot["number"]).DeepClone());
 			slot["is_open"] = 1;
