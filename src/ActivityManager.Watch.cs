@@ -15,6 +15,7 @@ public partial class ActivityManager
 	private bool _timeLimitRunning;
 	private bool _allianceWarRunning;
 	private bool _knightRunning;
+	private long _roundEndLoaded;
 
 	private void StartWatchActivities()
 	{
@@ -36,13 +37,32 @@ public partial class ActivityManager
 	{
 		bool finished = false;
 		bool started = false;
+		bool timeLimitRunning = _timeLimitRunning;
 		CheckRunning(HadTimeLimitActivity(), ref _timeLimitRunning, ref finished, ref started);
+		// The activity's first round begins with it; its end finishes it.
+		System.Action timeLimitEvent = _timeLimitRunning ? OnTimeLimitActivityStartNewRound : OnTimeLimitActivityFinish;
+		if (timeLimitRunning != _timeLimitRunning && timeLimitEvent != null)
+			timeLimitEvent();
+		CheckRoundEnd();
 		CheckRunning(IsAllianceWarRunning(), ref _allianceWarRunning, ref finished, ref started);
 		CheckRunning(knightData.IsStart(), ref _knightRunning, ref finished, ref started);
 		if (finished && OnActivityFinished != null)
 			OnActivityFinished();
 		if (started && OnActivtyRefresh != null)
 			OnActivtyRefresh();
+	}
+
+	/// <summary>
+	/// Once the running time-limit activity's round has ended, its next round's data is loaded
+	/// (once for each round end); the loaded round raises OnTimeLimitActivityStartNewRound.
+	/// </summary>
+	private void CheckRoundEnd()
+	{
+		long roundEnd = CurrentTimeLimitActivity.CurrentRound.endTime;
+		if (!_timeLimitRunning || roundEnd <= 0 || roundEnd > NetServerTime.inst.ServerTimestamp || roundEnd == _roundEndLoaded)
+			return;
+		_roundEndLoaded = roundEnd;
+		LoadTimeLimitActivityData(null);
 	}
 
 	private void RaiseActivityRefresh()

@@ -94,7 +94,11 @@ public partial class ActivityManager
 			RoundActivityData activity = new RoundActivityData();
 			activity.Type = ActivityBaseData.ActivityType.TimeLimit;
 			activity.Decode(data as System.Collections.Hashtable);
+			int lastRound = CurrentTimeLimitActivity.CurrentRound.index;
 			CurrentTimeLimitActivity = activity;
+			// The running activity moved on to another round: the waiting screens start it.
+			if (_timeLimitRunning && HadTimeLimitActivity() && activity.CurrentRound.index != lastRound && OnTimeLimitActivityStartNewRound != null)
+				OnTimeLimitActivityStartNewRound();
 		}
 	}
 

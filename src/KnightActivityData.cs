@@ -19,6 +19,8 @@ public class KnightActivityData : ActivityBaseData
 		public const string IS_FINISHED = "is_finished";
 		public const string IS_FORBIDDEN = "is_forbidden";
 		public const string TOP_SCORE = "top_score";
+		public const string SCORE = "score";
+		public const string ALLIANCE_SCORE = "alliance_score";
 		public const string MARCH_COUNT = "march_count";
 		public const string COORDINATE = "coordinate";
 		public const string HISTORY = "history";
@@ -35,6 +37,11 @@ public class KnightActivityData : ActivityBaseData
 	public long activityTime;
 	public long waveInterval;
 	public long topScore;
+	/// <summary>
+	/// The player's and the alliance's points in the running siege; the score rewards need both.
+	/// </summary>
+	public long score;
+	public long allianceScore;
 	public long marchCount;
 	public Coordinate curCoordinate;
 	public Hashtable history = new Hashtable();
@@ -52,6 +59,8 @@ public class KnightActivityData : ActivityBaseData
 		DatabaseTools.UpdateData(source, Params.IS_FINISHED, ref _finished);
 		DatabaseTools.UpdateData(source, Params.IS_FORBIDDEN, ref _forbidden);
 		DatabaseTools.UpdateData(source, Params.TOP_SCORE, ref topScore);
+		DatabaseTools.UpdateData(source, Params.SCORE, ref score);
+		DatabaseTools.UpdateData(source, Params.ALLIANCE_SCORE, ref allianceScore);
 		DatabaseTools.UpdateData(source, Params.MARCH_COUNT, ref marchCount);
 		Hashtable coordinate = source[Params.COORDINATE] as Hashtable;
 		if (coordinate != null)

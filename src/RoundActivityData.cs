@@ -16,6 +16,7 @@ public class RoundActivityData : ActivityBaseData
 		public const string TOTAL_ROUNDS = "total_round";
 		public const string CONFIG_ID = "config_id";
 		public const string INDEX = "index";
+		public const string END_TIME = "end_time";
 		public const string SCORE = "score";
 		public const string ROUND_RANK = "rank";
 		public const string TOTAL_RANK = "total_rank";
@@ -32,6 +33,10 @@ public class RoundActivityData : ActivityBaseData
 	{
 		public int configId;
 		public int index;
+		/// <summary>
+		/// When this round ends (server seconds); the next round's data is loaded then.
+		/// </summary>
+		public long endTime;
 
 		public int ActivitySubConfigID
 		{
@@ -42,6 +47,7 @@ public class RoundActivityData : ActivityBaseData
 		{
 			DatabaseTools.UpdateData(source, Params.CONFIG_ID, ref configId);
 			DatabaseTools.UpdateData(source, Params.INDEX, ref index);
+			DatabaseTools.UpdateData(source, Params.END_TIME, ref endTime);
 		}
 	}
 

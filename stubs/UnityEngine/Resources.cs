@@ -3,10 +3,11 @@
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
 // "child/grandchild: Component" for one on a child), with its serialized component and GameObject
-// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
+// fields filled by blank objects. A line "field = N" of that file gives an array or list field N blank
 // elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
 // a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
-// hangs that blank under the component's child Parent (for code that reads the field's parent).
+// hangs that blank (of a component or GameObject field) under the component's child Parent (for
+// code that reads the field's parent).
 using System;
 using System.IO;
 using System.Linq;
@@ -167,6 +168,12 @@ namespace UnityEngine
 		static object Blank(Type type, string name, GameObject owner)
 		{
 			string setting = FieldValue(name);
+			int slash = setting != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) ? setting.IndexOf('/') : -1;
+			if (slash >= 0)
+			{
+				owner = Child(owner, setting.Substring(0, slash));
+				setting = setting.Substring(slash + 1);
+			}
 			if (type == typeof(GameObject))
 			{
 				GameObject blank = NewAsset(name, owner);
@@ -188,12 +195,6 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				int slash = setting != null ? setting.IndexOf('/') : -1;
-				if (slash >= 0)
-				{
-					owner = Child(owner, setting.Substring(0, slash));
-					setting = setting.Substring(slash + 1);
-				}
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
@@ -208,7 +209,12 @@ namespace UnityEngine
 			if (type == typeof(string))
 				return "";
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
-				return Activator.CreateInstance(type);
+			{
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+				for (int i = 0; setting != null && int.TryParse(setting, out length) && i < length; i++)
+					list.Add(Blank(type.GetGenericArguments()[0], name + i, owner));
+				return list;
+			}
 			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object value = Activator.CreateInstance(type);
