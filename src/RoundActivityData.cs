@@ -8,7 +8,7 @@ using DB;
 using System.Collections;
 using System.Collections.Generic;
 
-public class RoundActivityData : ActivityBaseData
+public class RoundActivityData : ActivityBaseData, IRankUIRewardData
 {
 	struct Params
 	{
@@ -178,6 +178,24 @@ public class RoundActivityData : ActivityBaseData
 	public Dictionary<long, long> TotalRankTopOneRewardItems
 	{
 		get { return _topOneRewardItems; }
+	}
+
+	public List<long> GetRankTopOneItems()
+	{
+		return _topOneItems;
+	}
+
+	public Dictionary<long, long> GetRankTopOneRewardItems()
+	{
+		return _topOneRewardItems;
+	}
+
+	/// <summary>
+	/// The ways to score in the current round, as the requirement table describes them.
+	/// </summary>
+	public List<string> GetRequirementDesc()
+	{
+		return ConfigManager.inst.DB_ActivityRequirement.GetCurrentRequirementInfo(_currentRound.configId).ConvertAll(x => x.Description);
 	}
 
 	/// <summary>

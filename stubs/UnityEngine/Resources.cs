@@ -4,7 +4,8 @@
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
 // "child/grandchild: Component" for one on a child), with its serialized component and GameObject
 // fields filled by blank objects. A line "field = N" of that file gives an array or list field N blank
-// elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
+// elements; "field = Name Name2" gives the blank object of a GameObject field those components
+// ("child:Name" on its child of that name), and
 // a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
 // hangs that blank (of a component or GameObject field) under the component's child Parent (for
 // code that reads the field's parent).
@@ -179,9 +180,12 @@ namespace UnityEngine
 				GameObject blank = NewAsset(name, owner);
 				foreach (string component in (setting ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 				{
-					Type named = FindType(component);
+					// "child:Component" puts the component on the blank's child of that name.
+					int colon = component.IndexOf(':');
+					GameObject holder = colon < 0 ? blank : Child(blank, component.Substring(0, colon));
+					Type named = FindType(component.Substring(colon + 1));
 					if (named != null && typeof(Component).IsAssignableFrom(named))
-						Fill(blank.AttachComponent(named, false), blank);
+						Fill(holder.AttachComponent(named, false), holder);
 				}
 				return blank;
 			}
