@@ -63,6 +63,8 @@ public class FallenKnightRewardsDetailDlg : Dialog
 			itemPool.Release(items[i].gameObject);
 		}
 		items.Clear();
+		// The rows only ever turn their ticks and crosses on, so each fill starts from new copies.
+		itemPool.Clear();
 	}
 
 	public void OnIndividualRankRewardsPressed()

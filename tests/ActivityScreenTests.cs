@@ -33,14 +33,16 @@ public class ActivityScreenTests
 	[Fact]
 	public void TheAllianceEventsPlayerScoresListTheAlliancesMembers()
 	{
-		GameObject detail = new GameObject("detail");
-		detail.AddComponent<AllianceActivityDetailDlg>().OnViewPlayerScore();
+		AllianceActivityData alliance = new AllianceActivityData();
+		alliance.Decode(new Hashtable { { "start_time", 1 }, { "end_time", NetServerTime.inst.ServerTimestamp + 600 }, { "alliance_level", 1 }, { "round", new Hashtable { { "config_id", 1 }, { "index", 1 } } } });
+		UIManager.inst.OpenDlg("Activity/AllianceActivityDetailDlg", new AllianceActivityDetailDlg.Parameter { data = alliance }, true, true, true);
+		Object.FindObjectOfType<AllianceActivityDetailDlg>().OnViewPlayerScore();
 		AllianceEventParticipationPopup popup = Object.FindObjectOfType<AllianceEventParticipationPopup>();
 		Assert.True(RunningGame.RunFramesUntil(() => popup.table.GetComponentsInChildren<AllianceBossRankingItemRenderer>().Length > 0, 10));
 		Assert.Equal(PlayerData.inst.allianceData.members.datas.Count, popup.table.GetComponentsInChildren<AllianceBossRankingItemRenderer>().Length);
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:getRankList" && (string)c["params"]["type"] == "member");
 		popup.OnCloseBtnPressed();
-		Object.Destroy(detail);
+		UIManager.inst.CloseDlg();
 	}
 
 	[Fact]
