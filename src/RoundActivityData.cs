@@ -8,7 +8,7 @@ using DB;
 using System.Collections;
 using System.Collections.Generic;
 
-public class RoundActivityData : ActivityBaseData
+public class RoundActivityData : ActivityBaseData, IRankUIRewardData
 {
 	struct Params
 	{
@@ -16,6 +16,7 @@ public class RoundActivityData : ActivityBaseData
 		public const string TOTAL_ROUNDS = "total_round";
 		public const string CONFIG_ID = "config_id";
 		public const string INDEX = "index";
+		public const string END_TIME = "end_time";
 		public const string SCORE = "score";
 		public const string ROUND_RANK = "rank";
 		public const string TOTAL_RANK = "total_rank";
@@ -32,6 +33,10 @@ public class RoundActivityData : ActivityBaseData
 	{
 		public int configId;
 		public int index;
+		/// <summary>
+		/// When this round ends (server seconds); the next round's data is loaded then.
+		/// </summary>
+		public long endTime;
 
 		public int ActivitySubConfigID
 		{
@@ -42,6 +47,7 @@ public class RoundActivityData : ActivityBaseData
 		{
 			DatabaseTools.UpdateData(source, Params.CONFIG_ID, ref configId);
 			DatabaseTools.UpdateData(source, Params.INDEX, ref index);
+			DatabaseTools.UpdateData(source, Params.END_TIME, ref endTime);
 		}
 	}
 
@@ -172,6 +178,24 @@ public class RoundActivityData : ActivityBaseData
 	public Dictionary<long, long> TotalRankTopOneRewardItems
 	{
 		get { return _topOneRewardItems; }
+	}
+
+	public List<long> GetRankTopOneItems()
+	{
+		return _topOneItems;
+	}
+
+	public Dictionary<long, long> GetRankTopOneRewardItems()
+	{
+		return _topOneRewardItems;
+	}
+
+	/// <summary>
+	/// The ways to score in the current round, as the requirement table describes them.
+	/// </summary>
+	public List<string> GetRequirementDesc()
+	{
+		return ConfigManager.inst.DB_ActivityRequirement.GetCurrentRequirementInfo(_currentRound.configId).ConvertAll(x => x.Description);
 	}
 
 	/// <summary>

@@ -3,12 +3,13 @@
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
 // "child/grandchild: Component" for one on a child), with its serialized component and GameObject
-// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
-// elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
-// a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
-// hangs that blank under the component's child Parent (for code that reads the field's parent). A line
-// "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that calls
-// Function with N.
+// fields filled by blank objects. A line "field = N" of that file gives an array or list field N
+// blank elements; "field = Name Name2" gives the blank object of a GameObject field those
+// components ("child:Name" on its child of that name), and a component field (of an abstract
+// class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
+// or GameObject field) under the component's child Parent (for code that reads the field's parent).
+// A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
+// calls Function with N.
 using System;
 using System.IO;
 using System.Linq;
@@ -183,14 +184,23 @@ namespace UnityEngine
 		static object Blank(Type type, string name, GameObject owner)
 		{
 			string setting = FieldValue(name);
+			int slash = setting != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) ? setting.IndexOf('/') : -1;
+			if (slash >= 0)
+			{
+				owner = Child(owner, setting.Substring(0, slash));
+				setting = setting.Substring(slash + 1);
+			}
 			if (type == typeof(GameObject))
 			{
 				GameObject blank = NewAsset(name, owner);
 				foreach (string component in (setting ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 				{
-					Type named = FindType(component);
+					// "child:Component" puts the component on the blank's child of that name.
+					int colon = component.IndexOf(':');
+					GameObject holder = colon < 0 ? blank : Child(blank, component.Substring(0, colon));
+					Type named = FindType(component.Substring(colon + 1));
 					if (named != null && typeof(Component).IsAssignableFrom(named))
-						Fill(blank.AttachComponent(named, false), blank);
+						Fill(holder.AttachComponent(named, false), holder);
 				}
 				return blank;
 			}
@@ -204,12 +214,6 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				int slash = setting != null ? setting.IndexOf('/') : -1;
-				if (slash >= 0)
-				{
-					owner = Child(owner, setting.Substring(0, slash));
-					setting = setting.Substring(slash + 1);
-				}
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
@@ -224,7 +228,12 @@ namespace UnityEngine
 			if (type == typeof(string))
 				return "";
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
-				return Activator.CreateInstance(type);
+			{
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+				for (int i = 0; setting != null && int.TryParse(setting, out length) && i < length; i++)
+					list.Add(Blank(type.GetGenericArguments()[0], name + i, owner));
+				return list;
+			}
 			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object value = Activator.CreateInstance(type);
