@@ -95,4 +95,26 @@ public class AccountDialogTests
 		Assert.Null(Object.FindObjectOfType<BindAccountPopup>());
 		AccountManager.Instance.DelayShowBind = false;
 	}
+
+	[Fact]
+	public void TheSettingsCommunityButtonListsTheCommunityPagesWithTheirTexts()
+	{
+		UIManager.inst.OpenDlg("SettingDlg");
+		Object.FindObjectOfType<SettingDlg>().OnViewCommunity();
+		CommunityTemplate[] rows = Object.FindObjectOfType<CommunityDialog>().grid.GetComponentsInChildren<CommunityTemplate>();
+		Assert.Equal(2, rows.Length);
+		Assert.Equal(Utils.XLAT("settings_community_facebook_desc"), rows[0].icon.labels[0].text);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheModeratorsLanguagePopupListsTheGamesLanguagesWithTheCurrentOneTicked()
+	{
+		ModHelpPopup mod = (ModHelpPopup)UIManager.inst.OpenPopup("Mod/ModHelpPopup", null);
+		mod.languageSel.gameObject.SendMessage("OnClick");
+		AllianceLanguageRenderer[] rows = Object.FindObjectOfType<LanguageSelectPopup>().languageGrid.GetComponentsInChildren<AllianceLanguageRenderer>();
+		Assert.Equal(Language.Instance.Localization, System.Array.ConvertAll(rows, r => r.m_Locale));
+		Assert.Equal("en", System.Array.Find(rows, r => r.GetComponent<UIToggle>().value).m_Locale);
+		UIManager.inst.CloseAllPopup(null);
+	}
 }
