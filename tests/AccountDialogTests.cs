@@ -1,18 +1,11 @@
+using Ixnelix;
 using UI;
 using UnityEngine;
 using Xunit;
-using Ixnelix;
 
 [Collection("Running game")]
 public class AccountDialogTests
 {
-	readonly RunningGame game;
-
-	public AccountDialogTests(RunningGame game)
-	{
-		this.game = game;
-	}
-
 	static UILabel Row(ChoiceRows rows, IxnelixAccountType type)
 	{
 		return rows.grid.transform.Find(type.ToString()).GetComponent<UILabel>();
