@@ -7,6 +7,7 @@
 // elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
 // a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
 // hangs that blank under the component's child Parent (for code that reads the field's parent).
+// "Class.field = ..." sets only that class's field, where nested components share a field name.
 using System;
 using System.IO;
 using System.Linq;
@@ -142,7 +143,7 @@ namespace UnityEngine
 						continue;
 					object value = f.GetValue(target);
 					if (value == null)
-						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner, t.Name + "." + f.Name));
 					// A serializable class made by its owner's initialiser still gets its own fields filled.
 					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
 						Fill(value, owner);
@@ -164,9 +165,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object Blank(Type type, string name, GameObject owner)
+		static object Blank(Type type, string name, GameObject owner, string qualified = null)
 		{
-			string setting = FieldValue(name);
+			string setting = (qualified == null ? null : FieldValue(qualified)) ?? FieldValue(name);
 			if (type == typeof(GameObject))
 			{
 				GameObject blank = NewAsset(name, owner);
