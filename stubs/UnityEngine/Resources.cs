@@ -8,6 +8,7 @@
 // components ("child:Name" on its child of that name), and a component field (of an abstract
 // class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
+// "Class.field = ..." sets only that class's field, where nested components share a field name.
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
 // calls Function with N.
 using System;
@@ -159,7 +160,7 @@ namespace UnityEngine
 						continue;
 					object value = f.GetValue(target);
 					if (value == null)
-						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner, t.Name + "." + f.Name));
 					// A serializable class made by its owner's initialiser still gets its own fields filled.
 					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
 						Fill(value, owner);
@@ -181,9 +182,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object Blank(Type type, string name, GameObject owner)
+		static object Blank(Type type, string name, GameObject owner, string qualified = null)
 		{
-			string setting = FieldValue(name);
+			string setting = (qualified == null ? null : FieldValue(qualified)) ?? FieldValue(name);
 			int slash = setting != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) ? setting.IndexOf('/') : -1;
 			if (slash >= 0)
 			{
