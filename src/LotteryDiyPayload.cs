@@ -50,11 +50,12 @@ public class LotteryDiyPayload
 	}
 
 	/// <summary>
-	/// Called by the boot with the other payloads. The client code shows no server action or push
-	/// for this feature, so there is nothing to load or register here.
+	/// Called by the boot with the other payloads: fetches the event, as the dice event does, so
+	/// that its entry on the public HUD (LotteryDiyHUD) knows whether it runs.
 	/// </summary>
 	public void Initialize()
 	{
+		RequestLotteryInfo(null);
 	}
 
 	/// <summary>
@@ -65,9 +66,7 @@ public class LotteryDiyPayload
 	/// </summary>
 	public void ShowFirstLotteryScene()
 	{
-		Hashtable postData = new Hashtable();
-		postData.Add("uid", PlayerData.inst.uid);
-		SendAndDecode("casino:getLotteryInfo", postData, (ret, data) =>
+		RequestLotteryInfo((ret, data) =>
 		{
 			if (ret)
 			{
@@ -81,6 +80,13 @@ public class LotteryDiyPayload
 				}
 			}
 		});
+	}
+
+	private void RequestLotteryInfo(Action<bool, object> callback)
+	{
+		Hashtable postData = new Hashtable();
+		postData.Add("uid", PlayerData.inst.uid);
+		SendAndDecode("casino:getLotteryInfo", postData, callback);
 	}
 
 	/// <summary>

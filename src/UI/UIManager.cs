@@ -148,7 +148,8 @@ namespace UI
 			toast.label.gameObject.SetActive(false);
 			toastManager = toast.gameObject.AddComponent<ToastManager>();
 
-			publicHUD = LoadScreen(HUD_PATH + "PublicHUD", ui2DCamera.transform).GetComponent<PublicHUD>();
+			// Beside the 2D camera, not under it: the opening's skip (OpeningSkip) removes the camera's first child.
+			publicHUD = LoadScreen(HUD_PATH + "PublicHUD", uiRoot.transform).GetComponent<PublicHUD>();
 		}
 
 		private static T AddChild<T>(Transform parent, string name) where T : Component
