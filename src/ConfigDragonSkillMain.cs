@@ -45,4 +45,19 @@ public class ConfigDragonSkillMain : ConfigTable<ConfigDragonSkillMainInfo>
     {
         return GetByInternalID(internalId);
     }
+
+    /// <summary>
+    /// The level of the skill group that a dragon of that level has: the highest one it is old
+    /// enough for; null while the group is still locked.
+    /// </summary>
+    public ConfigDragonSkillMainInfo GetSkillByGroup(long groupId, int dragonLevel)
+    {
+        ConfigDragonSkillMainInfo found = null;
+        foreach (ConfigDragonSkillMainInfo info in _dragonSkills)
+        {
+            if (info.group_id == groupId && info.req_dragon_level <= dragonLevel && (found == null || info.level > found.level))
+                found = info;
+        }
+        return found;
+    }
 }

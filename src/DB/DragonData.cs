@@ -26,6 +26,8 @@ namespace DB
         public long PhantomJobID;
         // The emblem item in each emblem slot, 0 for an empty slot.
         public long[] EmblemItemIDList = new long[0];
+        // The skill group set in each open skill slot, 0 for an empty slot.
+        public long[] SkillGroupIDList = new long[0];
 
         public long Uid
         {
@@ -49,15 +51,20 @@ namespace DB
             changed |= DatabaseTools.UpdateData(data, "tendency_bonus", ref TendencyBonus);
             changed |= DatabaseTools.UpdateData(data, "march_id", ref MarchId);
             changed |= DatabaseTools.UpdateData(data, "phantom_job_id", ref PhantomJobID);
-            System.Collections.ArrayList emblems = null;
-            if (DatabaseTools.UpdateData(data, "emblems", ref emblems))
-            {
-                EmblemItemIDList = new long[emblems.Count];
-                for (int i = 0; i < emblems.Count; i++)
-                    DatabaseTools.UpdateData(emblems[i], ref EmblemItemIDList[i]);
-                changed = true;
-            }
+            changed |= UpdateIDList(data, "emblems", ref EmblemItemIDList);
+            changed |= UpdateIDList(data, "skills", ref SkillGroupIDList);
             return changed;
+        }
+
+        static bool UpdateIDList(System.Collections.Hashtable data, string key, ref long[] list)
+        {
+            System.Collections.ArrayList ids = null;
+            if (!DatabaseTools.UpdateData(data, key, ref ids))
+                return false;
+            list = new long[ids.Count];
+            for (int i = 0; i < ids.Count; i++)
+                DatabaseTools.UpdateData(ids[i], ref list[i]);
+            return true;
         }
     }
 

@@ -1,0 +1,108 @@
+// Stand-in for the game server's dragon calls on the player's skills and emblems: setting a skill in
+// one of the slots the dragon's level opens, setting an emblem in an emblem slot or taking it out,
+// and smelting emblems into emblem essence. Each changes the player's rows and sends them back in
+// the reply's data.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	partial class Server
+	{
+		/// <summary>
+		/// Sets skill_id (a level of a skill group the dragon is old enough for; 0 empties the slot)
+		/// in the one-based slot_id; the dragon's row keeps the group, taken out of any other slot.
+		/// </summary>
+		[Action("Dragon:setSkill")]
+		void SetDragonSkill(JObject param, JObject reply)
+		{
+			JObject dragon = Row("dragon", "uid", (long)_player["uid"]);
+			int slot = (int)param["slot_id"] - 1;
+			long skillId = (long)param["skill_id"];
+			JToken level = Config("dragon.json").Properties().Select(p => p.Value).FirstOrDefault(l => (int)l["level"] == (int)dragon["level"]);
+			JToken skill = skillId == 0 ? null : Config("dragon_skill_main.json")[skillId.ToString()];
+			if (level == null || slot < 0 || slot >= (int)level["skill_slot"] || (skillId != 0 && (skill == null || (int)skill["req_dragon_level"] > (int)dragon["level"])))
+			{
+				Refuse(reply, "skill " + skillId + " can't be set in slot " + param["slot_id"]);
+				return;
+			}
+			long group = skill == null ? 0 : (long)skill["group_id"];
+			JArray skills = (JArray)dragon["skills"] ?? new JArray();
+			while (skills.Count <= slot)
+				skills.Add(0);
+			for (int i = 0; i < skills.Count; i++)
+			{
+				if (group != 0 && (long)skills[i] == group)
+					skills[i] = 0;
+			}
+			skills[slot] = group;
+			dragon["skills"] = skills;
+			reply["data"] = new JObject { { "dragon", new JArray(dragon.DeepClone()) } };
+		}
+
+		/// <summary>
+		/// Sets the emblem item_id (0 takes the slot's emblem out) in the one-based slot_id, if the
+		/// slot takes its type and the player holds one that no other slot wears.
+		/// </summary>
+		[Action("dragon:emblemEmbed")]
+		void EmbedDragonEmblem(JObject param, JObject reply)
+		{
+			JObject dragon = Row("dragon", "uid", (long)_player["uid"]);
+			int slot = (int)param["slot_id"] - 1;
+			long itemId = (long)param["item_id"];
+			JToken slotInfo = Config("dragon_emblem_slot.json").Properties().Select(p => p.Value).FirstOrDefault(s => (int)s["slot_index"] == slot);
+			JToken emblem = Config("dragon_emblem.json").Properties().Select(p => p.Value).FirstOrDefault(e => (long)e["item_id"] == itemId);
+			JArray emblems = (JArray)dragon["emblems"];
+			if (slotInfo == null || (itemId != 0 && (emblem == null || (long)emblem["type"] != (long)slotInfo["emblem_type"] || FreeEmblems(emblems, itemId) < 1)))
+			{
+				Refuse(reply, "emblem " + itemId + " can't be set in slot " + param["slot_id"]);
+				return;
+			}
+			while (emblems.Count <= slot)
+				emblems.Add(0);
+			emblems[slot] = itemId;
+			reply["data"] = new JObject { { "dragon", new JArray(dragon.DeepClone()) } };
+		}
+
+		/// <summary>
+		/// Smelts the emblems of itemHash (item id to count), none of them worn, into the emblem
+		/// essence they contain.
+		/// </summary>
+		[Action("dragon:emblemMelting")]
+		void SmeltDragonEmblems(JObject param, JObject reply)
+		{
+			JObject user = Row("user", "uid", (long)_player["uid"]);
+			JArray emblems = (JArray)Row("dragon", "uid", (long)_player["uid"])["emblems"];
+			JObject configs = Config("dragon_emblem.json");
+			JObject picks = (JObject)param["itemHash"];
+			JArray changed = new JArray();
+			long essence = 0;
+			foreach (JProperty pick in picks.Properties())
+			{
+				long itemId = long.Parse(pick.Name);
+				JToken emblem = configs.Properties().Select(p => p.Value).FirstOrDefault(e => (long)e["item_id"] == itemId);
+				if (emblem == null || (long)pick.Value < 1 || FreeEmblems(emblems, itemId) < (long)pick.Value)
+				{
+					Refuse(reply, "emblem " + itemId + " can't be smelted");
+					return;
+				}
+				essence += (long)emblem["essence_contain"] * (long)pick.Value;
+			}
+			foreach (JProperty pick in picks.Properties())
+			{
+				JObject held = Row("consumables", "item_id", long.Parse(pick.Name));
+				held["quantity"] = (long)held["quantity"] - (long)pick.Value;
+				changed.Add(held.DeepClone());
+			}
+			user["emblem_essence"] = ((long?)user["emblem_essence"] ?? 0) + essence;
+			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "consumables", changed } };
+		}
+
+		/// <summary>How many of the emblem item the player holds that no emblem slot wears.</summary>
+		long FreeEmblems(JArray worn, long itemId)
+		{
+			JObject held = Row("consumables", "item_id", itemId);
+			return (held == null ? 0 : (long)held["quantity"]) - worn.Count(w => (long)w == itemId);
+		}
+	}
+}

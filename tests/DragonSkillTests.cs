@@ -1,0 +1,94 @@
+using System.Linq;
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class DragonSkillTests
+{
+	readonly RunningGame game;
+
+	public DragonSkillTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void TheLevelUpPopupsSkillButtonOpensTheSkillsWhereASkillIsSetInTheDragonsSlot()
+	{
+		UIManager.inst.OpenPopup("Dragon/DragonLevelUpPopup", new DragonLevelUpPopup.Parameter { level = 2 });
+		Object.FindObjectOfType<DragonLevelUpPopup>().OnDragonSkillButtonClick();
+		DragonSkillDlg dlg = Object.FindObjectOfType<DragonSkillDlg>();
+		DragonData dragon = PlayerData.inst.dragonData;
+		DragonSkillItemRenderer wind = dlg.GetComponentsInChildren<DragonSkillItemRenderer>().First(r => r.nameLabel.text == "dragon_skill_wind_shield_name");
+		// Level 2 opens one slot, which holds the fire breath: the wind shield waits until it is taken out.
+		wind.OnClick(null);
+		dlg.slots[0].OnClick(null);
+		Assert.True(RunningGame.RunFramesUntil(() => dragon.SkillGroupIDList[0] == 0, 10));
+
+		dlg.GetComponentsInChildren<DragonSkillItemRenderer>().First(r => r.nameLabel.text == "dragon_skill_wind_shield_name").OnClick(null);
+		Assert.True(RunningGame.RunFramesUntil(() => dragon.SkillGroupIDList[0] == 2, 10));
+		Assert.Equal("dragon_skill_wind_shield_name", dlg.slots[0].nameLabel.text);
+		Assert.Matches("\"action\":\"Dragon:setSkill\",\"params\":{[^}]*\"skill_id\":3", game.Received());
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheComposeDialogsBackLeadsToTheSkillSlotsWhereAnEmblemIsSetInItsSlot()
+	{
+		UIManager.inst.OpenDlg("DragonEmblem/DragonEmblemComposeDialog", new DragonEmblemComposeDialog.Parameter(), true, true, true);
+		DragonEmblemComposeDialog compose = Object.FindObjectOfType<DragonEmblemComposeDialog>();
+		UIEventListener.Get(compose.buttonBack.gameObject).onClick(compose.buttonBack.gameObject);
+		DragonSkillConfigDialog dlg = Object.FindObjectOfType<DragonSkillConfigDialog>();
+		Assert.True(dlg.emblemSlots[0].gameObject.activeSelf);
+		// Level 2 opens only the first slot.
+		Assert.False(dlg.emblemSlots[1].gameObject.activeSelf);
+
+		UIEventListener.Get(dlg.emblemSlots[0].SpriteFrame.gameObject).onClick(null);
+		DragonEmblemInsetPopup popup = Object.FindObjectOfType<DragonEmblemInsetPopup>();
+		DragonEmblemItemSlot fire = popup.GetComponentsInChildren<DragonEmblemItemSlot>().Single(s => s.EmblemInfo != null);
+		fire.m_Toggle.value = true;
+		fire.OnToggleChanged();
+		popup.OnEmbedGemPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.dragonData.EmblemItemIDList[0] == 4101, 10));
+		Assert.Equal("+1", dlg.emblemSlots[0].LabelEnhanceLevel.text);
+		Assert.Null(Object.FindObjectOfType<DragonEmblemInsetPopup>());
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void SmeltingAPickedEmblemTurnsItIntoEssence()
+	{
+		UIManager.inst.OpenDlg("DragonEmblem/DragonEmblemComposeDialog", new DragonEmblemComposeDialog.Parameter(), true, true, true);
+		Object.FindObjectOfType<DragonEmblemComposeDialog>().OnSmeltClick();
+		DragonEmblemSmeltDialog dlg = Object.FindObjectOfType<DragonEmblemSmeltDialog>();
+		long essence = PlayerData.inst.userData.EmblemEssence;
+		long emblems = DBManager.inst.DB_Item.GetQuantity(4101) + DBManager.inst.DB_Item.GetQuantity(4103);
+
+		// The listed emblems are the rows of the picker's table.
+		dlg.GetComponentsInChildren<DragonEmblemSmeltPickSlot>().First(s => s.transform.parent.GetComponent<UITable>() != null).OnSlotClick();
+		DragonEmblemSmeltPickPopup pick = Object.FindObjectOfType<DragonEmblemSmeltPickPopup>();
+		pick.GetComponentInChildren<UIInput>().value = "1";
+		pick.OnInputChange();
+		pick.OnItemUsePressed();
+		dlg.OnSmelterButtonClick();
+		Object.FindObjectOfType<MessageBoxWith2Buttons>().OnYes();
+		// Both emblems hold 50 essence.
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.userData.EmblemEssence == essence + 50, 10));
+		Assert.Equal(emblems - 1, DBManager.inst.DB_Item.GetQuantity(4101) + DBManager.inst.DB_Item.GetQuantity(4103));
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheKnightGuideLeadsToTheKnightsProfile()
+	{
+		UIManager.inst.OpenPopup("DragonKnight/DragonKnightGuidePopup", null);
+		DragonKnightGuidePopup guide = Object.FindObjectOfType<DragonKnightGuidePopup>();
+		Assert.Equal(DBManager.inst.DB_DragonKnight.GetDragonKnightData().Name, guide.knightPanel.m_DKName.text);
+		guide.OnGoClick();
+		Assert.True(UIManager.inst.IsDlgExist("DragonKnight/DragonKnightProfileDlg"));
+		Assert.Null(Object.FindObjectOfType<DragonKnightGuidePopup>());
+		UIManager.inst.CloseDlg();
+	}
+}
