@@ -54,6 +54,12 @@ public class DragonSkillTests
 		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.dragonData.EmblemItemIDList[0] == 4101, 10));
 		Assert.Equal("+1", dlg.emblemSlots[0].LabelEnhanceLevel.text);
 		Assert.Null(Object.FindObjectOfType<DragonEmblemInsetPopup>());
+
+		// A full slot offers to take its emblem out.
+		UIEventListener.Get(dlg.emblemSlots[0].SpriteFrame.gameObject).onClick(null);
+		Object.FindObjectOfType<DragonEmblemRemovePopup>().OnBuyAndUsePressed();
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.dragonData.EmblemItemIDList[0] == 0, 10));
+		Assert.Equal(string.Empty, dlg.emblemSlots[0].LabelEnhanceLevel.text);
 		UIManager.inst.CloseDlg();
 	}
 
@@ -89,6 +95,21 @@ public class DragonSkillTests
 		guide.OnGoClick();
 		Assert.True(UIManager.inst.IsDlgExist("DragonKnight/DragonKnightProfileDlg"));
 		Assert.Null(Object.FindObjectOfType<DragonKnightGuidePopup>());
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void EnhancingAnEmblemSpendsEssenceOnItsNextLevel()
+	{
+		UIManager.inst.OpenDlg("DragonEmblem/DragonEmblemComposeDialog", new DragonEmblemComposeDialog.Parameter { currentSelectInfoID = 1 }, true, true, true);
+		DragonEmblemComposeContent content = Object.FindObjectOfType<DragonEmblemComposeDialog>().content;
+		Assert.Equal(4101, content.current.componentData.ItemID);
+		long essence = PlayerData.inst.userData.EmblemEssence;
+		UIEventListener.Get(content.buttonEnhance.gameObject).onClick(null);
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Item.GetQuantity(4102) == 1, 10));
+		Assert.Equal(essence - 100, PlayerData.inst.userData.EmblemEssence);
+		Assert.NotNull(Object.FindObjectOfType<DragonEmblemEnhanceSuccessPopup>());
+		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the game server's dragon calls on the player's skills and emblems: setting a skill in
 // one of the slots the dragon's level opens, setting an emblem in an emblem slot or taking it out,
-// and smelting emblems into emblem essence. Each changes the player's rows and sends them back in
+// enhancing an emblem with emblem essence, and smelting emblems into essence. Each changes the player's rows and sends them back in
 // the reply's data.
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -96,6 +96,44 @@ namespace GameServer
 			}
 			user["emblem_essence"] = ((long?)user["emblem_essence"] ?? 0) + essence;
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "consumables", changed } };
+		}
+
+		/// <summary>
+		/// Turns one emblem item_id (the one worn in the one-based slot_id, or a free one for slot 0)
+		/// into its next level for the essence that level asks.
+		/// </summary>
+		[Action("dragon:emblemStrengthen")]
+		void EnhanceDragonEmblem(JObject param, JObject reply)
+		{
+			JObject user = Row("user", "uid", (long)_player["uid"]);
+			JObject dragon = Row("dragon", "uid", (long)_player["uid"]);
+			JArray emblems = (JArray)dragon["emblems"];
+			long itemId = (long)param["item_id"];
+			int slot = (int)param["slot_id"] - 1;
+			JObject configs = Config("dragon_emblem.json");
+			JToken emblem = configs.Properties().Select(p => p.Value).FirstOrDefault(e => (long)e["item_id"] == itemId);
+			JToken next = emblem == null ? null : configs[(string)emblem["next_level_id"]];
+			long essence = (long?)user["emblem_essence"] ?? 0;
+			bool worn = slot >= 0 && slot < emblems.Count && (long)emblems[slot] == itemId;
+			if (next == null || essence < (long)emblem["essence_req_to_next"] || (slot >= 0 ? !worn : FreeEmblems(emblems, itemId) < 1))
+			{
+				Refuse(reply, "emblem " + itemId + " can't be enhanced");
+				return;
+			}
+			long nextId = (long)next["item_id"];
+			JObject held = Row("consumables", "item_id", itemId);
+			JObject gained = Row("consumables", "item_id", nextId);
+			if (gained == null)
+			{
+				gained = new JObject { { "item_id", nextId }, { "quantity", 0 } };
+				((JArray)_init["data"]["consumables"]).Add(gained);
+			}
+			held["quantity"] = (long)held["quantity"] - 1;
+			gained["quantity"] = (long)gained["quantity"] + 1;
+			if (worn)
+				emblems[slot] = nextId;
+			user["emblem_essence"] = essence - (long)emblem["essence_req_to_next"];
+			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "dragon", new JArray(dragon.DeepClone()) }, { "consumables", new JArray(held.DeepClone(), gained.DeepClone()) } };
 		}
 
 		/// <summary>How many of the emblem item the player holds that no emblem slot wears.</summary>

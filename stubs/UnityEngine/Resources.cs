@@ -2,11 +2,12 @@
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
-// "child/grandchild: Component" for one on a child), with its serialized component and GameObject
-// fields filled by blank objects. A line "field = N" of that file gives an array or list field N
-// blank elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
-// a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
-// hangs that blank under the component's child Parent (for code that reads the field's parent).
+// "child/grandchild: Component" for one on a child, which a field of the child's name then holds),
+// with its serialized component and GameObject fields filled by blank objects. A line "field = N"
+// of that file gives an array or list field N blank elements; "field = Name Name2" gives the blank
+// object of a GameObject field those components, and a component field (of an abstract class, say)
+// a blank of its subclass Name; "field = Parent/Name" hangs that blank under the component's child
+// Parent (for code that reads the field's parent).
 using System;
 using System.IO;
 using System.Linq;
@@ -210,6 +211,10 @@ namespace UnityEngine
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
+				// A child of the field's name that a "child: Component" line made is the field's object.
+				Transform made = owner.transform.Find(name);
+				if (made != null && made.GetComponent(type) != null)
+					return made.GetComponent(type);
 				if (type.IsAbstract)
 					return null;
 				Component c = NewAsset(name, owner).AttachComponent(type, false);
