@@ -15,9 +15,11 @@ public class DragonSkillTests
 	}
 
 	[Fact]
-	public void TheLevelUpPopupsSkillButtonOpensTheSkillsWhereASkillIsSetInTheDragonsSlot()
+	public void TheLevelUpPopupGivesTheLevelsRewardsAndItsSkillButtonOpensTheSkillsWhereASkillIsSet()
 	{
 		UIManager.inst.OpenPopup("Dragon/DragonLevelUpPopup", new DragonLevelUpPopup.Parameter { level = 2 });
+		// Level 2 gives two dragon experience items.
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Item.GetQuantity(2405) == 2, 10));
 		Object.FindObjectOfType<DragonLevelUpPopup>().OnDragonSkillButtonClick();
 		DragonSkillDlg dlg = Object.FindObjectOfType<DragonSkillDlg>();
 		DragonData dragon = PlayerData.inst.dragonData;

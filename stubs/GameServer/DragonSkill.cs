@@ -1,6 +1,6 @@
-// Stand-in for the game server's dragon calls on the player's skills and emblems: setting a skill in
-// one of the slots the dragon's level opens, setting an emblem in an emblem slot or taking it out,
-// enhancing an emblem with emblem essence, and smelting emblems into essence. Each changes the player's rows and sends them back in
+// Stand-in for the game server's dragon calls: setting a skill in one of the slots the dragon's level
+// opens, setting an emblem in an emblem slot or taking it out, enhancing an emblem with emblem
+// essence, smelting emblems into essence, and the rewards of a dragon level. Each changes the player's rows and sends them back in
 // the reply's data.
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -89,11 +89,7 @@ namespace GameServer
 				essence += (long)emblem["essence_contain"] * (long)pick.Value;
 			}
 			foreach (JProperty pick in picks.Properties())
-			{
-				JObject held = Row("consumables", "item_id", long.Parse(pick.Name));
-				held["quantity"] = (long)held["quantity"] - (long)pick.Value;
-				changed.Add(held.DeepClone());
-			}
+				changed.Add(AddItem(long.Parse(pick.Name), -(long)pick.Value).DeepClone());
 			user["emblem_essence"] = ((long?)user["emblem_essence"] ?? 0) + essence;
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "consumables", changed } };
 		}
@@ -121,19 +117,34 @@ namespace GameServer
 				return;
 			}
 			long nextId = (long)next["item_id"];
-			JObject held = Row("consumables", "item_id", itemId);
-			JObject gained = Row("consumables", "item_id", nextId);
-			if (gained == null)
-			{
-				gained = new JObject { { "item_id", nextId }, { "quantity", 0 } };
-				((JArray)_init["data"]["consumables"]).Add(gained);
-			}
-			held["quantity"] = (long)held["quantity"] - 1;
-			gained["quantity"] = (long)gained["quantity"] + 1;
+			JObject held = AddItem(itemId, -1);
+			JObject gained = AddItem(nextId, 1);
 			if (worn)
 				emblems[slot] = nextId;
 			user["emblem_essence"] = essence - (long)emblem["essence_req_to_next"];
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "dragon", new JArray(dragon.DeepClone()) }, { "consumables", new JArray(held.DeepClone(), gained.DeepClone()) } };
+		}
+
+		/// <summary>
+		/// Gives the rewards of the dragon level reached (level), once: the dragon's row keeps the
+		/// last level rewarded.
+		/// </summary>
+		[Action("Dragon:claimLevelUpReward")]
+		void ClaimDragonLevelReward(JObject param, JObject reply)
+		{
+			JObject dragon = Row("dragon", "uid", (long)_player["uid"]);
+			int level = (int)param["level"];
+			JToken info = Config("dragon.json").Properties().Select(p => p.Value).FirstOrDefault(l => (int)l["level"] == level);
+			if (info == null || level > (int)dragon["level"] || level <= ((int?)dragon["rewarded_level"] ?? 1))
+			{
+				Refuse(reply, "no reward for dragon level " + level);
+				return;
+			}
+			JArray changed = new JArray();
+			foreach (JProperty reward in ((JObject)info["rewards"]).Properties())
+				changed.Add(AddItem(long.Parse(reward.Name), (long)reward.Value).DeepClone());
+			dragon["rewarded_level"] = level;
+			reply["data"] = new JObject { { "consumables", changed } };
 		}
 
 		/// <summary>How many of the emblem item the player holds that no emblem slot wears.</summary>
