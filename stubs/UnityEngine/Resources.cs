@@ -2,12 +2,11 @@
 // folder; any other asset gives a blank placeholder: a GameObject carrying the component that the
 // path's last part names (or, for a prefab whose script has another name, the components that a file
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
-// "child/grandchild: Component" for one on a child, which a field of the child's name then holds),
-// with its serialized component and GameObject fields filled by blank objects. A line "field = N"
-// of that file gives an array or list field N blank elements; "field = Name Name2" gives the blank
-// object of a GameObject field those components, and a component field (of an abstract class, say)
-// a blank of its subclass Name; "field = Parent/Name" hangs that blank under the component's child
-// Parent (for code that reads the field's parent).
+// "child/grandchild: Component" for one on a child), with its serialized component and GameObject
+// fields filled by blank objects. A line "field = N" of that file gives an array field N blank
+// elements; "field = Name Name2" gives the blank object of a GameObject field those components, and
+// a component field (of an abstract class, say) a blank of its subclass Name; "field = Parent/Name"
+// hangs that blank under the component's child Parent (for code that reads the field's parent).
 using System;
 using System.IO;
 using System.Linq;
@@ -145,8 +144,8 @@ namespace UnityEngine
 					if (value == null)
 						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
 					// A list its owner's initialiser made empty gets the elements the prefab gives it.
-					else if (value is System.Collections.IList && !(value is Array) && ((System.Collections.IList)value).Count == 0)
-						AddBlanks((System.Collections.IList)value, f.FieldType, f.Name, owner);
+					else if (value is System.Collections.IList && !(value is Array) && ((System.Collections.IList)value).Count == 0 && FieldValue(f.Name) != null)
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
 					// A serializable class made by its owner's initialiser still gets its own fields filled.
 					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
 						Fill(value, owner);
@@ -166,16 +165,6 @@ namespace UnityEngine
 					return line.Substring(eq + 1).Trim();
 			}
 			return null;
-		}
-
-		/// <summary>A list field's elements: as many blanks as its "field = N" line gives.</summary>
-		static void AddBlanks(System.Collections.IList list, Type type, string name, GameObject owner)
-		{
-			int length;
-			if (!type.IsGenericType || !int.TryParse(FieldValue(name), out length))
-				return;
-			for (int i = 0; i < length; i++)
-				list.Add(Blank(type.GetGenericArguments()[0], name + i, owner));
 		}
 
 		static object Blank(Type type, string name, GameObject owner)
@@ -228,7 +217,8 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
 			{
 				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
-				AddBlanks(list, type, name, owner);
+				for (int i = 0; setting != null && int.TryParse(setting, out length) && i < length; i++)
+					list.Add(Blank(type.GetGenericArguments()[0], name + i, owner));
 				return list;
 			}
 			if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
