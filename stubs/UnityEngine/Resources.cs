@@ -143,12 +143,12 @@ namespace UnityEngine
 					object value = f.GetValue(target);
 					if (value == null)
 						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
-					// A list its owner's initialiser made empty gets the elements the prefab gives it.
-					else if (value is System.Collections.IList && !(value is Array) && ((System.Collections.IList)value).Count == 0 && FieldValue(f.Name) != null)
-						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
 					// A serializable class made by its owner's initialiser still gets its own fields filled.
 					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
 						Fill(value, owner);
+					// A list its owner's initialiser made empty gets the elements the prefab gives it.
+					if (value is System.Collections.IList && !(value is Array) && ((System.Collections.IList)value).Count == 0 && FieldValue(f.Name) != null)
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
 				}
 			}
 		}
