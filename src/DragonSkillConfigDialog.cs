@@ -34,7 +34,7 @@ public class DragonSkillConfigDialog : DragonSkillBaseDlg
 			if (i < skills.Length)
 			{
 				NGUITools.SetActive(skills[i].gameObject, i < open);
-				skills[i].SetData(skill, true, skill != null, null, null);
+				skills[i].SetData(skill, true, true, null, null);
 			}
 			int slotIndex = i;
 			emblemSlots[i].SetData(i >= open, i, skillId, (type, info) => OnEmblemSlotClick(slotIndex, skillId, type, info));

@@ -37,7 +37,7 @@ public class DragonSkillItemRenderer : MonoBehaviour
 			levelLabel.text = Utils.XLAT("id_lv") + " " + skill.level;
 		else
 			levelLabel.text = Utils.XLAT("dragon_skill_unlock_level", "0", skill.req_dragon_level.ToString());
-		NGUITools.SetActive(equippedMark, equipped);
+		NGUITools.SetActive(equippedMark, equipped && skill != null);
 		NGUITools.SetActive(lockMark, skill != null && !unlocked);
 		UIEventListener.Get(gameObject).onClick = OnClick;
 	}
