@@ -164,6 +164,9 @@ namespace UnityEngine
 					// A serializable class made by its owner's initialiser still gets its own fields filled.
 					else if (f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !(value is Object) && !(value is Array) && !(value is System.Collections.IEnumerable))
 						Fill(value, owner);
+					// A list its owner's initialiser made empty gets the elements the prefab gives it.
+					if (value is System.Collections.IList && !(value is Array) && ((System.Collections.IList)value).Count == 0 && FieldValue(f.Name) != null)
+						f.SetValue(target, Blank(f.FieldType, f.Name, owner));
 				}
 			}
 		}
@@ -218,6 +221,10 @@ namespace UnityEngine
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
+				// A child of the field's name that a "child: Component" line made is the field's object.
+				Transform made = owner.transform.Find(name);
+				if (made != null && made.GetComponent(type) != null)
+					return made.GetComponent(type);
 				if (type.IsAbstract)
 					return null;
 				Component c = NewAsset(name, owner).AttachComponent(type, false);
