@@ -55,7 +55,7 @@ public class CitadelSystem : MonoBehaviour
 
 	/// <summary>
 	/// Starts what runs along with the city once it is up the first time: the timer bars over the
-	/// buildings, the timer chest, the idle building hints; then the tutorial.
+	/// buildings, the timer chest, the idle building hints; then the tutorial and the dragon's level-ups.
 	/// </summary>
 	public void Startup()
 	{
@@ -66,8 +66,17 @@ public class CitadelSystem : MonoBehaviour
 			TimerChest.Init();
 			DB.DBManager.inst.DB_User.onDataChanged += TimerChest.OnDataChanged;
 			BuildingHintManager.Instance.Init();
+			DB.DBManager.inst.DB_Dragon.onDataChanged += OnDragonChanged;
 		}
 		CheckTutorial();
+		OpenDragonLevelUpPopUp();
+	}
+
+	/// <summary>A change of the player's dragon announces a level it reached, unless one is being announced.</summary>
+	private void OnDragonChanged(long uid)
+	{
+		if (uid == PlayerData.inst.uid && !UI.UIManager.inst.IsPopupExist("Dragon/DragonLevelUpPopup"))
+			OpenDragonLevelUpPopUp();
 	}
 
 	/// <summary>The timer chest of the city; null until the city has started.</summary>

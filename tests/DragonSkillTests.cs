@@ -17,7 +17,10 @@ public class DragonSkillTests
 	[Fact]
 	public void TheLevelUpPopupGivesTheLevelsRewardsAndItsSkillButtonOpensTheSkillsWhereASkillIsSet()
 	{
-		UIManager.inst.OpenPopup("Dragon/DragonLevelUpPopup", new DragonLevelUpPopup.Parameter { level = 2 });
+		// A dragon row that comes with a level not announced yet (the experience that brought it) opens its level-up popup.
+		DBManager.inst.DB_Stats.Update(Utils.Hash("uid", PlayerData.inst.uid, "name", "last_notify_dragon_level", "value", 1), DBManager.inst.LastServerTime);
+		DBManager.inst.DB_Dragon.UpdateDatas(new System.Collections.ArrayList { Utils.Hash("uid", PlayerData.inst.uid, "level", 2, "xp", PlayerData.inst.dragonData.Xp + 1) }, DBManager.inst.LastServerTime);
+		Assert.NotNull(Object.FindObjectOfType<DragonLevelUpPopup>());
 		// Level 2 gives two dragon experience items.
 		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Item.GetQuantity(2405) == 2, 10));
 		Object.FindObjectOfType<DragonLevelUpPopup>().OnDragonSkillButtonClick();
