@@ -120,5 +120,11 @@ namespace DB
             if (onDataChanged != null)
                 onDataChanged(Get(id).uid, id);
         }
+
+        protected override void OnDataRemoved(long id, GemData data)
+        {
+            if (onDataRemove != null)
+                onDataRemove(data.uid, id);
+        }
     }
 }

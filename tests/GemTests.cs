@@ -1,0 +1,50 @@
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class GemTests
+{
+	readonly RunningGame game;
+
+	public GemTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void TheHandbookListsTheGemsOfTheTreasurysBag()
+	{
+		UIManager.inst.OpenDlg("Equipment/DragonKnightEquipmentTreasuryDialog", new EquipmentTreasuryDlg.Parameter { bagType = BagType.DragonKnight, selectedGemId = 0 });
+		Object.FindObjectOfType<EquipmentTreasuryDlg>().OnGemHandbookBtnClicked();
+		EquipmentGemHandbookPopup popup = Object.FindObjectOfType<EquipmentGemHandbookPopup>();
+		// The rune handbook shows the knight's gems at their last level.
+		Assert.True(popup.runeHandbookContent.gameObject.activeSelf);
+		Assert.False(popup.gemhandbookContent.gameObject.activeSelf);
+		Assert.Equal("gem_dk_health_2", popup.runeHandbookContent.GetComponentInChildren<GemHandbookComponent>().gemConfigInfo.ID);
+		UIManager.inst.ClosePopup(popup.ID);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void RefiningFeedsThePickedGemsAndRaisesTheLevel()
+	{
+		UIManager.inst.OpenDlg("Gem/EquipmentGemRefineDlg", new EquipmentGemRefineDlg.Parameter { gemId = 1, slotType = GemConstant.SlotType.lord }, true, true, true);
+		EquipmentGemRefineDlg dlg = Object.FindObjectOfType<EquipmentGemRefineDlg>();
+		Assert.False(dlg.refineButton.isEnabled);
+		// Gem 2 (level 1, holding 95) gives 10 + 95: gem 1 reaches level 2 with 5 left over.
+		GemItemSlot slot = dlg.grid.GetComponentInChildren<GemItemSlot>();
+		RunningGame.RunFramesUntil(() => false, 1);
+		slot.m_Toggle.gameObject.SendMessage("OnClick");
+		Assert.Equal("+105", dlg.gainedExp.text);
+
+		dlg.OnRefineClick();
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Gems.Get(2) == null, 20));
+		Assert.Equal(2, DBManager.inst.DB_Gems.Get(1).Level);
+		Assert.Equal(5, DBManager.inst.DB_Gems.Get(1).Exp);
+		Assert.Contains("\"action\":\"Blacksmith:combineGem\",\"params\":{\"items\":[2],\"gem_item_id\":1}", game.Received());
+		Assert.Equal(Utils.XLAT("id_lv") + " 2", dlg.gemLevel.text);
+		UIManager.inst.CloseDlg();
+	}
+}
