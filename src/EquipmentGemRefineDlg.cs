@@ -34,7 +34,9 @@ public class EquipmentGemRefineDlg : Dialog
     public override void OnShow(UIControler.UIParameter orgParam)
     {
         base.OnShow(orgParam);
-        _parameter = orgParam as Parameter;
+        // Shown again on the way back from a screen opened over it, with no parameter: it keeps its own.
+        if (orgParam != null)
+            _parameter = orgParam as Parameter;
         gemSlotTemplate.gameObject.SetActive(false);
         UpdateUI();
     }

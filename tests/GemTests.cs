@@ -47,4 +47,23 @@ public class GemTests
 		Assert.Equal(Utils.XLAT("id_lv") + " 2", dlg.gemLevel.text);
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void TheDungeonStoreSellsItsOffersForItsCoins()
+	{
+		UIManager.inst.OpenDlg("DragonKnight/DungeonAncientStoreDialog", new DungeonAncientStoreDialog.Parameter { group = "dk_dungeon_shop", currency = "item_dk_dungeon_coin" }, true, true, true);
+		DungeonAncientStoreDialog dlg = Object.FindObjectOfType<DungeonAncientStoreDialog>();
+		Assert.Equal("100", dlg.currencyCount.text);
+		DungeonAncientStoreItem[] items = dlg.grid.GetComponentsInChildren<DungeonAncientStoreItem>();
+		Assert.Equal(2, items.Length);
+		// 100 coins buy the offer of 30, not the one of 500.
+		Assert.True(items[0].buyButton.isEnabled);
+		Assert.False(items[1].buyButton.isEnabled);
+
+		items[0].OnBuyClick();
+		Assert.True(RunningGame.RunFramesUntil(() => dlg.currencyCount.text == "70", 20));
+		Assert.Equal(1, DBManager.inst.DB_Item.GetQuantity(2408));
+		Assert.Contains("\"action\":\"Item:buyConsumableItem\"", game.Received());
+		UIManager.inst.CloseDlg();
+	}
 }

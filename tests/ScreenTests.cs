@@ -7,7 +7,7 @@ public class ScreenTests
 	[Fact]
 	public void ASecondDialogStacksOverTheFirstAndBackToPreDlgReturnsToIt()
 	{
-		UIManager.inst.OpenDlg("DungeonAncientStoreDialog");
+		UIManager.inst.OpenDlg("DungeonAncientStoreDialog", new DungeonAncientStoreDialog.Parameter { group = "dk_dungeon_shop", currency = "item_dk_dungeon_coin" });
 		DungeonAncientStoreDialog first = Object.FindObjectOfType<DungeonAncientStoreDialog>();
 		Assert.True(first._state.isStatesFocused);
 
