@@ -2,6 +2,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
+[Collection("Running game")]
 public class ScreenTests
 {
 	[Fact]
