@@ -34,6 +34,12 @@ public class GemItemSlot : MonoBehaviour
         get { return m_Toggle.value; }
     }
 
+    private void Awake()
+    {
+        // The toggle reports its changes here, as the prefab's toggle is wired.
+        EventDelegate.Add(m_Toggle.onChange, OnToggleChanged);
+    }
+
     public void SetData(GemData gemData, Action<GemItemSlot> callback)
     {
         _gemData = gemData;

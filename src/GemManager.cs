@@ -29,8 +29,8 @@ public class GemManager
     public void Embed(DB.GemData gemData, DB.InventoryItemData inventoryData, int slotIndex, Action<bool, object> callback)
     {
         Hashtable param = SocketParam(inventoryData, slotIndex);
-        param["gem_id"] = gemData.ID;
-        RequestManager.inst.SendRequest("Gem:embed", param, callback, true);
+        param[ServerConst.str_blacksmith_param_gem_item_id] = gemData.ID;
+        RequestManager.inst.SendRequest(ServerConst.str_blacksmith_method_embedGem, param, callback, true);
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public class GemManager
     /// </summary>
     public void Destroy(DB.InventoryItemData inventoryData, int slotIndex, Action<bool, object> callback)
     {
-        RequestManager.inst.SendRequest("Gem:destroy", SocketParam(inventoryData, slotIndex), callback, true);
+        RequestManager.inst.SendRequest(ServerConst.str_blacksmith_method_destroyGem, SocketParam(inventoryData, slotIndex), callback, true);
     }
 
     /// <summary>
@@ -46,25 +46,25 @@ public class GemManager
     /// </summary>
     public void Reclaim(DB.InventoryItemData inventoryData, int slotIndex, Action<bool, object> callback)
     {
-        RequestManager.inst.SendRequest("Gem:reclaim", SocketParam(inventoryData, slotIndex), callback, true);
+        RequestManager.inst.SendRequest(ServerConst.str_blacksmith_method_removeGem, SocketParam(inventoryData, slotIndex), callback, true);
     }
 
     /// <summary>
-    /// Buys the reclaim item and reclaims the gem with it.
+    /// Buys the reclaim item and reclaims the gem with it (the removal names the offer to buy).
     /// </summary>
     public void BuyAndReclaim(DB.InventoryItemData inventoryData, int slotIndex, Action<bool, object> callback)
     {
         Hashtable param = SocketParam(inventoryData, slotIndex);
         param["shop_id"] = ConfigManager.inst.DB_Shop.GetShopData(SHOP_RECLAIM_GEM).internalId;
-        RequestManager.inst.SendRequest("Gem:buyAndReclaim", param, callback, true);
+        RequestManager.inst.SendRequest(ServerConst.str_blacksmith_method_removeGem, param, callback, true);
     }
 
     private Hashtable SocketParam(DB.InventoryItemData inventoryData, int slotIndex)
     {
         Hashtable param = new Hashtable();
-        param["item_id"] = inventoryData.itemId;
+        param[ServerConst.str_blacksmith_param_equipment_item_id] = inventoryData.itemId;
         param["bag_type"] = (int)inventoryData.bagType;
-        param["slot_index"] = slotIndex;
+        param[ServerConst.str_blacksmith_param_gem_slot_id] = slotIndex;
         return param;
     }
 

@@ -34,7 +34,7 @@ public class GemTests
 		EquipmentGemRefineDlg dlg = Object.FindObjectOfType<EquipmentGemRefineDlg>();
 		Assert.False(dlg.refineButton.isEnabled);
 		// Gem 2 (level 1, holding 95) gives 10 + 95: gem 1 reaches level 2 with 5 left over.
-		GemItemSlot slot = dlg.grid.GetComponentInChildren<GemItemSlot>();
+		GemItemSlot slot = System.Array.Find(dlg.grid.GetComponentsInChildren<GemItemSlot>(), s => s.GemData.ID == 2);
 		RunningGame.RunFramesUntil(() => false, 1);
 		slot.m_Toggle.gameObject.SendMessage("OnClick");
 		Assert.Equal("+105", dlg.gainedExp.text);
@@ -65,5 +65,29 @@ public class GemTests
 		Assert.Equal(1, DBManager.inst.DB_Item.GetQuantity(2408));
 		Assert.Contains("\"action\":\"Item:buyConsumableItem\"", game.Received());
 		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void AGemGoesIntoASocketAndComesBackForABoughtReclaimItem()
+	{
+		InventoryItemData piece = DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(301);
+		UIManager.inst.OpenPopup("Gem/EquipmentGemInsetPopup", new EquipmentGemInsetPopup.Parameter { slotType = GemConstant.SlotType.lord, gemType = GemConstant.GemType.COMMON, slotIndex = 0, inventoryData = piece });
+		EquipmentGemInsetPopup inset = Object.FindObjectOfType<EquipmentGemInsetPopup>();
+		RunningGame.RunFramesUntil(() => false, 1);
+		System.Array.Find(inset.m_Grid.GetComponentsInChildren<GemItemSlot>(), s => s.GemData.ID == 4).m_Toggle.gameObject.SendMessage("OnClick");
+		inset.OnEmbedGemPressed();
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Gems.Get(4).Inlaid, 20));
+		Assert.Equal(4, piece.gems[0]);
+		Assert.Null(Object.FindObjectOfType<EquipmentGemInsetPopup>());
+
+		// No reclaim item is held: the popup buys one with gold.
+		long gold = PlayerData.inst.userData.currency.gold;
+		UIManager.inst.OpenPopup("Gem/EquipmentGemRemovePopup", new EquipmentGemRemovePopup.Parameter { gemData = DBManager.inst.DB_Gems.Get(4), inventoryData = piece, slotIndex = 0 });
+		Object.FindObjectOfType<EquipmentGemRemovePopup>().OnBuyAndUsePressed();
+		Assert.True(RunningGame.RunFramesUntil(() => !DBManager.inst.DB_Gems.Get(4).Inlaid, 20));
+		Assert.Empty(piece.gems);
+		Assert.Equal(gold - 50, PlayerData.inst.userData.currency.gold);
+		Assert.Contains("\"action\":\"Blacksmith:embedGem\"", game.Received());
+		Assert.Contains("\"action\":\"Blacksmith:removeGem\"", game.Received());
 	}
 }
