@@ -83,28 +83,10 @@ namespace GameServer
 				return;
 			JObject shop = (JObject)Config("shop.json").Properties().First(p => (string)p.Value["id"] == "shopitem_gemstone_reclaim").Value;
 			JObject changed = new JObject();
-			if (param["shop_id"] != null)
-			{
-				JObject user = Row("user", "uid", (long)_player["uid"]);
-				if ((long)user["gold"] < (long)shop["price"])
-				{
-					Refuse(reply, "the reclaim item costs more gold than is held");
-					return;
-				}
-				user["gold"] = (long)user["gold"] - (long)shop["price"];
-				changed["user"] = new JArray(user.DeepClone());
-			}
-			else
-			{
-				JObject held = Row("consumables", "item_id", (long)shop["item_internal_id"]);
-				if (held == null || (long)held["quantity"] < 1)
-				{
-					Refuse(reply, "no reclaim item is held");
-					return;
-				}
-				held["quantity"] = (long)held["quantity"] - 1;
-				changed["consumables"] = new JArray(held.DeepClone());
-			}
+			// With shop_id the reclaim item is bought with gold and spent at once.
+			bool buy = param["shop_id"] != null;
+			if (!Pay(reply, changed, buy ? 0 : (long)shop["item_internal_id"], buy ? (long)shop["price"] : 1))
+				return;
 			((JObject)piece["gems"]).Remove((string)param["gem_slot_id"]);
 			gem["inlaid"] = 0;
 			changed[InventoryTable(param)] = new JArray(piece.DeepClone());

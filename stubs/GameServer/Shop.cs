@@ -17,36 +17,16 @@ namespace GameServer
 				Refuse(reply, "offer " + param["shop_id"] + " is not sold");
 				return;
 			}
-			long price = (long)shop["price"] * count;
+			// The currency item's internal id; 0 for gold.
+			long currency = 0;
+			foreach (JProperty item in Config("item.json").Properties())
+			{
+				if ((string)item.Value["id"] == (string)shop["currency"])
+					currency = long.Parse(item.Name);
+			}
 			JObject changed = new JObject();
-			string currency = (string)shop["currency"];
-			if (string.IsNullOrEmpty(currency))
-			{
-				JObject user = Row("user", "uid", (long)_player["uid"]);
-				if ((long)user["gold"] < price)
-				{
-					Refuse(reply, "offer " + param["shop_id"] + " costs more gold than is held");
-					return;
-				}
-				user["gold"] = (long)user["gold"] - price;
-				changed["user"] = new JArray(user.DeepClone());
-			}
-			else
-			{
-				JObject paid = null;
-				foreach (JProperty item in Config("item.json").Properties())
-				{
-					if ((string)item.Value["id"] == currency)
-						paid = Row("consumables", "item_id", long.Parse(item.Name));
-				}
-				if (paid == null || (long)paid["quantity"] < price)
-				{
-					Refuse(reply, "offer " + param["shop_id"] + " costs more " + currency + " than is held");
-					return;
-				}
-				paid["quantity"] = (long)paid["quantity"] - price;
-				changed["consumables"] = new JArray(paid.DeepClone());
-			}
+			if (!Pay(reply, changed, currency, (long)shop["price"] * count))
+				return;
 			long itemId = (long)shop["item_internal_id"];
 			JObject held = Row("consumables", "item_id", itemId);
 			if (held == null)
@@ -59,6 +39,24 @@ namespace GameServer
 				changed["consumables"] = new JArray();
 			((JArray)changed["consumables"]).Add(held.DeepClone());
 			reply["data"] = changed;
+		}
+
+		/// <summary>
+		/// Takes amount of the player's gold (itemId 0) or of the held item itemId, the changed row
+		/// going into changed; false, refused, when less is held.
+		/// </summary>
+		bool Pay(JObject reply, JObject changed, long itemId, long amount)
+		{
+			JObject row = itemId == 0 ? Row("user", "uid", (long)_player["uid"]) : Row("consumables", "item_id", itemId);
+			string column = itemId == 0 ? "gold" : "quantity";
+			if (row == null || (long)row[column] < amount)
+			{
+				Refuse(reply, amount + " of " + (itemId == 0 ? "gold" : "item " + itemId) + " are not held");
+				return false;
+			}
+			row[column] = (long)row[column] - amount;
+			changed[itemId == 0 ? "user" : "consumables"] = new JArray(row.DeepClone());
+			return true;
 		}
 	}
 }
