@@ -19,7 +19,7 @@ namespace GameServer
 				Refuse(reply, "daily quest " + id + " is not done");
 				return;
 			}
-			((JArray)_init["data"]["quest"]).Remove(quest);
+			Rows("quest").Remove(quest);
 			JArray items = new JArray();
 			foreach (int n in new[] { 1, 2 })
 			{

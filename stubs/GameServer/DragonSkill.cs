@@ -1,7 +1,8 @@
 // Stand-in for the game server's dragon calls: setting a skill in one of the slots the dragon's level
 // opens, setting an emblem in an emblem slot or taking it out, enhancing an emblem with emblem
-// essence, smelting emblems into essence, and the rewards of a dragon level. Each changes the player's rows and sends them back in
-// the reply's data.
+// essence, smelting emblems into essence, and the rewards of a dragon level. Each changes the
+// player's rows and sends them back in the reply's data. "Dragon:setSkill" is our reading: the
+// client names no call for it.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -71,7 +72,7 @@ namespace GameServer
 		[Action("dragon:emblemMelting")]
 		void SmeltDragonEmblems(JObject param, JObject reply)
 		{
-			JObject user = Row("user", "uid", (long)_player["uid"]);
+			JObject user = User();
 			JArray emblems = (JArray)Row("dragon", "uid", (long)_player["uid"])["emblems"];
 			JObject configs = Config("dragon_emblem.json");
 			JObject picks = (JObject)param["itemHash"];
@@ -101,7 +102,7 @@ namespace GameServer
 		[Action("dragon:emblemStrengthen")]
 		void EnhanceDragonEmblem(JObject param, JObject reply)
 		{
-			JObject user = Row("user", "uid", (long)_player["uid"]);
+			JObject user = User();
 			JObject dragon = Row("dragon", "uid", (long)_player["uid"]);
 			JArray emblems = (JArray)dragon["emblems"];
 			long itemId = (long)param["item_id"];

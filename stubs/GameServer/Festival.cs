@@ -1,6 +1,5 @@
 // Stand-in for the game server's festival list: each festival of the festival_actives config runs
 // for a week from the start of the current day (UTC).
-using System.IO;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -13,12 +12,8 @@ namespace GameServer
 			long now = Now() / 1000;
 			long start = now - now % 86400;
 			JArray festivals = new JArray();
-			string config = Path.Combine(_data, "files", "configs", "festival_actives.json");
-			if (File.Exists(config))
-			{
-				foreach (JProperty row in JObject.Parse(File.ReadAllText(config)).Properties())
-					festivals.Add(new JObject { { "activity_id", long.Parse(row.Name) }, { "start_time", start }, { "end_time", start + 7 * 86400 } });
-			}
+			foreach (JProperty row in Config("festival_actives.json").Properties())
+				festivals.Add(new JObject { { "activity_id", long.Parse(row.Name) }, { "start_time", start }, { "end_time", start + 7 * 86400 } });
 			reply["payload"] = new JObject { { "festivals", festivals } };
 		}
 	}

@@ -33,7 +33,7 @@ namespace GameServer
 
 		long DailyScore()
 		{
-			JArray rows = (JArray)_init["data"]["daily_active"];
+			JArray rows = Rows("daily_active");
 			return rows.Count > 0 ? (long)rows[0]["point"] : 0;
 		}
 

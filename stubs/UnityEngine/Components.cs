@@ -127,12 +127,12 @@ namespace UnityEngine
 		internal string clip;
 		internal System.Collections.Generic.Dictionary<string, AnimationClip> clips = new System.Collections.Generic.Dictionary<string, AnimationClip>();
 
-		public void AddClip(AnimationClip clip, string newName)
+		internal void AddClip(AnimationClip clip, string newName)
 		{
 			clips[newName] = clip;
 		}
 
-		public AnimationClip GetClip(string name)
+		internal AnimationClip GetClip(string name)
 		{
 			AnimationClip found;
 			clips.TryGetValue(name, out found);
@@ -283,7 +283,7 @@ namespace UnityEngine
 
 	public sealed class AnimationEvent
 	{
-		public string functionName;
+		internal string functionName;
 		public int intParameter;
 		/// <summary>The clip of the Animator state that fired the event.</summary>
 		public AnimatorClipInfo animatorClipInfo;
@@ -293,12 +293,12 @@ namespace UnityEngine
 	{
 		readonly System.Collections.Generic.List<AnimationEvent> m_Events = new System.Collections.Generic.List<AnimationEvent>();
 
-		public AnimationEvent[] events
+		internal AnimationEvent[] events
 		{
 			get { return m_Events.ToArray(); }
 		}
 
-		public void AddEvent(AnimationEvent evt)
+		internal void AddEvent(AnimationEvent evt)
 		{
 			m_Events.Add(evt);
 		}
