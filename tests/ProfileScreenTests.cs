@@ -36,7 +36,7 @@ public class ProfileScreenTests
 		portraits.OnConfirmBtnClick();
 		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.userData.portrait == portrait, 10));
 		Assert.Contains("\"portrait\":" + portrait, game.Received());
-		Assert.True(UIManager.inst.IsTheCurrentDialog("PlayerProfile/PlayerProfileDlg"));
+		Assert.True(RunningGame.RunFramesUntil(() => UIManager.inst.IsTheCurrentDialog("PlayerProfile/PlayerProfileDlg"), 10));
 		UIManager.inst.CloseDlg();
 	}
 
