@@ -1,8 +1,11 @@
+using System.Collections;
+using UI;
 using UnityEngine;
 
 /// <summary>
 /// The forge button under the scroll details: it forges the selected scroll's equipment and can
-/// be pressed only while the player holds that scroll and the bag's forge queue is free.
+/// be pressed only while the player holds that scroll and the bag's forge queue is free. The new
+/// piece is shown in the forge success popup.
 /// </summary>
 public class EquipmentForgeBottom : MonoBehaviour
 {
@@ -34,9 +37,18 @@ public class EquipmentForgeBottom : MonoBehaviour
 			return;
 		long scrollID = scrollInfo.internalId;
 		forgeBtn.isEnabled = false;
+		BagType forgedBagType = bagType;
 		EquipmentManager.Instance.Forge(bagType, scrollID, (ret, data) =>
 		{
-			// The queue is taken now (or the request failed): redraw the button from the new state.
+			if (ret)
+			{
+				UIManager.inst.OpenPopup("Equipment/EquipmentForgeSuccessfullyPopup", new EquipmentForgeSuccessfullyPopup.Parameter()
+				{
+					equipmenItemID = Utils.TryParseLong(data as Hashtable, "item_id"),
+					bagType = forgedBagType
+				});
+			}
+			// The scroll is spent now (or the request failed): redraw the button from the new state.
 			if (this != null && scrollInfo != null && scrollInfo.internalId == scrollID)
 				Init(bagType, scrollID);
 		});

@@ -79,21 +79,23 @@ public class EquipmentManager
 	}
 
 	/// <summary>
-	/// Starts forging the equipment of the scroll scrollId in the bag's forge queue; the scroll,
-	/// steel and materials are spent by the server.
+	/// Forges the equipment of the scroll scrollId (sent as the scroll's item); the scroll, steel
+	/// and materials are spent by the server and the reply's "item_id" names the new piece.
 	/// </summary>
 	public void Forge(BagType bagType, long scrollId, Action<bool, object> callback)
 	{
-		RequestManager.inst.SendRequest(RequestName(bagType, "forgeEquipment"), Utils.Hash("scroll_id", scrollId), callback, true);
+		long itemId = ConfigManager.inst.GetEquipmentScroll(bagType).GetData(scrollId).itemID;
+		RequestManager.inst.SendRequest(bagType == BagType.DragonKnight ? "dragonKnight:forgeEquipment" : ServerConst.str_blacksmith_method_combineEquip, Utils.Hash(ServerConst.str_blacksmith_param_item_id, itemId), callback, true);
 	}
 
 	/// <summary>
-	/// Combines count scrolls out of the fragment chipId; the reply names the new scroll in
-	/// "item_property_id".
+	/// Combines count scrolls out of the fragment chipId (sent as the fragment's item); the reply
+	/// names the new scroll in "item_property_id".
 	/// </summary>
 	public void CombinScroll(BagType bagType, long chipId, int count, Action<bool, object> callback)
 	{
-		RequestManager.inst.SendRequest(RequestName(bagType, "combineScroll"), Utils.Hash("chip_id", chipId, "count", count), callback, true);
+		long itemId = ConfigManager.inst.GetEquipmentScrollChip(bagType).GetData(chipId).itemID;
+		RequestManager.inst.SendRequest(bagType == BagType.DragonKnight ? "dragonKnight:combineScroll" : ServerConst.str_class_blacksmith + ":" + ServerConst.str_method_combine, Utils.Hash(ServerConst.str_blacksmith_param_item_id, itemId, "quantity", count), callback, true);
 	}
 
 	/// <summary>
@@ -108,10 +110,5 @@ public class EquipmentManager
 	private static JobEvent ForgeJob(BagType bagType)
 	{
 		return bagType == BagType.DragonKnight ? JobEvent.JOB_DK_FORGE : JobEvent.JOB_FORGE;
-	}
-
-	private static string RequestName(BagType bagType, string name)
-	{
-		return (bagType == BagType.DragonKnight ? "dragonKnight:" : "Forge:") + name;
 	}
 }
