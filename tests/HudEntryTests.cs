@@ -16,7 +16,8 @@ public class HudEntryTests
 		Assert.True(RunningGame.RunFramesUntil(() => entry.rootNode.activeSelf, 5));
 		Assert.True(LotteryDiyPayload.Instance.CanLotteryShow());
 
-		entry.OnEntranceClicked();
+		// A tap, as the player's "click LotteryDiy" line sends it.
+		entry.gameObject.SendMessage("OnClick");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<LotteryDiyPickDlg>() != null || Object.FindObjectOfType<LotteryDiyPlayDlg>() != null, 10));
 		UIManager.inst.CloseDlg();
 	}

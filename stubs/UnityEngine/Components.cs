@@ -118,6 +118,20 @@ namespace UnityEngine
 	}
 
 	/// <summary>
+	/// A button's click wiring that a placeholder file gives (Unity keeps it in the button's
+	/// serialized onClick): a tap sends the method's name to the object's scripts.
+	/// </summary>
+	internal class ClickMessage : MonoBehaviour
+	{
+		internal string method;
+
+		void OnClick()
+		{
+			SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	/// <summary>
 	/// Keeps its clips and the clip last played; nothing is animated. A clip plays in no time: its
 	/// events are sent to the object's scripts as it is played (the intParameter, which Unity also
 	/// passes to a method taking an enum), and it has ended.

@@ -10,7 +10,7 @@
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
-// calls Function with N.
+// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts.
 using System;
 using System.IO;
 using System.Linq;
@@ -110,7 +110,10 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) == null)
 				Fill(go.AttachComponent(type, false), go);
 			foreach (string line in fieldLines)
+			{
 				AddClipEvent(go.GetComponent<Animation>(), line);
+				AddClick(go, line);
+			}
 			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
 				return go.GetComponent(type);
@@ -127,6 +130,15 @@ namespace UnityEngine
 			AnimationClip asset = animation.GetClip(clip[1]) ?? new AnimationClip { name = clip[1] };
 			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
 			animation.AddClip(asset, clip[1]);
+		}
+
+		/// <summary>"click child = Method": a tap on the child calls Method on its scripts, as its button's onClick would.</summary>
+		static void AddClick(GameObject go, string line)
+		{
+			int eq = line.IndexOf('=');
+			string[] child = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (child.Length == 2 && child[0] == "click")
+				((ClickMessage)Child(go, child[1]).AttachComponent(typeof(ClickMessage), false)).method = line.Substring(eq + 1).Trim();
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
