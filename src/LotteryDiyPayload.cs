@@ -84,9 +84,7 @@ public class LotteryDiyPayload
 
 	private void RequestLotteryInfo(Action<bool, object> callback)
 	{
-		Hashtable postData = new Hashtable();
-		postData.Add("uid", PlayerData.inst.uid);
-		SendAndDecode("casino:getLotteryInfo", postData, callback);
+		SendAndDecode("casino:getLotteryInfo", new Hashtable(), callback);
 	}
 
 	/// <summary>
@@ -96,7 +94,6 @@ public class LotteryDiyPayload
 	public void PickRewards(List<long> rewardIds, Action<bool, object> callback)
 	{
 		Hashtable postData = new Hashtable();
-		postData.Add("uid", PlayerData.inst.uid);
 		postData.Add("ids", new ArrayList(rewardIds));
 		SendAndDecode("casino:lotteryPick", postData, callback);
 	}
@@ -107,13 +104,14 @@ public class LotteryDiyPayload
 	public void OpenLottery(int index, Action<bool, object> callback)
 	{
 		Hashtable postData = new Hashtable();
-		postData.Add("uid", PlayerData.inst.uid);
 		postData.Add("index", index);
 		SendAndDecode("casino:lotteryOpen", postData, callback);
 	}
 
+	/// <summary>Sends the player's request (its uid added) and decodes the reply into the event data.</summary>
 	private void SendAndDecode(string action, Hashtable postData, Action<bool, object> callback)
 	{
+		postData.Add("uid", PlayerData.inst.uid);
 		MessageHub.inst.GetPortByAction(action).SendRequest(postData, (ret, data) =>
 		{
 			if (ret)

@@ -111,8 +111,14 @@ namespace UnityEngine
 				Fill(go.AttachComponent(type, false), go);
 			foreach (string line in fieldLines)
 			{
-				AddClipEvent(go.GetComponent<Animation>(), line);
-				AddClick(go, line);
+				// "clip Name = Function N" and "click child = Method" lines; the others name fields.
+				int eq = line.IndexOf('=');
+				string[] key = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				string value = line.Substring(eq + 1).Trim();
+				if (key.Length == 2 && key[0] == "clip")
+					AddClipEvent(go.GetComponent<Animation>(), key[1], value);
+				else if (key.Length == 2 && key[0] == "click")
+					((ClickMessage)Child(go, key[1]).AttachComponent(typeof(ClickMessage), false)).method = value;
 			}
 			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
@@ -120,25 +126,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void AddClipEvent(Animation animation, string line)
+		static void AddClipEvent(Animation animation, string name, string value)
 		{
-			int eq = line.IndexOf('=');
-			string[] clip = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			string[] call = line.Substring(eq + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (animation == null || clip.Length != 2 || clip[0] != "clip" || call.Length != 2)
+			string[] call = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (animation == null || call.Length != 2)
 				return;
-			AnimationClip asset = animation.GetClip(clip[1]) ?? new AnimationClip { name = clip[1] };
+			AnimationClip asset = animation.GetClip(name) ?? new AnimationClip { name = name };
 			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
-			animation.AddClip(asset, clip[1]);
-		}
-
-		/// <summary>"click child = Method": a tap on the child calls Method on its scripts, as its button's onClick would.</summary>
-		static void AddClick(GameObject go, string line)
-		{
-			int eq = line.IndexOf('=');
-			string[] child = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (child.Length == 2 && child[0] == "click")
-				((ClickMessage)Child(go, child[1]).AttachComponent(typeof(ClickMessage), false)).method = line.Substring(eq + 1).Trim();
+			animation.AddClip(asset, name);
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
