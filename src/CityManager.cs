@@ -236,11 +236,10 @@ public class CityManager
     }
 
     /// <summary>
-    /// The unfinished construction or deconstruction job whose data names the building; 0 when none.
+    /// The unfinished job of one of the events whose data names the building; 0 when none.
     /// </summary>
-    private static long FindBuildingJobID(long buildingId)
+    private static long FindBuildingJobID(long buildingId, params JobEvent[] events)
     {
-        JobEvent[] events = { JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION };
         for (int e = 0; e < events.Length; e++)
         {
             foreach (JobHandle job in JobManager.Instance.GetJobDictByClass(events[e]).Values)
@@ -266,7 +265,8 @@ public class CityManager
             item.mCityId = row.cityId;
             item.mType = BuildingItem.GetBuildingTypeByTypeId(row.typeId);
             item.mLevel = (int)row.level;
-            item.mBuildingJobID = FindBuildingJobID(row.buildingId);
+            item.mBuildingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION);
+            item.mTrainingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_TRAIN_TROOP);
             item.mGloryLevel = row.gloryLevel;
             item.mSlotid = row.slotId;
             result.Add(item);
