@@ -74,7 +74,7 @@ public class BuildingController : MonoBehaviour
 	}
 
 	/// <summary>Makes this the selected building; bound to the building's click.</summary>
-	public void OnClick()
+	public virtual void OnClick()
 	{
 		mSelectedBuildingController = this;
 		mSelectedBuildingItem = mBuildingItem;

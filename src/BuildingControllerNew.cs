@@ -62,10 +62,35 @@ public class BuildingControllerNew : BuildingController
 		return JobManager.Instance.GetUnfinishedJob(mBuildingItem.mTrainingJobID) == null;
 	}
 
+	/// <summary>The info screen of each building type, as a dialog path.</summary>
+	private static readonly Dictionary<string, string> InfoDlgs = new Dictionary<string, string>
+	{
+		{ "stronghold", "BuildingInfo/BuildingInfoStronghold" },
+		{ "farm", "BuildingInfo/ResourceBuildingInfoDlg" },
+		{ "lumber_mill", "BuildingInfo/ResourceBuildingInfoDlg" },
+		{ "mine", "BuildingInfo/ResourceBuildingInfoDlg" },
+		{ "house", "BuildingInfo/ResourceBuildingInfoDlg" },
+		{ "storehouse", "BuildingInfo/StoreHouseBuildingInfoDlg" },
+		{ "barracks", "BuildingInfo/TroopBuildingInfoDlg" },
+		{ "hospital", "BuildingInfo/HospitalBuildingInfoDlg" },
+		{ "walls", "BuildingInfo/WallBuildingInfoDlg" },
+		{ "forge", "BuildingInfo/ForgeBuildingInfoDlg" },
+		{ "dk_forge", "BuildingInfo/ForgeBuildingInfoDlg" },
+		{ "university", "BuildingInfo/UniversityBuildingInfoDlg" },
+		{ "marketplace", "BuildingInfo/MarketBuildingInfoDlg" },
+		{ "war_rally", "BuildingInfo/WarRallyBuildingInfoDlg" },
+		{ "embassy", "BuildingInfo/EmbassyBuildingInfoDlg" },
+		{ "watchtower", "BuildingInfo/WatchTowerBuildingInfoDlg" },
+		{ "dragon_lair", "BuildingInfo/DragonLiarBuildingInfoDlg" },
+		{ "trap", "BuildingInfo/TrapBuildingInfoDlg" },
+		{ "wish_well", "BuildingInfo/WishWellBuildingInfoDlg" }
+	};
+
 	private static Dictionary<string, CityCircleBtnPara> _ccbPair;
 
 	/// <summary>
-	/// The circle menu buttons the building types share, by name ("wish": open the wish well).
+	/// The circle menu buttons the building types share, by name ("wish": open the wish well). They
+	/// act on the selected building, the one whose circle is shown.
 	/// </summary>
 	protected static Dictionary<string, CityCircleBtnPara> CCBPair
 	{
@@ -74,6 +99,10 @@ public class BuildingControllerNew : BuildingController
 			if (_ccbPair == null)
 			{
 				_ccbPair = new Dictionary<string, CityCircleBtnPara>();
+				_ccbPair.Add("info", new CityCircleBtnPara(AtlasType.Gui_2, "icon_info", "id_info", new EventDelegate(OpenInfo), true));
+				_ccbPair.Add("upgrade", new CityCircleBtnPara(AtlasType.Gui_2, "icon_upgrade", "id_upgrade", new EventDelegate(OpenConstruction), true));
+				_ccbPair.Add("train", new CityCircleBtnPara(AtlasType.Gui_2, "icon_train", "id_train", new EventDelegate(OpenTrainTroop), true));
+				_ccbPair.Add("cancel_train", new CityCircleBtnPara(AtlasType.Gui_2, "icon_cancel", "id_cancel_train", new EventDelegate(OpenCancelTrain), true));
 				_ccbPair.Add("wish", new CityCircleBtnPara(AtlasType.Gui_2, "icon_wish", "id_wish", new EventDelegate(OpenWishWell), true));
 			}
 			return _ccbPair;
@@ -85,12 +114,61 @@ public class BuildingControllerNew : BuildingController
 		UI.UIManager.inst.OpenDlg("WishWell/WishWellDlg");
 	}
 
+	private static void OpenInfo()
+	{
+		CityManager.BuildingItem item = mSelectedBuildingItem;
+		if (item.mType == "stronghold")
+		{
+			UI.UIManager.inst.OpenDlg(InfoDlgs[item.mType], new BuildingInfoStronghold.Parameter { buildingItem = item });
+		}
+		else
+		{
+			UI.UIManager.inst.OpenDlg(InfoDlgs[item.mType], new BuildingInfoBaseDlg.Parameter { buildingItem = item });
+		}
+	}
+
+	private static void OpenConstruction()
+	{
+		UI.UIManager.inst.OpenDlg("BuildingConstruction", new BuildingConstruction.Parameter { buildingId = mSelectedBuildingItem.mID });
+	}
+
+	private static void OpenTrainTroop()
+	{
+		UI.UIManager.inst.OpenDlg("Barracks/TrainTroopDlg", new TrainTroopDlg.Parameter { buildingId = mSelectedBuildingItem.mID });
+	}
+
+	private static void OpenCancelTrain()
+	{
+		long buildingId = mSelectedBuildingItem.mID;
+		CancelTrainPopup popup = PopupManager.Instance.Open<CancelTrainPopup>("CancelTrainPopup");
+		popup.Initialize("training_uppercase_cancel_training", "training_cancel_training_description", "training_cancel_training_warning", "id_uppercase_yes", "id_uppercase_no", () => CityManager.inst.CancelTrain(buildingId, null), null, buildingId);
+	}
+
 	/// <summary>
-	/// The buttons of the building's circle menu; the base building has none of its own, each
-	/// building type adds its buttons after calling the base.
+	/// The buttons of the building's circle menu: the info screen (where its type has one), the
+	/// upgrade, and for a building that trains troops the training or, while it trains, its cancel.
+	/// Building types add their own buttons after calling the base.
 	/// </summary>
 	public virtual void AddActionButton(ref List<CityCircleBtnPara> ftl)
 	{
+		if (InfoDlgs.ContainsKey(mBuildingItem.mType))
+		{
+			ftl.Add(CCBPair["info"]);
+		}
+		ftl.Add(CCBPair["upgrade"]);
+		if (BarracksManager.Instance.GetAllUnitsCanTrain(mBuildingItem.mType).Count > 0)
+		{
+			long trainingJobID = CityManager.inst.GetBuildingFromID(mBuildingID).mTrainingJobID;
+			ftl.Add(CCBPair[JobManager.Instance.GetUnfinishedJob(trainingJobID) != null ? "cancel_train" : "train"]);
+		}
+	}
+
+	/// <summary>A tap selects the building and shows its circle menu, or takes the menu away when shown.</summary>
+	public override void OnClick()
+	{
+		base.OnClick();
+		OperationTrace.TraceClickCityBuilding(mBuildingItem.mType);
+		CityTouchCircle.Toggle(this);
 	}
 
 	/// <summary>Reads the building's row again from the city and refreshes it.</summary>

@@ -210,6 +210,14 @@ public class CityManager
     }
 
     /// <summary>
+    /// Stops the building's training job.
+    /// </summary>
+    public void CancelTrain(long buildingId, System.Action callback)
+    {
+        SendBuildingRequest("City:cancelTrain", buildingId, null, callback);
+    }
+
+    /// <summary>
     /// Takes the building down over time seconds; 0 asks for it to go at once.
     /// </summary>
     public void DeconstructBuilding(long buildingId, int time, System.Action callback)

@@ -148,6 +148,9 @@ namespace UI
 			toast.label.gameObject.SetActive(false);
 			toastManager = toast.gameObject.AddComponent<ToastManager>();
 
+			// The stack of the popups opened by PopupManager.Open, which puts them under the 2D camera.
+			AddChild<PopupManager>(uiRoot.transform, "PopupManager").m_Camera = ui2DCamera;
+
 			// Beside the 2D camera, not under it: the opening's skip (OpeningSkip) removes the camera's first child.
 			publicHUD = LoadScreen(HUD_PATH + "PublicHUD", uiRoot.transform).GetComponent<PublicHUD>();
 		}
