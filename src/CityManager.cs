@@ -210,6 +210,14 @@ public class CityManager
     }
 
     /// <summary>
+    /// Stops the building's training job.
+    /// </summary>
+    public void CancelTrain(long buildingId, System.Action callback)
+    {
+        SendBuildingRequest("City:cancelTrain", buildingId, null, callback);
+    }
+
+    /// <summary>
     /// Takes the building down over time seconds; 0 asks for it to go at once.
     /// </summary>
     public void DeconstructBuilding(long buildingId, int time, System.Action callback)
@@ -236,11 +244,10 @@ public class CityManager
     }
 
     /// <summary>
-    /// The unfinished construction or deconstruction job whose data names the building; 0 when none.
+    /// The unfinished job of one of the events whose data names the building; 0 when none.
     /// </summary>
-    private static long FindBuildingJobID(long buildingId)
+    private static long FindBuildingJobID(long buildingId, params JobEvent[] events)
     {
-        JobEvent[] events = { JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION };
         for (int e = 0; e < events.Length; e++)
         {
             foreach (JobHandle job in JobManager.Instance.GetJobDictByClass(events[e]).Values)
@@ -266,7 +273,8 @@ public class CityManager
             item.mCityId = row.cityId;
             item.mType = BuildingItem.GetBuildingTypeByTypeId(row.typeId);
             item.mLevel = (int)row.level;
-            item.mBuildingJobID = FindBuildingJobID(row.buildingId);
+            item.mBuildingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION);
+            item.mTrainingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_TRAIN_TROOP);
             item.mGloryLevel = row.gloryLevel;
             item.mSlotid = row.slotId;
             result.Add(item);
