@@ -1,7 +1,9 @@
+using UI;
 using UnityEngine;
 
 /// <summary>
-/// One package of the anniversary sale: its poster, name, price and how many purchases are left.
+/// One package of the anniversary sale: its poster, name, price and how many purchases are left. A
+/// tap shows the package in the purchase popup.
 /// </summary>
 public class AnniversaryIapSlot : MonoBehaviour
 {
@@ -28,6 +30,13 @@ public class AnniversaryIapSlot : MonoBehaviour
 		IAPPackageInfo packageInfo = iapMainInfo.IapPackageInfo;
 		m_Price.text = packageInfo != null ? PaymentManager.Instance.GetFormattedPrice(packageInfo.productId, packageInfo.pay_id) : string.Empty;
 		m_LeftCount.text = LeftCount.ToString();
+		UIEventListener.Get(gameObject).onClick = OnSlotClicked;
+	}
+
+	private void OnSlotClicked(GameObject go)
+	{
+		if (_iapMainInfo != null)
+			UIManager.inst.OpenPopup("Anniversary/AnniversaryIapPopup", new AnniversaryIapPopup.Parameter { annvIapMainInfo = _iapMainInfo });
 	}
 
 	public void ClearData()

@@ -22,6 +22,7 @@ public class ItemBag
         steel,
         speedup,
         dungeon_cd_speedup,
+        march_speedup,
         buildqueue,
         buytroop,
         chest,

@@ -1,11 +1,13 @@
 using System.Collections;
+using System.Collections.Generic;
 using DB;
 using UI;
 using UnityEngine;
 
 /// <summary>
-/// Speeds up one march with march speed-up items: shows the time the march still needs and uses
-/// a chosen item on the march's job, closing once the march has arrived.
+/// Speeds up one march with march speed-up items: shows the time the march still needs, lists the
+/// march speed-up items held (one row each kind) and uses a chosen item on the march's job, closing
+/// once the march has arrived.
 /// </summary>
 public class MarchSpeedUpPopup : Popup
 {
@@ -16,6 +18,7 @@ public class MarchSpeedUpPopup : Popup
 
     [SerializeField]
     private UILabel _labelLeftTime;
+    public ChoiceRows items;
 
     private Parameter _parameter;
 
@@ -24,6 +27,13 @@ public class MarchSpeedUpPopup : Popup
         base.OnOpen(orgParam);
         _parameter = orgParam as Parameter;
         UpdateLeftTime();
+        UpdateItems();
+    }
+
+    private void UpdateItems()
+    {
+        List<ItemStaticInfo> held = ConfigManager.inst.DB_Items.GetItemListByType(ItemBag.ItemType.march_speedup).FindAll(item => ItemBag.Instance.GetItemCount(item.internalId) > 0);
+        items.Fill(held, item => item.ID, item => item.LocName + " x" + ItemBag.Instance.GetItemCount(item.internalId), item => OnUseItemClicked(item.internalId));
     }
 
     private void Update()
@@ -53,6 +63,10 @@ public class MarchSpeedUpPopup : Popup
             if (ret && JobManager.Instance.GetUnfinishedJob(_parameter.marchData.jobId) == null)
             {
                 OnCloseClicked();
+            }
+            else if (ret)
+            {
+                UpdateItems();
             }
         });
     }

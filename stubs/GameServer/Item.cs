@@ -45,7 +45,7 @@ namespace GameServer
 		/// <summary>
 		/// What using the item does beyond spending it. An altar summon gives the rewards picked
 		/// (reward_ids); the hero's talent reset unlearns every talent of the talent page in use and
-		/// gives back a point for each.
+		/// gives back a point for each; a march speed-up shortens the march it is used on (SpeedUp.cs).
 		/// </summary>
 		void Use(long itemId, JObject param, JObject changed)
 		{
@@ -70,6 +70,8 @@ namespace GameServer
 					items.Add(held.DeepClone());
 				}
 			}
+			if ((string)item["type"] == "march_speedup")
+				SpeedUpMarch(item, param, changed);
 			if ((string)item["id"] != "item_hero_skill_reset")
 				return;
 			JObject hero = Row("hero", "uid", (long)_player["uid"]);
