@@ -1,8 +1,11 @@
 // Stand-in for the game server's alliance trade and gift chest calls: a member's request for a
-// resource (a trade job and the alliance's trade row), and the gift chests a player sends to the
-// alliance's vault and the members open from it, kept in memory like the rest of the player's data.
+// resource (a trade job and the alliance's trade row), the resources the player sends a member
+// ("Alliance:sendTradeHelp", our reading: the client names no call for it), and the gift chests a
+// player sends to the alliance's vault and the members open from it, kept in memory like the rest
+// of the player's data.
 using System;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -63,6 +66,38 @@ namespace GameServer
 			Table("alliance_trade").Add(trade);
 			reply["payload"] = new JObject { { "job_id", _lastJobId } };
 			reply["data"] = new JObject { { "jobs", new JArray(job.DeepClone()) }, { "alliance_trade", new JArray(trade.DeepClone()) } };
+		}
+
+		/// <summary>
+		/// The player sends a member (target_uid) the resources named in "resource" (food, wood, ore,
+		/// silver to an amount): the player's city gives them up. Refused when the city does not hold
+		/// them or the member is not of the player's alliance.
+		/// </summary>
+		[Action("Alliance:sendTradeHelp")]
+		void SendTradeHelp(JObject param, JObject reply)
+		{
+			long uid = (long)_player["uid"];
+			JObject user = Row("user", "uid", uid);
+			JObject member = Row("alliance_member", "uid", (long)param["target_uid"]);
+			JObject city = Row("city", "uid", uid);
+			JObject held = city["resources"] as JObject ?? new JObject();
+			JObject sent = param["resource"] as JObject ?? new JObject();
+			if (member == null || (long)member["alliance_id"] != ((long?)user["alliance_id"] ?? 0) || (long)member["uid"] == uid)
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "not a member of the alliance";
+				return;
+			}
+			if (sent.Count == 0 || sent.Properties().Any(r => (long)r.Value <= 0 || held[r.Name] == null || (long)held[r.Name] < (long)r.Value))
+			{
+				reply["ok"] = 0;
+				reply["msg"] = "the city does not hold these resources";
+				return;
+			}
+			foreach (JProperty resource in sent.Properties())
+				held[resource.Name] = (long)held[resource.Name] - (long)resource.Value;
+			city["resources"] = held;
+			reply["data"] = new JObject { { "city", new JArray(city.DeepClone()) } };
 		}
 
 		/// <summary>

@@ -10,7 +10,9 @@
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
-// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts.
+// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts
+// (or, when they have none, on the nearest parent's that has it); "active child = false" leaves the
+// child (a row template, say) inactive, as the prefab keeps it.
 using System;
 using System.IO;
 using System.Linq;
@@ -111,7 +113,8 @@ namespace UnityEngine
 				Fill(go.AttachComponent(type, false), go);
 			foreach (string line in fieldLines)
 			{
-				// "clip Name = Function N" and "click child = Method" lines; the others name fields.
+				// "clip Name = Function N", "click child = Method" and "active child = false" lines; the
+				// others name fields.
 				int eq = line.IndexOf('=');
 				string[] key = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 				string value = line.Substring(eq + 1).Trim();
@@ -119,6 +122,8 @@ namespace UnityEngine
 					AddClipEvent(go.GetComponent<Animation>(), key[1], value);
 				else if (key.Length == 2 && key[0] == "click")
 					((ClickMessage)Child(go, key[1]).AttachComponent(typeof(ClickMessage), false)).method = value;
+				else if (key.Length == 2 && key[0] == "active")
+					Child(go, key[1]).SetActive(value == "true");
 			}
 			fieldLines = new string[0];
 			if (typeof(Component).IsAssignableFrom(type))
