@@ -210,6 +210,7 @@ public class GameEngine : MonoBehaviour
 	{
 		ConfigManager.inst.LoadAll();
 		PaymentManager.Instance.RefreshProducts();
+		UI.UIManager.inst.InitPublicHud();
 		CurrentGameMode = GameMode.CityMode;
 		CitadelSystem.inst.Show();
 		CitadelSystem.inst.Startup();

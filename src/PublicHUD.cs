@@ -70,7 +70,59 @@ public class PublicHUD : MonoBehaviour
 	/// </summary>
 	public void OnActivityBtPressed()
 	{
+		OperationTrace.TraceClick(ClickArea.ActivityCenter);
 		UI.UIManager.inst.OpenDlg("Activity/ActivityMainDlg", null, true, true, true);
+	}
+
+	/// <summary>The portrait: opens the player's own profile.</summary>
+	public void OnPlayerInfoBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.PlayerInformation);
+		UI.UIManager.inst.OpenDlg("PlayerProfile/PlayerProfileDlg", null);
+	}
+
+	public void OnMailBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.Mail);
+		UI.UIManager.inst.OpenDlg("Mail/MailMainDlg", null, true, true, true);
+	}
+
+	/// <summary>Opens the player's alliance, or the alliance list to join one.</summary>
+	public void OnAllianceBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.Alliance);
+		if (PlayerData.inst.allianceId > 0)
+		{
+			UI.UIManager.inst.OpenDlg("Alliance/AllianceDlg", null, true, true, true);
+		}
+		else
+		{
+			UI.UIManager.inst.OpenDlg("Alliance/AllianceJoinDlg", null, true, true, true);
+		}
+	}
+
+	public void OnQuestBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.Quest);
+		UI.UIManager.inst.OpenDlg("QuestDlg", null, true, true, true);
+	}
+
+	public void OnTalentBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.Talent);
+		UI.UIManager.inst.OpenDlg("Talent/TalentTreeDlg", null, true, true, true);
+	}
+
+	public void OnVipBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.Vip);
+		UI.UIManager.inst.OpenDlg("VIP/VipBaseDlg", null, true, true, true);
+	}
+
+	public void OnIAPStoreBtPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.IAPStore);
+		Utils.ShowIAPStore();
 	}
 
 	private void SetShow(bool show)

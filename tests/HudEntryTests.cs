@@ -13,8 +13,8 @@ public class HudEntryTests
 	public void ThePublicHudsLotteryEntryShowsWhileTheEventRunsAndTappingItOpensTheLottery()
 	{
 		LotteryDiyHUD entry = UIManager.inst.publicHUD.GetComponentInChildren<LotteryDiyHUD>();
-		Assert.True(RunningGame.RunFramesUntil(() => entry.rootNode.activeSelf, 5));
-		Assert.True(LotteryDiyPayload.Instance.CanLotteryShow());
+		Assert.True(RunningGame.RunFramesUntil(LotteryDiyPayload.Instance.CanLotteryShow, 5));
+		Assert.True(RunningGame.RunFramesUntil(() => entry.rootNode.activeSelf, 2));
 
 		// A tap, as the player's "click LotteryDiy" line sends it.
 		entry.gameObject.SendMessage("OnClick");

@@ -121,7 +121,7 @@ namespace UI
 		/// <summary>
 		/// Builds what the scene holds: the UI root with the 2D camera and the overlay camera above it,
 		/// the city camera, which stays off until the city is loaded, the world camera, and the
-		/// splash screen, toast and public HUD.
+		/// splash screen and toast.
 		/// </summary>
 		private void Awake()
 		{
@@ -147,9 +147,6 @@ namespace UI
 			toast.label = AddChild<UILabel>(toast.transform, "Label");
 			toast.label.gameObject.SetActive(false);
 			toastManager = toast.gameObject.AddComponent<ToastManager>();
-
-			// Beside the 2D camera, not under it: the opening's skip (OpeningSkip) removes the camera's first child.
-			publicHUD = LoadScreen(HUD_PATH + "PublicHUD", uiRoot.transform).GetComponent<PublicHUD>();
 		}
 
 		private static T AddChild<T>(Transform parent, string name) where T : Component
@@ -575,6 +572,18 @@ namespace UI
 			if (KingdomTouchCircle.Instance != null)
 			{
 				KingdomTouchCircle.Instance.Close();
+			}
+		}
+
+		/// <summary>
+		/// Loads the public HUD under the 2D camera, once, when the game enters the city: after the
+		/// opening, whose skip (OpeningSkip) removes the camera's first child.
+		/// </summary>
+		public void InitPublicHud()
+		{
+			if (publicHUD == null)
+			{
+				publicHUD = LoadScreen(HUD_PATH + "PublicHUD", ui2DCamera.transform).GetComponent<PublicHUD>();
 			}
 		}
 

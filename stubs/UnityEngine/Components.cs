@@ -119,7 +119,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// A button's click wiring that a placeholder file gives (Unity keeps it in the button's
-	/// serialized onClick): a tap sends the method's name to the object's scripts.
+	/// serialized onClick): a tap calls the method on the object's scripts or, where they have none,
+	/// on the nearest parent's that has it (a button's screen, whose script its onClick names).
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
@@ -127,7 +128,11 @@ namespace UnityEngine
 
 		void OnClick()
 		{
-			SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				if (t.gameObject.Receive(method, null))
+					return;
+			}
 		}
 	}
 

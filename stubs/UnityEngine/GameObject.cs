@@ -239,14 +239,20 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			if (!Receive(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		/// <summary>Calls the method on each script of the object that has it; false when none has.</summary>
+		internal bool Receive(string methodName, object value)
+		{
 			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
 				if (c is MonoBehaviour && EngineHost.Call(c, methodName, value))
 					received = true;
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			return received;
 		}
 
 		public void BroadcastMessage(string methodName, object parameter)
