@@ -200,6 +200,10 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
 		UIManager.inst.OpenDlg ("PlayerProfile/PlayerProfileChangePortraitDlg");
 	}
 
+	public void OnSettingBtnClick() {
+		UIManager.inst.OpenDlg ("SettingDlg", null, true, true, true);
+	}
+
 	public void OnChangeMottoBtnClick()
 	{
 		UIManager.inst.OpenPopup("PlayerProfileChangeMottoPopup", new PlayerProfileChangeMottoPopup.Parameter() { closeCallBack = UpdateUI });
