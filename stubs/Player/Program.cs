@@ -6,10 +6,11 @@
 // input: a line "click <name>" taps the active object of that name when it is on screen, as NGUI's
 // UICamera sends OnClick to the object under a touch; a line "key <KeyCode>" (e.g. "key F2")
 // presses and releases that key; the lines "pause" and "resume" send the app to the background and
-// back.
+// back. As nothing is drawn, it logs each screen (dialog or popup) that comes on screen or goes.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ static class Program
 {
 	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "PrefabManagerEx", "DebugMenu", "Console" };
 	static readonly Queue<string> taps = new Queue<string>();
+	static List<MonoBehaviour> screens = new List<MonoBehaviour>();
 
 	static int Main(string[] args)
 	{
@@ -24,7 +26,7 @@ static class Program
 		foreach (string name in startScene)
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name)).name = name;
 		new Thread(ReadTouches) { IsBackground = true }.Start();
-		EngineHost.Run(seconds, Tap);
+		EngineHost.Run(seconds, () => { LogScreens(); Tap(); });
 		return 0;
 	}
 
@@ -46,6 +48,22 @@ static class Program
 				EngineHost.ReleaseKey(key);
 			}
 		}
+	}
+
+	/// <summary>Logs the screens that have come on screen or gone since the last frame.</summary>
+	static void LogScreens()
+	{
+		List<MonoBehaviour> shown = new List<MonoBehaviour>();
+		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			if (b is UI.Dialog || b is UI.Popup || b is PopupBase)
+				shown.Add(b);
+		}
+		foreach (MonoBehaviour b in shown.Except(screens))
+			System.Console.WriteLine("Player: screen on " + b.GetType().Name);
+		foreach (MonoBehaviour b in screens.Except(shown))
+			System.Console.WriteLine("Player: screen off " + b.GetType().Name);
+		screens = shown;
 	}
 
 	/// <summary>Taps the first waiting touch's object once it is on screen.</summary>
