@@ -130,10 +130,7 @@ namespace UnityEngine
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				bool received = false;
-				foreach (MonoBehaviour script in t.gameObject.GetComponents<MonoBehaviour>())
-					received |= EngineHost.Call(script, method, null);
-				if (received)
+				if (t.gameObject.Receive(method, null))
 					return;
 			}
 		}
