@@ -111,10 +111,11 @@ public class CitadelSystem : MonoBehaviour
 		});
 	}
 
-	/// <summary>Shows the city: its background and its map with the player's buildings.</summary>
+	/// <summary>Shows the city: its background, its map with the player's buildings and the HUD's city part.</summary>
 	public void Show()
 	{
 		SetCityActive(true);
+		UI.UIManager.inst.publicHUD.SwitchToPart(GAME_LOCATION.CITY);
 		PlaceBuildings();
 	}
 

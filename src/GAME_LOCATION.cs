@@ -1,10 +1,11 @@
 /// <summary>
-/// Where the player is, for the public HUD's layout: the kingdom map, or the Merlin tower's floor or
-/// kingdom view.
+/// Where the player is, for the public HUD's layout: the kingdom map, the Merlin tower's floor or
+/// kingdom view, or the city.
 /// </summary>
 public enum GAME_LOCATION
 {
 	KINGDOM,
 	MERLIN_TOWER_FLOOR,
-	MERLIN_TOWER_KINGDOM
+	MERLIN_TOWER_KINGDOM,
+	CITY
 }

@@ -81,7 +81,7 @@ public class GameEngine : MonoBehaviour
 				CitadelSystem.inst.ForceHide();
 			}
 			// The world map shows (at the player's city) while the game is in its mode; it is set
-			// up the first time.
+			// up the first time. Its tiles are on screen only then.
 			if (value == GameMode.PVPMode)
 			{
 				if (PVPSystem.Instance.Controller == null)
@@ -89,11 +89,13 @@ public class GameEngine : MonoBehaviour
 					PVPMapData.Initialize();
 					PVPSystem.Instance.Setup(PVPMapData.MapData);
 				}
+				PVPSystem.Instance.Map.gameObject.SetActive(true);
 				PVPSystem.Instance.Controller.Show(true);
 			}
 			else if (previous == GameMode.PVPMode && PVPSystem.Instance.Controller != null)
 			{
 				PVPSystem.Instance.Controller.Hide();
+				PVPSystem.Instance.Map.gameObject.SetActive(false);
 			}
 		}
 	}

@@ -27,6 +27,7 @@ public class KingdomTouchCircle : MonoBehaviour
 	public GameObject encampButton;
 	public GameObject teleportButton;
 	public GameObject recallButton;
+	public GameObject attackMonsterButton;
 
 	private void Awake()
 	{
@@ -71,6 +72,7 @@ public class KingdomTouchCircle : MonoBehaviour
 		encampButton.SetActive(tile.TileType == TileType.Terrain);
 		teleportButton.SetActive(tile.TileType == TileType.Terrain);
 		recallButton.SetActive(ownMarch);
+		attackMonsterButton.SetActive(tile.TileType == TileType.Encounter);
 	}
 
 	public void OnInfoClick()
@@ -107,6 +109,13 @@ public class KingdomTouchCircle : MonoBehaviour
 	{
 		Close();
 		PVPSystem.Instance.Controller.Teleport2CurTile();
+	}
+
+	public void OnAttackMonsterClick()
+	{
+		Coordinate target = Para.tData.Location;
+		Close();
+		PVPSystem.Instance.Controller.AttackMonster(target);
 	}
 
 	public void OnRecallClick()

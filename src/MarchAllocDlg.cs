@@ -8,9 +8,10 @@ using UI;
 /// by name with a Parameter saying where the march goes and what it does there. It lists a row a
 /// troop kind the city holds, the dragon (DragonSlider) and the hero; March sends them with the
 /// target and the march type, and once the server agrees (its reply's data brings the march row
-/// to DB_March and the city's troops left) the dialogs close onto the map. "PVP:startMarch" is
-/// our own reading: ServerConst names startMarch for the PVE marches only, and the world map's
-/// march calls go to the PVP class (MarchSystem).
+/// to DB_March and the city's troops left) the dialogs close onto the map. A march that adds troops
+/// to a wonder or an alliance building shows the troops there against the room left (AddTroopPopup).
+/// "PVP:startMarch" is our own reading: ServerConst names startMarch for the PVE marches only, and
+/// the world map's march calls go to the PVP class (MarchSystem).
 /// </summary>
 public class MarchAllocDlg : Dialog
 {
@@ -91,6 +92,7 @@ public class MarchAllocDlg : Dialog
 	public DragonSlider dragonSlider;
 	public UIToggle heroToggle;
 	public UIButton BT_March;
+	public AddTroopPopup addTroopPopup;
 
 	private Parameter _param;
 	private readonly List<MarchAllocTroopItem> _items = new List<MarchAllocTroopItem>();
@@ -139,6 +141,46 @@ public class MarchAllocDlg : Dialog
 		NGUITools.SetActive(heroToggle.gameObject, PlayerData.inst.heroData != null);
 		heroToggle.value = PlayerData.inst.heroData != null;
 		UpdateTroopCount();
+		TileData target = AddsTroops ? PVPMapData.MapData.GetReferenceAt(_param.location) : null;
+		if (target != null)
+			addTroopPopup.ShowPopup(target, AvailableCount, _param.isAcMarch);
+		else
+			addTroopPopup.Hide();
+	}
+
+	private bool AddsTroops
+	{
+		get
+		{
+			switch (_param.marchType)
+			{
+				case MarchType.wonderAddTroop:
+				case MarchType.wonderTowerAddTroop:
+				case MarchType.allianceFortressAddTroop:
+				case MarchType.allianceTempleAddTroop:
+				case MarchType.allianceHospitalAddTroop:
+				case MarchType.alliancePortalAddTroop:
+				case MarchType.allianceWareHouseAddTroop:
+				case MarchType.allianceSuperMineAddTroop:
+				case MarchType.allianceValhallaAddTroop:
+					return true;
+			}
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// All the troops the city holds that the dialog lists.
+	/// </summary>
+	private long AvailableCount
+	{
+		get
+		{
+			long count = 0;
+			for (int i = 0; i < _items.Count; i++)
+				count += _items[i].Available;
+			return count;
+		}
 	}
 
 	private void ClearTroops()

@@ -1875,7 +1875,7 @@ public class PVPController : MonoBehaviour
         UIManager.inst.OpenPopup("HelpPopup", new HelpPopup.Parameter { id = "help_treasure_map" });
     }
 
-    void ShowCity()
+    public void ShowCity()
     {
         // The switch to city mode is made inside the cloud's callback, so the mode changes only
         // when CoverCloud calls back, not at once.

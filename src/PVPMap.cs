@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The world map view. Tiles are laid out in staggered rows: odd rows are shifted half a tile to
-/// the right and each row is half a tile below the one before. Resources holds the objects placed
-/// on resource tiles.
+/// the right and each row is half a tile below the one before. Each loaded tile with something on
+/// it has its view (PVPTile), named Tile_X_Y after its place: Fortress holds those of the alliance
+/// buildings, Resources those of the others (cities, camps, resources, monsters...).
 /// </summary>
 public partial class PVPMap : MonoBehaviour
 {
@@ -85,6 +86,44 @@ public partial class PVPMap : MonoBehaviour
         Fortress = new GameObject("Fortress").transform;
         Fortress.parent = transform;
         Fortress.localPosition = Vector3.zero;
+    }
+
+    /// <summary>
+    /// Hands the view of a tile's place from what was known of it (old) to the tile now there: a
+    /// tile with something on it keeps the view or gets one, and an empty tile, or none (the tile
+    /// was unloaded), loses it.
+    /// </summary>
+    public void UpdateTileView(TileData old, TileData tile)
+    {
+        PVPTile view = old != null ? old.TileView : null;
+        if (old != null)
+            old.TileView = null;
+        if (tile == null || !HasSomethingOn(tile.TileType))
+        {
+            if (view != null)
+                Destroy(view.gameObject);
+            return;
+        }
+        if (view == null)
+            view = new GameObject(string.Format("Tile_{0}_{1}", tile.Location.X, tile.Location.Y)).AddComponent<PVPTile>();
+        view.transform.SetParent(IsAllianceBuilding(tile.TileType) ? Fortress : Resources, false);
+        view.transform.localPosition = tile.Position;
+        view.Data = tile;
+        tile.TileView = view;
+        view.UpdateUI();
+    }
+
+    private static bool HasSomethingOn(TileType type)
+    {
+        return type != TileType.None && type != TileType.StaticTerrain && type != TileType.Terrain
+            && type != TileType.Water && type != TileType.Mountain && type != TileType.WonderTree;
+    }
+
+    private static bool IsAllianceBuilding(TileType type)
+    {
+        return type == TileType.AllianceFortress || type == TileType.AllianceWarehouse || type == TileType.AllianceSuperMine
+            || type == TileType.AlliancePortal || type == TileType.AllianceHospital || type == TileType.AllianceTemple
+            || type == TileType.AllianceValhalla;
     }
 
     public Vector3 TilePosition(Coordinate location)

@@ -31,10 +31,12 @@ public class PVPMapData : DynamicMapData
     private readonly Dictionary<Coordinate, TileData> _tiles = new Dictionary<Coordinate, TileData>();
 
     /// <summary>
-    /// Starts with an empty map; a map loaded before is dropped.
+    /// Starts with an empty map; a map loaded before is dropped, with its tiles' views.
     /// </summary>
     public static void Initialize()
     {
+        if (MapData != null)
+            MapData.UnloadTiles(tile => true);
         MapData = new PVPMapData();
     }
 
@@ -148,11 +150,32 @@ public class PVPMapData : DynamicMapData
     }
 
     /// <summary>
-    /// Stores the tile, replacing what was known about its location.
+    /// Stores the tile, replacing what was known about its location; the tile's view on the map
+    /// follows it.
     /// </summary>
     public void SetTile(TileData tile)
     {
+        TileData old = GetReferenceAt(tile.Location);
         _tiles[tile.Location] = tile;
+        PVPSystem.Instance.Map.UpdateTileView(old, tile);
+    }
+
+    /// <summary>
+    /// Drops the loaded tiles that match, and their views.
+    /// </summary>
+    private void UnloadTiles(Predicate<TileData> match)
+    {
+        List<TileData> gone = new List<TileData>();
+        foreach (TileData tile in _tiles.Values)
+        {
+            if (match(tile))
+                gone.Add(tile);
+        }
+        for (int i = 0; i < gone.Count; i++)
+        {
+            _tiles.Remove(gone[i].Location);
+            PVPSystem.Instance.Map.UpdateTileView(gone[i], null);
+        }
     }
 
     /// <summary>
@@ -168,8 +191,8 @@ public class PVPMapData : DynamicMapData
     /// <summary>
     /// Loads the block that holds location and the eight blocks around it, as the server has them
     /// now: their tiles go to SetTile, and the marches and cities there come in the reply's data,
-    /// which reaches the tables before this; other players' marches outside these blocks are
-    /// dropped. The block events fire around the load; callback(ret, payload) follows.
+    /// which reaches the tables before this; other players' marches and the tiles outside these
+    /// blocks are dropped. The block events fire around the load; callback(ret, payload) follows.
     /// "Map:loadBlock" ({k, x, y} of the block's top left tile; payload {tiles}) is our own
     /// reading: the client names no call for it.
     /// </summary>
@@ -191,6 +214,16 @@ public class PVPMapData : DynamicMapData
                     if (tile != null)
                         SetTile(tile);
                 }
+                UnloadTiles(tile => tile.Location.K != location.K
+                    || tile.Location.X < left - BLOCK_SIZE || tile.Location.X >= left + 2 * BLOCK_SIZE
+                    || tile.Location.Y < top - BLOCK_SIZE || tile.Location.Y >= top + 2 * BLOCK_SIZE);
+                int views = 0;
+                foreach (TileData tile in _tiles.Values)
+                {
+                    if (tile.TileView != null)
+                        views++;
+                }
+                UnityEngine.Debug.Log(string.Format("PVPMapData: blocks around K:{0} X:{1} Y:{2} loaded, {3} tiles, {4} tile views placed", location.K, left, top, _tiles.Count, views));
                 global::MapData.NotifyBlockData();
                 NotifyEnterKingdomBlock();
             }

@@ -65,6 +65,20 @@ public class PublicHUD : MonoBehaviour
 		SetShow(false);
 	}
 
+	/// <summary>The city part's world map button: leaves the city for the world map.</summary>
+	public void OnSwichToKingdomMapPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.SwichToKingdomMap);
+		CitadelSystem.inst.OnLoadWorldMap();
+	}
+
+	/// <summary>The kingdom part's city button: leaves the world map for the city.</summary>
+	public void OnSwichToCityPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.SwichToCity);
+		PVPSystem.Instance.Controller.ShowCity();
+	}
+
 	/// <summary>
 	/// The HUD's activity button: opens the activity screen.
 	/// </summary>

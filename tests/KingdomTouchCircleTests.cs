@@ -5,29 +5,63 @@ using Xunit;
 [Collection("Running game")]
 public class KingdomTouchCircleTests
 {
+	readonly RunningGame game;
+
 	public KingdomTouchCircleTests(RunningGame game)
 	{
+		this.game = game;
 	}
 
 	[Fact]
-	public void TouchingAnEmptyTileOpensTheCircleWithTeleportAndEncampOnly()
+	public void TappingAResourceTileOpensItsCircleWithGatherAndInfoOnly()
 	{
-		CitadelSystem.inst.OnLoadWorldMap();
-		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.IsReady && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
-		TileData tile = new TileData { Location = new Coordinate(1, 120, 340), TileType = TileType.Terrain };
-		PVPTile view = new GameObject("tile").AddComponent<PVPTile>();
-		view.Data = tile;
-
-		view.gameObject.SendMessage("OnClick");
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("Tile_96_97");
 		KingdomTouchCircle circle = KingdomTouchCircle.Instance;
-		Assert.Same(tile, circle.Para.tData);
-		Assert.Same(tile, PVPSystem.Instance.Map.SelectedTile);
-		Assert.True(circle.teleportButton.activeSelf && circle.encampButton.activeSelf);
-		Assert.False(circle.attackButton.activeSelf || circle.gatherButton.activeSelf || circle.recallButton.activeSelf);
-
+		Assert.Same(PVPMapData.MapData.GetReferenceAt(new Coordinate(1, 96, 97)), PVPSystem.Instance.Map.SelectedTile);
+		Assert.True(circle.gatherButton.activeSelf && circle.infoButton.activeSelf);
+		Assert.False(circle.attackButton.activeSelf || circle.scoutButton.activeSelf || circle.attackMonsterButton.activeSelf || circle.recallButton.activeSelf);
 		circle.Close();
-		Assert.False(circle.gameObject.activeSelf);
-		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
-		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+		WorldMapTests.BackToTheCity();
+	}
+
+	[Fact]
+	public void AttackingAnotherPlayersCityFromItsCircleOpensTheMarchDialogOnIt()
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("Tile_110_104");
+		Assert.True(KingdomTouchCircle.Instance.scoutButton.activeSelf);
+		WorldMapTests.Tap("attackButton");
+		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
+		Assert.Equal("K:1 X:110 Y:104", dlg.labelTarget.text);
+		Assert.False(dlg.addTroopPopup.gameObject.activeSelf);
+		WorldMapTests.Tap("BT_Close");
+		Assert.False(UIManager.inst.IsDlgExist("MarchAllocDlg"));
+		WorldMapTests.BackToTheCity();
+	}
+
+	[Fact]
+	public void ScoutingAnotherPlayersCityFromItsCircleSendsTheScout()
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("Tile_110_104");
+		WorldMapTests.Tap("scoutButton");
+		WorldMapTests.Tap("BT_Scout");
+		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"action\":\"PVP:startScout\",\"params\":{\"uid\":1001,\"k\":1,\"x\":110,\"y\":104}"), 10));
+		WorldMapTests.BackToTheCity();
+	}
+
+	[Fact]
+	public void AttackingAMonsterFromItsCircleSendsAMonsterAttack()
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("Tile_95_104");
+		Assert.False(KingdomTouchCircle.Instance.attackButton.activeSelf);
+		WorldMapTests.Tap("attackMonsterButton");
+		MarchTests.Pick("infantry_t1", 10);
+		DB.MarchData march = MarchTests.March(new Coordinate(1, 95, 104));
+		Assert.Equal(DB.MarchData.MarchType.monster_attack, march.type);
+		MarchTests.Recall(march);
+		WorldMapTests.BackToTheCity();
 	}
 }

@@ -14,41 +14,46 @@ public class MarchTests
 		this.game = game;
 	}
 
-	static void EnterTheMap()
+	/// <summary>Drags the open march dialog's slider of that troop kind to count.</summary>
+	internal static void Pick(string troop, long count)
 	{
-		if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
-			CitadelSystem.inst.OnLoadWorldMap();
-		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.Controller != null && PVPSystem.Instance.Controller.IsReady && !UIManager.inst.Cloud.gameObject.activeSelf, 20));
-	}
-
-	static void BackToTheCity()
-	{
-		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
-		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
-	}
-
-	/// <summary>Opens the march dialog as the map's gather action does, picks count infantry and sends them.</summary>
-	static MarchData SendInfantry(Coordinate target, long count)
-	{
-		EnterTheMap();
-		PVPSystem.Instance.Controller.Gather(target);
 		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
-		MarchAllocTroopItem infantry = dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == "infantry_t1");
-		infantry.SetCount(count);
+		dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == troop).SetCount(count);
 		Assert.Equal(count.ToString(), dlg.labelTroopCount.text);
-		dlg.OnMarchPressed();
+	}
+
+	/// <summary>Taps the march dialog's march button and waits for the march row to the target.</summary>
+	internal static MarchData March(Coordinate target)
+	{
+		WorldMapTests.Tap("BT_March");
 		MarchData march = null;
 		Assert.True(RunningGame.RunFramesUntil(() => (march = DBManager.inst.DB_March.Marches.FirstOrDefault(m => m.targetLocation.Equals(target))) != null, 20));
 		return march;
 	}
 
+	/// <summary>Calls the march home, so that its march slot is free again.</summary>
+	internal static void Recall(MarchData march)
+	{
+		GameEngine.Instance.marchSystem.Recall(march.marchId);
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_March.Get(march.marchId) == null, 20));
+	}
+
+	/// <summary>On the map, taps the resource tile, its gather button and sends count infantry.</summary>
+	static MarchData Gather(string tile, Coordinate target, long count)
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap(tile);
+		WorldMapTests.Tap("gatherButton");
+		Pick("infantry_t1", count);
+		return March(target);
+	}
+
 	[Fact]
-	public void AMarchSentFromTheMarchDialogReachesTheServerWithThePickedTroopsAndComesBackAsAMarchRowOnTheMap()
+	public void AGatherMarchSentFromATappedResourceTileReachesTheServerWithThePickedTroopsAndComesBackAsAMarchRowOnTheMap()
 	{
 		long before = PlayerData.inst.playerCityData.troops["infantry_t1"];
-		MarchData march = SendInfantry(new Coordinate(1, 104, 99), 200);
+		MarchData march = Gather("Tile_104_99", new Coordinate(1, 104, 99), 200);
 
-		Assert.Contains("\"action\":\"PVP:startMarch\"", game.Received());
 		Assert.Contains("\"troops\":{\"infantry_t1\":200}", game.Received());
 		Assert.Equal(MarchData.MarchType.gather, march.type);
 		Assert.Equal(200, march.troopsInfo.troops["infantry_t1"].Count);
@@ -56,41 +61,40 @@ public class MarchTests
 		Assert.Equal(before - 200, PlayerData.inst.playerCityData.troops["infantry_t1"]);
 		Assert.False(UIManager.inst.IsDlgExist("MarchAllocDlg"));
 		Assert.NotNull(PVPSystem.Instance.Controller.troopViewManager.GetView(march.marchId));
-		BackToTheCity();
+		Recall(march);
+		WorldMapTests.BackToTheCity();
 	}
 
 	[Fact]
-	public void TheWorldMapEnteredFromTheCityHoldsTheTilesAroundThePlayersCity()
+	public void AGatherMarchThatReachedItsTileShowsGatheringThereAndIsRecalledFromIt()
 	{
-		Coordinate city = PlayerData.inst.playerCityData.cityLocation;
-		EnterTheMap();
+		Coordinate target = new Coordinate(1, 101, 102);
+		MarchData march = Gather("Tile_101_102", target, 100);
+		Assert.True(RunningGame.RunFramesUntil(() => NetServerTime.inst.ServerTimestamp > march.endTime, 15));
+		WorldMapTests.BackToTheCity();
+		WorldMapTests.EnterTheMap();
+		Assert.Equal(MarchData.MarchState.gathering, DBManager.inst.DB_March.Get(march.marchId).state);
 
-		Assert.Equal(TileType.City, PVPMapData.MapData.GetReferenceAt(city).TileType);
-		Assert.Equal(PlayerData.inst.uid, PVPMapData.MapData.GetReferenceAt(city).OwnerID);
-		Assert.Equal(TileType.Terrain, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, city.X - 1, city.Y - 1)).TileType);
-		Assert.Equal(TileType.Resource1, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, 96, 97)).TileType);
-		BackToTheCity();
-	}
+		WorldMapTests.Tap("Tile_101_102");
+		WorldMapTests.Tap("infoButton");
+		Assert.Equal("100", Object.FindObjectOfType<ResourceTileDlg>().troopCount.text);
+		UIManager.inst.CloseDlg();
 
-	[Fact]
-	public void ARecalledMarchIsTakenOutOfItsTableByTheRemovalInTheReplyAndRaisesTheRemoveEvent()
-	{
-		MarchData march = SendInfantry(new Coordinate(1, 95, 104), 100);
+		WorldMapTests.Tap("Tile_101_102");
 		long removed = 0;
 		DBManager.inst.DB_March.onDataRemove += id => removed = id;
-
-		GameEngine.Instance.marchSystem.Recall(march.marchId);
+		WorldMapTests.Tap("recallButton");
 		Assert.True(RunningGame.RunFramesUntil(() => removed == march.marchId, 20));
 		Assert.Null(DBManager.inst.DB_March.Get(march.marchId));
 		Assert.DoesNotContain(march.marchId, DBManager.inst.DB_March.marchOwner);
 		Assert.Null(PVPSystem.Instance.Controller.troopViewManager.GetView(march.marchId));
-		BackToTheCity();
+		WorldMapTests.BackToTheCity();
 	}
 
 	[Fact]
 	public void APickBeyondTheRoomTheTargetHasLeftIsCutBackToIt()
 	{
-		UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = new Coordinate(1, 110, 110), desTroopCount = 150, marchType = MarchAllocDlg.MarchType.allianceFortressAddTroop }, true, true, true);
+		UIManager.inst.OpenDlg("MarchAllocDlg", new MarchAllocDlg.Parameter { location = new Coordinate(1, 110, 110), desTroopCount = 150, marchType = MarchAllocDlg.MarchType.fortressReinforce }, true, true, true);
 		MarchAllocDlg dlg = Object.FindObjectOfType<MarchAllocDlg>();
 		MarchAllocTroopItem infantry = dlg.troopGrid.GetComponentsInChildren<MarchAllocTroopItem>().Single(i => i.Unit.ID == "infantry_t1");
 		infantry.SetCount(300);

@@ -1,4 +1,5 @@
 using UI;
+using UnityEngine;
 using Xunit;
 
 [Collection("Running game")]
@@ -8,21 +9,62 @@ public class WorldMapTests
 	{
 	}
 
-	[Fact]
-	public void TheCityGivesWayToTheWorldMapAndComesBackWhenTheModeReturns()
+	/// <summary>A tap on the object of that name once it is on screen, as the player's "click name" line sends it.</summary>
+	internal static void Tap(string name)
 	{
-		CitadelSystem.inst.OnLoadWorldMap();
-		Assert.True(RunningGame.RunFramesUntil(() => PVPSystem.Instance.IsReady && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
-		Assert.Equal(GameEngine.GameMode.PVPMode, GameEngine.Instance.CurrentGameMode);
-		Assert.False(CitadelSystem.inst.citybggo.activeSelf);
+		GameObject target = null;
+		Assert.True(RunningGame.RunFramesUntil(() => (target = GameObject.Find(name)) != null, 10), name + " is not on screen");
+		target.SendMessage("OnClick");
+	}
 
+	/// <summary>From the city by the HUD's world map button, until the map has loaded its blocks.</summary>
+	internal static void EnterTheMap()
+	{
+		Tap("SwichToKingdomMap");
+		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode
+			&& PVPSystem.Instance.Controller.IsReady && !UIManager.inst.Cloud.gameObject.activeSelf, 20));
+	}
+
+	/// <summary>Back by the HUD's city button on the map.</summary>
+	internal static void BackToTheCity()
+	{
+		Tap("SwichToCity");
+		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode
+			&& CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+	}
+
+	[Fact]
+	public void TheHudsWorldButtonShowsTheTilesAroundTheCityWithViewsOnThoseHoldingSomethingAndItsCityButtonGoesBack()
+	{
+		Coordinate city = PlayerData.inst.playerCityData.cityLocation;
+		EnterTheMap();
+		Assert.False(CitadelSystem.inst.citybggo.activeSelf);
+		Assert.Null(GameObject.Find("SwichToKingdomMap"));
+
+		PVPTile cityView = GameObject.Find("Tile_100_100").GetComponent<PVPTile>();
+		Assert.Same(cityView, PVPMapData.MapData.GetPVPTile(city));
+		Assert.Equal(PlayerData.inst.uid, cityView.Data.OwnerID);
+		PVPTile resource = GameObject.Find("Tile_96_97").GetComponent<PVPTile>();
+		Assert.Equal(TileType.Resource1, resource.Data.TileType);
+		Assert.Same(PVPSystem.Instance.Map.Resources, resource.transform.parent);
+		Assert.Equal(TileType.Terrain, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, city.X - 1, city.Y - 1)).TileType);
+		Assert.Null(GameObject.Find("Tile_99_99"));
+
+		BackToTheCity();
+		Assert.Null(GameObject.Find("SwichToCity"));
+		Assert.Null(GameObject.Find("Tile_96_97"));
+	}
+
+	[Fact]
+	public void MovingTheMapFarLoadsTheBlocksThereAndTakesOffTheViewsOfTheBlocksLeft()
+	{
+		EnterTheMap();
+		PVPTile resource = GameObject.Find("Tile_96_97").GetComponent<PVPTile>();
 		Coordinate place = new Coordinate(1, 120, 340);
 		PVPSystem.Instance.Map.GotoLocation(place);
-		RunningGame.RunFramesUntil(() => false, 0.2);
+		Assert.True(RunningGame.RunFramesUntil(() => resource == null && PVPMapData.MapData.GetReferenceAt(place) != null, 10));
 		Assert.Equal(place, PVPSystem.Instance.Map.CurrentKXY);
-
-		// The way back, as the map's own controls take it: the mode changes behind the cloud.
-		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
-		Assert.True(RunningGame.RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+		Assert.Null(PVPMapData.MapData.GetReferenceAt(new Coordinate(1, 96, 97)));
+		BackToTheCity();
 	}
 }

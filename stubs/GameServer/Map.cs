@@ -1,6 +1,7 @@
 // Stand-in for the game server's world map: the tiles of a kingdom's blocks (bare ground, but for
 // the tiles data/map.json names and the cities of the player's data), with the cities and marches
-// that lie there, and the troop room of an alliance building (its row's max_troops).
+// that lie there (a tile where a march gathers names the march and its owner), and the troop room
+// of an alliance building (its row's max_troops).
 // "Map:loadBlock" and "Map:getAllianceBuildingCapacity" are our reading: the client names no call
 // for them.
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ namespace GameServer
 		[Action("Map:loadBlock")]
 		void LoadBlock(JObject param, JObject reply)
 		{
+			MarkGathering();
 			long k = (long)param["k"];
 			long left = System.Math.Max(0, (long)param["x"] - BlockSize), top = System.Math.Max(0, (long)param["y"] - BlockSize);
 			long right = System.Math.Min(KingdomWidth, (long)param["x"] + 2 * BlockSize), bottom = System.Math.Min(KingdomHeight, (long)param["y"] + 2 * BlockSize);
@@ -54,6 +56,12 @@ namespace GameServer
 			foreach (JObject city in cities)
 				tiles[city["x"] + "," + city["y"]] = new JObject { { "k", k }, { "x", city["x"] }, { "y", city["y"] }, { "type", "City" }, { "uid", city["uid"] } };
 			JArray marches = new JArray(Rows("march").Where(m => inside(m, "start_") || inside(m, "end_")).Select(m => m.DeepClone()));
+			foreach (JToken march in marches.Where(m => (string)m["state"] == "gathering" && inside(m, "end_")))
+			{
+				JObject tile = tiles[march["end_x"] + "," + march["end_y"]];
+				tile["march_id"] = march["march_id"];
+				tile["uid"] = march["owner_uid"];
+			}
 
 			reply["payload"] = new JObject { { "tiles", new JArray(tiles.Values) } };
 			reply["data"] = new JObject { { "city", cities }, { "march", marches } };

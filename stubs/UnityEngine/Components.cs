@@ -119,7 +119,8 @@ namespace UnityEngine
 
 	/// <summary>
 	/// A button's click wiring that a placeholder file gives (Unity keeps it in the button's
-	/// serialized onClick): a tap sends the method's name to the object's scripts.
+	/// serialized onClick): a tap sends the method's name to the object's scripts or, when none of
+	/// them has it, to the nearest parent's that do (an onClick often names the prefab root's script).
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
@@ -127,7 +128,14 @@ namespace UnityEngine
 
 		void OnClick()
 		{
-			SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				bool received = false;
+				foreach (MonoBehaviour script in t.GetComponents<MonoBehaviour>())
+					received |= EngineHost.Call(script, method, null);
+				if (received)
+					return;
+			}
 		}
 	}
 

@@ -10,7 +10,8 @@
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
-// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts.
+// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts
+// (or, when none has it, on the nearest parent's, e.g. the prefab's own script).
 using System;
 using System.IO;
 using System.Linq;
