@@ -67,8 +67,8 @@ public class AbstractMailEntry
 	{
 		if (HtBody != null && HtBody["key"] != null)
 			return Utils.XLAT(HtBody["key"].ToString(), BodyParams());
-		object text = data["body"] ?? data["text"];
-		return text == null || text is Hashtable ? string.Empty : text.ToString();
+		object text = data["body"] as string ?? data["text"];
+		return text == null ? string.Empty : text.ToString();
 	}
 
 	/// <summary>The body's params table as name/value pairs for XLAT.</summary>

@@ -66,7 +66,13 @@ public partial class MailController
 	{
 		int category = 0;
 		DatabaseTools.UpdateData(data, "category", ref category);
-		AbstractMailEntry mail = (MailCategory)category == MailCategory.System ? new SystemMessage() : new AbstractMailEntry();
+		AbstractMailEntry mail;
+		if ((MailCategory)category == MailCategory.System)
+			mail = new SystemMessage();
+		else if ((MailCategory)category == MailCategory.BattleReport)
+			mail = new WarMessage();
+		else
+			mail = new AbstractMailEntry();
 		mail.ApplyData(data);
 		return mail;
 	}

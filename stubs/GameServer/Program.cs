@@ -76,6 +76,7 @@ namespace GameServer
 				tables[Path.GetFileNameWithoutExtension(file)] = JArray.Parse(File.ReadAllText(file));
 			MoveTimes(tables);
 			_init["data"] = tables;
+			LoadMails();
 			foreach (MethodInfo method in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
 			{
 				foreach (ActionAttribute action in method.GetCustomAttributes(typeof(ActionAttribute), false))

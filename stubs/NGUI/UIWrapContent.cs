@@ -69,12 +69,14 @@ public class UIWrapContent : MonoBehaviour
 		return true;
 	}
 
+	/// <summary>Lines the children up from the origin, each told the item it now stands for.</summary>
 	void ResetChildPositions()
 	{
 		for (int i = 0, imax = mChildren.Count; i < imax; ++i)
 		{
 			Transform t = mChildren[i];
 			t.localPosition = mHorizontal ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
+			UpdateItem(t, i);
 		}
 	}
 

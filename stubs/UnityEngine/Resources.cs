@@ -9,6 +9,9 @@
 // class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
+// An array field's "field = Name Name2" gives it the blanks of those names (the children so named);
+// "Class.field = value" or "child.field = value" sets a number, flag or enum field (child: the name
+// of the component's object, which goes first).
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
 // calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts.
 using System;
@@ -165,6 +168,13 @@ namespace UnityEngine
 				{
 					if (!Object.IsSerialized(f))
 						continue;
+					if (f.FieldType.IsPrimitive || f.FieldType.IsEnum)
+					{
+						string setting = FieldValue(owner.name + "." + f.Name) ?? FieldValue(t.Name + "." + f.Name);
+						if (setting != null)
+							f.SetValue(target, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, setting) : Convert.ChangeType(setting, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+						continue;
+					}
 					object value = f.GetValue(target);
 					if (value == null)
 						f.SetValue(target, Blank(f.FieldType, f.Name, owner, t.Name + "." + f.Name));
@@ -216,11 +226,12 @@ namespace UnityEngine
 				return blank;
 			}
 			int length;
-			if (type.IsArray && setting != null && int.TryParse(setting, out length))
+			if (type.IsArray && setting != null)
 			{
-				Array array = Array.CreateInstance(type.GetElementType(), length);
-				for (int i = 0; i < length; i++)
-					array.SetValue(Blank(type.GetElementType(), name + i, owner), i);
+				string[] names = int.TryParse(setting, out length) ? null : setting.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				Array array = Array.CreateInstance(type.GetElementType(), names != null ? names.Length : length);
+				for (int i = 0; i < array.Length; i++)
+					array.SetValue(Blank(type.GetElementType(), names != null ? names[i] : name + i, owner), i);
 				return array;
 			}
 			if (typeof(Component).IsAssignableFrom(type))

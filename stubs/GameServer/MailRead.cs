@@ -1,0 +1,34 @@
+// Part of the game-server stand-in (see Program.cs): the player's mailbox starts with the mails of
+// data/mails.json (one of each kind the client shows in its own popup: system notices, an update,
+// rewards, alliance and battle reports), their times moved on as the tables' are. A mail read
+// (Mail:tagRead) stays read.
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	partial class Server
+	{
+		/// <summary>Puts the mails of data/mails.json first in the mailbox, their ids before any sent.</summary>
+		void LoadMails()
+		{
+			JArray mails = JArray.Parse(File.ReadAllText(Path.Combine(_data, "mails.json")));
+			MoveTimes(mails);
+			foreach (JObject mail in mails)
+				_mails.Add(mail);
+		}
+
+		/// <summary>The player's mails of mail_ids become read (status 1).</summary>
+		[Action("Mail:tagRead")]
+		void TagRead(JObject param, JObject reply)
+		{
+			long uid = (long)_player["uid"];
+			foreach (JToken id in (JArray)param["mail_ids"])
+			{
+				JObject mail = _mails.Find(m => (long)m["mail_id"] == (long)id && (long)m["uid"] == uid);
+				if (mail != null)
+					mail["status"] = 1;
+			}
+		}
+	}
+}
