@@ -20,10 +20,8 @@ public class Issue20ScreenTests
 	[Fact]
 	public void TheAnniversaryMailsDetailsButtonOpensTheAnniversaryOnItsPackagesWhoseTabsAndSlotsTakeTaps()
 	{
-		SystemMessage mail = new SystemMessage();
-		mail.ApplyData(new Hashtable { { "mail_id", 1 }, { "type", (int)MailType.MAIL_TYPE_SYSTEM_ANNIVERSARY_START } });
-		AnnKingArenaOpenCloseMailPopup mailPopup = (AnnKingArenaOpenCloseMailPopup)UIManager.inst.OpenPopup("AnnKingArenaOpenCloseMailPopup", new BaseReportPopup.Parameter { mail = mail });
-		mailPopup.actionButton.gameObject.SendMessage("OnClick");
+		MailReadTests.TapMail("System", "Mail_24");
+		Object.FindObjectOfType<AnnKingArenaOpenCloseMailPopup>().actionButton.gameObject.SendMessage("OnClick");
 		AnniversaryMainDlg dlg = Object.FindObjectOfType<AnniversaryMainDlg>();
 		Assert.Null(Object.FindObjectOfType<AnnKingArenaOpenCloseMailPopup>());
 		Assert.True(dlg.iapPackagePage.activeSelf);

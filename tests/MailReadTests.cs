@@ -14,10 +14,10 @@ public class MailReadTests
 		this.game = game;
 	}
 
-	/// <summary>Opens the mail list, taps the tab and then the mail's row, as the player's click lines do.</summary>
-	static void TapMail(string tab, string row)
+	/// <summary>Taps the HUD's mail button, the tab and then the mail's row, as the player's click lines do.</summary>
+	public static void TapMail(string tab, string row)
 	{
-		UIManager.inst.OpenDlg("Mail/MailMainDlg", null, true, true, true);
+		GameObject.Find("MailBtn").SendMessage("OnClick");
 		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(tab) != null, 5));
 		GameObject.Find(tab).SendMessage("OnClick");
 		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(row) != null, 10));

@@ -66,7 +66,10 @@ static class Program
 		screens = shown;
 	}
 
-	/// <summary>Taps the first waiting touch's object once it is on screen.</summary>
+	/// <summary>
+	/// Taps the first waiting touch's object once it is on screen and no blocker over the screen
+	/// (the wait for a reply, say) takes the touch.
+	/// </summary>
 	static void Tap()
 	{
 		lock (taps)
@@ -79,10 +82,17 @@ static class Program
 				return;
 			}
 			GameObject target = GameObject.Find(taps.Peek());
-			if (target == null)
+			if (target == null || Blocked(target))
 				return;
 			taps.Dequeue();
 			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		}
+	}
+
+	/// <summary>Whether a system blocker is shown and the target is not on the overlay that holds it.</summary>
+	static bool Blocked(GameObject target)
+	{
+		UI.UIManager ui = UnityEngine.Object.FindObjectOfType<UI.UIManager>();
+		return ui != null && ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform);
 	}
 }
