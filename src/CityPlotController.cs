@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A building plot of the city map: its slot id (the place the server keeps a building at) and
-/// whether it lies in the rural or the urban part. A plot hides while a building stands on it.
+/// whether it lies in the rural or the urban part. A plot hides while a building stands on it; an
+/// empty one, showing, takes a tap to pick what to build there.
 /// </summary>
 public class CityPlotController : MonoBehaviour
 {
@@ -30,6 +31,11 @@ public class CityPlotController : MonoBehaviour
 		{
 			_plots.Remove(SlotId);
 		}
+	}
+
+	private void OnClick()
+	{
+		UI.UIManager.inst.OpenDlg("Construction/ConstructionSelectDlg", new ConstructionSelectDlg.Parameter { slotId = SlotId });
 	}
 
 	/// <summary>The plot of a slot; null when the map has none.</summary>

@@ -28,6 +28,9 @@ public class KingdomTouchCircle : MonoBehaviour
 	public GameObject teleportButton;
 	public GameObject recallButton;
 	public GameObject attackMonsterButton;
+	public GameObject viewEncampButton;
+	public GameObject kingdomTeleportButton;
+	public GameObject beginnerTeleportButton;
 
 	private void Awake()
 	{
@@ -64,6 +67,9 @@ public class KingdomTouchCircle : MonoBehaviour
 		bool ownMarch = march != null && march.ownerUid == PlayerData.inst.uid;
 		bool other = tile.OwnerID != 0 && tile.OwnerID != PlayerData.inst.uid;
 		bool resource = tile.TileType >= TileType.Resource1 && tile.TileType <= TileType.Resource4;
+		// Bare ground of another kingdom is reached by a kingdom teleport, or by the beginner's one
+		// while the player holds its item.
+		bool otherKingdom = tile.TileType == TileType.Terrain && tile.Location.K != PlayerData.inst.userData.current_world_id;
 		title.text = string.Format("X:{0} Y:{1}", tile.Location.X, tile.Location.Y);
 		infoButton.SetActive(true);
 		attackButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource));
@@ -73,6 +79,9 @@ public class KingdomTouchCircle : MonoBehaviour
 		teleportButton.SetActive(tile.TileType == TileType.Terrain);
 		recallButton.SetActive(ownMarch);
 		attackMonsterButton.SetActive(tile.TileType == TileType.Encounter);
+		viewEncampButton.SetActive(tile.TileType == TileType.Camp && ownMarch);
+		kingdomTeleportButton.SetActive(otherKingdom);
+		beginnerTeleportButton.SetActive(otherKingdom && ItemBag.Instance.GetItemCount("item_beginnertele") > 0);
 	}
 
 	public void OnInfoClick()
@@ -122,6 +131,24 @@ public class KingdomTouchCircle : MonoBehaviour
 	{
 		Close();
 		PVPSystem.Instance.Controller.RecallFromCurTile();
+	}
+
+	public void OnViewEncampClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.ViewMyEncamp();
+	}
+
+	public void OnKingdomTeleportClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.KingdomTeleport();
+	}
+
+	public void OnBeginnerTeleportClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.BeginnerTeleport();
 	}
 
 	public void Close()

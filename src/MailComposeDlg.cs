@@ -4,8 +4,9 @@ using UI;
 
 /// <summary>
 /// The mail composer. Opened with a Parameter it starts addressed to the given user names; the
-/// names are written, separated by ";", into the recipient input. Sending looks each name up on
-/// the server, then sends the text to all of them and closes.
+/// names are written, separated by ";", into the recipient input. Its recipient button picks names
+/// from the player's contacts and alliance (MailSelectionPopup) into the input. Sending looks each
+/// name up on the server, then sends the text to all of them and closes.
 /// </summary>
 public class MailComposeDlg : Dialog
 {
@@ -20,7 +21,8 @@ public class MailComposeDlg : Dialog
 		m_ContentInput.value = string.Empty;
 	}
 
-	public void OnSendBtnPressed()
+	/// <summary>The names in the recipient input, each once.</summary>
+	List<string> Recipients()
 	{
 		List<string> names = new List<string>();
 		foreach (string name in m_RecipientInput.value.Split(';'))
@@ -28,6 +30,20 @@ public class MailComposeDlg : Dialog
 			if (name.Trim().Length > 0 && !names.Contains(name.Trim()))
 				names.Add(name.Trim());
 		}
+		return names;
+	}
+
+	public void OnRecipientBtnPressed()
+	{
+		MailSelectionPopup.Parameter param = new MailSelectionPopup.Parameter();
+		param.targets = Recipients();
+		param.callback = names => m_RecipientInput.value = string.Join(";", names.ToArray());
+		UIManager.inst.OpenPopup("Mail/MailSelectionPopup", param);
+	}
+
+	public void OnSendBtnPressed()
+	{
+		List<string> names = Recipients();
 		string content = m_ContentInput.value;
 		if (names.Count == 0 || content.Trim().Length == 0)
 		{

@@ -55,6 +55,7 @@ namespace DB
             returning = 1 << 9,
             scoutReturning = 1 << 10,
             done = 1 << 11,
+            encamping = 1 << 12,
         }
 
         public long marchId;

@@ -1,6 +1,7 @@
 // Stand-in for the game server's world map: the tiles of a kingdom's blocks (bare ground, but for
 // the tiles data/map.json names and the cities of the player's data), with the cities and marches
-// that lie there (a tile where a march gathers names the march and its owner), and the troop room
+// that lie there (a tile where a march gathers names the march and its owner; where one encamps, it
+// is a camp of the march and its owner), and the troop room
 // of an alliance building (its row's max_troops).
 // "Map:loadBlock" and "Map:getAllianceBuildingCapacity" are our reading: the client names no call
 // for them.
@@ -56,9 +57,11 @@ namespace GameServer
 			foreach (JObject city in cities)
 				tiles[city["x"] + "," + city["y"]] = new JObject { { "k", k }, { "x", city["x"] }, { "y", city["y"] }, { "type", "City" }, { "uid", city["uid"] } };
 			JArray marches = new JArray(Rows("march").Where(m => inside(m, "start_") || inside(m, "end_")).Select(m => m.DeepClone()));
-			foreach (JToken march in marches.Where(m => (string)m["state"] == "gathering" && inside(m, "end_")))
+			foreach (JToken march in marches.Where(m => ((string)m["state"] == "gathering" || (string)m["state"] == "encamping") && inside(m, "end_")))
 			{
 				JObject tile = tiles[march["end_x"] + "," + march["end_y"]];
+				if ((string)march["state"] == "encamping")
+					tile["type"] = "Camp";
 				tile["march_id"] = march["march_id"];
 				tile["uid"] = march["owner_uid"];
 			}

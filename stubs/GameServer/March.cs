@@ -7,7 +7,8 @@
 // march ("PVP:recallMarch", as the client's MarchSystem names it) is home at once: its troops go
 // back to the city, and the reply marks its row removed (data.remove.march, as DBManager reads it).
 // The map loads the player's marches again on each block ("PVP:loadUserMarch", MarchSystem's); a
-// gather march whose arrival time has passed is gathering on its tile by then.
+// gather march whose arrival time has passed is gathering on its tile by then, an encamp march
+// encamping there.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,12 +123,12 @@ namespace GameServer
 			reply["data"] = new JObject { { "march", new JArray(Rows("march").Where(m => (long)m["owner_uid"] == uid || (long?)m["target_uid"] == uid).Select(m => m.DeepClone())) } };
 		}
 
-		/// <summary>The gather marches that have reached their tiles are gathering there.</summary>
+		/// <summary>The gather and encamp marches that have reached their tiles are gathering or encamping there.</summary>
 		void MarkGathering()
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			foreach (JToken march in Rows("march").Where(m => (string)m["type"] == "gather" && (string)m["state"] == "marching" && (long)m["end_time"] <= now))
-				march["state"] = "gathering";
+			foreach (JToken march in Rows("march").Where(m => ((string)m["type"] == "gather" || (string)m["type"] == "encamp") && (string)m["state"] == "marching" && (long)m["end_time"] <= now))
+				march["state"] = (string)march["type"] == "gather" ? "gathering" : "encamping";
 		}
 
 		[Action("PVP:recallMarch")]
