@@ -18,7 +18,8 @@ public class DragonSkillTests
 	public void TheLevelUpPopupGivesTheLevelsRewardsAndItsSkillButtonOpensTheSkillsWhereASkillIsSet()
 	{
 		// A dragon row that comes with a level not announced yet (the experience that brought it) opens its level-up popup.
-		DBManager.inst.DB_Stats.Update(Utils.Hash("uid", PlayerData.inst.uid, "name", "last_notify_dragon_level", "value", 1), DBManager.inst.LastServerTime);
+		// The boot announced level 2 already, its record stamped with the present time as the popup stamps it.
+		DBManager.inst.DB_Stats.Update(Utils.Hash("uid", PlayerData.inst.uid, "name", "last_notify_dragon_level", "value", 1), (long)(NetServerTime.inst.UpdateTime * 1000));
 		DBManager.inst.DB_Dragon.UpdateDatas(new System.Collections.ArrayList { Utils.Hash("uid", PlayerData.inst.uid, "level", 2, "xp", PlayerData.inst.dragonData.Xp + 1) }, DBManager.inst.LastServerTime);
 		Assert.NotNull(Object.FindObjectOfType<DragonLevelUpPopup>());
 		// Level 2 gives two dragon experience items.

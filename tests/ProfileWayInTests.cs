@@ -1,0 +1,115 @@
+using System.Linq;
+using DB;
+using UI;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The screens behind the own profile, the settings, the talents, the quests and the dragon's
+/// level-up, reached by taps as the player reaches them.
+/// </summary>
+[Collection("Running game")]
+public class ProfileWayInTests
+{
+	public ProfileWayInTests(RunningGame game)
+	{
+	}
+
+	static void Tap(string name)
+	{
+		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
+		GameObject.Find(name).SendMessage("OnClick");
+	}
+
+	static T WaitFor<T>() where T : Component
+	{
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");
+		return Object.FindObjectOfType<T>();
+	}
+
+	[Fact]
+	public void TheOwnProfileOffersTheNameTheMottoAndThePortraitToChange()
+	{
+		Tap("PlayerInfoBtn");
+		Tap("RenameBtn");
+		Assert.Equal(PlayerData.inst.userData.userName, WaitFor<PlayerProfileRenamePopup>().m_Input.value);
+		UIManager.inst.CloseAllPopup();
+		Tap("ChangeMottoBtn");
+		Assert.Equal(PlayerData.inst.userData.signature, WaitFor<PlayerProfileChangeMottoPopup>().m_Input.value);
+		UIManager.inst.CloseAllPopup();
+		Tap("ChangePortraitBtn");
+		Assert.Equal(8, WaitFor<PlayerProfileChangePortraitDlg>().portraits.Length);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheKingsProfileLeadsToTheKingdomTitlesAndTheRoyalGifts()
+	{
+		Tap("PlayerInfoBtn");
+		Tap("nominateButton");
+		KingdomTitleDlg titles = WaitFor<KingdomTitleDlg>();
+		string first = ConfigManager.inst.DB_WonderTitle.GetRows()[0].Name;
+		Assert.Equal(first, titles.titleName.text);
+		Tap("titleIcon");
+		Assert.Equal(first, WaitFor<KingdomTitleInfoPopup>().titleName.text);
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.BackToPreDlg();
+
+		Tap("btnSendWonderGift");
+		WonderGiftDlg gifts = WaitFor<WonderGiftDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => gifts.grid.GetComponentsInChildren<WonderGiftItem>().Length == ConfigManager.inst.DB_WonderPackage.GetRows().Count, 10));
+		Tap("historyButton");
+		WaitFor<WonderGiftHistoryPopup>();
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheDragonsLevelUpLeadsToItsSkillsTendencyEmblemsHandbookAndSmelter()
+	{
+		// A dragon row that comes with a level not announced yet opens its level-up popup, as at the boot (which
+		// announced level 2 already, its record stamped with the present time as the popup stamps it).
+		DBManager.inst.DB_Stats.Update(Utils.Hash("uid", PlayerData.inst.uid, "name", "last_notify_dragon_level", "value", 1), (long)(NetServerTime.inst.UpdateTime * 1000));
+		DBManager.inst.DB_Dragon.UpdateDatas(new System.Collections.ArrayList { Utils.Hash("uid", PlayerData.inst.uid, "level", 2, "xp", PlayerData.inst.dragonData.Xp + 1) }, DBManager.inst.LastServerTime);
+		Tap("dragonSkillButton");
+		WaitFor<DragonSkillDlg>();
+		Tap("changeFormatButton");
+		Assert.Equal(Utils.GetDragonTendencyDesc(PlayerData.inst.dragonData), WaitFor<DragonTendencySkillsPopup>().tendencyName.text);
+		UIManager.inst.CloseAllPopup();
+
+		Tap("configButton");
+		WaitFor<DragonSkillConfigDialog>();
+		Tap("composeButton");
+		WaitFor<DragonEmblemComposeDialog>();
+		Tap("handbookButton");
+		Assert.NotEmpty(WaitFor<DragonEmblemHandbookPopup>().GetComponentsInChildren<DragonEmblemHandbookComponent>());
+		UIManager.inst.CloseAllPopup();
+		Tap("smeltButton");
+		Assert.NotEmpty(WaitFor<DragonEmblemSmeltDialog>().GetComponentsInChildren<DragonEmblemSmeltPickSlot>());
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void TheTalentsResetTheQuestsDetailAndTheAccountsSwitchOpen()
+	{
+		Tap("TalentBtn");
+		Tap("resetButton");
+		Assert.Equal(ConfigManager.inst.DB_Items.GetItem(ConfigManager.inst.DB_Shop.GetShopData("shopitem_hero_skill_reset").Item_InternalId).LocName, WaitFor<UseOrBuyAndUseItemPopup>().itemName.text);
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+
+		Tap("QuestBtn");
+		Tap("recommendQuest");
+		QuestData2 quest = DBManager.inst.DB_Quest.RecommendQuest;
+		Assert.Equal(quest.Present.GetProgressContent(), WaitFor<QuestEmpireDetailsDlg>().progressLabel.text);
+		UIManager.inst.CloseDlg();
+
+		Tap("PlayerInfoBtn");
+		Tap("SettingBtn");
+		Tap("account");
+		Tap("switchAccountButton");
+		Assert.Equal(AccountDialog.ShownTypes().Select(t => t.ToString()), WaitFor<AccountSwitchPopup>().rows.grid.transform.Cast<Transform>().Select(r => r.name));
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
+}
