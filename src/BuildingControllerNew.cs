@@ -104,6 +104,7 @@ public class BuildingControllerNew : BuildingController
 				_ccbPair.Add("train", new CityCircleBtnPara(AtlasType.Gui_2, "icon_train", "id_train", new EventDelegate(OpenTrainTroop), true));
 				_ccbPair.Add("cancel_train", new CityCircleBtnPara(AtlasType.Gui_2, "icon_cancel", "id_cancel_train", new EventDelegate(OpenCancelTrain), true));
 				_ccbPair.Add("wish", new CityCircleBtnPara(AtlasType.Gui_2, "icon_wish", "id_wish", new EventDelegate(OpenWishWell), true));
+				_ccbPair.Add("armory", new CityCircleBtnPara(AtlasType.Gui_2, "icon_armory", "id_armory", new EventDelegate(OpenArmory), true));
 			}
 			return _ccbPair;
 		}
@@ -137,6 +138,13 @@ public class BuildingControllerNew : BuildingController
 		UI.UIManager.inst.OpenDlg("Barracks/TrainTroopDlg", new TrainTroopDlg.Parameter { buildingId = mSelectedBuildingItem.mID });
 	}
 
+	/// <summary>The forge's armory: the hero's, or the dragon knight's at the knight's forge.</summary>
+	private static void OpenArmory()
+	{
+		BagType bagType = mSelectedBuildingItem.mType == "dk_forge" ? BagType.DragonKnight : BagType.Hero;
+		UI.UIManager.inst.OpenDlg(bagType == BagType.Hero ? "Equipment/EquipmentTreasuryDlg" : "Equipment/DragonKnightEquipmentTreasuryDialog", new EquipmentTreasuryDlg.Parameter { bagType = bagType });
+	}
+
 	private static void OpenCancelTrain()
 	{
 		long buildingId = mSelectedBuildingItem.mID;
@@ -146,8 +154,8 @@ public class BuildingControllerNew : BuildingController
 
 	/// <summary>
 	/// The buttons of the building's circle menu: the info screen (where its type has one), the
-	/// upgrade, and for a building that trains troops the training or, while it trains, its cancel.
-	/// Building types add their own buttons after calling the base.
+	/// upgrade, for a building that trains troops the training or, while it trains, its cancel, and
+	/// for a forge its armory. Building types add their own buttons after calling the base.
 	/// </summary>
 	public virtual void AddActionButton(ref List<CityCircleBtnPara> ftl)
 	{
@@ -160,6 +168,10 @@ public class BuildingControllerNew : BuildingController
 		{
 			long trainingJobID = CityManager.inst.GetBuildingFromID(mBuildingID).mTrainingJobID;
 			ftl.Add(CCBPair[JobManager.Instance.GetUnfinishedJob(trainingJobID) != null ? "cancel_train" : "train"]);
+		}
+		if (mBuildingItem.mType == "forge" || mBuildingItem.mType == "dk_forge")
+		{
+			ftl.Add(CCBPair["armory"]);
 		}
 	}
 

@@ -26,6 +26,15 @@ public class BuildingCircleTests
 	}
 
 	[Fact]
+	public void TheForgesCircleOpensTheHerosArmory()
+	{
+		Tap("forge");
+		Tap("CircleMenu_armory");
+		Assert.True(UIManager.inst.IsTheCurrentDialog("Equipment/EquipmentTreasuryDlg"));
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
 	public void UpgradeInABuildingsCircleOpensItsConstructionScreen()
 	{
 		Tap("marketplace");
