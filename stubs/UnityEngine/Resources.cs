@@ -4,7 +4,8 @@
 // <path>.prefab under Resources/ names, one per line, by name or full name, "child: Component" or
 // "child/grandchild: Component" for one on a child), with its serialized component and GameObject
 // fields filled by blank objects. A line "field = N" of that file gives an array or list field N
-// blank elements; "field = Name Name2" gives the blank object of a GameObject field those
+// blank elements (an array's entries of a serializable class each under a child field0, field1,
+// ...); "field = Name Name2" gives the blank object of a GameObject field those
 // components ("child:Name" on its child of that name), and a component field (of an abstract
 // class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
 // or GameObject field) under the component's child Parent (for code that reads the field's parent).
@@ -234,9 +235,12 @@ namespace UnityEngine
 			if (type.IsArray && setting != null)
 			{
 				string[] names = int.TryParse(setting, out length) ? null : setting.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-				Array array = Array.CreateInstance(type.GetElementType(), names != null ? names.Length : length);
+				Type element = type.GetElementType();
+				Array array = Array.CreateInstance(element, names != null ? names.Length : length);
+				// An entry of a serializable class (a row's labels, say) holds its objects under a child of its own.
+				bool entries = element.IsClass && element != typeof(string) && !typeof(Object).IsAssignableFrom(element);
 				for (int i = 0; i < array.Length; i++)
-					array.SetValue(Blank(type.GetElementType(), names != null ? names[i] : name + i, owner), i);
+					array.SetValue(Blank(element, names != null ? names[i] : name + i, entries ? Child(owner, name + i) : owner), i);
 				return array;
 			}
 			if (typeof(Component).IsAssignableFrom(type))
