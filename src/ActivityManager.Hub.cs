@@ -3,7 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// The other events of the activity hub: throne invasion, dragon knight arena, world boss, the
-/// personal and the alliance round events. Each is loaded from the server (actions named like the
+/// personal and the alliance round events, and the alliance war and the pit, whose screens load
+/// them by their own actions. Each is loaded from the server (the others' actions named like the
 /// other activity actions, "activity:get...State"); a loaded event that starts after the hub was
 /// last opened (NEW_ACTIVITY_TIME, stored by the hub) marks HasNewActivty.
 /// </summary>
@@ -104,6 +105,16 @@ public partial class ActivityManager
 			return arena.StartTime;
 		});
 		LoadWorldBossActivityData();
+		LoadHubActivity("AC:getActivityInfo", delegate (Hashtable data)
+		{
+			allianceWar.Decode(data);
+			return allianceWar.RegisterStartTime;
+		});
+		LoadHubActivity("Abyss:getActivityInfo", delegate (Hashtable data)
+		{
+			PitExplorePayload.Instance.Decode(data);
+			return pitData.RegStartTime;
+		});
 		LoadHubActivity("activity:getPersonalActivityState", delegate (Hashtable data)
 		{
 			RoundActivityData personal = NewRoundData(new RoundActivityData(), ActivityBaseData.ActivityType.Personal);

@@ -19,7 +19,14 @@ public partial class ActivityManager
 	}
 
 	public AllianceWarActivityData allianceWar = new AllianceWarActivityData();
-	public PitActivityData pitData = new PitActivityData();
+
+	/// <summary>
+	/// The pit event, as the pit's payload keeps it.
+	/// </summary>
+	public PitActivityData pitData
+	{
+		get { return PitExplorePayload.Instance.ActivityData; }
+	}
 
 	/// <summary>
 	/// The fallen knight event; filled by LoadKnightActivityData, which raises onActivityDataUpdate.
@@ -38,7 +45,12 @@ public partial class ActivityManager
 	/// </summary>
 	public void OnGameModeReady()
 	{
-		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, OnTimeLimitActivityLoaded, true, false);
+		RequestManager.inst.SendLoader("activity:getIntegralActivityState", null, delegate (bool ret, object data)
+		{
+			OnTimeLimitActivityLoaded(ret, data);
+			// An activity already running when the game starts has begun no new round.
+			_timeLimitRunning = HadTimeLimitActivity();
+		}, true, false);
 		LoadKnightActivityData();
 		LoadFestivalActivityData();
 		LoadKingdomTaskData();

@@ -116,6 +116,7 @@ public class AllianceWarStateManager : MonoBehaviour
         if(null != currentState)
         {
             currentState.Hide();
+            currentState = null;
         }
     }
 }

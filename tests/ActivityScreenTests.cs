@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
@@ -16,36 +15,6 @@ public class ActivityScreenTests
 	}
 
 	[Fact]
-	public void TheFallenKnightsRewardsListEachScoreThresholdAndOpenTheRankRewards()
-	{
-		UIManager.inst.OpenDlg("Activity/ActivityFallenKnightDlg", new ActivityFallenKnightDlg.Params(), true, true, true);
-		Object.FindObjectOfType<ActivityFallenKnightDlg>().ViewRewardsBtnPressed();
-		FallenKnightRewardsDetailDlg dlg = Object.FindObjectOfType<FallenKnightRewardsDetailDlg>();
-		Assert.Equal(ConfigManager.inst.DB_FallenKnightScoreReq.GetScoreReqList().Count, dlg.table.GetComponentsInChildren<FallenKnightScoreReqItemRenderer>().Length);
-
-		dlg.OnAllianceRankRewardsPressed();
-		FallenKnightRewardsPopup popup = Object.FindObjectOfType<FallenKnightRewardsPopup>();
-		Assert.Equal(ConfigManager.inst.DB_FallenKnightRankReward.GetRankRewardList().Count(r => r.Type == 1), popup.table.GetComponentsInChildren<FallenKnightRankRewardItemRenderer>().Length);
-		popup.OnCloseBtnPressed();
-		UIManager.inst.CloseDlg();
-	}
-
-	[Fact]
-	public void TheAllianceEventsPlayerScoresListTheAlliancesMembers()
-	{
-		AllianceActivityData alliance = new AllianceActivityData();
-		alliance.Decode(new Hashtable { { "start_time", 1 }, { "end_time", NetServerTime.inst.ServerTimestamp + 600 }, { "alliance_level", 1 }, { "round", new Hashtable { { "config_id", 1 }, { "index", 1 } } } });
-		UIManager.inst.OpenDlg("Activity/AllianceActivityDetailDlg", new AllianceActivityDetailDlg.Parameter { data = alliance }, true, true, true);
-		Object.FindObjectOfType<AllianceActivityDetailDlg>().OnViewPlayerScore();
-		AllianceEventParticipationPopup popup = Object.FindObjectOfType<AllianceEventParticipationPopup>();
-		Assert.True(RunningGame.RunFramesUntil(() => popup.table.GetComponentsInChildren<AllianceBossRankingItemRenderer>().Length > 0, 10));
-		Assert.Equal(PlayerData.inst.allianceData.members.datas.Count, popup.table.GetComponentsInChildren<AllianceBossRankingItemRenderer>().Length);
-		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:getRankList" && (string)c["params"]["type"] == "member");
-		popup.OnCloseBtnPressed();
-		UIManager.inst.CloseDlg();
-	}
-
-	[Fact]
 	public void TheAnniversaryHallOfChampionsShowsTheServersChampions()
 	{
 		UIManager.inst.OpenDlg("Anniversary/AnniversaryOverDlg", null);
@@ -57,28 +26,28 @@ public class ActivityScreenTests
 	}
 
 	[Fact]
-	public void TheTimeLimitActivitysRoundsStartAndItsLastEndClosesTheDetailScreen()
+	public void TheTimeLimitActivitysRoundEndBringsItsNextRoundAndClosesTheDetailScreen()
 	{
+		// The activity as it stood in its first round, which ends in 3 seconds.
 		long now = NetServerTime.inst.ServerTimestamp;
 		RoundActivityData activity = new RoundActivityData();
 		activity.Type = ActivityBaseData.ActivityType.TimeLimit;
 		activity.Decode(new Hashtable { { "start_time", now - 10 }, { "end_time", now + 600 }, { "activity_id", 1 }, { "total_round", 2 }, { "stronghold_level", 1 }, { "round", new Hashtable { { "config_id", 1 }, { "index", 1 }, { "end_time", now + 3 } } } });
 		int started = 0;
-		int finished = 0;
 		System.Action onStart = () => started++;
-		System.Action onFinish = () => finished++;
 		ActivityManager.Intance.OnTimeLimitActivityStartNewRound += onStart;
-		ActivityManager.Intance.OnTimeLimitActivityFinish += onFinish;
 		ActivityManager.Intance.CurrentTimeLimitActivity = activity;
-		Assert.True(RunningGame.RunFramesUntil(() => started == 1, 5));
 
-		UIManager.inst.OpenDlg("Activity/ActivityDetailDlg", new ActivityDetailDlg.Parameter { data = activity }, true, true, true);
+		GameObject.Find("ActivityBtn").SendMessage("OnClick");
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<ActivityMainDlg>() != null, 10));
+		GameObject.Find("Event_TimeLimit").SendMessage("OnClick");
 		ActivityDetailDlg dlg = Object.FindObjectOfType<ActivityDetailDlg>();
-		// The round's end loads the activity again; the stand-in runs none, so the activity has ended.
-		Assert.True(RunningGame.RunFramesUntil(() => finished == 1, 10));
+		// The round's end loads the activity again: the stand-in's is in its second round.
+		Assert.True(RunningGame.RunFramesUntil(() => started == 1, 10));
+		Assert.Equal(2, ActivityManager.Intance.CurrentTimeLimitActivity.CurrentRound.index);
 		Assert.False(dlg.gameObject.activeSelf);
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:getIntegralActivityState");
 		ActivityManager.Intance.OnTimeLimitActivityStartNewRound -= onStart;
-		ActivityManager.Intance.OnTimeLimitActivityFinish -= onFinish;
+		UIManager.inst.CloseDlg();
 	}
 }

@@ -15,18 +15,23 @@ public class PitScreenTests
 	}
 
 	[Fact]
-	public void SigningUpFromTheSignUpPopupRunsSignedCallbackAndTheEventReadsSigned()
+	public void SigningUpFromThePitsButtonMarksTheEventSignedAndASecondSignUpIsRefused()
 	{
-		bool? signed = null;
-		PitExplorePayload.Instance.ShowPitSignupScene((ret, data) => signed = ret);
+		// The pit's row in the activity hub, then its sign-up button.
+		foreach (string name in new[] { "ActivityBtn", "Event_Pit", "SignUpBtn" })
+		{
+			Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name);
+			GameObject.Find(name).SendMessage("OnClick");
+		}
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<PitExploreSignUpPopup>() != null, 10));
 		Object.FindObjectOfType<PitExploreSignUpPopup>().OnSignupPressed();
-		Assert.True(RunningGame.RunFramesUntil(() => signed == true, 10));
-		Assert.True(PitExplorePayload.Instance.CurrentActivitySigned);
+		Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.CurrentActivitySigned, 10));
 		Assert.Null(Object.FindObjectOfType<PitExploreSignUpPopup>());
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Abyss:signUp");
+		UIManager.inst.CloseDlg();
 
 		// A second sign-up is refused and reported to the callback.
+		bool? signed = null;
 		PitExplorePayload.Instance.ShowPitSignupScene((ret, data) => signed = ret);
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<PitExploreSignUpPopup>() != null, 10));
 		Object.FindObjectOfType<PitExploreSignUpPopup>().OnSignupPressed();

@@ -1,6 +1,6 @@
 // Stand-in for the game server's event rankings: the "member" ranking of an event lists the members
 // of the player's alliance by their points (a member row's "score", 0 while none was kept); the
-// server keeps no other event ranking.
+// round and total rankings of an event are those data/activities.json keeps for it ("rank_lists").
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -20,6 +20,8 @@ namespace GameServer
 						scores[(string)row["uid"]] = (long?)row["score"] ?? 0;
 				}
 			}
+			else if (Activities["rank_lists"].SelectToken(param["activity_id"] + "." + param["type"]) != null)
+				scores = (JObject)Activities["rank_lists"].SelectToken(param["activity_id"] + "." + param["type"]).DeepClone();
 			reply["payload"] = scores;
 		}
 	}

@@ -26,7 +26,7 @@ namespace GameServer
 				{ "config", new JObject
 					{
 						{ "reg_start_time", regStart }, { "reg_end_time", start }, { "start_time", start }, { "end_time", start + 3 * 3600 },
-						{ "round", 3 }, { "duration", 3600 }, { "interval", 0 }, { "status", 0 }
+						{ "round", 3 }, { "duration", 3600 }, { "interval", 0 }, { "status", 1 }
 					}
 				}
 			};
