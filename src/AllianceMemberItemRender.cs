@@ -1,12 +1,14 @@
 /*
  * Renders one member row in a reward report with rank title, name and score, greyed out when the
  * row is excluded, plus a selection marker and a click callback. FeedData stores the data and
- * redraws the row; the two-argument overload first sets the grey-out flag.
+ * redraws the row; the two-argument overload first sets the grey-out flag. As an alliance's member
+ * row (SetData) the score is the player's power, with an online and a nominate mark.
  */
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
-public class AllianceMemberItemRender : MonoBehaviour
+public class AllianceMemberItemRender : MonoBehaviour, IMemberItemRenderer
 {
 	private const uint BG_BRIGHT = 16777215;// 0x00FFFFFF;
 	private const uint BG_GREY = 7237230;	// 0x006E6E6E;
@@ -17,6 +19,7 @@ public class AllianceMemberItemRender : MonoBehaviour
 	private const int MAX_TITLE = 5;
 	private bool isRewardNotReady = false;// add a flag if this rendering for the report detail page
 	private AllianceMemberItemData data;
+	private long channelId;
 	
 	// Widget references
 	public UISprite bg;
@@ -24,6 +27,8 @@ public class AllianceMemberItemRender : MonoBehaviour
 	public UILabel memberName;
 	public UILabel memberScore;
 	public GameObject selected;
+	public GameObject online;
+	public GameObject nominate;
 	
 	// Outside delegate handler
 	public Action<AllianceMemberItemRender> OnClickedHandler;
@@ -45,6 +50,26 @@ public class AllianceMemberItemRender : MonoBehaviour
 		this.data = data;
 		
 		this.UpdateUI();
+	}
+	
+	public void SetData(DB.AllianceData allianceData, DB.UserData userData, int title)
+	{
+		channelId = userData.channelId;
+		NGUITools.SetActive(online, false);
+		FeedData(new AllianceMemberItemData { uid = userData.uid, title = title, name = userData.userName, score = userData.power });
+	}
+
+	public void SetNominate(bool nominate)
+	{
+		NGUITools.SetActive(this.nominate, nominate);
+	}
+
+	/// <summary>
+	/// status: the push channels of the players online.
+	/// </summary>
+	public void UpdateOnlineStatus(List<long> status)
+	{
+		NGUITools.SetActive(online, status.Contains(channelId));
 	}
 	
 	private void UpdateUI()

@@ -1,8 +1,8 @@
 /*
- * Lists the members of another alliance grouped by rank. On the first show it takes the alliance
+ * Lists the members of another alliance grouped by rank. On each opening it takes the alliance
  * from its Parameter, requests the member info from the server, and on the response builds one
- * rank header per title from the header prefab inside the table. Later shows reuse those headers
- * because m_AllianceData is already set. A king appointment closes the dialog.
+ * rank header per title from the header prefab inside the table. Later shows, which bring no
+ * Parameter, reuse those headers. A king appointment closes the dialog.
  */
 using UnityEngine;
 using DB;
@@ -24,10 +24,11 @@ public class AllianceOtherMemberDialog : Dialog
 	{
 		base.OnShow(orgParam);
 
-		// Only the first show loads; the request callback ignores its result and builds the page.
-		if (m_AllianceData == null)
+		// Only the opening's show, which brings the Parameter, loads; the request callback ignores
+		// its result and builds the page.
+		Parameter param = orgParam as Parameter;
+		if (param != null)
 		{
-			Parameter param = orgParam as Parameter;
 			m_AllianceData = param.allianceData;
 			m_Nominate = param.nominate;
 
