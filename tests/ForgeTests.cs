@@ -13,6 +13,11 @@ public class ForgeTests
 		this.game = game;
 	}
 
+	static void Tap(string name)
+	{
+		GameObject.Find(name).SendMessage("OnClick");
+	}
+
 	static int Pieces(long equipmentId)
 	{
 		int count = 0;
@@ -24,17 +29,21 @@ public class ForgeTests
 	[Fact]
 	public void ForgingAScrollPutsTheNewPieceInTheBag()
 	{
-		long scrolls = ItemBag.Instance.GetItemCount(3101);
-		int pieces = Pieces(101);
-		UIManager.inst.OpenDlg("Equipment/EquipmentForgeDlg", new EquipmentForgeDlg.Parameter { bagType = BagType.Hero, currentSelectInfoID = 1 }, true, true, true);
-		EquipmentForgeBottom bottom = Object.FindObjectOfType<EquipmentForgeBottom>();
+		long scrolls = ItemBag.Instance.GetItemCount(3103);
+		int pieces = Pieces(103);
+		// The armory's scroll tab selects the best scroll first: 3103, whose piece the hero lacks, so it leads to the forge.
+		Tap("forge");
+		Tap("CircleMenu_armory");
+		Tap("ScrollTab");
+		Tap("GoForgeBtn");
+		EquipmentForgeBottom bottom = Object.FindObjectOfType<EquipmentForgeDlg>().content.info.bottom;
 		Assert.True(bottom.forgeBtn.isEnabled);
 
-		bottom.OnForgeBtnClick();
+		Tap("forgeBtn");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<EquipmentForgeSuccessfullyPopup>() != null, 20));
-		Assert.Equal(pieces + 1, Pieces(101));
-		Assert.Equal(scrolls - 1, ItemBag.Instance.GetItemCount(3101));
-		Assert.Contains("\"action\":\"Blacksmith:combineEquip\",\"params\":{\"item_id\":3101}", game.Received());
+		Assert.Equal(pieces + 1, Pieces(103));
+		Assert.Equal(scrolls - 1, ItemBag.Instance.GetItemCount(3103));
+		Assert.Contains("\"action\":\"Blacksmith:combineEquip\",\"params\":{\"item_id\":3103}", game.Received());
 		UIManager.inst.ClosePopup(Object.FindObjectOfType<EquipmentForgeSuccessfullyPopup>().ID);
 		UIManager.inst.CloseDlg();
 	}
@@ -43,12 +52,11 @@ public class ForgeTests
 	public void CombiningFragmentsMakesTheirScroll()
 	{
 		long scrolls = ItemBag.Instance.GetItemCount(3101);
-		UIManager.inst.OpenDlg("Equipment/EquipmentTreasuryDlg", new EquipmentTreasuryDlg.Parameter { bagType = BagType.Hero, selcetedChipInfoID = 11 }, true, true, true);
-		// The fragments' tab, as its button picks it.
-		Object.FindObjectOfType<EquipmentTreasuryDlg>().tabBar.OnSelectedHandler(0);
-		ScrollChipContent chips = Object.FindObjectOfType<ScrollChipContent>();
+		Tap("forge");
+		Tap("CircleMenu_armory");
+		Tap("ScrollChipTab");
 
-		chips.OnSynthesizeClick();
+		Tap("synthesizeBtn");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<ScrollChipSynthesizeSuccessfullyPopup>() != null, 20));
 		Assert.Equal(scrolls + 1, ItemBag.Instance.GetItemCount(3101));
 		Assert.Equal(0, ItemBag.Instance.GetItemCount(3201));

@@ -28,6 +28,25 @@ public class GemTests
 	}
 
 	[Fact]
+	public void TheArmorysGemTabLeadsToTheGemHandbookAndTheRefining()
+	{
+		GameObject.Find("forge").SendMessage("OnClick");
+		GameObject.Find("CircleMenu_armory").SendMessage("OnClick");
+		GameObject.Find("GemTab").SendMessage("OnClick");
+		GameObject.Find("gemHandbookBtn").SendMessage("OnClick");
+		EquipmentGemHandbookPopup popup = Object.FindObjectOfType<EquipmentGemHandbookPopup>();
+		Assert.True(popup.gemhandbookContent.gameObject.activeSelf);
+		Assert.False(popup.runeHandbookContent.gameObject.activeSelf);
+		UIManager.inst.ClosePopup(popup.ID);
+
+		// The refining opens on the gem the tab selects first: the highest level, gem 4.
+		GameObject.Find("EatGemsBtn").SendMessage("OnClick");
+		Assert.True(UIManager.inst.IsTheCurrentDialog("Gem/EquipmentGemRefineDlg"));
+		Assert.Equal(Utils.XLAT("id_lv") + " 2", Object.FindObjectOfType<EquipmentGemRefineDlg>().gemLevel.text);
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
 	public void RefiningFeedsThePickedGemsAndRaisesTheLevel()
 	{
 		UIManager.inst.OpenDlg("Gem/EquipmentGemRefineDlg", new EquipmentGemRefineDlg.Parameter { gemId = 1, slotType = GemConstant.SlotType.lord }, true, true, true);
