@@ -255,7 +255,7 @@ namespace GameServer
 			{
 				JObject mail = new JObject
 				{
-					{ "mail_id", _mails.Count + 1 }, { "uid", (long)to }, { "from_uid", uid },
+					{ "mail_id", _mails.Count == 0 ? 1 : _mails.Max(m => (long)m["mail_id"]) + 1 }, { "uid", (long)to }, { "from_uid", uid },
 					{ "category", 0 }, { "type", 0 }, { "status", 0 },
 					{ "ctime", DateTimeOffset.UtcNow.ToUnixTimeSeconds() }, { "text", param["text"] }
 				};

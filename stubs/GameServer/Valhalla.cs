@@ -1,0 +1,51 @@
+// Stand-in for the game server's hall of valor (AllianceHallvalor:*), for the one player: every
+// hall feature is switched on and the alliance celebration resets a week after the server starts.
+// A summon (R4 and R5) makes the hero of servant_id the alliance's servant; the celebration
+// ranks list the members' celebration points (user_alliance_celebration), this week's and all
+// time alike, as the stand-in keeps no past weeks.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	partial class Server
+	{
+		readonly long _celebrationReset = DateTimeOffset.UtcNow.AddDays(7).ToUnixTimeSeconds();
+
+		[Action("AllianceHallvalor:loadAllianceHallValor")]
+		void LoadHallValor(JObject param, JObject reply)
+		{
+			JObject on = new JObject();
+			foreach (string feature in new[] { "sacrifice", "celebration", "achievement", "shop", "leaderboard" })
+				on["hallavlor_" + feature] = 1;
+			reply["payload"] = new JObject { { "cele_refresh_time", _celebrationReset }, { "switch", on } };
+		}
+
+		[Action("AllianceHallvalor:summonServant")]
+		void SummonServant(JObject param, JObject reply)
+		{
+			JObject alliance = PlayerTable("alliance").Cast<JObject>().FirstOrDefault();
+			if (alliance == null)
+			{
+				Refuse(reply, "not in an alliance");
+				return;
+			}
+			alliance["servant_id"] = param["servant_id"];
+			reply["data"] = new JObject { { "alliance", new JArray(alliance.DeepClone()) } };
+		}
+
+		[Action("AllianceHallvalor:getCelebrationRank")]
+		void CelebrationRank(JObject param, JObject reply)
+		{
+			JArray rank = new JArray();
+			foreach (JObject row in PlayerTable("user_alliance_celebration").Cast<JObject>().OrderByDescending(r => (long)r["point"]))
+			{
+				long uid = (long)row["uid"];
+				JObject user = Find(PlayerTable("user"), "uid", uid) ?? Find((JArray)Kingdom["user"], "uid", uid);
+				rank.Add(new JObject { { "uid", uid }, { "name", user != null ? user["name"] : "" }, { "score", row["point"] } });
+			}
+			reply["payload"] = new JObject { { "rank", rank } };
+		}
+	}
+}
