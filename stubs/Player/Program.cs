@@ -19,6 +19,7 @@ static class Program
 	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "PrefabManagerEx", "DebugMenu", "Console" };
 	static readonly Queue<string> taps = new Queue<string>();
 	static List<MonoBehaviour> screens = new List<MonoBehaviour>();
+	static GameObject seen;
 
 	static int Main(string[] args)
 	{
@@ -68,7 +69,8 @@ static class Program
 
 	/// <summary>
 	/// Taps the first waiting touch's object once it is on screen and no blocker over the screen
-	/// (the wait for a reply, say) takes the touch.
+	/// (the wait for a reply, say) takes the touch; an object that has just come is tapped a frame
+	/// later, once it has started (Unity starts it before the frame that takes the touch).
 	/// </summary>
 	static void Tap()
 	{
@@ -84,6 +86,11 @@ static class Program
 			GameObject target = GameObject.Find(taps.Peek());
 			if (target == null || Blocked(target))
 				return;
+			if (target != seen)
+			{
+				seen = target;
+				return;
+			}
 			taps.Dequeue();
 			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		}

@@ -7,7 +7,9 @@
 // blank elements; "field = Name Name2" gives the blank object of a GameObject field those
 // components ("child:Name" on its child of that name), and a component field (of an abstract
 // class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
-// or GameObject field) under the component's child Parent (for code that reads the field's parent).
+// or GameObject field) under the component's child Parent (for code that reads the field's parent),
+// and "field = Parent/child" gives a component field the component of its type that a
+// "Parent/child: Component" line put on that child (two fields of one object).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
 // An array field's "field = Name Name2" gives it the blanks of those names (the children so named);
 // "Class.field = value" or "child.field = value" sets a number, flag or enum field (child: the name
@@ -244,8 +246,9 @@ namespace UnityEngine
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
-				// A child of the field's name that a "child: Component" line made is the field's object.
-				Transform made = owner.transform.Find(name);
+				// A child of the field's name that a "child: Component" line made is the field's object, as
+				// is the child that "field = Parent/child" names (two fields on one object).
+				Transform made = owner.transform.Find(name) ?? (setting != null && named == null ? owner.transform.Find(setting) : null);
 				if (made != null && made.GetComponent(type) != null)
 					return made.GetComponent(type);
 				if (type.IsAbstract)
