@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// What the custom lottery's pick and draw screens share: the event's title and time left (kept
-/// current every second), the reward rows pooled from itemPrefab and redrawn by UpdateUI, and the
+/// current every second), the reward rows pooled from itemPrefab and redrawn by UpdateUI (named
+/// after their reward: Reward_id in a rank's pool, Picked_id once picked or on the board), and the
 /// history button.
 /// </summary>
 public abstract class LotteryDiyDlg : Dialog
@@ -58,6 +59,7 @@ public abstract class LotteryDiyDlg : Dialog
 	protected LotteryDiyItemRenderer CreateItemRenderer(LotteryDiyBaseData.RewardData rewardData, LotteryDiyPayload.LotteryArea lotteryArea, GameObject parent)
 	{
 		GameObject go = _itemPool.AddChild(parent);
+		go.name = (lotteryArea == LotteryDiyPayload.LotteryArea.LEFT ? "Reward_" : "Picked_") + rewardData.id;
 		go.SetActive(true);
 		LotteryDiyItemRenderer itemRenderer = go.GetComponent<LotteryDiyItemRenderer>();
 		itemRenderer.SetData(rewardData, lotteryArea);
