@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The alliance's hub (Alliance/AllianceDlg) as its first-commit callers open it, and the alliance's
@@ -17,18 +18,6 @@ public class AllianceHubTests
 	public AllianceHubTests(RunningGame game)
 	{
 		this.game = game;
-	}
-
-	static void Tap(string name)
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
-		GameObject.Find(name).SendMessage("OnClick");
-	}
-
-	static T WaitFor<T>() where T : Component
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");
-		return Object.FindObjectOfType<T>();
 	}
 
 	/// <summary>The hub as AccountManager's deep link opens it, on its alliance page.</summary>

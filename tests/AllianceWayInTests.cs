@@ -2,6 +2,7 @@ using System.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The alliance's screens behind the buttons of screens the hub leads to, reached by taps from the
@@ -12,18 +13,6 @@ public class AllianceWayInTests
 {
 	public AllianceWayInTests(RunningGame game)
 	{
-	}
-
-	static void Tap(string name)
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
-		GameObject.Find(name).SendMessage("OnClick");
-	}
-
-	static T WaitFor<T>() where T : Component
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");
-		return Object.FindObjectOfType<T>();
 	}
 
 	static string Label(Component screen, string name)

@@ -3,6 +3,7 @@ using DB;
 using UI;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The screens behind the own profile, the settings, the talents, the quests and the dragon's
@@ -13,18 +14,6 @@ public class ProfileWayInTests
 {
 	public ProfileWayInTests(RunningGame game)
 	{
-	}
-
-	static void Tap(string name)
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
-		GameObject.Find(name).SendMessage("OnClick");
-	}
-
-	static T WaitFor<T>() where T : Component
-	{
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");
-		return Object.FindObjectOfType<T>();
 	}
 
 	[Fact]

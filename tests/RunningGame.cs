@@ -109,6 +109,19 @@ public class RunningGame : IDisposable
 		}, seconds);
 	}
 
+	/// <summary>Taps the object of that name once it is on screen, as the player's "click" line does.</summary>
+	public static void Tap(string name)
+	{
+		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
+		GameObject.Find(name).SendMessage("OnClick");
+	}
+
+	public static T WaitFor<T>() where T : Component
+	{
+		Assert.True(RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
 	public void Dispose()
 	{
 		if (server != null && !server.HasExited)
