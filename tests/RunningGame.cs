@@ -116,6 +116,17 @@ public class RunningGame : IDisposable
 		GameObject.Find(name).SendMessage("OnClick");
 	}
 
+	/// <summary>Types the text into the input of that name once it is on screen, as the player's "type" line does.</summary>
+	public static void Type(string name, string text)
+	{
+		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
+		UIInput input = GameObject.Find(name).GetComponent<UIInput>() ?? GameObject.Find(name).GetComponentInChildren<UIInput>();
+		input.gameObject.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		input.Insert(text);
+		input.Submit();
+		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+	}
+
 	public static T WaitFor<T>() where T : Component
 	{
 		Assert.True(RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, 10), typeof(T).Name + " did not open");

@@ -4,7 +4,9 @@
 // pool PrefabManagerEx), the debug menus (DebugMenu) and the remote console (Console); as there is
 // no scene file, each is a blank placeholder of its prefab. Touches and keys come from standard
 // input: a line "click <name>" taps the active object of that name when it is on screen, as NGUI's
-// UICamera sends OnClick to the object under a touch; a line "key <KeyCode>" (e.g. "key F2")
+// UICamera sends OnClick to the object under a touch; a line "type <name> <text>" types the text
+// into the input of that name (or under it) once it is on screen, as the device's keyboard hands
+// text to the selected UIInput and its done key submits it; a line "key <KeyCode>" (e.g. "key F2")
 // presses and releases that key; the lines "pause" and "resume" send the app to the background and
 // back. As nothing is drawn, it logs each screen (dialog or popup) that comes on screen or goes.
 using System;
@@ -40,6 +42,9 @@ static class Program
 			if (line.StartsWith("click ", StringComparison.Ordinal))
 				lock (taps)
 					taps.Enqueue(line.Substring(6).Trim());
+			else if (line.StartsWith("type ", StringComparison.Ordinal) && line.Trim().Length > 5)
+				lock (taps)
+					taps.Enqueue(line.Substring(5).TrimStart());
 			else if (line == "pause" || line == "resume")
 				lock (taps)
 					taps.Enqueue(line);
@@ -83,7 +88,9 @@ static class Program
 				EngineHost.SetPaused(taps.Dequeue() == "pause");
 				return;
 			}
-			GameObject target = GameObject.Find(taps.Peek());
+			// A typing's entry is the input's name, a space and the text.
+			string[] entry = taps.Peek().Split(new[] { ' ' }, 2);
+			GameObject target = GameObject.Find(entry[0]);
 			if (target == null || Blocked(target))
 				return;
 			if (target != seen)
@@ -92,8 +99,23 @@ static class Program
 				return;
 			}
 			taps.Dequeue();
-			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			if (entry.Length == 1)
+				target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			else
+				Type(target, entry[1]);
 		}
+	}
+
+	/// <summary>Selects the input, takes the typed text and submits it, then leaves the input.</summary>
+	public static void Type(GameObject target, string text)
+	{
+		UIInput input = target.GetComponent<UIInput>() ?? target.GetComponentInChildren<UIInput>();
+		if (input == null)
+			return;
+		input.gameObject.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		input.Insert(text);
+		input.Submit();
+		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>Whether a system blocker is shown and the target is not on the overlay that holds it.</summary>
