@@ -1,7 +1,8 @@
 /*
  * The face of one store package: its group name and poster, gold, price and purchases left, and
- * the buy and detail buttons. Buying goes through IAPStorePackagePayload; OnPurchaseEnd gets the
- * group's internal id once the purchase finished.
+ * the buy button. Buying goes through IAPStorePackagePayload; OnPurchaseEnd gets the group's
+ * internal id once the purchase finished. The store's details come from its rotator's button, so
+ * no caller hands a detail callback.
  */
 using System;
 using I2.Loc;
@@ -53,11 +54,5 @@ public class IAPStorePackagePanel : MonoBehaviour
 			if (OnPurchaseEnd != null)
 				OnPurchaseEnd(storePackage.group.internalId);
 		});
-	}
-
-	public void OnDetailPressed()
-	{
-		if (OnDetailButtonClicked != null)
-			OnDetailButtonClicked();
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows one kingdom title: its icon and name, the king's benefits when the title is the king's,
-/// and, when asked for, a button to the kingdom's title list.
+/// and, when asked for (no caller asks), its view button.
 /// </summary>
 public class KingdomTitleInfoPopup : Popup
 {
@@ -30,12 +30,6 @@ public class KingdomTitleInfoPopup : Popup
 		titleName.text = _parameter.wonderTitleInfo.Name;
 		NGUITools.SetActive(kingBenefitNode, _parameter.showKingBenefit);
 		NGUITools.SetActive(viewInfoButton.gameObject, _parameter.needViewInfo);
-	}
-
-	public void OnViewInfoClick()
-	{
-		UIManager.inst.ClosePopup(ID);
-		UIManager.inst.OpenDlg("Wonder/KingdomTitleDlg", new KingdomTitleDlg.Parameter() { kingdomId = _parameter.kingdomId }, true, true, true);
 	}
 
 	public void OnCloseClick()

@@ -3,7 +3,8 @@
 // holds the group's rewards (config dice_main), shuffled again by a refresh (free once a day, then
 // for gold). A roll, free once a day (game_config dice_free_daily_number) and otherwise paid in
 // the group's chips, picks a board slot with the left die and a multiple with the right one and
-// pays the slot's reward (items, or points) that many times. Points buy a score box's reward
+// pays the slot's reward (items, or points) that many times; the player starts with the 60 points of
+// the day before. Points buy a score box's reward
 // (casino:exchangeCrapsReward); chips come free for gold topped up and for the day's activity
 // points (casino:crapsClaim, type 0 and 1).
 using System;
@@ -28,7 +29,7 @@ namespace GameServer
 					_dice = new JObject
 					{
 						{ "start_time", now - 86400 }, { "end_time", now + 7 * 86400 }, { "group_id", DiceGroup },
-						{ "integral", 0 }, { "integral_reward", new JArray(Config("dice_score_box.json").Properties().Select(p => 0)) },
+						{ "integral", 60 }, { "integral_reward", new JArray(Config("dice_score_box.json").Properties().Select(p => 0)) },
 						{ "today_crap", 0 }, { "today_refresh", 0 }, { "current_gold", 0 }, { "gold_claim_number", 0 },
 						{ "get_item_daily_score", 100 }, { "get_item_daily_number", 1 }, { "daily_is_claim", 0 }
 					};

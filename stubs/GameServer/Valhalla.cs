@@ -2,7 +2,8 @@
 // hall feature is switched on and the alliance celebration resets a week after the server starts.
 // A summon (R4 and R5) makes the hero of servant_id the alliance's servant; the celebration
 // ranks list the members' celebration points (user_alliance_celebration), this week's and all
-// time alike, as the stand-in keeps no past weeks.
+// time alike, as the stand-in keeps no past weeks. A member claims a step's chest once, when the
+// alliance's and the member's points reach the step's scores; its items go to the bag.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -46,6 +47,26 @@ namespace GameServer
 				rank.Add(new JObject { { "uid", uid }, { "name", user != null ? user["name"] : "" }, { "score", row["point"] } });
 			}
 			reply["payload"] = new JObject { { "rank", rank } };
+		}
+
+		[Action("AllianceHallvalor:claimAllianceChest")]
+		void ClaimCelebrationChest(JObject param, JObject reply)
+		{
+			string step = (string)param["step_id"];
+			JObject alliance = PlayerTable("alliance").Cast<JObject>().FirstOrDefault();
+			JObject member = PlayerTable("user_alliance_celebration").Cast<JObject>().FirstOrDefault(r => (long)r["uid"] == (long)param["uid"]);
+			JToken main = alliance != null ? Config("alliance_celebration_main.json")[(string)alliance["servant_id"]] : null;
+			if (main == null || member == null || ((JArray)member["claimed_chest"]).Any(c => (string)c == step)
+				|| (long)alliance["celebration_point"] < (long)main["step_score"][step] || (long)member["point"] < (long)main["individual_step_score"][step])
+			{
+				Refuse(reply, "chest " + step + " cannot be claimed");
+				return;
+			}
+			((JArray)member["claimed_chest"]).Add(long.Parse(step));
+			JObject changed = new JObject { { "user_alliance_celebration", new JArray(member.DeepClone()) } };
+			foreach (JProperty item in ((JObject)Config("alliance_celebration_reward.json")[(string)main["step_reward"][step]]["rewards"]).Properties())
+				GiveItem(changed, long.Parse(item.Name), (long)item.Value);
+			reply["data"] = changed;
 		}
 	}
 }
