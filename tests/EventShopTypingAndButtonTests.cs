@@ -20,6 +20,11 @@ public class EventShopTypingAndButtonTests
 		return game.Received().Split(new[] { "\"action\":\"" + action + "\"" }, System.StringSplitOptions.None).Length - 1;
 	}
 
+	int TotalRankings()
+	{
+		return System.Text.RegularExpressions.Regex.Matches(game.Received(), "\"action\":\"activity:getRankList\",\"params\":{[^}]*\"type\":\"total\"").Count;
+	}
+
 	/// <summary>Taps the object with no toast waiting, and whether the toast then shows the text.</summary>
 	static bool Toasts(string name, string text)
 	{
@@ -34,16 +39,28 @@ public class EventShopTypingAndButtonTests
 		UIManager.inst.CloseDlg();
 	}
 
-	[Fact]
-	public void AGiftCodeTypedInTheSettingsGivesFragmentsThatTheArmoryCombinesAndShowsAndAnEmptyOneSendsNothing()
+	static void OpenGiftExchange()
 	{
 		Tap("PlayerInfoBtn");
 		Tap("SettingBtn");
 		Tap("gift_exchange");
 		WaitFor<GiftExchangePopup>();
-		Assert.True(Toasts("exchangeBtn", Utils.XLAT("toast_gift_exchange_no_code")));
-		Assert.Equal(0, Calls("Gift:checkSecretGift"));
+	}
 
+	[Fact]
+	public void AnEmptyGiftCodeSendsNothing()
+	{
+		OpenGiftExchange();
+		int checks = Calls("Gift:checkSecretGift");
+		Assert.True(Toasts("exchangeBtn", Utils.XLAT("toast_gift_exchange_no_code")));
+		Assert.Equal(checks, Calls("Gift:checkSecretGift"));
+		CloseAll();
+	}
+
+	[Fact]
+	public void AGiftCodeTypedInTheSettingsGivesFragmentsThatTheArmoryCombinesAndShows()
+	{
+		OpenGiftExchange();
 		long chips = ItemBag.Instance.GetItemCount(3201);
 		Type("codeInput", "FORGE2026");
 		Assert.Equal("FORGE2026", WaitFor<GiftExchangePopup>().codeInput.label.text);
@@ -82,14 +99,15 @@ public class EventShopTypingAndButtonTests
 		Tap("Dice");
 		Tap("ScoreBtn");
 		WaitFor<DicePointExchangePopup>();
+		int exchanges = Calls("casino:exchangeCrapsReward");
 		Assert.True(Toasts("button", I2.Loc.ScriptLocalization.Get("tavern_dice_choose_reward_title")));
-		Assert.Equal(0, Calls("casino:exchangeCrapsReward"));
+		Assert.Equal(exchanges, Calls("casino:exchangeCrapsReward"));
 
 		long rewards = ItemBag.Instance.GetItemCount(2601);
 		Tap("UIRewards0");
 		Tap("button");
 		Assert.True(RunFramesUntil(() => ItemBag.Instance.GetItemCount(2601) == rewards + 1, 10));
-		Assert.Equal(1, Calls("casino:exchangeCrapsReward"));
+		Assert.Equal(exchanges + 1, Calls("casino:exchangeCrapsReward"));
 		CloseAll();
 	}
 
@@ -125,9 +143,10 @@ public class EventShopTypingAndButtonTests
 		Tap("AllRewardBtn");
 		WaitFor<TimeLimitAllRewardPopup>();
 		UIManager.inst.CloseAllPopup();
+		int totals = TotalRankings();
 		Tap("StrongestHistoryBtn");
 		WaitFor<TimeLimitActivityRankPopup>();
-		Assert.True(RunFramesUntil(() => System.Text.RegularExpressions.Regex.IsMatch(game.Received(), "\"action\":\"activity:getRankList\",\"params\":{[^}]*\"type\":\"total\""), 10));
+		Assert.True(RunFramesUntil(() => TotalRankings() == totals + 1, 10));
 		CloseAll();
 	}
 
