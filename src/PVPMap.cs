@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The world map view. Tiles are laid out in staggered rows: odd rows are shifted half a tile to
-/// the right and each row is half a tile below the one before. Each loaded tile with something on
-/// it has its view (PVPTile), named Tile_X_Y after its place: Fortress holds those of the alliance
-/// buildings, Resources those of the others (cities, camps, resources, monsters...).
+/// the right and each row is half a tile below the one before. Each loaded tile, bare ground too,
+/// has its view (PVPTile), named Tile_X_Y after its place: Fortress holds those of the alliance
+/// buildings, Resources those of the others (cities, camps, resources, monsters, ground...).
 /// </summary>
 public partial class PVPMap : MonoBehaviour
 {
@@ -90,15 +90,14 @@ public partial class PVPMap : MonoBehaviour
 
     /// <summary>
     /// Hands the view of a tile's place from what was known of it (old) to the tile now there: a
-    /// tile with something on it keeps the view or gets one, and an empty tile, or none (the tile
-    /// was unloaded), loses it.
+    /// tile keeps the view or gets one, and none (the tile was unloaded) loses it.
     /// </summary>
     public void UpdateTileView(TileData old, TileData tile)
     {
         PVPTile view = old != null ? old.TileView : null;
         if (old != null)
             old.TileView = null;
-        if (tile == null || !HasSomethingOn(tile.TileType))
+        if (tile == null)
         {
             if (view != null)
                 Destroy(view.gameObject);
@@ -111,12 +110,6 @@ public partial class PVPMap : MonoBehaviour
         view.Data = tile;
         tile.TileView = view;
         view.UpdateUI();
-    }
-
-    private static bool HasSomethingOn(TileType type)
-    {
-        return type != TileType.None && type != TileType.StaticTerrain && type != TileType.Terrain
-            && type != TileType.Water && type != TileType.Mountain && type != TileType.WonderTree;
     }
 
     private static bool IsAllianceBuilding(TileType type)

@@ -34,7 +34,7 @@ public class WorldMapTests
 	}
 
 	[Fact]
-	public void TheHudsWorldButtonShowsTheTilesAroundTheCityWithViewsOnThoseHoldingSomethingAndItsCityButtonGoesBack()
+	public void TheHudsWorldButtonShowsTheTilesAroundTheCityEachWithItsViewAndItsCityButtonGoesBack()
 	{
 		Coordinate city = PlayerData.inst.playerCityData.cityLocation;
 		EnterTheMap();
@@ -48,7 +48,7 @@ public class WorldMapTests
 		Assert.Equal(TileType.Resource1, resource.Data.TileType);
 		Assert.Same(PVPSystem.Instance.Map.Resources, resource.transform.parent);
 		Assert.Equal(TileType.Terrain, PVPMapData.MapData.GetReferenceAt(new Coordinate(city.K, city.X - 1, city.Y - 1)).TileType);
-		Assert.Null(GameObject.Find("Tile_99_99"));
+		Assert.Equal(TileType.Terrain, GameObject.Find("Tile_99_99").GetComponent<PVPTile>().Data.TileType);
 
 		BackToTheCity();
 		Assert.Null(GameObject.Find("SwichToCity"));

@@ -1,6 +1,7 @@
 // Stand-in for the game server's item calls on the player's data: using a held consumable, and
 // buying one from a shop offer with gold and using it at once. An item whose use changes other rows
-// (the hero's talent reset) changes them too; all changed rows go back in the reply's data.
+// (the hero's talent reset) changes them too, and a teleport used on a tile moves the player's city
+// there; all changed rows go back in the reply's data.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -72,6 +73,8 @@ namespace GameServer
 			}
 			if ((string)item["type"] == "march_speedup")
 				SpeedUpMarch(item, param, changed);
+			if (param["map_x"] != null && param["map_y"] != null)
+				TeleportCity(param, changed);
 			if ((string)item["id"] != "item_hero_skill_reset")
 				return;
 			JObject hero = Row("hero", "uid", (long)_player["uid"]);

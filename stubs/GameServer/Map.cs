@@ -89,5 +89,22 @@ namespace GameServer
 			reply["ok"] = 0;
 			reply["msg"] = "no alliance building at " + param["k"] + ":" + param["x"] + ":" + param["y"];
 		}
+
+		/// <summary>
+		/// A teleport used on a tile (kingdom_id, map_x, map_y) moves the player's city there; in
+		/// another kingdom the player is a foreigner (user.current_world_id).
+		/// </summary>
+		void TeleportCity(JObject param, JObject changed)
+		{
+			JObject city = Row("city", "uid", (long)_player["uid"]);
+			long k = (long?)param["kingdom_id"] ?? (long)city["k"];
+			city["k"] = k;
+			city["x"] = param["map_x"];
+			city["y"] = param["map_y"];
+			changed["city"] = new JArray(city.DeepClone());
+			JObject user = User();
+			user["current_world_id"] = k;
+			changed["user"] = new JArray(user.DeepClone());
+		}
 	}
 }

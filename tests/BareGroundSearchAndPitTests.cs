@@ -1,0 +1,78 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UI;
+using UnityEngine;
+using Xunit;
+
+[Collection("Running game")]
+public class BareGroundSearchAndPitTests
+{
+	readonly RunningGame game;
+
+	public BareGroundSearchAndPitTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	JToken LastCall(string action)
+	{
+		return JArray.Parse(game.Received()).LastOrDefault(c => (string)c["action"] == action);
+	}
+
+	[Fact]
+	public void EncampingOnATappedBareTileSendsAnEncampMarchThere()
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("Tile_103_96");
+		Assert.True(KingdomTouchCircle.Instance.teleportButton.activeSelf);
+		WorldMapTests.Tap("encampButton");
+		MarchTests.Pick("infantry_t1", 10);
+		DB.MarchData march = MarchTests.March(new Coordinate(1, 103, 96));
+		Assert.Equal(DB.MarchData.MarchType.encamp, march.type);
+		Assert.Equal("encamp", (string)LastCall("PVP:startMarch")["params"]["march_type"]);
+		MarchTests.Recall(march);
+		WorldMapTests.BackToTheCity();
+	}
+
+	[Fact]
+	public void TeleportingToATappedBareTileBuysTheTeleportAndMovesTheCityThere()
+	{
+		WorldMapTests.EnterTheMap();
+		Coordinate home = PlayerData.inst.CityData.Location;
+		Teleport("Tile_103_96");
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.CityData.Location.Equals(new Coordinate(1, 103, 96)), 10));
+		JToken call = LastCall("Item:buyAndUseConsumableItem");
+		Assert.Equal(103, (int)call["params"]["map_x"]);
+		Assert.Equal(96, (int)call["params"]["map_y"]);
+
+		// Back home the same way, once the map shows the ground the city left.
+		PVPSystem.Instance.Map.ForceUpdate = true;
+		Assert.True(RunningGame.RunFramesUntil(() => PVPMapData.MapData.GetReferenceAt(home).TileType == TileType.Terrain, 10));
+		Teleport("Tile_100_100");
+		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.CityData.Location.Equals(home), 10));
+		PVPSystem.Instance.Map.ForceUpdate = true;
+		WorldMapTests.BackToTheCity();
+	}
+
+	static void Teleport(string tile)
+	{
+		WorldMapTests.Tap(tile);
+		WorldMapTests.Tap("teleportButton");
+		WorldMapTests.Tap("BuyAndUseTeleport");
+		WorldMapTests.Tap("ConfirmBtn");
+	}
+
+	[Fact]
+	public void ATapOnWaterOffersNoTeleportOrEncampAndSendsNothing()
+	{
+		WorldMapTests.EnterTheMap();
+		int calls = JArray.Parse(game.Received()).Count;
+		WorldMapTests.Tap("Tile_90_112");
+		KingdomTouchCircle circle = KingdomTouchCircle.Instance;
+		Assert.False(circle.teleportButton.activeSelf || circle.encampButton.activeSelf);
+		RunningGame.RunFramesUntil(() => false, 1);
+		Assert.Equal(calls, JArray.Parse(game.Received()).Count);
+		circle.Close();
+		WorldMapTests.BackToTheCity();
+	}
+}
