@@ -74,11 +74,18 @@ public class LinkerHub
     }
 
     /// <summary>
-    /// Shows the world map at the tile.
+    /// Shows the world map at the tile, leaving the city for it first.
     /// </summary>
     public void LHGotoTile(LPTile tile)
     {
-        PVPSystem.Instance.Map.GotoLocation(new Coordinate(tile.k, tile.x, tile.y), false);
+        Coordinate location = new Coordinate(tile.k, tile.x, tile.y);
+        if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
+        {
+            UI.UIManager.inst.CloseDlg();
+            CitadelSystem.inst.OnLoadWorldMap(() => PVPSystem.Instance.Map.GotoLocation(location, false));
+            return;
+        }
+        PVPSystem.Instance.Map.GotoLocation(location, false);
     }
 
     /// <summary>

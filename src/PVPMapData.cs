@@ -95,14 +95,15 @@ public class PVPMapData : DynamicMapData
 
     /// <summary>
     /// The tile nearest to a point of the map (in map units), as a place of the whole world map;
-    /// the map shows the kingdom the player is in.
+    /// the map shows the kingdom it was last sent to (GotoLocation), at first the player's.
     /// </summary>
     public override WorldCoordinate ConvertPixelPositionToWorldCoordinate(UnityEngine.Vector3 position)
     {
         PVPMap map = PVPSystem.Instance.Map;
         int y = UnityEngine.Mathf.RoundToInt(-position.y / (map.tileHeight * 0.5f));
         int x = UnityEngine.Mathf.RoundToInt(position.x / map.tileWidth - ((y & 1) == 1 ? 0.5f : 0f));
-        WorldCoordinate kingdom = HelixArrayCalaculater.GetCoordinate((int)PlayerData.inst.userData.current_world_id);
+        long shown = map.CurrentLocation.K > 0 ? map.CurrentLocation.K : PlayerData.inst.userData.current_world_id;
+        WorldCoordinate kingdom = HelixArrayCalaculater.GetCoordinate((int)shown);
         return new WorldCoordinate(kingdom.X * MiniMapCamera.KINGDOM_WIDTH + x, kingdom.Y * MiniMapCamera.KINGDOM_HEIGHT + y);
     }
 

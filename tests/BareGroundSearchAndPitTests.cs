@@ -75,4 +75,22 @@ public class BareGroundSearchAndPitTests
 		circle.Close();
 		WorldMapTests.BackToTheCity();
 	}
+
+	[Fact]
+	public void TheKingdomWarRowGoesToTheOtherKingdomWhoseBareGroundOffersTheKingdomTeleport()
+	{
+		foreach (string name in new[] { "ActivityBtn", "Event_KingdomWar", "GotoBtn" })
+			WorldMapTests.Tap(name);
+		Coordinate target = new Coordinate(2, 640, 1274);
+		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode
+			&& PVPMapData.MapData.GetReferenceAt(target) != null, 20));
+		Assert.Equal(2, (int)LastCall("Map:loadBlock")["params"]["k"]);
+		WorldMapTests.Tap("Tile_640_1274");
+		Assert.True(KingdomTouchCircle.Instance.kingdomTeleportButton.activeSelf);
+		WorldMapTests.Tap("kingdomTeleportButton");
+		RunningGame.WaitFor<ForceTeleportPopup>();
+		WorldMapTests.Tap("CloseBtn");
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<ForceTeleportPopup>() == null, 10));
+		WorldMapTests.BackToTheCity();
+	}
 }
