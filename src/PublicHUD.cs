@@ -79,6 +79,13 @@ public class PublicHUD : MonoBehaviour
 		PVPSystem.Instance.Controller.ShowCity();
 	}
 
+	/// <summary>The kingdom part's search button: the monsters near the player's city.</summary>
+	public void OnQuickSearchPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.QuickSearchMonster);
+		UI.UIManager.inst.OpenPopup("QuickSearchPopup", null);
+	}
+
 	/// <summary>
 	/// The HUD's activity button: opens the activity screen.
 	/// </summary>

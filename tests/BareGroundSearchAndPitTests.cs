@@ -93,4 +93,18 @@ public class BareGroundSearchAndPitTests
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<ForceTeleportPopup>() == null, 10));
 		WorldMapTests.BackToTheCity();
 	}
+
+	[Fact]
+	public void TheQuickSearchListsTheMonstersNearTheCityAndItsRowsGoMovesTheMapThere()
+	{
+		WorldMapTests.EnterTheMap();
+		WorldMapTests.Tap("QuickSearchMonster");
+		QuickSearchPopup popup = RunningGame.WaitFor<QuickSearchPopup>();
+		Assert.True(RunningGame.RunFramesUntil(() => popup.m_Grid.GetComponentsInChildren<QuickSearchItemRenderer>().Length == 2, 10));
+		Assert.NotNull(LastCall("map:findNearbyMonster"));
+		WorldMapTests.Tap("GoBtn");
+		Assert.Equal(new Coordinate(1, 95, 104), PVPSystem.Instance.Map.CurrentLocation);
+		Assert.Null(Object.FindObjectOfType<QuickSearchPopup>());
+		WorldMapTests.BackToTheCity();
+	}
 }

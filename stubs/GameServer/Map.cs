@@ -106,5 +106,24 @@ namespace GameServer
 			user["current_world_id"] = k;
 			changed["user"] = new JArray(user.DeepClone());
 		}
+
+		/// <summary>
+		/// The monsters of data/map.json in the kingdom of the player's city, nearest first: payload
+		/// is a list of {resource_type 9, resource_level (config world_encounter), k, x, y}.
+		/// </summary>
+		[Action("map:findNearbyMonster")]
+		void FindNearbyMonster(JObject param, JObject reply)
+		{
+			JObject city = Row("city", "uid", (long)_player["uid"]);
+			System.Func<JToken, long> distance = t => System.Math.Abs((long)t["x"] - (long)city["x"]) + System.Math.Abs((long)t["y"] - (long)city["y"]);
+			reply["payload"] = new JArray(MapData["tiles"]
+				.Where(t => (string)t["type"] == "Encounter" && (long)t["k"] == (long)city["k"])
+				.OrderBy(distance)
+				.Select(t => new JObject
+				{
+					{ "resource_type", 9 }, { "resource_level", Config("world_encounter.json")[(string)t["resource_id"]]["level"] },
+					{ "k", t["k"] }, { "x", t["x"] }, { "y", t["y"] }
+				}));
+		}
 	}
 }
