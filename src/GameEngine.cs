@@ -53,8 +53,8 @@ public class GameEngine : MonoBehaviour
 	/// <summary>
 	/// The mode the game is in. Going back to the city shows it and lifts the cloud cover the
 	/// switch was made behind; entering another mode (the world map, a dragon knight dungeon) hides
-	/// the city, and the caller sets that mode's system up (the world map's is set up and shown
-	/// here, and hidden on leaving it).
+	/// the city, and the caller sets that mode's system up (the world map's, which the pit's mode
+	/// shows too with the HUD's pit part, is set up and shown here, and hidden on leaving it).
 	/// </summary>
 	public GameMode CurrentGameMode
 	{
@@ -82,7 +82,7 @@ public class GameEngine : MonoBehaviour
 			}
 			// The world map shows (at the player's city) while the game is in its mode; it is set
 			// up the first time. Its tiles are on screen only then.
-			if (value == GameMode.PVPMode)
+			if (OnWorldMap(value) && !OnWorldMap(previous))
 			{
 				if (PVPSystem.Instance.Controller == null)
 				{
@@ -92,12 +92,21 @@ public class GameEngine : MonoBehaviour
 				PVPSystem.Instance.Map.gameObject.SetActive(true);
 				PVPSystem.Instance.Controller.Show(true);
 			}
-			else if (previous == GameMode.PVPMode && PVPSystem.Instance.Controller != null)
+			else if (OnWorldMap(previous) && !OnWorldMap(value) && PVPSystem.Instance.Controller != null)
 			{
 				PVPSystem.Instance.Controller.Hide();
 				PVPSystem.Instance.Map.gameObject.SetActive(false);
 			}
+			if (OnWorldMap(value))
+			{
+				UI.UIManager.inst.publicHUD.SwitchToPart(value == GameMode.PitMode ? GAME_LOCATION.PIT : GAME_LOCATION.KINGDOM);
+			}
 		}
+	}
+
+	private static bool OnWorldMap(GameMode mode)
+	{
+		return mode == GameMode.PVPMode || mode == GameMode.PitMode;
 	}
 
 	/// <summary>Raised when a game mode has been entered.</summary>
@@ -217,6 +226,11 @@ public class GameEngine : MonoBehaviour
 		CitadelSystem.inst.Show();
 		CitadelSystem.inst.Startup();
 		_isReady = true;
+		// A player in the pit goes back to it.
+		if (PlayerData.inst.IsInPit)
+		{
+			PitExplorePayload.Instance.EnterPitExplore();
+		}
 		NotificationManager.Instance.Initialize();
 		NotificationManager.Instance.CheckNotificationData();
 		if (OnGameModeReady != null)

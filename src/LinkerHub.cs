@@ -74,14 +74,15 @@ public class LinkerHub
     }
 
     /// <summary>
-    /// Shows the world map at the tile, leaving the city for it first.
+    /// Shows the world map at the tile (the dialog it was picked on closes), leaving the city for it
+    /// first.
     /// </summary>
     public void LHGotoTile(LPTile tile)
     {
         Coordinate location = new Coordinate(tile.k, tile.x, tile.y);
+        UI.UIManager.inst.CloseDlg();
         if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.PVPMode)
         {
-            UI.UIManager.inst.CloseDlg();
             CitadelSystem.inst.OnLoadWorldMap(() => PVPSystem.Instance.Map.GotoLocation(location, false));
             return;
         }

@@ -30,7 +30,7 @@ public class PitGoHomePopup : Popup
 			if (!ret)
 				return;
 			UIManager.inst.ClosePopup(ID);
-			GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Normal);
+			GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Lite);
 		}, true);
 	}
 

@@ -79,6 +79,20 @@ public class PublicHUD : MonoBehaviour
 		PVPSystem.Instance.Controller.ShowCity();
 	}
 
+	/// <summary>The pit part's ranking button: the pit's live score ranking.</summary>
+	public void OnPitRankPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.PitRank);
+		UI.UIManager.inst.OpenPopup("Pit/PitExploreScoreRankPopup", null);
+	}
+
+	/// <summary>The pit part's home button: asks before the player leaves the pit.</summary>
+	public void OnPitGoBackPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.PitGoBack);
+		PitExplorePayload.Instance.LeavePitExplore();
+	}
+
 	/// <summary>The kingdom part's search button: the monsters near the player's city.</summary>
 	public void OnQuickSearchPressed()
 	{

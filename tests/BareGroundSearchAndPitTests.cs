@@ -107,4 +107,50 @@ public class BareGroundSearchAndPitTests
 		Assert.Null(Object.FindObjectOfType<QuickSearchPopup>());
 		WorldMapTests.BackToTheCity();
 	}
+
+	[Fact]
+	public void EnteringThePitAfterSigningUpShowsItsMapWhoseRankingAndGoingHomeLeadBackToTheCity()
+	{
+		foreach (string name in new[] { "ActivityBtn", "Event_Pit", "SignUpBtn" })
+			WorldMapTests.Tap(name);
+		if (!PitExplorePayload.Instance.CurrentActivitySigned)
+		{
+			WorldMapTests.Tap("SignupBtn");
+			Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.CurrentActivitySigned, 10));
+			WorldMapTests.Tap("SignUpBtn");
+		}
+		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PitMode && PlayerData.inst.IsInPit, 30));
+		Assert.NotNull(LastCall("Abyss:enter"));
+		Coordinate pit = PlayerData.inst.CityData.Location;
+		Assert.True(MapUtils.IsPitWorld(pit.K));
+		Assert.True(RunningGame.RunFramesUntil(() => PVPMapData.MapData.GetReferenceAt(pit) != null, 10));
+
+		WorldMapTests.Tap("PitRank");
+		PitExploreScoreRankPopup ranking = RunningGame.WaitFor<PitExploreScoreRankPopup>();
+		Assert.True(RunningGame.RunFramesUntil(() => ranking.GetComponentsInChildren<PitExploreScoreRankItemComponent>().Length == 1, 10));
+		Assert.NotNull(LastCall("Abyss:getRankInfo"));
+		WorldMapTests.Tap("CloseBtn");
+
+		WorldMapTests.Tap("PitGoBack");
+		RunningGame.WaitFor<PitGoHomePopup>();
+		WorldMapTests.Tap("ConfirmBtn");
+		Assert.True(RunningGame.RunFramesUntil(() => !PlayerData.inst.IsInPit && GameEngine.IsReady() && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode, 30));
+		Assert.NotNull(LastCall("Abyss:leave"));
+		Assert.Equal(new Coordinate(1, 100, 100), PlayerData.inst.CityData.Location);
+		// The loads show the dragon's level-up again.
+		UIManager.inst.CloseAllPopup();
+	}
+
+	[Fact]
+	public void ThePitsScoreRewardsClaimTheFirstRewardReached()
+	{
+		foreach (string name in new[] { "ActivityBtn", "Event_Pit", "ScoreRewardBtn" })
+			WorldMapTests.Tap(name);
+		RunningGame.WaitFor<PitScoreRewardPopup>();
+		WorldMapTests.Tap("claimButton");
+		Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.ActivityData.AllClaimedScoreReward.Contains(1), 10));
+		Assert.Equal(1, (int)LastCall("Abyss:collectScoreReward")["params"]["reward_id"]);
+		WorldMapTests.Tap("CloseBtn");
+		UIManager.inst.CloseDlg();
+	}
 }

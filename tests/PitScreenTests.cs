@@ -17,16 +17,18 @@ public class PitScreenTests
 	[Fact]
 	public void SigningUpFromThePitsButtonMarksTheEventSignedAndASecondSignUpIsRefused()
 	{
-		// The pit's row in the activity hub, then its sign-up button.
-		foreach (string name in new[] { "ActivityBtn", "Event_Pit", "SignUpBtn" })
+		// The pit's row in the activity hub, then its sign-up button (unless the pit's test signed
+		// up before: the button then enters).
+		foreach (string name in new[] { "ActivityBtn", "Event_Pit" })
+			RunningGame.Tap(name);
+		if (!PitExplorePayload.Instance.CurrentActivitySigned)
 		{
-			Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find(name) != null, 10), name);
-			GameObject.Find(name).SendMessage("OnClick");
+			RunningGame.Tap("SignUpBtn");
+			RunningGame.WaitFor<PitExploreSignUpPopup>();
+			RunningGame.Tap("SignupBtn");
+			Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.CurrentActivitySigned, 10));
+			Assert.Null(Object.FindObjectOfType<PitExploreSignUpPopup>());
 		}
-		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<PitExploreSignUpPopup>() != null, 10));
-		Object.FindObjectOfType<PitExploreSignUpPopup>().OnSignupPressed();
-		Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.CurrentActivitySigned, 10));
-		Assert.Null(Object.FindObjectOfType<PitExploreSignUpPopup>());
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "Abyss:signUp");
 		UIManager.inst.CloseDlg();
 

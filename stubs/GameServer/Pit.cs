@@ -1,7 +1,9 @@
 // Stand-in for the game server's pit (abyss) event calls, for the one player: the event's
 // registration window runs from an hour ago to a day from now, its rounds after that; who signed
-// up, the score and the claimed score rewards are kept in memory. "Abyss:signUp",
-// "Abyss:collectScoreReward" and "Abyss:leave" are our reading: the client names no call for them.
+// up, the score (the player starts with the fossils of an earlier round) and the claimed score rewards
+// are kept in memory. Entering puts the player's city into the pit, a kingdom of its own (PitWorld),
+// and leaving brings it back home. "Abyss:signUp", "Abyss:collectScoreReward" and "Abyss:leave" are
+// our reading: the client names no call for them.
 using System;
 using System.IO;
 using System.Linq;
@@ -12,7 +14,9 @@ namespace GameServer
 	partial class Server
 	{
 		long _pitSignupTime;
-		long _pitScore;
+		const long PitWorld = 900;
+		long _pitScore = 1500;
+		JObject _pitHome;
 		readonly JArray _pitSignups = new JArray();
 		readonly JArray _pitClaimed = new JArray();
 
@@ -55,9 +59,7 @@ namespace GameServer
 		void PitSignUp(JObject param, JObject reply)
 		{
 			JObject user = User();
-			string config = Path.Combine(_data, "files", "configs", "game_config.json");
-			JToken cost = File.Exists(config) ? JObject.Parse(File.ReadAllText(config)).Properties().Select(p => p.Value).FirstOrDefault(v => (string)v["id"] == "abyss_sign_up_cost") : null;
-			long gold = cost == null ? 0 : (long)cost["value"];
+			long gold = GameConfigValue("abyss_sign_up_cost");
 			if (_pitSignupTime != 0 || ((long?)user["gold"] ?? 0) < gold)
 			{
 				reply["ok"] = 0;
@@ -69,6 +71,62 @@ namespace GameServer
 			user["gold"] = ((long?)user["gold"] ?? 0) - gold;
 			reply["payload"] = PitActivity();
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) } };
+		}
+
+		bool InPit
+		{
+			get { return (bool?)_init["payload"]["in_abyss"] ?? false; }
+		}
+
+		/// <summary>
+		/// A signed-up player enters: the city moves to the pit's middle, the player's kingdom is the
+		/// pit's (user.current_world_id) and the init reply says so (in_abyss).
+		/// </summary>
+		[Action("Abyss:enter")]
+		void PitEnter(JObject param, JObject reply)
+		{
+			if (_pitSignupTime == 0 || InPit)
+			{
+				Refuse(reply, "not signed up, or in the pit already");
+				return;
+			}
+			JObject city = Row("city", "uid", (long)_player["uid"]);
+			_pitHome = new JObject { { "k", city["k"] }, { "x", city["x"] }, { "y", city["y"] } };
+			MoveCity(city, PitWorld, 640, 1280);
+			_init["payload"]["in_abyss"] = true;
+		}
+
+		void MoveCity(JObject city, long k, long x, long y)
+		{
+			city["k"] = k;
+			city["x"] = x;
+			city["y"] = y;
+			User()["current_world_id"] = k;
+		}
+
+		/// <summary>The player's counters in the pit: free returns home, speed-ups and teleports used, the round's end.</summary>
+		[Action("Abyss:getAbyssInfo")]
+		void PitAbyssInfo(JObject param, JObject reply)
+		{
+			reply["payload"] = new JObject
+			{
+				{ "free_leave", GameConfigValue("abyss_backhome_free_times") }, { "march_speedup", 0 }, { "teleport", 0 },
+				{ "end_time", PitActivity()["config"]["end_time"] }
+			};
+		}
+
+		/// <summary>The pit's live ranking: the players signed up, by score (strings for the player's own rank and score).</summary>
+		[Action("Abyss:getRankInfo")]
+		void PitRankInfo(JObject param, JObject reply)
+		{
+			JObject user = User();
+			JObject alliance = Row("alliance", "alliance_id", AllianceOf((long)user["uid"]));
+			JArray list = new JArray(new JObject
+			{
+				{ "world_id", user["world_id"] }, { "name", user["name"] }, { "acronym", alliance == null ? "" : alliance["acronym"] },
+				{ "score", _pitScore }, { "portrait", user["portrait"] }, { "icon", "" }
+			});
+			reply["payload"] = new JObject { { "rank", "1" }, { "score", _pitScore.ToString() }, { "list", list } };
 		}
 
 		/// <summary>A score reward (config abyss_collect_reward) whose score is reached, once.</summary>
@@ -88,17 +146,18 @@ namespace GameServer
 			reply["payload"] = PitActivity();
 		}
 
-		/// <summary>Only a player in the pit can leave it.</summary>
+		/// <summary>Only a player in the pit can leave it; the city goes back where it stood.</summary>
 		[Action("Abyss:leave")]
 		void PitLeave(JObject param, JObject reply)
 		{
-			if (!((bool?)_init["payload"]["in_abyss"] ?? false))
+			if (!InPit)
 			{
 				reply["ok"] = 0;
 				reply["msg"] = "not in the pit";
 				return;
 			}
 			_init["payload"]["in_abyss"] = false;
+			MoveCity(Row("city", "uid", (long)_player["uid"]), (long)_pitHome["k"], (long)_pitHome["x"], (long)_pitHome["y"]);
 		}
 	}
 }
