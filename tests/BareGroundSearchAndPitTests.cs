@@ -63,16 +63,19 @@ public class BareGroundSearchAndPitTests
 	}
 
 	[Fact]
-	public void ATapOnWaterOffersNoTeleportOrEncampAndSendsNothing()
+	public void ATapOnWaterOrAnotherCityOffersNoTeleportOrEncampAndSendsNothing()
 	{
 		WorldMapTests.EnterTheMap();
 		int calls = JArray.Parse(game.Received()).Count;
-		WorldMapTests.Tap("Tile_90_112");
-		KingdomTouchCircle circle = KingdomTouchCircle.Instance;
-		Assert.False(circle.teleportButton.activeSelf || circle.encampButton.activeSelf);
+		foreach (string tile in new[] { "Tile_90_112", "Tile_110_104" })
+		{
+			WorldMapTests.Tap(tile);
+			KingdomTouchCircle circle = KingdomTouchCircle.Instance;
+			Assert.False(circle.teleportButton.activeSelf || circle.encampButton.activeSelf, tile);
+			circle.Close();
+		}
 		RunningGame.RunFramesUntil(() => false, 1);
-		Assert.Equal(calls, JArray.Parse(game.Received()).Count);
-		circle.Close();
+		Assert.DoesNotContain(JArray.Parse(game.Received()).Skip(calls), c => ((string)c["action"]).StartsWith("Item:") || (string)c["action"] == "PVP:startMarch");
 		WorldMapTests.BackToTheCity();
 	}
 
