@@ -1,7 +1,7 @@
 // Part of the game-server stand-in (see Program.cs): the player's mailbox starts with the mails of
 // data/mails.json (one of each kind the client shows in its own popup: system notices, an update,
 // rewards, alliance and battle reports), their times moved on as the tables' are. A mail read
-// (Mail:tagRead) stays read.
+// (Mail:tagRead) stays read, and a mail's attachment claimed (Mail:batchGainAttachment) stays claimed.
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -28,6 +28,19 @@ namespace GameServer
 				JObject mail = _mails.Find(m => (long)m["mail_id"] == (long)id && (long)m["uid"] == uid);
 				if (mail != null)
 					mail["status"] = 1;
+			}
+		}
+
+		/// <summary>The attachments of the player's mails of mail_ids become claimed (status 2).</summary>
+		[Action("Mail:batchGainAttachment")]
+		void BatchGainAttachment(JObject param, JObject reply)
+		{
+			long uid = (long)_player["uid"];
+			foreach (JToken id in (JArray)param["mail_ids"])
+			{
+				JObject mail = _mails.Find(m => (long)m["mail_id"] == (long)id && (long)m["uid"] == uid);
+				if (mail != null && mail["attachment_status"] != null)
+					mail["attachment_status"] = 2;
 			}
 		}
 	}
