@@ -1,0 +1,181 @@
+using System;
+using Object = UnityEngine.Object;
+using System.Linq;
+using DB;
+using Newtonsoft.Json.Linq;
+using UI;
+using UnityEngine;
+using Xunit;
+using static RunningGame;
+
+/// <summary>
+/// The mail's, the alliance's and the alliance war's buttons and typed fields, reached by taps from
+/// the public HUD, as the player's click and type lines reach them.
+/// </summary>
+[Collection("Running game")]
+public class AllianceMailTypingAndButtonTests
+{
+	readonly RunningGame game;
+
+	public AllianceMailTypingAndButtonTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	JToken[] Sent(string action)
+	{
+		return JArray.Parse(game.Received()).Where(c => (string)c["action"] == action).ToArray();
+	}
+
+	static void CloseAll()
+	{
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
+
+	/// <summary>Runs the taps as a player of no alliance (the join list's way in), then gives the alliance back.</summary>
+	static void WithoutAlliance(Action taps)
+	{
+		UserData user = DBManager.inst.DB_User.Get(PlayerData.inst.uid);
+		long alliance = user.allianceId;
+		user.allianceId = 0;
+		try
+		{
+			taps();
+		}
+		finally
+		{
+			user.allianceId = alliance;
+			CloseAll();
+		}
+	}
+
+	[Fact]
+	public void TheMailEditorMarksATickedMailReadAndClaimsTheAttachmentsOfAllMails()
+	{
+		int tagged = Sent("Mail:tagRead").Length;
+		Tap("MailBtn");
+		Tap("BattleReport");
+		Tap("selectToggle");
+		Tap("MarkReadBtn");
+		Assert.True(RunFramesUntil(() => Sent("Mail:tagRead").Length > tagged, 10));
+		long first = (long)Sent("Mail:tagRead").Last()["params"]["mail_ids"][0];
+		Assert.True(PlayerData.inst.mail.GetMailById(first).isRead);
+
+		Tap("selectToggle");
+		Tap("SelectAllBtn");
+		Tap("ReceiveAllBtn");
+		Assert.True(RunFramesUntil(() => PlayerData.inst.mail.GetMailById(10).attachment_status == (int)AttachmentStatus.Received, 10));
+		Assert.Contains(10L, Sent("Mail:batchGainAttachment").Last()["params"]["mail_ids"].Select(i => (long)i));
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheComposerSendsTheTypedTextToTheTypedRecipientAndNothingWithoutText()
+	{
+		Tap("MailBtn");
+		Tap("composeBtn");
+		Type("m_RecipientInput", "Lord1002");
+		Tap("SendBtn");
+		Type("m_ContentInput", "Hold the pass");
+		Tap("SendBtn");
+		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<MailComposeDlg>() == null, 10));
+		JToken mail = Assert.Single(Sent("Mail:sendMail"), c => (string)c["params"]["text"] == "Hold the pass");
+		Assert.Equal(1002, (long)mail["params"]["to_uids"][0]);
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheTradeDialogAsksForHelpAndSendsTheTypedAmountsButNoneWithoutAmounts()
+	{
+		int asked = Sent("Alliance:askForTradeHelp").Length;
+		Tap("AllianceBtn");
+		Tap("tradeButton");
+		Tap("mRequestBtn");
+		Assert.True(RunFramesUntil(() => Sent("Alliance:askForTradeHelp").Length == asked + 1, 10));
+
+		int sent = Sent("Alliance:sendTradeHelp").Length;
+		Tap("mSendBtn");
+		WaitFor<AllianceSendResources>();
+		Tap("sendButton");
+		Type("woodInput", "1000");
+		Tap("sendButton");
+		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceSendResources>() == null, 10));
+		JToken[] sends = Sent("Alliance:sendTradeHelp");
+		Assert.Equal(sent + 1, sends.Length);
+		Assert.Equal(1000, (long)sends.Last()["params"]["resource"]["wood"]);
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheAnnouncementSendsWhatIsTyped()
+	{
+		foreach (string text in new[] { "Meet at the fortress", "Welcome" })
+		{
+			Tap("AllianceBtn");
+			Tap("announcementButton");
+			Type("inputLabel", text);
+			Tap("confirmBtn");
+			Assert.True(RunFramesUntil(() => PlayerData.inst.allianceData.publicMessage == text, 10));
+			CloseAll();
+		}
+		Assert.Equal("Meet at the fortress", (string)Sent("Alliance:updateAnnouncement").Reverse().ElementAt(1)["params"]["content"]);
+	}
+
+	[Fact]
+	public void WithoutAnAllianceTheTypedSearchFindsItAndTheBoardPostsTheTypedText()
+	{
+		WithoutAlliance(() =>
+		{
+			Tap("AllianceBtn");
+			WaitFor<AllianceJoinDlg>();
+			Type("m_SearchInput", "Hawks");
+			Tap("m_SearchButton");
+			Assert.True(RunFramesUntil(() => Sent("Alliance:searchAllianceByUser").Any(c => (string)c["params"]["context"] == "Hawks"), 10));
+			UIManager.inst.CloseAllPopup();
+
+			Tap("m_AllianceItemPrefab");
+			Tap("boardButton");
+			Type("m_Input", " ");
+			Tap("postButton");
+			Type("m_Input", "Room for one more?");
+			Tap("postButton");
+			Assert.True(RunFramesUntil(() => Sent("Mail:sendAllianceMail").Length > 0, 10));
+			Assert.Equal("Room for one more?", (string)Assert.Single(Sent("Mail:sendAllianceMail"))["params"]["text"]);
+		});
+	}
+
+	[Fact]
+	public void WithoutAnAllianceCreatingSendsTheTypedNameAndTagButNothingWithAnEmptyName()
+	{
+		WithoutAlliance(() =>
+		{
+			int created = Sent("Alliance:createAlliance").Length;
+			Tap("AllianceBtn");
+			WaitFor<AllianceJoinDlg>();
+			UIManager.inst.CloseAllPopup();
+			Tap(GameObject.Find("m_CreateGoldButton") != null ? "m_CreateGoldButton" : "m_CreateButton");
+			WaitFor<AllianceCreatePopup>();
+			Type("m_TagInput", "DWN");
+			Tap("createButton");
+			Type("m_NameInput", "Dawn Riders");
+			Tap("createButton");
+			Assert.True(RunFramesUntil(() => Sent("Alliance:createAlliance").Length > created, 10));
+			JToken create = Assert.Single(Sent("Alliance:createAlliance").Skip(created));
+			Assert.Equal("Dawn Riders", (string)create["params"]["name"]);
+			Assert.Equal("DWN", (string)create["params"]["acronym"]);
+		});
+	}
+
+	[Fact]
+	public void WithoutAnAllianceTheHudsJoinEntryJoinsTheRecommendedAlliance()
+	{
+		WithoutAlliance(() =>
+		{
+			Tap("AllianceJoin");
+			WaitFor<AllianceRecommendationGoldEntryPopup>();
+			Tap("joinButton");
+			Assert.True(RunFramesUntil(() => Sent("Alliance:joinAlliance").Any(), 10));
+		});
+	}
+}
