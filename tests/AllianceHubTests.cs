@@ -118,13 +118,13 @@ public class AllianceHubTests
 	}
 
 	[Fact]
-	public void TheWarRankingAsksForTheScoresAndListsNoAllianceOutsideAWar()
+	public void TheWarRankingAsksForTheScoresAndListsTheWarsGroup()
 	{
 		OpenHub();
 		Tap("warRankButton");
 		WaitFor<AllianceWarBriefDlg>();
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("AC:getScoreRank"), 10));
-		Assert.Null(Object.FindObjectOfType<AllianceWarRankItem>());
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectsOfType<AllianceWarRankItem>().Count(i => i.gameObject.activeInHierarchy) == 2, 10));
 		UIManager.inst.CloseDlg();
 	}
 

@@ -178,4 +178,68 @@ public class AllianceMailTypingAndButtonTests
 			Assert.True(RunFramesUntil(() => Sent("Alliance:joinAlliance").Any(), 10));
 		});
 	}
+
+	[Fact]
+	public void TheBossListsInformationButtonTurnsTheBossCardToItsRewards()
+	{
+		Tap("ActivityBtn");
+		Tap("Event_AllianceBoss");
+		AllianceBossItem boss = WaitFor<AllianceBossListDlg>().GetComponentsInChildren<AllianceBossItem>().First();
+		Tap("informationButton");
+		Assert.True(RunFramesUntil(() => !boss.transform.Find("m_rootFront").gameObject.activeSelf && boss.transform.Find("m_rootBack").gameObject.activeSelf, 10));
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheWarRankingsOpenARowAndTrackTheOtherAlliancesMembersOnceTheFightStarts()
+	{
+		Tap("AllianceBtn");
+		Tap("warRankButton");
+		Tap("goBackHomeButton");
+		Tap("openButton");
+		Tap("_buttonTraceMemberLocation");
+		AllianceWarTrackSlot member = WaitFor<AllianceWarTrackSlot>();
+		Assert.Equal("Hawkeye", member.transform.Find("_labelName").GetComponent<UILabel>().text);
+		Assert.Equal(202, (long)Sent("AC:loadTrack").Last()["params"]["opp_alliance_id"]);
+		int loads = Sent("AC:loadTrack").Length;
+		Tap("_buttonTrackingRefresh");
+		Assert.True(RunFramesUntil(() => Sent("AC:loadTrack").Length > loads, 10));
+		// The war's fight has not started yet.
+		Tap("trackButton");
+		RunFramesUntil(() => false, 1);
+		Assert.Empty(Sent("AC:startTrack"));
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheLeaderSharesTheWarsRewardToTheFirstMember()
+	{
+		Tap("ActivityBtn");
+		Tap("Event_AlianceWar");
+		Tap("ViewScoreBtn");
+		AllianceRewardDistributionPopup share = WaitFor<AllianceRewardDistributionPopup>();
+		Assert.True(RunFramesUntil(() => share.rightGrid.GetComponentsInChildren<AllianceRewardItemRender>().Length == 3, 10));
+		Tap("rewardTemplate(Clone)");
+		Tap("distributeBtn");
+		Assert.True(RunFramesUntil(() => Sent("AC:assignAllianceReward").Any(), 10));
+		Assert.Equal(1001, (long)JObject.Parse(game.Call("AC", "getAllianceReward"))["payload"]["reward_list"][0]["uid"]);
+		CloseAll();
+	}
+
+	[Fact]
+	public void ThePortalsDemolishAsksAndItsConfirmSendsTheTakeBack()
+	{
+		Tap("AllianceBtn");
+		Tap("buildingsTab");
+		Tap("AlliancePortal");
+		WaitFor<AlliancePortalInfoPopup>();
+		Tap("demolishBtn");
+		WaitFor<ChooseConfirmationBox>();
+		// The portal's box has its confirm on the right.
+		Tap("rightButton");
+		Assert.True(RunFramesUntil(() => Sent("Map:takeBackAllianceBuilding").Any(c => (long)c["params"]["x"] == 110 && (long)c["params"]["y"] == 112), 10));
+		CloseAll();
+		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
+		Assert.True(RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
+	}
 }
