@@ -73,6 +73,7 @@ public class AllianceMailTypingAndButtonTests
 	[Fact]
 	public void TheComposerSendsTheTypedTextToTheTypedRecipientAndNothingWithoutText()
 	{
+		int sent = Sent("Mail:sendMail").Length;
 		Tap("MailBtn");
 		Tap("composeBtn");
 		Type("m_RecipientInput", "Lord1002");
@@ -80,7 +81,8 @@ public class AllianceMailTypingAndButtonTests
 		Type("m_ContentInput", "Hold the pass");
 		Tap("SendBtn");
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<MailComposeDlg>() == null, 10));
-		JToken mail = Assert.Single(Sent("Mail:sendMail"), c => (string)c["params"]["text"] == "Hold the pass");
+		JToken mail = Assert.Single(Sent("Mail:sendMail").Skip(sent));
+		Assert.Equal("Hold the pass", (string)mail["params"]["text"]);
 		Assert.Equal(1002, (long)mail["params"]["to_uids"][0]);
 		CloseAll();
 	}
@@ -96,7 +98,7 @@ public class AllianceMailTypingAndButtonTests
 
 		int sent = Sent("Alliance:sendTradeHelp").Length;
 		Tap("mSendBtn");
-		WaitFor<AllianceSendResources>();
+		Assert.False(WaitFor<AllianceSendResources>().sendButton.isEnabled);
 		Tap("sendButton");
 		Type("woodInput", "1000");
 		Tap("sendButton");
