@@ -130,10 +130,12 @@ public class AllianceMailTypingAndButtonTests
 		WithoutAlliance(() =>
 		{
 			Tap("AllianceBtn");
-			WaitFor<AllianceJoinDlg>();
+			AllianceJoinDlg list = WaitFor<AllianceJoinDlg>();
 			Type("m_SearchInput", "Hawks");
 			Tap("m_SearchButton");
-			Assert.True(RunFramesUntil(() => Sent("Alliance:searchAllianceByUser").Any(c => (string)c["params"]["context"] == "Hawks"), 10));
+			Assert.True(RunFramesUntil(() => list.GetComponentsInChildren<AllianceSearchItemRenderer>().Where(r => r.gameObject != list.m_AllianceItemPrefab)
+				.Select(r => r.AllianceName).SequenceEqual(new[] { "Silver Hawks" }), 10));
+			Assert.Contains(Sent("Alliance:searchAllianceByUser"), c => (string)c["params"]["context"] == "Hawks");
 			UIManager.inst.CloseAllPopup();
 
 			Tap("m_AllianceItemPrefab");
