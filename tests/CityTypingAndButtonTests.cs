@@ -139,7 +139,7 @@ public class CityTypingAndButtonTests
 		double wood = PlayerData.inst.playerCityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.WOOD);
 		Tap("woodButton");
 		Assert.True(RunFramesUntil(() => WishWellPayload.Instance.gems == gems - 1, 10));
-		Assert.Equal(wood + ConfigManager.inst.DB_WishWell.GetWishWellDataByLevel(1).Wood, PlayerData.inst.playerCityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.WOOD));
+		Assert.True(RunFramesUntil(() => wood + ConfigManager.inst.DB_WishWell.GetWishWellDataByLevel(1).Wood == PlayerData.inst.playerCityData.resources.GetCurrentResource(CityResourceInfo.ResourceType.WOOD), 10));
 		UIManager.inst.CloseDlg();
 	}
 
