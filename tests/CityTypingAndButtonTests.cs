@@ -33,16 +33,16 @@ public class CityTypingAndButtonTests
 		Tap("RenameBtn");
 		Type("m_Input", "Typed Hero");
 		Assert.Equal("Typed Hero", WaitFor<PlayerProfileRenamePopup>().m_Input.label.text);
-		Tap("ConfirmBtn");
+		Tap("SubmitBtn");
 		Assert.True(RunFramesUntil(() => PlayerData.inst.userData.userName == "Typed Hero", 10));
 		Tap("RenameBtn");
 		Type("m_Input", name);
-		Tap("ConfirmBtn");
+		Tap("SubmitBtn");
 		Assert.True(RunFramesUntil(() => PlayerData.inst.userData.userName == name, 10));
 
 		Tap("ChangeMottoBtn");
 		Type("m_Input", "Onward");
-		Tap("ConfirmBtn");
+		Tap("SubmitBtn");
 		Assert.True(RunFramesUntil(() => PlayerData.inst.userData.signature == "Onward", 10));
 		UIManager.inst.CloseDlg();
 	}
@@ -74,7 +74,7 @@ public class CityTypingAndButtonTests
 		Tap("PlayerInfoBtn");
 		Tap("RenameBtn");
 		Type("m_Input", "");
-		Tap("ConfirmBtn");
+		Tap("SubmitBtn");
 		RunFramesUntil(() => false, 1);
 		Assert.NotNull(Object.FindObjectOfType<PlayerProfileRenamePopup>());
 		UIManager.inst.CloseAllPopup();
@@ -153,7 +153,7 @@ public class CityTypingAndButtonTests
 		UIManager.inst.CloseAllPopup();
 		Tap("leftBtn");
 		Tap("NormalBtn");
-		Tap("ConfirmBtn");
+		Tap("DestroyBtn");
 		int buys = Sent("Item:buyAndUseConsumableItem");
 		WaitFor<BuildQueuePopup>();
 		Tap("BuyQueueBtn");
