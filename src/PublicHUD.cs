@@ -30,6 +30,11 @@ public class PublicHUD : MonoBehaviour
 	/// <summary>The HUD parts of each location, indexed by GAME_LOCATION; SwitchToPart shows one.</summary>
 	public GameObject[] locationParts;
 
+	void Start()
+	{
+		mGroupQuestBtn.Init();
+	}
+
 	/// <summary>Shows the HUD part of the location and hides the parts of the others.</summary>
 	public void SwitchToPart(GAME_LOCATION location)
 	{
@@ -86,6 +91,13 @@ public class PublicHUD : MonoBehaviour
 	{
 		OperationTrace.TraceClick(ClickArea.ActivityCenter);
 		UI.UIManager.inst.OpenDlg("Activity/ActivityMainDlg", null, true, true, true);
+	}
+
+	/// <summary>The group quest button: opens the quest group's popup.</summary>
+	public void OnGroupQuestBtnPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.GroupQuest);
+		UI.UIManager.inst.OpenPopup("GroupQuestPopup", new GroupQuestPopup.Parameter());
 	}
 
 	/// <summary>The portrait: opens the player's own profile.</summary>
