@@ -92,6 +92,7 @@ public class MarksmanPlayDlg : Dialog
 		for (int i = 0; i < data.RewardDataList.Count; i++)
 		{
 			GameObject obj = _itemPool.AddChild(itemRoot);
+			obj.name = "Reward_" + data.RewardDataList[i].RewardIndex;
 			obj.SetActive(true);
 			MarksmanRewardItemRenderer item = obj.GetComponent<MarksmanRewardItemRenderer>();
 			item.SetData(data.RewardDataList[i], MarksmanData.RewardType.PICK);

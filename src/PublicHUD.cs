@@ -100,6 +100,13 @@ public class PublicHUD : MonoBehaviour
 		UI.UIManager.inst.OpenPopup("GroupQuestPopup", new GroupQuestPopup.Parameter());
 	}
 
+	/// <summary>The lucky archer's entry: opens its board, or the group choice once a round is over.</summary>
+	public void OnMarksmanBtnPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.FirstMarksmanOutSide);
+		MarksmanPayload.Instance.ShowFirstMarksmanScene();
+	}
+
 	/// <summary>The portrait: opens the player's own profile.</summary>
 	public void OnPlayerInfoBtPressed()
 	{

@@ -33,4 +33,16 @@ public class HudAndCityWaysInTests
 		Assert.True(Sent("Quest:collectSpecialQuestReward"));
 		UIManager.inst.CloseAllPopup();
 	}
+
+	[Fact]
+	public void TheHudsLuckyArcherEntryOpensTheBoardWhoseRecordShowsTheHistory()
+	{
+		RunningGame.Tap("Marksman");
+		RunningGame.WaitFor<MarksmanPlayDlg>();
+		Assert.True(Sent("casino:getLuckyInfo"));
+		RunningGame.Tap("RecordBtn");
+		RunningGame.WaitFor<MarksmanHistoryPopup>();
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
 }
