@@ -24,6 +24,9 @@ public class PublicHUD : MonoBehaviour
 	/// <summary>The group quest button; its tip shows the quest a group row leads to.</summary>
 	public GroupQuestBtn mGroupQuestBtn;
 
+	/// <summary>The anniversary sale's entry, shown while the sale runs.</summary>
+	public GameObject IAPAnniversary;
+
 	/// <summary>The talent skills' mini panel; its detail panel hides it when it opens the talent tree.</summary>
 	public TalentMiniDlg talentMiniDlg;
 
@@ -33,6 +36,19 @@ public class PublicHUD : MonoBehaviour
 	void Start()
 	{
 		mGroupQuestBtn.Init();
+		Oscillator.Instance.secondEvent += OnSecondEvent;
+		OnSecondEvent(0);
+	}
+
+	void OnDestroy()
+	{
+		if (Oscillator.IsAvailable)
+			Oscillator.Instance.secondEvent -= OnSecondEvent;
+	}
+
+	void OnSecondEvent(int time)
+	{
+		NGUITools.SetActive(IAPAnniversary, AnniversaryIapPayload.Instance.ShouldShowAnnvIap);
 	}
 
 	/// <summary>Shows the HUD part of the location and hides the parts of the others.</summary>
@@ -105,6 +121,17 @@ public class PublicHUD : MonoBehaviour
 	{
 		OperationTrace.TraceClick(ClickArea.FirstMarksmanOutSide);
 		MarksmanPayload.Instance.ShowFirstMarksmanScene();
+	}
+
+	/// <summary>The anniversary sale's entry: opens the sale once its data is fetched.</summary>
+	public void OnAnniversaryIapPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.IAPAnniversary);
+		AnniversaryIapPayload.Instance.RequestServerData((bool ret, object data) =>
+		{
+			if (ret)
+				UI.UIManager.inst.OpenDlg("Anniversary/AnniversaryIapMainDlg", null, true, true, true);
+		});
 	}
 
 	/// <summary>The portrait: opens the player's own profile.</summary>

@@ -45,4 +45,16 @@ public class HudAndCityWaysInTests
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void TheHudsAnniversarySaleEntryOpensTheSaleWhoseMorePropsShowsTheTokens()
+	{
+		RunningGame.Tap("IAPAnniversary");
+		RunningGame.WaitFor<AnniversaryIapMainDlg>();
+		Assert.True(Sent("anniversary:getPackageInfo"));
+		RunningGame.Tap("MorePropsBtn");
+		RunningGame.WaitFor<AnniversaryIapPropsPopup>();
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
 }
