@@ -62,8 +62,11 @@ public class CitadelSystem : MonoBehaviour
 		if (TimerChest == null)
 		{
 			TimerBarManager.Instance.Startup();
-			TimerChest = gameObject.AddComponent<TimerChestManager>();
+			GameObject chest = new GameObject("TimerChest");
+			chest.transform.parent = transform;
+			TimerChest = chest.AddComponent<TimerChestManager>();
 			TimerChest.Init();
+			UIEventListener.Get(chest).onClick = go => TimerChest.OpenTimerChestPopup();
 			DB.DBManager.inst.DB_User.onDataChanged += TimerChest.OnDataChanged;
 			BuildingHintManager.Instance.Init();
 			DB.DBManager.inst.DB_Dragon.onDataChanged += OnDragonChanged;

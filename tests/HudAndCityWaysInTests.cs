@@ -57,4 +57,14 @@ public class HudAndCityWaysInTests
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void TheCitysTimerChestShowsTheGiftItHolds()
+	{
+		RunningGame.Tap("TimerChest");
+		TimerChestPopup popup = RunningGame.WaitFor<TimerChestPopup>();
+		Assert.True(Sent("Gift:getTimerChestInfo"));
+		Assert.Equal("x2", popup.giftCount.text);
+		UIManager.inst.CloseAllPopup();
+	}
 }
