@@ -187,7 +187,7 @@ public class ItemBag
     /// True when the offer exists and the player has the gold for it; else, with showTip, tells
     /// the player the gold is short.
     /// </summary>
-    public bool CheckCanBuyShopItem(string shopId, bool showTip = true)
+    public bool CheckCanBuyShopItem(string shopId, bool showTip = false)
     {
         ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopData(shopId);
         UserData user = PlayerData.inst.userData;

@@ -23,6 +23,9 @@ public class MovableCircle : MonoBehaviour
 	public void SetState(CircleState state)
 	{
 		State = state;
+		// Named after the building or plot it is put on (movablecircle_barracks, movablecircle_Plot_8).
+		if (transform.parent != null && transform.parent.parent != null)
+			name = "movablecircle_" + transform.parent.parent.name;
 		candidateMark.SetActive(state == CircleState.Candidate);
 		selectedMark.SetActive(state == CircleState.Selected);
 	}

@@ -55,7 +55,7 @@ public class UseOrBuyAndUseItemPopup : Popup
 			return;
 		}
 		ShopStaticInfo shop = ConfigManager.inst.DB_Shop.GetShopInfoByItemInternalId(item.internalId);
-		if (shop != null && ItemBag.Instance.CheckCanBuyShopItem(shop.ID))
+		if (shop != null && ItemBag.Instance.CheckCanBuyShopItem(shop.ID, true))
 			ItemBag.Instance.BuyAndUseShopItem(shop.internalId, 1, null, OnUsed);
 	}
 

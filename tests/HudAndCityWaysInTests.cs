@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UI;
@@ -66,5 +67,53 @@ public class HudAndCityWaysInTests
 		Assert.True(Sent("Gift:getTimerChestInfo"));
 		Assert.Equal("x2", popup.giftCount.text);
 		UIManager.inst.CloseAllPopup();
+	}
+
+	static void SwapBarracksAndMarketplace()
+	{
+		CityTouchCircle.Close();
+		RunningGame.Tap("stronghold");
+		RunningGame.Tap("CircleMenu_info");
+		RunningGame.Tap("mBuildingMove");
+		RunningGame.Tap("movablecircle_barracks");
+		RunningGame.Tap("movablecircle_marketplace");
+		RunningGame.WaitFor<GoldConsumePopup>();
+		RunningGame.Tap("ConfirmBtn");
+	}
+
+	[Fact]
+	public void TheStrongholdsMoveSwapsTwoBuildingsOnceItsUpgradeIsCancelled()
+	{
+		long jobId = CitadelSystem.inst.GobBuildings.Select(b => b.GetComponent<BuildingController>()).First(b => b.mBuildingItem.mType == "stronghold").mBuildingItem.mBuildingJobID;
+		JobHandle job = JobManager.Instance.GetJob(jobId);
+		long endTime = job.EndTime();
+		CityTouchCircle.Close();
+		RunningGame.Tap("stronghold");
+		RunningGame.Tap("CircleMenu_info");
+		RunningGame.Tap("mCancelUpgrade");
+		RunningGame.Tap("YesBtn");
+		Assert.True(Sent("City:cancelBuild"));
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<BuildingInfoStronghold>() == null, 10));
+		long barracksSlot = CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid;
+
+		SwapBarracksAndMarketplace();
+		Assert.True(Sent("City:moveObject"));
+		Assert.True(RunningGame.RunFramesUntil(() => CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid != barracksSlot, 10));
+		SwapBarracksAndMarketplace();
+		Assert.True(RunningGame.RunFramesUntil(() => CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid == barracksSlot, 10));
+		// The stronghold goes up again, as the other tests find it.
+		JobManager.Instance.UpdateDatas(new ArrayList { new Hashtable { { "job_id", jobId }, { "end_time", endTime } } });
+	}
+
+	[Fact]
+	public void TheTeleportInvitesButtonShowsWhereTheCityWouldGoOnTheMapUntilCancelled()
+	{
+		MailReadTests.TapMail("Alliance", "Mail_21");
+		RunningGame.Tap("m_TeleportButton");
+		Assert.True(Sent("Player:loadUserBasicInfo"));
+		RunningGame.WaitFor<TeleportHighlight>();
+		RunningGame.Tap("CancelBtn");
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<TeleportHighlight>() == null, 10));
+		WorldMapTests.BackToTheCity();
 	}
 }
