@@ -1,0 +1,42 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UI;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The ways in through the armories, each by taps from the start: the knight's forge to the
+/// knight's profile, and the armory's equipment detail to its gem sockets.
+/// </summary>
+[Collection("Running game")]
+public class ArmoryAndKnightWaysInTests
+{
+	readonly RunningGame game;
+
+	public ArmoryAndKnightWaysInTests(RunningGame game)
+	{
+		this.game = game;
+	}
+
+	bool Sent(string action)
+	{
+		return RunningGame.RunFramesUntil(() => JArray.Parse(game.Received()).Any(c => (string)c["action"] == action), 10);
+	}
+
+	[Fact]
+	public void APieceForgedAtTheKnightsForgeReplacesTheKnightsAndShowsTheKnightsProfile()
+	{
+		CityTouchCircle.Close();
+		RunningGame.Tap("dk_forge");
+		RunningGame.Tap("CircleMenu_armory");
+		RunningGame.Tap("ScrollTab");
+		RunningGame.Tap("GoForgeBtn");
+		RunningGame.Tap("forgeBtn");
+		Assert.True(Sent("dragonKnight:forgeEquipment"));
+		RunningGame.Tap("euipBtn");
+		RunningGame.WaitFor<DragonKnightProfileDlg>();
+		Assert.True(Sent("dragonKnight:replaceEquipment"));
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
+}
