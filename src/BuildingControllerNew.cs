@@ -105,6 +105,7 @@ public class BuildingControllerNew : BuildingController
 				_ccbPair.Add("cancel_train", new CityCircleBtnPara(AtlasType.Gui_2, "icon_cancel", "id_cancel_train", new EventDelegate(OpenCancelTrain), true));
 				_ccbPair.Add("wish", new CityCircleBtnPara(AtlasType.Gui_2, "icon_wish", "id_wish", new EventDelegate(OpenWishWell), true));
 				_ccbPair.Add("armory", new CityCircleBtnPara(AtlasType.Gui_2, "icon_armory", "id_armory", new EventDelegate(OpenArmory), true));
+				_ccbPair.Add("dragon_shadow", new CityCircleBtnPara(AtlasType.Gui_2, "icon_dragon_shadow", "dragon_shadow", new EventDelegate(OpenDragonPhantom), true));
 			}
 			return _ccbPair;
 		}
@@ -145,6 +146,11 @@ public class BuildingControllerNew : BuildingController
 		UI.UIManager.inst.OpenDlg(bagType == BagType.Hero ? "Equipment/EquipmentTreasuryDlg" : "Equipment/DragonKnightEquipmentTreasuryDialog", new EquipmentTreasuryDlg.Parameter { bagType = bagType });
 	}
 
+	private static void OpenDragonPhantom()
+	{
+		UI.UIManager.inst.OpenDlg("Dragon/DragonPhantomMainDlg", new DragonPhantomMainDlg.Parameter());
+	}
+
 	private static void OpenCancelTrain()
 	{
 		long buildingId = mSelectedBuildingItem.mID;
@@ -154,8 +160,9 @@ public class BuildingControllerNew : BuildingController
 
 	/// <summary>
 	/// The buttons of the building's circle menu: the info screen (where its type has one), the
-	/// upgrade, for a building that trains troops the training or, while it trains, its cancel, and
-	/// for a forge its armory. Building types add their own buttons after calling the base.
+	/// upgrade, for a building that trains troops the training or, while it trains, its cancel, for a
+	/// forge its armory, and for the dragon lair the dragon's phantom where it can be had. Building
+	/// types add their own buttons after calling the base.
 	/// </summary>
 	public virtual void AddActionButton(ref List<CityCircleBtnPara> ftl)
 	{
@@ -172,6 +179,10 @@ public class BuildingControllerNew : BuildingController
 		if (mBuildingItem.mType == "forge" || mBuildingItem.mType == "dk_forge")
 		{
 			ftl.Add(CCBPair["armory"]);
+		}
+		if (mBuildingItem.mType == "dragon_lair" && DragonPhantomUtils.CheckPhantomAvailable())
+		{
+			ftl.Add(CCBPair["dragon_shadow"]);
 		}
 	}
 

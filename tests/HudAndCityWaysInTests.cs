@@ -116,4 +116,16 @@ public class HudAndCityWaysInTests
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<TeleportHighlight>() == null, 10));
 		WorldMapTests.BackToTheCity();
 	}
+
+	[Fact]
+	public void TheDragonLairsCircleOffersThePhantomWhoseSummonListsThePhantoms()
+	{
+		CityTouchCircle.Close();
+		RunningGame.Tap("dragon_lair");
+		RunningGame.Tap("CircleMenu_dragon_shadow");
+		RunningGame.WaitFor<DragonPhantomMainDlg>();
+		RunningGame.Tap("ButtonSummon");
+		RunningGame.WaitFor<DragonPhantomListDlg>();
+		UIManager.inst.CloseDlg();
+	}
 }
