@@ -58,21 +58,13 @@ public class TimeLimitActivityRankPopup : UI.Popup
 		UIManager.inst.ClosePopup(ID);
 	}
 
-	/// <summary>
-	/// Which ranking the server lists: the stage's, the whole event's, or another kind a subclass names.
-	/// </summary>
-	protected virtual string RankType
-	{
-		get { return param.isStepRank ? "round" : "total"; }
-	}
-
 	private void LoadRank()
 	{
 		ClearData();
 		individualRank.text = string.Empty;
 		Hashtable postData = new Hashtable();
 		postData.Add("activity_id", param.data.ActivityId);
-		postData.Add("type", RankType);
+		postData.Add("type", param.isStepRank ? "round" : "total");
 		RequestManager.inst.SendRequest("activity:getRankList", postData, OnRankLoaded);
 	}
 

@@ -106,9 +106,9 @@ public class ActivityWayInTests
 	{
 		OpenEvent("Event_AllianceActivity");
 		Tap("PlayerScoreBtn");
-		AllianceEventParticipationPopup scores = Shown<AllianceEventParticipationPopup>();
-		Assert.True(Soon(() => Rows<AllianceBossRankingItemRenderer>(scores.table) == PlayerData.inst.allianceData.members.datas.Count));
-		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:getRankList" && (string)c["params"]["type"] == "member");
+		AlliancMemeberScorePopup scores = Shown<AlliancMemeberScorePopup>();
+		Assert.True(Soon(() => Rows<AlliancMemeberScoreItem>(scores.grid) == PlayerData.inst.allianceData.members.datas.Count));
+		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:getAllianceMemberScore");
 		UIManager.inst.CloseAllPopup();
 
 		Tap("RequirementsBtn");

@@ -1,6 +1,7 @@
-// Stand-in for the game server's event rankings: the "member" ranking of an event lists the members
-// of the player's alliance by their points (a member row's "score", 0 while none was kept); the
-// round and total rankings of an event are those data/activities.json keeps for it ("rank_lists").
+// Stand-in for the game server's event rankings: the round and total rankings of an event are those
+// data/activities.json keeps for it ("rank_lists"); the alliance event's member points list the
+// members of the player's alliance with their points (a member row's "score", 0 while none was kept).
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -10,18 +11,23 @@ namespace GameServer
 		[Action("activity:getRankList")]
 		void RankList(JObject param, JObject reply)
 		{
-			JObject scores = new JObject();
+			JToken list = Activities["rank_lists"].SelectToken(param["activity_id"] + "." + param["type"]);
+			reply["payload"] = list != null ? list.DeepClone() : new JObject();
+		}
+
+		[Action("activity:getAllianceMemberScore")]
+		void AllianceMemberScores(JObject param, JObject reply)
+		{
+			JArray scores = new JArray();
 			JObject member = Row("alliance_member", "uid", (long)_player["uid"]);
-			if ((string)param["type"] == "member" && member != null)
+			if (member != null)
 			{
-				foreach (JObject row in Kingdom["alliance_member"])
+				foreach (JObject row in Kingdom["alliance_member"].Where(r => (long)r["alliance_id"] == (long)member["alliance_id"]))
 				{
-					if ((long)row["alliance_id"] == (long)member["alliance_id"])
-						scores[(string)row["uid"]] = (long?)row["score"] ?? 0;
+					JToken user = Kingdom["user"].FirstOrDefault(u => (long)u["uid"] == (long)row["uid"]) ?? Row("user", "uid", (long)row["uid"]);
+					scores.Add(new JObject { { "uid", row["uid"] }, { "name", user?["name"] }, { "score", (long?)row["score"] ?? 0 } });
 				}
 			}
-			else if (Activities["rank_lists"].SelectToken(param["activity_id"] + "." + param["type"]) != null)
-				scores = (JObject)Activities["rank_lists"].SelectToken(param["activity_id"] + "." + param["type"]).DeepClone();
 			reply["payload"] = scores;
 		}
 	}
