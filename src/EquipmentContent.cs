@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The equipment tab of the treasury: a tile for every piece the player holds in the bag, the
-/// best quality first; the piece Init names is scrolled into view first.
+/// best quality first; the piece Init names is scrolled into view first. The piece shown in detail
+/// (info) is the first, then the one whose tile is tapped; each tile is named Equipment_&lt;item id&gt;.
 /// </summary>
 public class EquipmentContent : MonoBehaviour
 {
@@ -12,6 +13,7 @@ public class EquipmentContent : MonoBehaviour
     public UIGrid grid;
     public EquipmentComponent template;
     public UIScrollView scrollView;
+    public EquipmentInfo info;
 
     private List<EquipmentComponent> _components = new List<EquipmentComponent>();
 
@@ -34,12 +36,24 @@ public class EquipmentContent : MonoBehaviour
         {
             GameObject go = NGUITools.AddChild(grid.gameObject, template.gameObject);
             go.SetActive(true);
+            go.name = "Equipment_" + items[i].itemId;
             EquipmentComponent component = go.GetComponent<EquipmentComponent>();
             component.FeedData(new EquipmentComponentData(items[i].internalId, items[i].enhanced, bagType, items[i].itemId));
+            EquipmentRender render = component as EquipmentRender;
+            if (render != null)
+                render.OnSelectedHandler = OnSelected;
             _components.Add(component);
         }
+        info.gameObject.SetActive(items.Count > 0);
+        if (items.Count > 0)
+            info.Init(bagType, items[0].internalId, items[0].itemId);
         grid.repositionNow = true;
         scrollView.ResetPosition();
+    }
+
+    private void OnSelected(EquipmentRender render)
+    {
+        info.Init(render.componentData.bagType, render.componentData.equipmentID, render.componentData.itemId);
     }
 
     public void Dispose()

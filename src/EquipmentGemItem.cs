@@ -88,6 +88,7 @@ public class EquipmentGemItem : MonoBehaviour
 				gem = DBManager.inst.DB_Gems.Get(gemId);
 
 			GameObject socket = NGUITools.AddChild(grid.gameObject, gem != null ? gemTemplate : emptyTemplate);
+			socket.name = "GemSlot_" + slotIndex;
 			socket.SetActive(true);
 			if (gem != null)
 				socket.GetComponent<EquipmentGemComponent>().FeedData(new EquipmentGemComponentData(new GemDataWrapper(gem, 1)));

@@ -39,4 +39,28 @@ public class ArmoryAndKnightWaysInTests
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void AnArmoryPiecesEmptySocketOffersItsGemsAndTheGemSetOffersItsRemoval()
+	{
+		CityTouchCircle.Close();
+		RunningGame.Tap("forge");
+		RunningGame.Tap("CircleMenu_armory");
+		RunningGame.Tap("EquipmentTab");
+		RunningGame.Tap("Equipment_301");
+		RunningGame.Tap("GemSlot_0");
+		RunningGame.WaitFor<EquipmentGemInsetPopup>();
+		RunningGame.Tap("m_Toggle");
+		RunningGame.Tap("EmbedBtn");
+		Assert.True(Sent("Blacksmith:embedGem"));
+
+		RunningGame.Tap("GemSlot_0");
+		RunningGame.WaitFor<EquipmentGemRemovePopup>();
+		// No reclaim item is held: the gem comes back for a bought one, and the piece is as it was.
+		RunningGame.Tap("BuyAndUseBtn");
+		Assert.True(Sent("Blacksmith:removeGem"));
+		Assert.True(RunningGame.RunFramesUntil(() => DB.DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(301).gems.Count == 0, 10));
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
 }
