@@ -61,7 +61,6 @@ public class ActivityWayInTests
 		var events = new[]
 		{
 			Tuple.Create("Event_TimeLimit", (Func<bool>)(() => Shown<ActivityDetailDlg>().tabLabels[0].text.EndsWith(" 1500"))),
-			Tuple.Create("Event_Personal", (Func<bool>)(() => Shown<ActivityDetailDlgWithoutRank>().tabLabels[0].text.EndsWith(" 400"))),
 			Tuple.Create("Event_AllianceActivity", (Func<bool>)(() => Shown<AllianceActivityDetailDlg>().tabLabels[4].text.EndsWith(" 1"))),
 			Tuple.Create("Event_AllianceBoss", (Func<bool>)(() => Rows<AllianceBossItem>(Shown<AllianceBossListDlg>()) == 1)),
 			Tuple.Create("Event_DKArena", (Func<bool>)(() => Shown<DragonKnightArenaDlg>().nextTitleScoreLabel.text != string.Empty)),

@@ -128,4 +128,15 @@ public class HudAndCityWaysInTests
 		RunningGame.WaitFor<DragonPhantomListDlg>();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void ThePersonalEventsRowSaysItHasNotStartedYet()
+	{
+		RunningGame.Tap("ActivityBtn");
+		RunningGame.Tap("Event_Personal");
+		RunningGame.WaitFor<ActivityNotStartPopup>();
+		Assert.True(Sent("activity:getPersonalActivityState"));
+		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
 }
