@@ -8,11 +8,11 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Running game")]
-public class Issue20ScreenTests
+public class AnniversarySpeedUpAndHeroCardTests
 {
 	readonly RunningGame game;
 
-	public Issue20ScreenTests(RunningGame game)
+	public AnniversarySpeedUpAndHeroCardTests(RunningGame game)
 	{
 		this.game = game;
 	}
