@@ -24,11 +24,32 @@ public class PublicHUD : MonoBehaviour
 	/// <summary>The group quest button; its tip shows the quest a group row leads to.</summary>
 	public GroupQuestBtn mGroupQuestBtn;
 
+	/// <summary>The anniversary sale's entry, shown while the sale runs.</summary>
+	public GameObject IAPAnniversary;
+
 	/// <summary>The talent skills' mini panel; its detail panel hides it when it opens the talent tree.</summary>
 	public TalentMiniDlg talentMiniDlg;
 
 	/// <summary>The HUD parts of each location, indexed by GAME_LOCATION; SwitchToPart shows one.</summary>
 	public GameObject[] locationParts;
+
+	void Start()
+	{
+		mGroupQuestBtn.Init();
+		Oscillator.Instance.secondEvent += OnSecondEvent;
+		OnSecondEvent(0);
+	}
+
+	void OnDestroy()
+	{
+		if (Oscillator.IsAvailable)
+			Oscillator.Instance.secondEvent -= OnSecondEvent;
+	}
+
+	void OnSecondEvent(int time)
+	{
+		NGUITools.SetActive(IAPAnniversary, AnniversaryIapPayload.Instance.ShouldShowAnnvIap);
+	}
 
 	/// <summary>Shows the HUD part of the location and hides the parts of the others.</summary>
 	public void SwitchToPart(GAME_LOCATION location)
@@ -107,6 +128,31 @@ public class PublicHUD : MonoBehaviour
 	{
 		OperationTrace.TraceClick(ClickArea.ActivityCenter);
 		UI.UIManager.inst.OpenDlg("Activity/ActivityMainDlg", null, true, true, true);
+	}
+
+	/// <summary>The group quest button: opens the quest group's popup.</summary>
+	public void OnGroupQuestBtnPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.GroupQuest);
+		UI.UIManager.inst.OpenPopup("GroupQuestPopup", new GroupQuestPopup.Parameter());
+	}
+
+	/// <summary>The lucky archer's entry: opens its board, or the group choice once a round is over.</summary>
+	public void OnMarksmanBtnPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.FirstMarksmanOutSide);
+		MarksmanPayload.Instance.ShowFirstMarksmanScene();
+	}
+
+	/// <summary>The anniversary sale's entry: opens the sale once its data is fetched.</summary>
+	public void OnAnniversaryIapPressed()
+	{
+		OperationTrace.TraceClick(ClickArea.IAPAnniversary);
+		AnniversaryIapPayload.Instance.RequestServerData((bool ret, object data) =>
+		{
+			if (ret)
+				UI.UIManager.inst.OpenDlg("Anniversary/AnniversaryIapMainDlg", null, true, true, true);
+		});
 	}
 
 	/// <summary>The portrait: opens the player's own profile.</summary>
