@@ -1,5 +1,3 @@
-using System.Linq;
-using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -18,11 +16,6 @@ public class ArmoryAndKnightWaysInTests
 		this.game = game;
 	}
 
-	bool Sent(string action)
-	{
-		return RunningGame.RunFramesUntil(() => JArray.Parse(game.Received()).Any(c => (string)c["action"] == action), 10);
-	}
-
 	[Fact]
 	public void APieceForgedAtTheKnightsForgeReplacesTheKnightsAndShowsTheKnightsProfile()
 	{
@@ -32,10 +25,10 @@ public class ArmoryAndKnightWaysInTests
 		RunningGame.Tap("ScrollTab");
 		RunningGame.Tap("GoForgeBtn");
 		RunningGame.Tap("forgeBtn");
-		Assert.True(Sent("dragonKnight:forgeEquipment"));
+		Assert.True(game.Sent("dragonKnight:forgeEquipment"));
 		RunningGame.Tap("euipBtn");
 		RunningGame.WaitFor<DragonKnightProfileDlg>();
-		Assert.True(Sent("dragonKnight:replaceEquipment"));
+		Assert.True(game.Sent("dragonKnight:replaceEquipment"));
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
@@ -52,13 +45,13 @@ public class ArmoryAndKnightWaysInTests
 		RunningGame.WaitFor<EquipmentGemInsetPopup>();
 		RunningGame.Tap("m_Toggle");
 		RunningGame.Tap("EmbedBtn");
-		Assert.True(Sent("Blacksmith:embedGem"));
+		Assert.True(game.Sent("Blacksmith:embedGem"));
 
 		RunningGame.Tap("GemSlot_0");
 		RunningGame.WaitFor<EquipmentGemRemovePopup>();
 		// No reclaim item is held: the gem comes back for a bought one, and the piece is as it was.
 		RunningGame.Tap("BuyAndUseBtn");
-		Assert.True(Sent("Blacksmith:removeGem"));
+		Assert.True(game.Sent("Blacksmith:removeGem"));
 		Assert.True(RunningGame.RunFramesUntil(() => DB.DBManager.inst.GetInventory(BagType.Hero).GetMyItemByItemID(301).gems.Count == 0, 10));
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -20,18 +19,13 @@ public class HudAndCityWaysInTests
 		this.game = game;
 	}
 
-	bool Sent(string action)
-	{
-		return RunningGame.RunFramesUntil(() => JArray.Parse(game.Received()).Any(c => (string)c["action"] == action), 10);
-	}
-
 	[Fact]
 	public void TheHudsGroupQuestButtonOpensTheGroupWhoseClaimReachesTheServer()
 	{
 		RunningGame.Tap("GroupQuestBtn");
 		RunningGame.WaitFor<GroupQuestPopup>();
 		RunningGame.Tap("ClaimBtn");
-		Assert.True(Sent("Quest:collectSpecialQuestReward"));
+		Assert.True(game.Sent("Quest:collectSpecialQuestReward"));
 		UIManager.inst.CloseAllPopup();
 	}
 
@@ -40,7 +34,7 @@ public class HudAndCityWaysInTests
 	{
 		RunningGame.Tap("Marksman");
 		RunningGame.WaitFor<MarksmanPlayDlg>();
-		Assert.True(Sent("casino:getLuckyInfo"));
+		Assert.True(game.Sent("casino:getLuckyInfo"));
 		RunningGame.Tap("RecordBtn");
 		RunningGame.WaitFor<MarksmanHistoryPopup>();
 		UIManager.inst.CloseAllPopup();
@@ -52,7 +46,7 @@ public class HudAndCityWaysInTests
 	{
 		RunningGame.Tap("IAPAnniversary");
 		RunningGame.WaitFor<AnniversaryIapMainDlg>();
-		Assert.True(Sent("anniversary:getPackageInfo"));
+		Assert.True(game.Sent("anniversary:getPackageInfo"));
 		RunningGame.Tap("MorePropsBtn");
 		RunningGame.WaitFor<AnniversaryIapPropsPopup>();
 		UIManager.inst.CloseAllPopup();
@@ -64,7 +58,7 @@ public class HudAndCityWaysInTests
 	{
 		RunningGame.Tap("TimerChest");
 		TimerChestPopup popup = RunningGame.WaitFor<TimerChestPopup>();
-		Assert.True(Sent("Gift:getTimerChestInfo"));
+		Assert.True(game.Sent("Gift:getTimerChestInfo"));
 		Assert.Equal("x2", popup.giftCount.text);
 		UIManager.inst.CloseAllPopup();
 	}
@@ -92,12 +86,12 @@ public class HudAndCityWaysInTests
 		RunningGame.Tap("CircleMenu_info");
 		RunningGame.Tap("mCancelUpgrade");
 		RunningGame.Tap("YesBtn");
-		Assert.True(Sent("City:cancelBuild"));
+		Assert.True(game.Sent("City:cancelBuild"));
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<BuildingInfoStronghold>() == null, 10));
 		long barracksSlot = CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid;
 
 		SwapBarracksAndMarketplace();
-		Assert.True(Sent("City:moveObject"));
+		Assert.True(game.Sent("City:moveObject"));
 		Assert.True(RunningGame.RunFramesUntil(() => CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid != barracksSlot, 10));
 		SwapBarracksAndMarketplace();
 		Assert.True(RunningGame.RunFramesUntil(() => CityManager.inst.GetBuildingsByType("barracks")[0].mSlotid == barracksSlot, 10));
@@ -110,7 +104,7 @@ public class HudAndCityWaysInTests
 	{
 		MailReadTests.TapMail("Alliance", "Mail_21");
 		RunningGame.Tap("m_TeleportButton");
-		Assert.True(Sent("Player:loadUserBasicInfo"));
+		Assert.True(game.Sent("Player:loadUserBasicInfo"));
 		RunningGame.WaitFor<TeleportHighlight>();
 		RunningGame.Tap("CancelButton");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<TeleportHighlight>() == null, 10));
@@ -135,7 +129,7 @@ public class HudAndCityWaysInTests
 		RunningGame.Tap("ActivityBtn");
 		RunningGame.Tap("Event_Personal");
 		RunningGame.WaitFor<ActivityNotStartPopup>();
-		Assert.True(Sent("activity:getPersonalActivityState"));
+		Assert.True(game.Sent("activity:getPersonalActivityState"));
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -88,6 +89,12 @@ public class RunningGame : IDisposable
 			return client.DownloadString("http://127.0.0.1:" + Port + "/received");
 	}
 
+	/// <summary>Whether the server receives a call of that action within a few seconds.</summary>
+	public bool Sent(string action)
+	{
+		return RunFramesUntil(() => Newtonsoft.Json.Linq.JArray.Parse(Received()).Any(c => (string)c["action"] == action), 10);
+	}
+
 	static bool Until(Func<bool> done, double seconds)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
@@ -109,10 +116,13 @@ public class RunningGame : IDisposable
 		}, seconds);
 	}
 
-	/// <summary>Taps the object of that name once it is on screen, as the player's "click" line does.</summary>
+	/// <summary>
+	/// Taps the object of that name once it is on screen and no blocker (the wait for a reply) covers
+	/// it, as the player's "click" line does.
+	/// </summary>
 	public static void Tap(string name)
 	{
-		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
+		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null && !Blocked(GameObject.Find(name)), 10), name + " is not on screen");
 		GameObject.Find(name).SendMessage("OnClick");
 	}
 
@@ -125,6 +135,12 @@ public class RunningGame : IDisposable
 		input.Insert(text);
 		input.Submit();
 		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+	}
+
+	static bool Blocked(GameObject target)
+	{
+		UI.UIManager ui = UnityEngine.Object.FindObjectOfType<UI.UIManager>();
+		return ui != null && ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform);
 	}
 
 	public static T WaitFor<T>() where T : Component
