@@ -24,7 +24,7 @@ namespace GameServer
 			{
 				foreach (JObject row in Kingdom["alliance_member"].Where(r => (long)r["alliance_id"] == (long)member["alliance_id"]))
 				{
-					JToken user = Kingdom["user"].FirstOrDefault(u => (long)u["uid"] == (long)row["uid"]) ?? Row("user", "uid", (long)row["uid"]);
+					JObject user = Find((JArray)Kingdom["user"], "uid", (long)row["uid"]) ?? Row("user", "uid", (long)row["uid"]);
 					scores.Add(new JObject { { "uid", row["uid"] }, { "name", user?["name"] }, { "score", (long?)row["score"] ?? 0 } });
 				}
 			}

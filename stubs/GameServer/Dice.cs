@@ -67,13 +67,7 @@ namespace GameServer
 		/// <summary>Adds count of the item to the player's bag, its row going into changed.</summary>
 		void GiveItem(JObject changed, long itemId, long count)
 		{
-			JObject held = Row("consumables", "item_id", itemId);
-			if (held == null)
-			{
-				held = new JObject { { "item_id", itemId }, { "quantity", 0 } };
-				((JArray)_init["data"]["consumables"]).Add(held);
-			}
-			held["quantity"] = (long)held["quantity"] + count;
+			JObject held = AddItem(itemId, count);
 			JArray rows = (JArray)(changed["consumables"] ?? (changed["consumables"] = new JArray()));
 			rows.Add(held.DeepClone());
 		}

@@ -97,14 +97,9 @@ namespace GameServer
 		void TeleportCity(JObject param, JObject changed)
 		{
 			JObject city = Row("city", "uid", (long)_player["uid"]);
-			long k = (long?)param["kingdom_id"] ?? (long)city["k"];
-			city["k"] = k;
-			city["x"] = param["map_x"];
-			city["y"] = param["map_y"];
+			MoveCity(city, (long?)param["kingdom_id"] ?? (long)city["k"], (long)param["map_x"], (long)param["map_y"]);
 			changed["city"] = new JArray(city.DeepClone());
-			JObject user = User();
-			user["current_world_id"] = k;
-			changed["user"] = new JArray(user.DeepClone());
+			changed["user"] = new JArray(User().DeepClone());
 		}
 
 		/// <summary>

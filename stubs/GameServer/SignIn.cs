@@ -13,13 +13,12 @@ namespace GameServer
 		[Action("Player:signIn")]
 		void SignIn(JObject param, JObject reply)
 		{
-			JObject user = Row("user", "uid", (long)_player["uid"]);
+			JObject user = User();
 			long today = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400;
 			long last = (long)user["sign_in_time"] / 86400;
 			if (last == today)
 			{
-				reply["ok"] = 0;
-				reply["msg"] = "signed in today";
+				Refuse(reply, "signed in today");
 				return;
 			}
 			int days = (last == today - 1 ? (int)user["sign_in_days"] : 0) + 1;
@@ -27,14 +26,14 @@ namespace GameServer
 			user["sign_in_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			JToken day = Config("sign_in.json").Properties().Select(p => p.Value).FirstOrDefault(r => (int)r["times"] == days);
 			JObject items = new JObject();
-			JArray bag = new JArray();
+			JObject changed = new JObject { { "user", new JArray(user.DeepClone()) } };
 			foreach (JToken drop in Config("drop_main.json").Properties().Select(p => p.Value).Where(r => day != null && (string)r["drop_id"] == (string)day["drop_id"]))
 			{
 				items[(string)drop["item_id"]] = (long)drop["min_value"];
-				bag.Add(AddItem((long)drop["item_id"], (long)drop["min_value"]).DeepClone());
+				GiveItem(changed, (long)drop["item_id"], (long)drop["min_value"]);
 			}
 			reply["payload"] = items;
-			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) }, { "consumables", bag } };
+			reply["data"] = changed;
 		}
 	}
 }

@@ -27,17 +27,14 @@ namespace GameServer
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			if ((long)chest["update_time"] > now)
 			{
-				reply["ok"] = 0;
-				reply["msg"] = "the chest is not ready";
+				Refuse(reply, "the chest is not ready");
 				return;
 			}
 			chest["update_time"] = now + (long)chest["interval"];
 			reply["payload"] = TimerChestGift();
-			reply["data"] = new JObject
-			{
-				{ "timer_chest", new JArray(chest.DeepClone()) },
-				{ "consumables", new JArray(AddItem((long)chest["item_id"], (long)chest["count"]).DeepClone()) }
-			};
+			JObject changed = new JObject { { "timer_chest", new JArray(chest.DeepClone()) } };
+			GiveItem(changed, (long)chest["item_id"], (long)chest["count"]);
+			reply["data"] = changed;
 		}
 	}
 }
