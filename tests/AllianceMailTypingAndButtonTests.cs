@@ -22,11 +22,6 @@ public class AllianceMailTypingAndButtonTests
 		this.game = game;
 	}
 
-	JToken[] Sent(string action)
-	{
-		return JArray.Parse(game.Received()).Where(c => (string)c["action"] == action).ToArray();
-	}
-
 	static void CloseAll()
 	{
 		UIManager.inst.CloseAllPopup();
@@ -53,27 +48,27 @@ public class AllianceMailTypingAndButtonTests
 	[Fact]
 	public void TheMailEditorMarksATickedMailReadAndClaimsTheAttachmentsOfAllMails()
 	{
-		int tagged = Sent("Mail:tagRead").Length;
+		int tagged = game.Calls("Mail:tagRead").Length;
 		Tap("MailBtn");
 		Tap("BattleReport");
 		Tap("selectToggle");
 		Tap("MarkReadBtn");
-		Assert.True(RunFramesUntil(() => Sent("Mail:tagRead").Length > tagged, 10));
-		long first = (long)Sent("Mail:tagRead").Last()["params"]["mail_ids"][0];
+		Assert.True(RunFramesUntil(() => game.Calls("Mail:tagRead").Length > tagged, 10));
+		long first = (long)game.Calls("Mail:tagRead").Last()["params"]["mail_ids"][0];
 		Assert.True(PlayerData.inst.mail.GetMailById(first).isRead);
 
 		Tap("selectToggle");
 		Tap("SelectAllBtn");
 		Tap("ReceiveAllBtn");
 		Assert.True(RunFramesUntil(() => PlayerData.inst.mail.GetMailById(10).attachment_status == (int)AttachmentStatus.Received, 10));
-		Assert.Contains(10L, Sent("Mail:batchGainAttachment").Last()["params"]["mail_ids"].Select(i => (long)i));
+		Assert.Contains(10L, game.Calls("Mail:batchGainAttachment").Last()["params"]["mail_ids"].Select(i => (long)i));
 		CloseAll();
 	}
 
 	[Fact]
 	public void TheComposerSendsTheTypedTextToTheTypedRecipientAndNothingWithoutText()
 	{
-		int sent = Sent("Mail:sendMail").Length;
+		int sent = game.Calls("Mail:sendMail").Length;
 		Tap("MailBtn");
 		Tap("composeBtn");
 		Type("m_RecipientInput", "Lord1002");
@@ -81,7 +76,7 @@ public class AllianceMailTypingAndButtonTests
 		Type("m_ContentInput", "Hold the pass");
 		Tap("SendBtn");
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<MailComposeDlg>() == null, 10));
-		JToken mail = Assert.Single(Sent("Mail:sendMail").Skip(sent));
+		JToken mail = Assert.Single(game.Calls("Mail:sendMail").Skip(sent));
 		Assert.Equal("Hold the pass", (string)mail["params"]["text"]);
 		Assert.Equal(1002, (long)mail["params"]["to_uids"][0]);
 		CloseAll();
@@ -90,20 +85,20 @@ public class AllianceMailTypingAndButtonTests
 	[Fact]
 	public void TheTradeDialogAsksForHelpAndSendsTheTypedAmountsButNoneWithoutAmounts()
 	{
-		int asked = Sent("Alliance:askForTradeHelp").Length;
+		int asked = game.Calls("Alliance:askForTradeHelp").Length;
 		Tap("AllianceBtn");
 		Tap("tradeButton");
 		Tap("mRequestBtn");
-		Assert.True(RunFramesUntil(() => Sent("Alliance:askForTradeHelp").Length == asked + 1, 10));
+		Assert.True(RunFramesUntil(() => game.Calls("Alliance:askForTradeHelp").Length == asked + 1, 10));
 
-		int sent = Sent("Alliance:sendTradeHelp").Length;
+		int sent = game.Calls("Alliance:sendTradeHelp").Length;
 		Tap("mSendBtn");
 		Assert.False(WaitFor<AllianceSendResources>().sendButton.isEnabled);
 		Tap("sendButton");
 		Type("woodInput", "1000");
 		Tap("sendButton");
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceSendResources>() == null, 10));
-		JToken[] sends = Sent("Alliance:sendTradeHelp");
+		JToken[] sends = game.Calls("Alliance:sendTradeHelp");
 		Assert.Equal(sent + 1, sends.Length);
 		Assert.Equal(1000, (long)sends.Last()["params"]["resource"]["wood"]);
 		CloseAll();
@@ -121,7 +116,7 @@ public class AllianceMailTypingAndButtonTests
 			Assert.True(RunFramesUntil(() => PlayerData.inst.allianceData.publicMessage == text, 10));
 			CloseAll();
 		}
-		Assert.Equal("Meet at the fortress", (string)Sent("Alliance:updateAnnouncement").Reverse().ElementAt(1)["params"]["content"]);
+		Assert.Equal("Meet at the fortress", (string)game.Calls("Alliance:updateAnnouncement").Reverse().ElementAt(1)["params"]["content"]);
 	}
 
 	[Fact]
@@ -135,7 +130,7 @@ public class AllianceMailTypingAndButtonTests
 			Tap("m_SearchButton");
 			Assert.True(RunFramesUntil(() => list.GetComponentsInChildren<AllianceSearchItemRenderer>().Where(r => r.gameObject != list.m_AllianceItemPrefab)
 				.Select(r => r.AllianceName).SequenceEqual(new[] { "Silver Hawks" }), 10));
-			Assert.Contains(Sent("Alliance:searchAllianceByUser"), c => (string)c["params"]["context"] == "Hawks");
+			Assert.Contains(game.Calls("Alliance:searchAllianceByUser"), c => (string)c["params"]["context"] == "Hawks");
 			UIManager.inst.CloseAllPopup();
 
 			Tap("m_AllianceItemPrefab");
@@ -144,8 +139,8 @@ public class AllianceMailTypingAndButtonTests
 			Tap("postButton");
 			Type("m_Input", "Room for one more?");
 			Tap("postButton");
-			Assert.True(RunFramesUntil(() => Sent("Mail:sendAllianceMail").Length > 0, 10));
-			Assert.Equal("Room for one more?", (string)Assert.Single(Sent("Mail:sendAllianceMail"))["params"]["text"]);
+			Assert.True(RunFramesUntil(() => game.Calls("Mail:sendAllianceMail").Length > 0, 10));
+			Assert.Equal("Room for one more?", (string)Assert.Single(game.Calls("Mail:sendAllianceMail"))["params"]["text"]);
 		});
 	}
 
@@ -154,7 +149,7 @@ public class AllianceMailTypingAndButtonTests
 	{
 		WithoutAlliance(() =>
 		{
-			int created = Sent("Alliance:createAlliance").Length;
+			int created = game.Calls("Alliance:createAlliance").Length;
 			Tap("AllianceBtn");
 			WaitFor<AllianceJoinDlg>();
 			UIManager.inst.CloseAllPopup();
@@ -164,8 +159,8 @@ public class AllianceMailTypingAndButtonTests
 			Tap("createButton");
 			Type("m_NameInput", "Dawn Riders");
 			Tap("createButton");
-			Assert.True(RunFramesUntil(() => Sent("Alliance:createAlliance").Length > created, 10));
-			JToken create = Assert.Single(Sent("Alliance:createAlliance").Skip(created));
+			Assert.True(RunFramesUntil(() => game.Calls("Alliance:createAlliance").Length > created, 10));
+			JToken create = Assert.Single(game.Calls("Alliance:createAlliance").Skip(created));
 			Assert.Equal("Dawn Riders", (string)create["params"]["name"]);
 			Assert.Equal("DWN", (string)create["params"]["acronym"]);
 		});
@@ -179,7 +174,7 @@ public class AllianceMailTypingAndButtonTests
 			Tap("AllianceJoin");
 			WaitFor<AllianceRecommendationGoldEntryPopup>();
 			Tap("joinButton");
-			Assert.True(RunFramesUntil(() => Sent("Alliance:joinAlliance").Any(), 10));
+			Assert.True(RunFramesUntil(() => game.Calls("Alliance:joinAlliance").Any(), 10));
 		});
 	}
 
@@ -204,14 +199,14 @@ public class AllianceMailTypingAndButtonTests
 		Tap("_buttonTraceMemberLocation");
 		AllianceWarTrackSlot member = WaitFor<AllianceWarTrackSlot>();
 		Assert.Equal("Hawkeye", member.transform.Find("_labelName").GetComponent<UILabel>().text);
-		Assert.Equal(202, (long)Sent("AC:loadTrack").Last()["params"]["opp_alliance_id"]);
-		int loads = Sent("AC:loadTrack").Length;
+		Assert.Equal(202, (long)game.Calls("AC:loadTrack").Last()["params"]["opp_alliance_id"]);
+		int loads = game.Calls("AC:loadTrack").Length;
 		Tap("_buttonTrackingRefresh");
-		Assert.True(RunFramesUntil(() => Sent("AC:loadTrack").Length > loads, 10));
+		Assert.True(RunFramesUntil(() => game.Calls("AC:loadTrack").Length > loads, 10));
 		// The war's fight has not started yet.
 		Tap("trackButton");
 		RunFramesUntil(() => false, 1);
-		Assert.Empty(Sent("AC:startTrack"));
+		Assert.Empty(game.Calls("AC:startTrack"));
 		CloseAll();
 	}
 
@@ -225,7 +220,7 @@ public class AllianceMailTypingAndButtonTests
 		Assert.True(RunFramesUntil(() => share.rightGrid.GetComponentsInChildren<AllianceRewardItemRender>().Length == 3, 10));
 		Tap("rewardTemplate(Clone)");
 		Tap("distributeBtn");
-		Assert.True(RunFramesUntil(() => Sent("AC:assignAllianceReward").Any(), 10));
+		Assert.True(RunFramesUntil(() => game.Calls("AC:assignAllianceReward").Any(), 10));
 		Assert.Equal(1001, (long)JObject.Parse(game.Call("AC", "getAllianceReward"))["payload"]["reward_list"][0]["uid"]);
 		CloseAll();
 	}
@@ -241,7 +236,7 @@ public class AllianceMailTypingAndButtonTests
 		WaitFor<ChooseConfirmationBox>();
 		// The portal's box has its confirm on the right.
 		Tap("rightButton");
-		Assert.True(RunFramesUntil(() => Sent("Map:takeBackAllianceBuilding").Any(c => (long)c["params"]["x"] == 110 && (long)c["params"]["y"] == 112), 10));
+		Assert.True(RunFramesUntil(() => game.Calls("Map:takeBackAllianceBuilding").Any(c => (long)c["params"]["x"] == 110 && (long)c["params"]["y"] == 112), 10));
 		CloseAll();
 		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
 		Assert.True(RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));

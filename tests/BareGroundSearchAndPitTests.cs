@@ -14,11 +14,6 @@ public class BareGroundSearchAndPitTests
 		this.game = game;
 	}
 
-	JToken LastCall(string action)
-	{
-		return JArray.Parse(game.Received()).LastOrDefault(c => (string)c["action"] == action);
-	}
-
 	[Fact]
 	public void EncampingOnATappedBareTileSendsAnEncampMarchThere()
 	{
@@ -29,7 +24,7 @@ public class BareGroundSearchAndPitTests
 		MarchTests.Pick("infantry_t1", 10);
 		DB.MarchData march = MarchTests.March(new Coordinate(1, 103, 96));
 		Assert.Equal(DB.MarchData.MarchType.encamp, march.type);
-		Assert.Equal("encamp", (string)LastCall("PVP:startMarch")["params"]["march_type"]);
+		Assert.Equal("encamp", (string)game.Calls("PVP:startMarch").LastOrDefault()["params"]["march_type"]);
 		MarchTests.Recall(march);
 		WorldMapTests.BackToTheCity();
 	}
@@ -41,7 +36,7 @@ public class BareGroundSearchAndPitTests
 		Coordinate home = PlayerData.inst.CityData.Location;
 		Teleport("Tile_103_96");
 		Assert.True(RunningGame.RunFramesUntil(() => PlayerData.inst.CityData.Location.Equals(new Coordinate(1, 103, 96)), 10));
-		JToken call = LastCall("Item:buyAndUseConsumableItem");
+		JToken call = game.Calls("Item:buyAndUseConsumableItem").LastOrDefault();
 		Assert.Equal(103, (int)call["params"]["map_x"]);
 		Assert.Equal(96, (int)call["params"]["map_y"]);
 
@@ -87,7 +82,7 @@ public class BareGroundSearchAndPitTests
 		Coordinate target = new Coordinate(2, 640, 1274);
 		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode
 			&& PVPMapData.MapData.GetReferenceAt(target) != null, 20));
-		Assert.Equal(2, (int)LastCall("Map:loadBlock")["params"]["k"]);
+		Assert.Equal(2, (int)game.Calls("Map:loadBlock").LastOrDefault()["params"]["k"]);
 		WorldMapTests.Tap("Tile_640_1274");
 		Assert.True(KingdomTouchCircle.Instance.kingdomTeleportButton.activeSelf);
 		WorldMapTests.Tap("kingdomTeleportButton");
@@ -104,7 +99,7 @@ public class BareGroundSearchAndPitTests
 		WorldMapTests.Tap("QuickSearchMonster");
 		QuickSearchPopup popup = RunningGame.WaitFor<QuickSearchPopup>();
 		Assert.True(RunningGame.RunFramesUntil(() => popup.m_Grid.GetComponentsInChildren<QuickSearchItemRenderer>().Length == 2, 10));
-		Assert.NotNull(LastCall("map:findNearbyMonster"));
+		Assert.NotNull(game.Calls("map:findNearbyMonster").LastOrDefault());
 		WorldMapTests.Tap("GoBtn");
 		Assert.Equal(new Coordinate(1, 95, 104), PVPSystem.Instance.Map.CurrentLocation);
 		Assert.Null(Object.FindObjectOfType<QuickSearchPopup>());
@@ -123,7 +118,7 @@ public class BareGroundSearchAndPitTests
 			WorldMapTests.Tap("SignUpBtn");
 		}
 		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PitMode && PlayerData.inst.IsInPit, 30));
-		Assert.NotNull(LastCall("Abyss:enter"));
+		Assert.NotNull(game.Calls("Abyss:enter").LastOrDefault());
 		Coordinate pit = PlayerData.inst.CityData.Location;
 		Assert.True(MapUtils.IsPitWorld(pit.K));
 		Assert.True(RunningGame.RunFramesUntil(() => PVPMapData.MapData.GetReferenceAt(pit) != null, 10));
@@ -131,14 +126,14 @@ public class BareGroundSearchAndPitTests
 		WorldMapTests.Tap("PitRank");
 		PitExploreScoreRankPopup ranking = RunningGame.WaitFor<PitExploreScoreRankPopup>();
 		Assert.True(RunningGame.RunFramesUntil(() => ranking.GetComponentsInChildren<PitExploreScoreRankItemComponent>().Length == 1, 10));
-		Assert.NotNull(LastCall("Abyss:getRankInfo"));
+		Assert.NotNull(game.Calls("Abyss:getRankInfo").LastOrDefault());
 		WorldMapTests.Tap("CloseBtn");
 
 		WorldMapTests.Tap("PitGoBack");
 		RunningGame.WaitFor<PitGoHomePopup>();
 		WorldMapTests.Tap("ConfirmBtn");
 		Assert.True(RunningGame.RunFramesUntil(() => !PlayerData.inst.IsInPit && GameEngine.IsReady() && GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.CityMode, 30));
-		Assert.NotNull(LastCall("Abyss:leave"));
+		Assert.NotNull(game.Calls("Abyss:leave").LastOrDefault());
 		Assert.Equal(new Coordinate(1, 100, 100), PlayerData.inst.CityData.Location);
 		// The loads show the dragon's level-up again.
 		UIManager.inst.CloseAllPopup();
@@ -152,7 +147,7 @@ public class BareGroundSearchAndPitTests
 		RunningGame.WaitFor<PitScoreRewardPopup>();
 		WorldMapTests.Tap("claimButton");
 		Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.ActivityData.AllClaimedScoreReward.Contains(1), 10));
-		Assert.Equal(1, (int)LastCall("Abyss:collectScoreReward")["params"]["reward_id"]);
+		Assert.Equal(1, (int)game.Calls("Abyss:collectScoreReward").LastOrDefault()["params"]["reward_id"]);
 		WorldMapTests.Tap("CloseBtn");
 		UIManager.inst.CloseDlg();
 	}

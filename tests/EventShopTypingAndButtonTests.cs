@@ -15,11 +15,6 @@ public class EventShopTypingAndButtonTests
 		this.game = game;
 	}
 
-	int Calls(string action)
-	{
-		return game.Received().Split(new[] { "\"action\":\"" + action + "\"" }, System.StringSplitOptions.None).Length - 1;
-	}
-
 	int TotalRankings()
 	{
 		return System.Text.RegularExpressions.Regex.Matches(game.Received(), "\"action\":\"activity:getRankList\",\"params\":{[^}]*\"type\":\"total\"").Count;
@@ -51,9 +46,9 @@ public class EventShopTypingAndButtonTests
 	public void AnEmptyGiftCodeSendsNothing()
 	{
 		OpenGiftExchange();
-		int checks = Calls("Gift:checkSecretGift");
+		int checks = game.Calls("Gift:checkSecretGift").Length;
 		Assert.True(Toasts("exchangeBtn", Utils.XLAT("toast_gift_exchange_no_code")));
-		Assert.Equal(checks, Calls("Gift:checkSecretGift"));
+		Assert.Equal(checks, game.Calls("Gift:checkSecretGift").Length);
 		CloseAll();
 	}
 
@@ -99,15 +94,15 @@ public class EventShopTypingAndButtonTests
 		Tap("Dice");
 		Tap("ScoreBtn");
 		WaitFor<DicePointExchangePopup>();
-		int exchanges = Calls("casino:exchangeCrapsReward");
+		int exchanges = game.Calls("casino:exchangeCrapsReward").Length;
 		Assert.True(Toasts("button", I2.Loc.ScriptLocalization.Get("tavern_dice_choose_reward_title")));
-		Assert.Equal(exchanges, Calls("casino:exchangeCrapsReward"));
+		Assert.Equal(exchanges, game.Calls("casino:exchangeCrapsReward").Length);
 
 		long rewards = ItemBag.Instance.GetItemCount(2601);
 		Tap("UIRewards0");
 		Tap("button");
 		Assert.True(RunFramesUntil(() => ItemBag.Instance.GetItemCount(2601) == rewards + 1, 10));
-		Assert.Equal(exchanges + 1, Calls("casino:exchangeCrapsReward"));
+		Assert.Equal(exchanges + 1, game.Calls("casino:exchangeCrapsReward").Length);
 		CloseAll();
 	}
 

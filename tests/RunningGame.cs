@@ -89,10 +89,16 @@ public class RunningGame : IDisposable
 			return client.DownloadString("http://127.0.0.1:" + Port + "/received");
 	}
 
+	/// <summary>The calls of that action the server received, first to last.</summary>
+	public Newtonsoft.Json.Linq.JToken[] Calls(string action)
+	{
+		return Newtonsoft.Json.Linq.JArray.Parse(Received()).Where(c => (string)c["action"] == action).ToArray();
+	}
+
 	/// <summary>Whether the server receives a call of that action within a few seconds.</summary>
 	public bool Sent(string action)
 	{
-		return RunFramesUntil(() => Newtonsoft.Json.Linq.JArray.Parse(Received()).Any(c => (string)c["action"] == action), 10);
+		return RunFramesUntil(() => Calls(action).Length > 0, 10);
 	}
 
 	static bool Until(Func<bool> done, double seconds)
@@ -117,30 +123,20 @@ public class RunningGame : IDisposable
 	}
 
 	/// <summary>
-	/// Taps the object of that name once it is on screen and no blocker (the wait for a reply) covers
-	/// it, as the player's "click" line does.
+	/// Taps the object of that name once it is on screen and the player's blocker check (the wait for
+	/// a reply) lets it through, as the player's "click" line does.
 	/// </summary>
 	public static void Tap(string name)
 	{
-		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null && !Blocked(GameObject.Find(name)), 10), name + " is not on screen");
+		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null && !Program.Blocked(GameObject.Find(name)), 10), name + " is not on screen");
 		GameObject.Find(name).SendMessage("OnClick");
 	}
 
-	/// <summary>Types the text into the input of that name once it is on screen, as the player's "type" line does.</summary>
+	/// <summary>Types the text into the input of that name once it is on screen, through the player's "type" line.</summary>
 	public static void Type(string name, string text)
 	{
-		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null, 10), name + " is not on screen");
-		UIInput input = GameObject.Find(name).GetComponent<UIInput>() ?? GameObject.Find(name).GetComponentInChildren<UIInput>();
-		input.gameObject.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
-		input.Insert(text);
-		input.Submit();
-		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
-	}
-
-	static bool Blocked(GameObject target)
-	{
-		UI.UIManager ui = UnityEngine.Object.FindObjectOfType<UI.UIManager>();
-		return ui != null && ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform);
+		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null && !Program.Blocked(GameObject.Find(name)), 10), name + " is not on screen");
+		Program.Type(GameObject.Find(name), text);
 	}
 
 	public static T WaitFor<T>() where T : Component

@@ -16,7 +16,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static readonly string[] startScene = { "GameEngine", "OpeningCinematicManager", "TutorialManager", "PrefabManagerEx", "DebugMenu", "Console" };
 	static readonly Queue<string> taps = new Queue<string>();
@@ -119,7 +119,7 @@ static class Program
 	}
 
 	/// <summary>Whether a system blocker is shown and the target is not on the overlay that holds it.</summary>
-	static bool Blocked(GameObject target)
+	public static bool Blocked(GameObject target)
 	{
 		UI.UIManager ui = UnityEngine.Object.FindObjectOfType<UI.UIManager>();
 		return ui != null && ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform);
