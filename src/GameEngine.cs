@@ -171,8 +171,9 @@ public class GameEngine : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Going to the background schedules the local notifications from the game's state; coming back
-	/// clears them and follows the notification the app was opened from.
+	/// Going to the background schedules the local notifications from the game's state and the
+	/// reminders to come back; coming back clears them and follows the notification the app was
+	/// opened from.
 	/// </summary>
 	private void OnApplicationPause(bool paused)
 	{
@@ -183,6 +184,7 @@ public class GameEngine : MonoBehaviour
 		if (paused)
 		{
 			NotificationManager.Instance.Start();
+			NotificationManager.Instance.SendReturnBackNotification();
 		}
 		else
 		{

@@ -16,8 +16,7 @@ public class HudEntryTests
 		Assert.True(RunningGame.RunFramesUntil(LotteryDiyPayload.Instance.CanLotteryShow, 5));
 		Assert.True(RunningGame.RunFramesUntil(() => entry.rootNode.activeSelf, 2));
 
-		// A tap, as the player's "click LotteryDiy" line sends it.
-		entry.gameObject.SendMessage("OnClick");
+		RunningGame.Tap("LotteryDiy");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<LotteryDiyPickDlg>() != null || Object.FindObjectOfType<LotteryDiyPlayDlg>() != null, 10));
 		UIManager.inst.CloseDlg();
 	}

@@ -129,7 +129,7 @@ public class RunningGame : IDisposable
 	public static void Tap(string name)
 	{
 		Assert.True(RunFramesUntil(() => GameObject.Find(name) != null && !Program.Blocked(GameObject.Find(name)), 10), name + " is not on screen");
-		GameObject.Find(name).SendMessage("OnClick");
+		Program.Click(GameObject.Find(name));
 	}
 
 	/// <summary>Types the text into the input of that name once it is on screen, through the player's "type" line.</summary>

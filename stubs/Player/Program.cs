@@ -100,10 +100,17 @@ public static class Program
 			}
 			taps.Dequeue();
 			if (entry.Length == 1)
-				target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				Click(target);
 			else
 				Type(target, entry[1]);
 		}
+	}
+
+	/// <summary>A touch on the object's centre, where NGUI's UICamera hits it, sends it OnClick.</summary>
+	public static void Click(GameObject target)
+	{
+		UICamera.lastHit.point = target.transform.position;
+		target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>Selects the input, takes the typed text and submits it, then leaves the input.</summary>
