@@ -178,6 +178,10 @@ public class CityTypingAndButtonTests
 		SignPopup popup = WaitFor<SignPopup>();
 		Tap("m_Slots0");
 		WaitFor<SignRewardPopup>();
+		// A reward's press, release and tap: its tip shows at once.
+		Tap("m_ItemPrefab(Clone)");
+		string tip = GameObject.Find("m_ItemPrefab(Clone)").GetComponent<SignRewardItemRenderer>().GetItemStaticInfo().LocName;
+		Assert.True(RunFramesUntil(() => UIManager.inst.toast.label.text.StartsWith(tip), 10));
 		Tap("ClosePopupBtn");
 		// Yesterday was the streak's first day: today's is the second, whose drop is 3 of item 2102.
 		long wood = DBManager.inst.DB_Item.GetQuantity(2102);
