@@ -1,6 +1,7 @@
 // Stand-in for the game server's calls of the player profile: a player's basic info (the user row,
 // the player's alliance row and cities), the profile's figures (the player's stats rows by name),
-// and the player's choice of portrait (Player:setHead), which changes the user row and sends it back.
+// the player's choice of portrait (Player:setHead) and the player's switches (Player:setSetting,
+// setting id to 1 or 0), which change the user row and send it back.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -50,6 +51,16 @@ namespace GameServer
 			}
 			JObject user = User();
 			user["portrait"] = portrait;
+			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) } };
+		}
+
+		[Action("Player:setSetting")]
+		void SetSetting(JObject param, JObject reply)
+		{
+			JObject user = User();
+			JObject settings = user["setting"] as JObject ?? new JObject();
+			settings.Merge(param["setting"]);
+			user["setting"] = settings;
 			reply["data"] = new JObject { { "user", new JArray(user.DeepClone()) } };
 		}
 	}

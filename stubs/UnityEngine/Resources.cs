@@ -8,7 +8,8 @@
 // ...); "field = Name Name2" gives the blank object of a GameObject field those
 // components ("child:Name" on its child of that name), and a component field (of an abstract
 // class, say) a blank of its subclass Name; "field = Parent/Name" hangs that blank (of a component
-// or GameObject field) under the component's child Parent (for code that reads the field's parent),
+// or GameObject field) under the component's child Parent (for code that reads the field's parent;
+// a GameObject field named Parent is that child),
 // and "field = Parent/child" gives a component field the component of its type that a
 // "Parent/child: Component" line put on that child (two fields of one object).
 // "Class.field = ..." sets only that class's field, where nested components share a field name.
@@ -221,7 +222,9 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject))
 			{
-				GameObject blank = NewAsset(name, owner);
+				// A child of the field's name that an earlier field's "Parent/Name" made is the field's object.
+				Transform made = owner.transform.Find(name);
+				GameObject blank = made != null ? made.gameObject : NewAsset(name, owner);
 				foreach (string component in (setting ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					// "child:Component" puts the component on the blank's child of that name.
