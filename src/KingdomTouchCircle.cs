@@ -31,6 +31,18 @@ public class KingdomTouchCircle : MonoBehaviour
 	public GameObject viewEncampButton;
 	public GameObject kingdomTeleportButton;
 	public GameObject beginnerTeleportButton;
+	public GameObject rallyButton;
+	public GameObject reinforceButton;
+	public GameObject addTroopButton;
+	public GameObject recallTroopButton;
+	public GameObject occupyButton;
+	public GameObject digButton;
+	public GameObject digInfoButton;
+	public GameObject rallyBossButton;
+	public GameObject recallEncampButton;
+	public GameObject warAddTroopButton;
+	public GameObject warRobOreButton;
+	public GameObject warRallyOreButton;
 
 	private void Awake()
 	{
@@ -70,18 +82,78 @@ public class KingdomTouchCircle : MonoBehaviour
 		// Bare ground of another kingdom is reached by a kingdom teleport, or by the beginner's one
 		// while the player holds its item.
 		bool otherKingdom = tile.TileType == TileType.Terrain && tile.Location.K != PlayerData.inst.userData.current_world_id;
+		long alliance = PlayerData.inst.allianceId;
+		bool city = tile.TileType == TileType.City && other;
+		bool allyCity = city && alliance != 0 && tile.AllianceID == alliance;
+		bool building = AddTroopAction(tile.TileType) != null && !IsWonder(tile.TileType);
+		// A building is the alliance's own or another's; a wonder or tower is held by the marches
+		// stationed there, the alliance's (or nobody's) or another's.
+		System.Collections.Generic.Dictionary<long, long> holders = tile.WonderData != null ? tile.WonderData.Troops : (tile.WonderTowerData != null ? tile.WonderTowerData.Troops : null);
+		bool ours = building ? alliance != 0 && tile.BuildingAllianceID == alliance : holders != null && HeldBy(holders, alliance);
+		bool theirs = building ? !ours : holders != null && holders.Count > 0 && !ours;
+		bool fort = tile.TileType == TileType.AllianceFortress || tile.TileType == TileType.AllianceTemple;
+		bool war = ActivityManager.Intance.allianceWar.GetAllianceWarState() == AllianceWarActivityData.AllianceWarState.Opened;
 		title.text = string.Format("X:{0} Y:{1}", tile.Location.X, tile.Location.Y);
 		infoButton.SetActive(true);
-		attackButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource));
+		attackButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource || tile.TileType == TileType.Digsite)
+			|| theirs && (fort || IsWonder(tile.TileType)));
 		scoutButton.SetActive(other && (tile.TileType == TileType.City || tile.TileType == TileType.Camp || resource));
 		gatherButton.SetActive(resource && march == null);
-		encampButton.SetActive(tile.TileType == TileType.Terrain);
-		teleportButton.SetActive(tile.TileType == TileType.Terrain);
-		recallButton.SetActive(ownMarch);
+		encampButton.SetActive(tile.TileType == TileType.Terrain && !otherKingdom);
+		teleportButton.SetActive(tile.TileType == TileType.Terrain && !otherKingdom);
+		recallButton.SetActive(ownMarch && tile.TileType != TileType.Camp && !building);
 		attackMonsterButton.SetActive(tile.TileType == TileType.Encounter);
 		viewEncampButton.SetActive(tile.TileType == TileType.Camp && ownMarch);
+		recallEncampButton.SetActive(tile.TileType == TileType.Camp && ownMarch);
 		kingdomTeleportButton.SetActive(otherKingdom);
 		beginnerTeleportButton.SetActive(otherKingdom && ItemBag.Instance.GetItemCount("item_beginnertele") > 0);
+		rallyButton.SetActive(city && !allyCity || theirs && (fort || IsWonder(tile.TileType)));
+		reinforceButton.SetActive(allyCity || ours);
+		addTroopButton.SetActive(ours);
+		recallTroopButton.SetActive(ownMarch && building);
+		occupyButton.SetActive(tile.TileType == TileType.Wonder && !theirs);
+		digButton.SetActive(tile.TileType == TileType.Digsite && tile.OwnerID == 0);
+		digInfoButton.SetActive(tile.TileType == TileType.Digsite);
+		rallyBossButton.SetActive(tile.TileType == TileType.AlliancePortal && ours && AllianceBuildUtils.isAllianceBossSummoned());
+		warAddTroopButton.SetActive(war && fort && ours);
+		warRobOreButton.SetActive(war && fort && theirs);
+		warRallyOreButton.SetActive(war && fort && theirs);
+	}
+
+	private static bool IsWonder(TileType type)
+	{
+		return type == TileType.Wonder || type == TileType.WonderTower;
+	}
+
+	/// <summary>Whether a march of the alliance's members (the player's own too) is stationed there.</summary>
+	private static bool HeldBy(System.Collections.Generic.Dictionary<long, long> holders, long alliance)
+	{
+		foreach (long uid in holders.Keys)
+		{
+			DB.UserData user = DB.DBManager.inst.DB_User.Get(uid);
+			if (uid == PlayerData.inst.uid || alliance != 0 && user != null && user.allianceId == alliance)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>The map controller's add-troop action for a wonder, tower or alliance building; null for other tiles.</summary>
+	private static System.Action AddTroopAction(TileType type)
+	{
+		PVPController controller = PVPSystem.Instance.Controller;
+		switch (type)
+		{
+			case TileType.Wonder: return controller.AddWonderTroop;
+			case TileType.WonderTower: return controller.AddWonderTowerTroop;
+			case TileType.AllianceFortress: return () => controller.AddAllianceFortressTroop();
+			case TileType.AllianceTemple: return () => controller.AddAllianceTempleTroop();
+			case TileType.AllianceHospital: return controller.AddAllianceHospitalTroop;
+			case TileType.AlliancePortal: return controller.AddAlliancePortalTroop;
+			case TileType.AllianceWarehouse: return controller.AddAllianceWareHouseTroop;
+			case TileType.AllianceSuperMine: return controller.AddAllianceSuperMineTroop;
+			case TileType.AllianceValhalla: return controller.AddAllianceValhallaTroop;
+		}
+		return null;
 	}
 
 	public void OnInfoClick()
@@ -149,6 +221,83 @@ public class KingdomTouchCircle : MonoBehaviour
 	{
 		Close();
 		PVPSystem.Instance.Controller.BeginnerTeleport();
+	}
+
+	public void OnRallyClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RallyCurTile();
+	}
+
+	public void OnReinforceClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.ReinforceCurTile();
+	}
+
+	public void OnAddTroopClick()
+	{
+		System.Action addTroop = AddTroopAction(Para.tData.TileType);
+		Close();
+		addTroop();
+	}
+
+	public void OnRecallTroopClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RecallFromCurFortress();
+	}
+
+	public void OnOccupyClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.OccupyWonder();
+	}
+
+	public void OnDigClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.DigCurTile();
+	}
+
+	public void OnDigInfoClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.OnDigsiteInfo();
+	}
+
+	public void OnRallyBossClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RallyToAllianceBoss();
+	}
+
+	public void OnRecallEncampClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RecallMyEncamp();
+	}
+
+	public void OnWarAddTroopClick()
+	{
+		bool temple = Para.tData.TileType == TileType.AllianceTemple;
+		Close();
+		if (temple)
+			PVPSystem.Instance.Controller.AddAcAllianceTempleTroop();
+		else
+			PVPSystem.Instance.Controller.AddAcAllianceFortressTroop();
+	}
+
+	public void OnWarRobOreClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RobAllianceWarOre();
+	}
+
+	public void OnWarRallyOreClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.RobRallyAllianceWarOre();
 	}
 
 	public void Close()

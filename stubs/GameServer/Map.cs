@@ -1,5 +1,6 @@
 // Stand-in for the game server's world map: the tiles of a kingdom's blocks (bare ground, but for
-// the tiles data/map.json names and the cities of the player's data), with the cities and marches
+// the tiles data/map.json names and the cities of the player's data, each with its owner's
+// alliance as data/kingdom.json gives it), with the cities and marches
 // that lie there (a tile where a march gathers names the march and its owner; where one encamps, it
 // is a camp of the march and its owner), and the troop room
 // of an alliance building (its row's max_troops).
@@ -55,7 +56,10 @@ namespace GameServer
 				tiles[tile["x"] + "," + tile["y"]] = (JObject)tile.DeepClone();
 			JArray cities = new JArray(Rows("city").Where(c => inside(c, string.Empty)).Select(c => c.DeepClone()));
 			foreach (JObject city in cities)
-				tiles[city["x"] + "," + city["y"]] = new JObject { { "k", k }, { "x", city["x"] }, { "y", city["y"] }, { "type", "City" }, { "uid", city["uid"] } };
+			{
+				JObject owner = Find((JArray)Kingdom["user"], "uid", (long)city["uid"]) ?? Row("user", "uid", (long)city["uid"]);
+				tiles[city["x"] + "," + city["y"]] = new JObject { { "k", k }, { "x", city["x"] }, { "y", city["y"] }, { "type", "City" }, { "uid", city["uid"] }, { "alliance_id", owner?["alliance_id"] ?? 0 } };
+			}
 			JArray marches = new JArray(Rows("march").Where(m => inside(m, "start_") || inside(m, "end_")).Select(m => m.DeepClone()));
 			foreach (JToken march in marches.Where(m => ((string)m["state"] == "gathering" || (string)m["state"] == "encamping") && inside(m, "end_")))
 			{
