@@ -110,7 +110,7 @@ public class KingdomTouchCircle : MonoBehaviour
 		rallyButton.SetActive(city && !allyCity || theirs && (fort || IsWonder(tile.TileType)));
 		reinforceButton.SetActive(allyCity || ours);
 		addTroopButton.SetActive(ours);
-		recallTroopButton.SetActive(ownMarch && building);
+		recallTroopButton.SetActive(building ? ownMarch : holders != null && holders.ContainsKey(PlayerData.inst.uid));
 		occupyButton.SetActive(tile.TileType == TileType.Wonder && !theirs);
 		digButton.SetActive(tile.TileType == TileType.Digsite && tile.OwnerID == 0);
 		digInfoButton.SetActive(tile.TileType == TileType.Digsite);

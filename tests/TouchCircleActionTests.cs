@@ -66,7 +66,7 @@ public class TouchCircleActionTests
 	}
 
 	[Fact]
-	public void TheAlliancesOwnBuildingsTakeAGarrisonAndAReinforcementAndTheSuperMineRecallsItsMarch()
+	public void TheAlliancesOwnBuildingsTakeAGarrisonAndAReinforcementAndTheSuperMineOffersItsMarchsRecall()
 	{
 		WorldMapTests.EnterTheMap();
 		foreach (string tile in new[] { "Tile_106_110", "Tile_108_112", "Tile_104_112", "Tile_110_112", "Tile_112_112", "Tile_114_112" })
@@ -84,10 +84,11 @@ public class TouchCircleActionTests
 		Assert.True(game.Sent("Map:getAllianceBuildingCapacity"));
 		Close();
 
+		// The super mine's march (of the server's data, which other tests read) is not recalled here.
 		WorldMapTests.Tap("Tile_104_112");
+		Shows(true, "recallTroopButton");
 		Shows(false, "recallButton");
-		WorldMapTests.Tap("recallTroopButton");
-		Assert.True(RunningGame.RunFramesUntil(() => game.Calls("PVP:recallMarch").Any(c => (long)c["params"]["march_id"] == 703), 10));
+		KingdomTouchCircle.Instance.Close();
 		WorldMapTests.BackToTheCity();
 	}
 
