@@ -210,12 +210,13 @@ namespace UnityEngine
 			bool now = go.activeInHierarchy;
 			if (now == wasActive)
 				return;
-			Walk(go, now);
+			Walk(go, now, true);
 		}
 
-		static void Walk(GameObject go, bool activate)
+		/// <summary>Sends the messages down from the object whose flag changed (changed), and on to its children that are active themselves.</summary>
+		static void Walk(GameObject go, bool activate, bool changed = false)
 		{
-			if (!go.activeSelf)
+			if (!changed && !go.activeSelf)
 				return;
 			foreach (Component c in go.components.ToArray())
 			{
