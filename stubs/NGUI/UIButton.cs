@@ -24,6 +24,15 @@ public class UIButton : MonoBehaviour
 		set { enabled = value; }
 	}
 
+	/// <summary>A placeholder file's click wiring of the button: it runs as the button's onClick list does, the button being current.</summary>
+	void OnWiredClick(System.Action call)
+	{
+		UIButton previous = current;
+		current = this;
+		call();
+		current = previous;
+	}
+
 	protected virtual void OnClick()
 	{
 		if (!isEnabled)

@@ -120,13 +120,22 @@ namespace UnityEngine
 	/// <summary>
 	/// A button's click wiring that a placeholder file gives (Unity keeps it in the button's
 	/// serialized onClick): a tap sends the method's name to the object's scripts, or, when none of
-	/// them has it, to the nearest parent's that do (a row's button calling its row's script).
+	/// them has it, to the nearest parent's that do (a row's button calling its row's script). A
+	/// script of the object that takes "OnWiredClick" (NGUI's button) runs the call, as the button
+	/// runs its onClick list.
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
 		internal string method;
 
 		void OnClick()
+		{
+			System.Action send = Send;
+			if (!gameObject.Receive("OnWiredClick", send))
+				Send();
+		}
+
+		void Send()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{

@@ -11,7 +11,8 @@
 // or GameObject field) under the component's child Parent (for code that reads the field's parent),
 // and "field = Parent/child" gives a component field the component of its type that a
 // "Parent/child: Component" line put on that child (two fields of one object).
-// "Class.field = ..." sets only that class's field, where nested components share a field name.
+// "Class.field = ..." sets only that class's field, where nested components share a field name, and
+// "child.field = ..." only the field of the component on that child (two components of one class).
 // An array field's "field = Name Name2" gives it the blanks of those names (the children so named);
 // "Class.field = value" or "child.field = value" sets a number, flag or enum field (child: the name
 // of the component's object, which goes first).
@@ -212,7 +213,7 @@ namespace UnityEngine
 
 		static object Blank(Type type, string name, GameObject owner, string qualified = null)
 		{
-			string setting = (qualified == null ? null : FieldValue(qualified)) ?? FieldValue(name);
+			string setting = (qualified == null ? null : FieldValue(owner.name + "." + name) ?? FieldValue(qualified)) ?? FieldValue(name);
 			int slash = setting != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) ? setting.IndexOf('/') : -1;
 			if (slash >= 0)
 			{
