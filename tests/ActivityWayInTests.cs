@@ -144,9 +144,14 @@ public class ActivityWayInTests
 	{
 		OpenEvent("Event_Knight");
 		ActivityFallenKnightDlg dlg = Shown<ActivityFallenKnightDlg>();
-		Tap("BeginBtn");
-		Assert.NotNull(Shown<ActivityFallenKnightStartPopup>());
-		Tap("ConfirmBtn");
+		// Another test may have started the siege already.
+		Assert.True(Soon(() => dlg.OnGoingPanel.activeInHierarchy || dlg.AbleToStartR4.activeInHierarchy));
+		if (!dlg.OnGoingPanel.activeInHierarchy)
+		{
+			Tap("BeginBtn");
+			Assert.NotNull(Shown<ActivityFallenKnightStartPopup>());
+			Tap("ConfirmBtn");
+		}
 		Assert.True(Soon(() => dlg.OnGoingPanel.activeInHierarchy));
 		Assert.Contains(JArray.Parse(game.Received()), c => (string)c["action"] == "activity:startKnightActivity");
 		Tap("BattleDetailsBtn");

@@ -177,4 +177,28 @@ public class AllianceHandlerTests
 		Assert.True(RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode, 10));
 		BackToCity();
 	}
+
+	[Fact]
+	public void TheWarRankingsGotoShowsOnlyForAnotherKingdomsAllianceAndSaysTheWarIsNotOpenYet()
+	{
+		Tap("AllianceBtn");
+		Tap("warRankButton");
+		Assert.True(RunFramesUntil(() => Object.FindObjectsOfType<AllianceWarRankItem>().Count(r => r.gameObject.activeInHierarchy) == 2, 10));
+		Assert.Single(Object.FindObjectsOfType<AllianceWarRankItem>().Where(r => r.gameObject.activeInHierarchy && r.transform.Find("_buttonGoto").gameObject.activeSelf));
+		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
+		Tap("_buttonGoto");
+		Assert.True(RunFramesUntil(() => UIManager.inst.toast.label.text == Utils.XLAT("toast_alliance_warfare_not_open"), 5));
+		CloseAll();
+	}
+
+	[Fact]
+	public void TheAllianceEventsHowToGetPointsTakesItsTap()
+	{
+		Tap("ActivityBtn");
+		Tap("Event_AllianceActivity");
+		AllianceActivityDetailDlg dlg = WaitFor<AllianceActivityDetailDlg>();
+		Tap("HowToGetPointsBtn");
+		Assert.True(dlg.gameObject.activeInHierarchy);
+		CloseAll();
+	}
 }
