@@ -201,4 +201,19 @@ public class AllianceHandlerTests
 		Assert.True(dlg.gameObject.activeInHierarchy);
 		CloseAll();
 	}
+
+	[Fact]
+	public void ThePlayersRallyThatHasSetOutIsCalledBack()
+	{
+		KnightSiege();
+		Tap("BattleDetailsBtn");
+		Tap("warToggle");
+		Tap("cityRallyAttack");
+		Assert.False(WaitFor<AllianceRallyDetailPopUp>().rallyInfo.disband.gameObject.activeSelf);
+		Tap("callbackBt");
+		Assert.True(game.Sent("rally:recall"));
+		Assert.Equal(802, (long)game.Calls("rally:recall").Last()["params"]["rally_id"]);
+		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceRallyDetailPopUp>() == null, 10));
+		CloseAll();
+	}
 }
