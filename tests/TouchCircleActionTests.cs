@@ -76,9 +76,12 @@ public class TouchCircleActionTests
 			Shows(false, "attackButton", "rallyButton", "occupyButton");
 			WorldMapTests.Tap("addTroopButton");
 			Assert.True(RunningGame.WaitFor<MarchAllocDlg>().addTroopPopup.gameObject.activeSelf, tile);
-			Close();
+			WorldMapTests.Tap("addTroopCancelButton");
+			Assert.True(RunningGame.RunFramesUntil(() => !UIManager.inst.IsDlgExist("MarchAllocDlg"), 10), tile);
 		}
 		Open("Tile_102_112", "addTroopButton");
+		WorldMapTests.Tap("addTroopConfirmButton");
+		Assert.False(RunningGame.WaitFor<MarchAllocDlg>().addTroopPopup.gameObject.activeSelf);
 		Assert.Equal("allianceHospitalAddTroop", SendAndRecall(new Coordinate(1, 102, 112)));
 		Open("Tile_106_110", "reinforceButton");
 		Assert.True(game.Sent("Map:getAllianceBuildingCapacity"));
