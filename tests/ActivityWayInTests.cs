@@ -64,7 +64,7 @@ public class ActivityWayInTests
 			Tuple.Create("Event_AllianceActivity", (Func<bool>)(() => Shown<AllianceActivityDetailDlg>().tabLabels[4].text.EndsWith(" 1"))),
 			Tuple.Create("Event_AllianceBoss", (Func<bool>)(() => Rows<AllianceBossItem>(Shown<AllianceBossListDlg>()) == 1)),
 			Tuple.Create("Event_DKArena", (Func<bool>)(() => Shown<DragonKnightArenaDlg>().nextTitleScoreLabel.text != string.Empty)),
-			Tuple.Create("Event_AlianceWar", (Func<bool>)(() => Rows<GroupItemRender>(Shown<AllianceWarMainDlg>().stateManager.PreparingState.GetComponent<AllianceWarPrepareState>().table) == 2)),
+			Tuple.Create("Event_AlianceWar", (Func<bool>)(() => Rows<GroupItemRender>(Shown<AllianceWarMainDlg>().stateManager.openedState.GetComponent<AllianceWarFightStartState>().table) == 2)),
 			Tuple.Create("Event_Pit", (Func<bool>)(() => Shown<PitExploreDetailsDlg>().transform.Find("SignUpBtn").GetComponentInChildren<UILabel>().text != string.Empty)),
 			Tuple.Create("Event_Knight", (Func<bool>)(() => Shown<ActivityFallenKnightDlg>().DifficultyLevelLabel.text == "1")),
 			Tuple.Create("Event_KingdomWar", (Func<bool>)(() => Rows<KingdomItemRenderer>(Shown<KingdomWarPopup>().grid) == 2)),

@@ -179,16 +179,30 @@ public class AllianceHandlerTests
 	}
 
 	[Fact]
-	public void TheWarRankingsGotoShowsOnlyForAnotherKingdomsAllianceAndSaysTheWarIsNotOpenYet()
+	public void TheWarRankingsGotoAndTheFightsEnterAskWhereToEnterTheOtherKingdomAndCheckTheStrongholdsLevel()
 	{
 		Tap("AllianceBtn");
 		Tap("warRankButton");
 		Assert.True(RunFramesUntil(() => Object.FindObjectsOfType<AllianceWarRankItem>().Count(r => r.gameObject.activeInHierarchy) == 2, 10));
 		Assert.Single(Object.FindObjectsOfType<AllianceWarRankItem>().Where(r => r.gameObject.activeInHierarchy && r.transform.Find("_buttonGoto").gameObject.activeSelf));
-		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
-		Tap("_buttonGoto");
-		Assert.True(RunFramesUntil(() => UIManager.inst.toast.label.text == Utils.XLAT("toast_alliance_warfare_not_open"), 5));
+		AsksWhereToEnter("_buttonGoto");
 		CloseAll();
+		Tap("ActivityBtn");
+		Tap("Event_AlianceWar");
+		Tap("itemPrefab(Clone)");
+		AsksWhereToEnter("enterBtn");
+		CloseAll();
+	}
+
+	/// <summary>Taps the button, which asks where to enter the other alliance's kingdom; the player's stronghold is below the war's level (10).</summary>
+	void AsksWhereToEnter(string button)
+	{
+		int asked = game.Calls("AC:getPositionForInvade").Length;
+		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
+		Tap(button);
+		string toast = I2.Loc.ScriptLocalization.GetWithPara("toast_alliance_level_kingdom_teleport", new System.Collections.Generic.Dictionary<string, string> { { "0", "10" } }, true);
+		Assert.True(RunFramesUntil(() => UIManager.inst.toast.label.text == toast, 5), button);
+		Assert.Equal(202, (long)game.Calls("AC:getPositionForInvade").Skip(asked).Single()["params"]["opp_alliance_id"]);
 	}
 
 	[Fact]

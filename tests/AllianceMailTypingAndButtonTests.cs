@@ -190,7 +190,7 @@ public class AllianceMailTypingAndButtonTests
 	}
 
 	[Fact]
-	public void TheWarRankingsOpenARowAndTrackTheOtherAlliancesMembersOnceTheFightStarts()
+	public void TheWarRankingsOpenARowAndTrackTheOtherAlliancesMembers()
 	{
 		Tap("AllianceBtn");
 		Tap("warRankButton");
@@ -203,10 +203,9 @@ public class AllianceMailTypingAndButtonTests
 		int loads = game.Calls("AC:loadTrack").Length;
 		Tap("_buttonTrackingRefresh");
 		Assert.True(RunFramesUntil(() => game.Calls("AC:loadTrack").Length > loads, 10));
-		// The war's fight has not started yet.
 		Tap("trackButton");
-		RunFramesUntil(() => false, 1);
-		Assert.Empty(game.Calls("AC:startTrack"));
+		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceWarTrackSlot>().transform.Find("_objLocationKnown").gameObject.activeSelf, 10));
+		Assert.Equal(202, (long)game.Calls("AC:startTrack").Last()["params"]["opp_alliance_id"]);
 		CloseAll();
 	}
 

@@ -96,18 +96,32 @@ public class TouchCircleActionTests
 	}
 
 	[Fact]
-	public void AnotherAlliancesFortressAndTempleAreAttackedOrRallied()
+	public void WhileTheWarsFightRunsTheFortressAndTempleTakeItsMarchesAnotherAlliancesAreRobbedOrRallied()
 	{
 		WorldMapTests.EnterTheMap();
+		foreach (string tile in new[] { "Tile_106_110", "Tile_112_112" })
+		{
+			WorldMapTests.Tap(tile);
+			Shows(false, "warRobOreButton", "warRallyOreButton");
+			WorldMapTests.Tap("warAddTroopButton");
+			Assert.True(RunningGame.WaitFor<MarchAllocDlg>().addTroopPopup.gameObject.activeSelf, tile);
+			Assert.Equal(1, (long)game.Calls("Map:getAllianceBuildingCapacity").Last()["params"]["is_ac_march"]);
+			WorldMapTests.Tap("addTroopCancelButton");
+			Assert.True(RunningGame.RunFramesUntil(() => !UIManager.inst.IsDlgExist("MarchAllocDlg"), 10), tile);
+		}
 		foreach (string tile in new[] { "Tile_94_110", "Tile_96_112" })
 		{
 			WorldMapTests.Tap(tile);
-			Shows(true, "rallyButton");
-			Shows(false, "reinforceButton", "addTroopButton", "warRobOreButton");
-			WorldMapTests.Tap("attackButton");
-			RunningGame.WaitFor<MarchAllocDlg>();
-			Close();
+			Shows(true, "attackButton", "rallyButton", "warRallyOreButton");
+			Shows(false, "reinforceButton", "addTroopButton", "warAddTroopButton");
+			KingdomTouchCircle.Instance.Close();
 		}
+		Open("Tile_94_110", "warRobOreButton");
+		Assert.Equal("fortressAttack", SendAndRecall(new Coordinate(1, 94, 110)));
+		Assert.Equal(1, (long)game.Calls("PVP:startMarch").Last()["params"]["is_ac_march"]);
+		Open("Tile_96_112", "warRallyOreButton");
+		Assert.Equal("startRally", SendAndRecall(new Coordinate(1, 96, 112)));
+		Assert.Equal(1, (long)game.Calls("PVP:startMarch").Last()["params"]["is_ac_march"]);
 		WorldMapTests.BackToTheCity();
 	}
 

@@ -3,7 +3,9 @@
 // takes a new announcement (Alliance:updateAnnouncement), whose row comes back in the reply's data.
 // The alliance war's ranking (AC:getScoreRank) lists the alliances of its group
 // (data/activities.json), by score, then power. The alliance war's rewards to share (data/api/AC.getAllianceReward.json) are kept in memory, and
-// the leader gives one to a member (AC:assignAllianceReward).
+// the leader gives one to a member (AC:assignAllianceReward). The other alliance's members to track
+// (data/api/AC.loadTrack.json) show where they are once the player starts tracking them
+// (AC:startTrack), until the war's fight ends.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -50,6 +52,24 @@ namespace GameServer
 				{ "start_time", war["fight_start_time"] }, { "score", ownEntry != null ? ownEntry["score"] : 0 },
 				{ "rank", new JArray(rank.Cast<JObject>().OrderByDescending(r => (long)r["score"]).ThenByDescending(r => (long?)r["power"] ?? 0)) }
 			};
+		}
+
+		JObject _track;
+
+		[Action("AC:loadTrack")]
+		void LoadTrack(JObject param, JObject reply)
+		{
+			reply["payload"] = (_track ?? JObject.Parse(File.ReadAllText(Path.Combine(_data, "api", "AC.loadTrack.json")))["payload"]).DeepClone();
+		}
+
+		[Action("AC:startTrack")]
+		void StartTrack(JObject param, JObject reply)
+		{
+			LoadTrack(param, reply);
+			_track = (JObject)reply["payload"];
+			_track["track_end_time"] = Activities["alliance_war"]["fight_end_time"];
+			_track["start_track_uid"] = User()["uid"];
+			_track["start_track_name"] = User()["name"];
 		}
 
 		/// <summary>The reward "rank:item_id:index" of idx goes to to_uid, if no one has it yet.</summary>
