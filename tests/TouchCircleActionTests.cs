@@ -114,7 +114,9 @@ public class TouchCircleActionTests
 			WorldMapTests.Tap(tile);
 			Shows(true, "attackButton", "rallyButton", "warRallyOreButton");
 			Shows(false, "reinforceButton", "addTroopButton", "warAddTroopButton");
-			KingdomTouchCircle.Instance.Close();
+			WorldMapTests.Tap("attackButton");
+			RunningGame.WaitFor<MarchAllocDlg>();
+			Close();
 		}
 		Open("Tile_94_110", "warRobOreButton");
 		Assert.Equal("fortressAttack", SendAndRecall(new Coordinate(1, 94, 110)));
