@@ -21,20 +21,6 @@ public class AllianceHandlerTests
 		this.game = game;
 	}
 
-	static void CloseAll()
-	{
-		UIManager.inst.CloseAllPopup();
-		UIManager.inst.CloseDlg();
-	}
-
-	/// <summary>Back in the city after a screen that showed the world map.</summary>
-	static void BackToCity()
-	{
-		CloseAll();
-		UIManager.inst.Cloud.CoverCloud(() => GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode);
-		Assert.True(RunFramesUntil(() => CitadelSystem.inst.citybggo.activeSelf && !UIManager.inst.Cloud.gameObject.activeSelf, 10));
-	}
-
 	/// <summary>The fallen knight's screen, its siege started (started first if it has not been).</summary>
 	static ActivityFallenKnightDlg KnightSiege(Action beforeStart = null)
 	{
@@ -63,7 +49,7 @@ public class AllianceHandlerTests
 		Assert.Equal("Lord1002", WaitFor<AllianceMemberHeaderExpanded>().GetComponentInChildren<AllianceHighLordPanel>().mPlayerName.text);
 		Tap("mCollapseBtn");
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceMemberHeaderExpanded>() == null && GameObject.Find("mMembersCompressed") != null, 10));
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 
 	[Fact]
@@ -83,7 +69,7 @@ public class AllianceHandlerTests
 		finally
 		{
 			user.allianceId = alliance;
-			CloseAll();
+			AllianceMailTypingAndButtonTests.CloseAll();
 		}
 	}
 
@@ -99,7 +85,7 @@ public class AllianceHandlerTests
 		Assert.True(game.Sent("Map:takeBackAllianceBuilding"));
 		JToken sent = game.Calls("Map:takeBackAllianceBuilding").Last()["params"];
 		Assert.Equal(new long[] { 1, 102, 112 }, new[] { (long)sent["k"], (long)sent["x"], (long)sent["y"] });
-		BackToCity();
+		AllianceHubTests.BackToCity();
 	}
 
 	[Fact]
@@ -121,7 +107,7 @@ public class AllianceHandlerTests
 		finally
 		{
 			user.allianceId = alliance;
-			CloseAll();
+			AllianceMailTypingAndButtonTests.CloseAll();
 		}
 	}
 
@@ -134,7 +120,7 @@ public class AllianceHandlerTests
 		Assert.True(RunFramesUntil(() => game.Calls("Alliance:loadAllianceWarLog").Length > asked, 10));
 		Tap("BT_Update");
 		Assert.True(RunFramesUntil(() => game.Calls("Alliance:loadAllianceWarLog").Length > asked + 1, 10));
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 
 	[Fact]
@@ -157,7 +143,7 @@ public class AllianceHandlerTests
 				Tap("joinBt");
 				Assert.Equal("K:1 X:110 Y:104", WaitFor<MarchAllocDlg>().labelTarget.text);
 			}
-			CloseAll();
+			AllianceMailTypingAndButtonTests.CloseAll();
 		}
 	}
 
@@ -175,7 +161,7 @@ public class AllianceHandlerTests
 		});
 		Tap("LocationBtn");
 		Assert.True(RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PVPMode, 10));
-		BackToCity();
+		AllianceHubTests.BackToCity();
 	}
 
 	[Fact]
@@ -186,12 +172,12 @@ public class AllianceHandlerTests
 		Assert.True(RunFramesUntil(() => Object.FindObjectsOfType<AllianceWarRankItem>().Count(r => r.gameObject.activeInHierarchy) == 2, 10));
 		Assert.Single(Object.FindObjectsOfType<AllianceWarRankItem>().Where(r => r.gameObject.activeInHierarchy && r.transform.Find("_buttonGoto").gameObject.activeSelf));
 		AsksWhereToEnter("_buttonGoto");
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 		Tap("ActivityBtn");
 		Tap("Event_AlianceWar");
 		Tap("itemPrefab(Clone)");
 		AsksWhereToEnter("enterBtn");
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 
 	/// <summary>Taps the button, which asks where to enter the other alliance's kingdom; the player's stronghold is below the war's level (10).</summary>
@@ -213,7 +199,7 @@ public class AllianceHandlerTests
 		AllianceActivityDetailDlg dlg = WaitFor<AllianceActivityDetailDlg>();
 		Tap("HowToGetPointsBtn");
 		Assert.True(dlg.gameObject.activeInHierarchy);
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 
 	[Fact]
@@ -228,6 +214,6 @@ public class AllianceHandlerTests
 		Assert.True(game.Sent("rally:recall"));
 		Assert.Equal(802, (long)game.Calls("rally:recall").Last()["params"]["rally_id"]);
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<AllianceRallyDetailPopUp>() == null, 10));
-		CloseAll();
+		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 }

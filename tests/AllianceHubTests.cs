@@ -36,7 +36,7 @@ public class AllianceHubTests
 		return WaitFor<T>();
 	}
 
-	static void BackToCity()
+	internal static void BackToCity()
 	{
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();

@@ -22,7 +22,7 @@ public class AllianceMailTypingAndButtonTests
 		this.game = game;
 	}
 
-	static void CloseAll()
+	internal static void CloseAll()
 	{
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();

@@ -21,7 +21,7 @@ public class EventShopTypingAndButtonTests
 	}
 
 	/// <summary>Taps the object with no toast waiting, and whether the toast then shows the text.</summary>
-	static bool Toasts(string name, string text)
+	internal static bool Toasts(string name, string text)
 	{
 		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
 		Tap(name);

@@ -18,13 +18,6 @@ public class QuestSettingsAndWallTests
 		this.game = game;
 	}
 
-	static bool Toasts(string name, string text)
-	{
-		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
-		Tap(name);
-		return RunFramesUntil(() => UIManager.inst.toast.label.text == text, 5);
-	}
-
 	[Fact]
 	public void TheQuestListStaysOnTheEmpireTabAndItsOtherTabsAreComingSoon()
 	{
@@ -34,7 +27,7 @@ public class QuestSettingsAndWallTests
 		Assert.Equal(0, quests.SelectedIndex);
 		foreach (string tab in new[] { "dailyNormalBt", "allianceNormalBt", "vipNormalBt" })
 		{
-			Assert.True(Toasts(tab, Utils.XLAT("id_coming_soon")), tab);
+			Assert.True(EventShopTypingAndButtonTests.Toasts(tab, Utils.XLAT("id_coming_soon")), tab);
 			Assert.Equal(0, quests.SelectedIndex);
 		}
 		UIManager.inst.CloseDlg();

@@ -6,7 +6,6 @@
 // the leader gives one to a member (AC:assignAllianceReward). The other alliance's members to track
 // (data/api/AC.loadTrack.json) show where they are once the player starts tracking them
 // (AC:startTrack), until the war's fight ends.
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -18,7 +17,7 @@ namespace GameServer
 
 		JObject AllianceReward
 		{
-			get { return _allianceReward ?? (_allianceReward = JObject.Parse(File.ReadAllText(Path.Combine(_data, "api", "AC.getAllianceReward.json")))); }
+			get { return _allianceReward ?? (_allianceReward = KeptAnswer("AC.getAllianceReward.json")); }
 		}
 
 		[Action("AC:getAllianceReward")]
@@ -59,7 +58,7 @@ namespace GameServer
 		[Action("AC:loadTrack")]
 		void LoadTrack(JObject param, JObject reply)
 		{
-			reply["payload"] = (_track ?? JObject.Parse(File.ReadAllText(Path.Combine(_data, "api", "AC.loadTrack.json")))["payload"]).DeepClone();
+			reply["payload"] = (_track ?? KeptAnswer("AC.loadTrack.json")["payload"]).DeepClone();
 		}
 
 		[Action("AC:startTrack")]

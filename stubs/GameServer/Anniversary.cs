@@ -3,8 +3,6 @@
 // keeps them. Each anniversary_get_item_gold of gold earns anniversary_get_item_number tokens (the
 // item whose key game_config's anniversary_get_item names); a claim (anniversary:claim) gives the
 // tokens earned and not yet taken.
-using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -15,7 +13,7 @@ namespace GameServer
 
 		JObject Anniversary
 		{
-			get { return _anniversary ?? (_anniversary = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(_data, "api", "anniversary.getPackageInfo.json")))["payload"]); }
+			get { return _anniversary ?? (_anniversary = (JObject)KeptAnswer("anniversary.getPackageInfo.json")["payload"]); }
 		}
 
 		[Action("anniversary:getPackageInfo")]
@@ -34,9 +32,8 @@ namespace GameServer
 				Refuse(reply, "no tokens to claim");
 				return;
 			}
-			string key = (string)Config("game_config.json").Properties().Select(p => p.Value).First(r => (string)r["id"] == "anniversary_get_item")["value"];
 			JObject changed = new JObject();
-			GiveItem(changed, long.Parse(Config("item.json").Properties().First(p => (string)p.Value["id"] == key).Name), tokens);
+			GiveItem(changed, ItemId((string)GameConfig("anniversary_get_item")), tokens);
 			Anniversary["have_to_receive"] = earned;
 			reply["payload"] = Anniversary.DeepClone();
 			reply["data"] = changed;

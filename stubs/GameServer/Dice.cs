@@ -58,10 +58,16 @@ namespace GameServer
 			_dice["reward_list"] = board;
 		}
 
-		long GameConfigValue(string id)
+		/// <summary>The value of game_config's row of that id; null if there is none.</summary>
+		JToken GameConfig(string id)
 		{
 			JToken row = Config("game_config.json").Properties().Select(p => p.Value).FirstOrDefault(r => (string)r["id"] == id);
-			return row != null ? (long)row["value"] : 0;
+			return row != null ? row["value"] : null;
+		}
+
+		long GameConfigValue(string id)
+		{
+			return (long?)GameConfig(id) ?? 0;
 		}
 
 		/// <summary>Adds count of the item to the player's bag, its row going into changed.</summary>

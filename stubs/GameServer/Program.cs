@@ -295,6 +295,19 @@ namespace GameServer
 			return JObject.Parse(File.ReadAllText(Path.Combine(_data, "files", "configs", name)));
 		}
 
+		/// <summary>The answer kept for a call in data/api/, e.g. "AC.loadTrack.json".</summary>
+		JObject KeptAnswer(string name)
+		{
+			return JObject.Parse(File.ReadAllText(Path.Combine(_data, "api", name)));
+		}
+
+		/// <summary>The internal id of the item whose key (item.json's id) that is; 0 if none is.</summary>
+		long ItemId(string key)
+		{
+			JProperty item = Config("item.json").Properties().FirstOrDefault(p => (string)p.Value["id"] == key);
+			return item != null ? long.Parse(item.Name) : 0;
+		}
+
 		/// <summary>The player's row of a table whose key column holds id; null if there is none.</summary>
 		JObject Row(string table, string key, long id)
 		{

@@ -18,12 +18,7 @@ namespace GameServer
 				return;
 			}
 			// The currency item's internal id; 0 for gold.
-			long currency = 0;
-			foreach (JProperty item in Config("item.json").Properties())
-			{
-				if ((string)item.Value["id"] == (string)shop["currency"])
-					currency = long.Parse(item.Name);
-			}
+			long currency = ItemId((string)shop["currency"]);
 			JObject changed = new JObject();
 			if (!Pay(reply, changed, currency, (long)shop["price"] * count))
 				return;
