@@ -8,8 +8,9 @@ using UnityEngine;
 /// The alliance dialog, the player's alliance's hub. Its pages are tabs; the parameter picks the one
 /// shown on opening (the first without a parameter): the alliance (name, tag, leader, power, members,
 /// announcement) with the ways to its trade, gift chests, announcement, war ranking and log and boss
-/// ranking; its members by rank (the page the map's invite to teleport opens); and its buildings on
-/// the world map, a row each, which leads to the building on the map and its detail.
+/// ranking; its members by rank (the page the map's invite to teleport opens), a row's tap opening the
+/// member's profile; and its buildings on the world map, a row each, which leads to the building on
+/// the map and its detail.
 /// </summary>
 public class AllianceDlg : Dialog
 {
@@ -131,9 +132,16 @@ public class AllianceDlg : Dialog
             go.SetActive(true);
             AllianceMemberItemRender row = go.GetComponent<AllianceMemberItemRender>();
             row.FeedData(member);
+            row.OnClickedHandler = OnMemberClick;
             m_Members.Add(row);
         }
         memberTable.Reposition();
+    }
+
+    /// <summary>A member's row opens the member's profile.</summary>
+    void OnMemberClick(AllianceMemberItemRender row)
+    {
+        UIManager.inst.OpenDlg("PlayerProfile/PlayerProfileDlg", new PlayerProfileDlgDetail.Parameter { uid = row.Data.uid });
     }
 
     /// <summary>

@@ -12,8 +12,11 @@ using static RunningGame;
 [Collection("Running game")]
 public class ProfileWayInTests
 {
+	readonly RunningGame game;
+
 	public ProfileWayInTests(RunningGame game)
 	{
+		this.game = game;
 	}
 
 	[Fact]
@@ -50,6 +53,30 @@ public class ProfileWayInTests
 		Tap("historyButton");
 		WaitFor<WonderGiftHistoryPopup>();
 		UIManager.inst.CloseAllPopup();
+		UIManager.inst.CloseDlg();
+	}
+
+	[Fact]
+	public void AMembersProfileFromTheAlliancesMembersLetsTheKingSendThemARoyalGiftAndGiveThemATitle()
+	{
+		Tap("AllianceBtn");
+		Tap("membersTab");
+		Tap("Lord1002");
+		PlayerProfileDlgDetail profile = WaitFor<PlayerProfileDlgDetail>();
+		Assert.True(RunningGame.RunFramesUntil(() => profile.otherView.activeSelf && profile.btnSendWonderGift.gameObject.activeSelf, 10));
+		Tap("btnSendWonderGift");
+		WaitFor<WonderGiftDlg>();
+		Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find("m_buttonSend") != null, 10));
+		Tap("m_buttonSend");
+		Assert.True(game.Sent("wonder:sendKingGiftPackage"));
+		Assert.Equal(1002, (long)game.Calls("wonder:sendKingGiftPackage").Last()["params"]["target_uid"]);
+		UIManager.inst.BackToPreDlg();
+
+		Tap("nominateButton");
+		Assert.Equal("Lord1002", WaitFor<KingdomTitleDlg>().nomineeName.text);
+		Tap("nominateButton");
+		Assert.True(game.Sent("wonder:nominateTitle"));
+		Assert.Equal(1002, (long)game.Calls("wonder:nominateTitle").Last()["params"]["target_uid"]);
 		UIManager.inst.CloseDlg();
 	}
 
