@@ -165,7 +165,7 @@ public class AllianceHandlerTests
 	}
 
 	[Fact]
-	public void TheWarRankingsGotoAndTheFightsEnterAskWhereToEnterTheOtherKingdomAndCheckTheStrongholdsLevel()
+	public void TheWarRankingsGotoAndTheFightsEnterAskWhereToEnterTheOtherKingdomAndRefuseWhileTheMarchesAreOut()
 	{
 		Tap("AllianceBtn");
 		Tap("warRankButton");
@@ -180,13 +180,13 @@ public class AllianceHandlerTests
 		AllianceMailTypingAndButtonTests.CloseAll();
 	}
 
-	/// <summary>Taps the button, which asks where to enter the other alliance's kingdom; the player's stronghold is below the war's level (10).</summary>
+	/// <summary>Taps the button, which asks where to enter the other alliance's kingdom; the player's marches are out in the kingdom.</summary>
 	void AsksWhereToEnter(string button)
 	{
 		int asked = game.Calls("AC:getPositionForInvade").Length;
 		UIManager.inst.toast.Show(string.Empty, null, 0f, true);
 		Tap(button);
-		string toast = I2.Loc.ScriptLocalization.GetWithPara("toast_alliance_level_kingdom_teleport", new System.Collections.Generic.Dictionary<string, string> { { "0", "10" } }, true);
+		string toast = I2.Loc.ScriptLocalization.Get("toast_alliance_warfare_troops_kingdom", true);
 		Assert.True(RunFramesUntil(() => UIManager.inst.toast.label.text == toast, 5), button);
 		Assert.Equal(202, (long)game.Calls("AC:getPositionForInvade").Skip(asked).Single()["params"]["opp_alliance_id"]);
 	}

@@ -53,7 +53,7 @@ public class RunningGame : IDisposable
 		Until(Answers, 20);
 	}
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();

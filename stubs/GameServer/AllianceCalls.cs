@@ -5,7 +5,9 @@
 // (data/activities.json), by score, then power. The alliance war's rewards to share (data/api/AC.getAllianceReward.json) are kept in memory, and
 // the leader gives one to a member (AC:assignAllianceReward). The other alliance's members to track
 // (data/api/AC.loadTrack.json) show where they are once the player starts tracking them
-// (AC:startTrack), until the war's fight ends.
+// (AC:startTrack), until the war's fight ends. While it runs, the player's city enters the other
+// alliance's kingdom (AC:enter).
+using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -69,6 +71,24 @@ namespace GameServer
 			_track["track_end_time"] = Activities["alliance_war"]["fight_end_time"];
 			_track["start_track_uid"] = User()["uid"];
 			_track["start_track_name"] = User()["name"];
+		}
+
+		/// <summary>
+		/// While the fight runs, the player's city enters the opposing alliance's kingdom (its group
+		/// entry's world_id) at x, y, and the player's kingdom is that one (user.current_world_id).
+		/// </summary>
+		[Action("AC:enter")]
+		void EnterAllianceWar(JObject param, JObject reply)
+		{
+			JObject war = (JObject)Activities["alliance_war"];
+			JObject opponent = ((JArray)war["group"]).Cast<JObject>().FirstOrDefault(e => (long)e["alliance_id"] == (long)param["opp_alliance_id"]);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			if (opponent == null || now < (long)war["fight_start_time"] || now >= (long)war["fight_end_time"])
+			{
+				Refuse(reply, "no fight with alliance " + param["opp_alliance_id"]);
+				return;
+			}
+			MoveCity(Row("city", "uid", (long)_player["uid"]), (long)opponent["world_id"], (long)param["x"], (long)param["y"]);
 		}
 
 		/// <summary>The reward "rank:item_id:index" of idx goes to to_uid, if no one has it yet.</summary>

@@ -5,7 +5,9 @@
 // kept in the player's "march" table, which the init reply and the block loads carry; a scout
 // ("PVP:startScout", MarchSystem's) goes the same way without troops. A recalled
 // march ("PVP:recallMarch", as the client's MarchSystem names it) is home at once: its troops go
-// back to the city, and the reply marks its row removed (data.remove.march, as DBManager reads it).
+// back to the city, and the reply marks its row removed (data.remove.march, as DBManager reads it);
+// so does a reinforcement on its way to the player that the player sends back
+// ("PVP:sendIncomingReinforceBack").
 // The map loads the player's marches again on each block ("PVP:loadUserMarch", MarchSystem's); a
 // gather march whose arrival time has passed is gathering on its tile by then, an encamp march
 // encamping there.
@@ -153,6 +155,20 @@ namespace GameServer
 				{ "city", new JArray(city.DeepClone()) },
 				{ "remove", new JObject { { "march", new JArray(march["march_id"]) } } }
 			};
+		}
+
+		/// <summary>A reinforcement on its way to the player's city turns back to its owner, out of the player's data.</summary>
+		[Action("PVP:sendIncomingReinforceBack")]
+		void SendIncomingReinforceBack(JObject param, JObject reply)
+		{
+			JToken march = Rows("march").FirstOrDefault(m => (long)m["march_id"] == (long)param["march_id"] && (string)m["type"] == "reinforce" && (long)m["target_uid"] == (long)_player["uid"]);
+			if (march == null)
+			{
+				Refuse(reply, "no reinforcement " + param["march_id"] + " to the player");
+				return;
+			}
+			march.Remove();
+			reply["data"] = new JObject { { "remove", new JObject { { "march", new JArray(march["march_id"]) } } } };
 		}
 
 		/// <summary>The rows of a table of the player's data; a table the data has none of starts empty.</summary>

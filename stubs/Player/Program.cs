@@ -125,10 +125,14 @@ public static class Program
 		input.gameObject.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>Whether a system blocker is shown and the target is not on the overlay that holds it.</summary>
+	/// <summary>
+	/// Whether a system blocker is shown and the target is not on the overlay that holds it, or the
+	/// cloud of a change of scene covers the screen.
+	/// </summary>
 	public static bool Blocked(GameObject target)
 	{
 		UI.UIManager ui = UnityEngine.Object.FindObjectOfType<UI.UIManager>();
-		return ui != null && ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform);
+		return ui != null && (ui.HasSystemBlocker && !target.transform.IsChildOf(ui.ui2DOverlayCamera.transform)
+			|| ui.Cloud != null && ui.Cloud.gameObject.activeInHierarchy);
 	}
 }
