@@ -25,8 +25,8 @@ public class AllianceWarTeleportTests
 	{
 		int port = RunningGame.FreePort();
 		StringBuilder log = new StringBuilder();
-		using (Process server = Start("GameServer.exe", port.ToString(), port, null))
-		using (Process player = Start("Player.exe", "240", port, log))
+		using (Process server = RunningGame.StartServer(port))
+		using (Process player = StartPlayer(port, log))
 		{
 			try
 			{
@@ -60,10 +60,10 @@ public class AllianceWarTeleportTests
 			return log.ToString().Contains(text);
 	}
 
-	/// <summary>One of the built programs beside the tests, on this machine's port, with a data folder of its own.</summary>
-	static Process Start(string program, string arguments, int port, StringBuilder log)
+	/// <summary>The player beside the tests, for four minutes, with a data folder of its own and the server on that port of this machine.</summary>
+	static Process StartPlayer(int port, StringBuilder log)
 	{
-		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + "\" " + arguments);
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player.exe") + "\" 240");
 		start.UseShellExecute = false;
 		start.RedirectStandardInput = true;
 		start.RedirectStandardOutput = true;
@@ -73,13 +73,11 @@ public class AllianceWarTeleportTests
 		Process process = Process.Start(start);
 		process.OutputDataReceived += (s, e) =>
 		{
-			if (log != null && e.Data != null)
+			if (e.Data != null)
 				lock (log)
 					log.AppendLine(e.Data);
 		};
 		process.BeginOutputReadLine();
-		if (log == null)
-			System.Threading.Thread.Sleep(1000);
 		return process;
 	}
 }

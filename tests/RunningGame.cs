@@ -33,7 +33,7 @@ public class RunningGame : IDisposable
 
 		RetryOfferedWithNoServer = RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>() != null, 30) && !GameEngine.IsReady();
 
-		StartServer();
+		server = StartServer(Port);
 		UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>().OnOkayPressed();
 
 		// The opening film plays on a first start; a person skips it.
@@ -42,15 +42,17 @@ public class RunningGame : IDisposable
 		RunFramesUntil(GameEngine.IsReady, 60);
 	}
 
-	void StartServer()
+	/// <summary>The game-server stand-in beside the tests, on that port of this machine, once it answers.</summary>
+	internal static Process StartServer(int port)
 	{
-		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServer.exe") + "\" " + Port);
+		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServer.exe") + "\" " + port);
 		start.UseShellExecute = false;
 		start.RedirectStandardOutput = true;
-		server = Process.Start(start);
+		Process server = Process.Start(start);
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
-		Until(Answers, 20);
+		Until(() => Answers(port), 20);
+		return server;
 	}
 
 	internal static int FreePort()
@@ -62,11 +64,11 @@ public class RunningGame : IDisposable
 		return port;
 	}
 
-	static bool Answers()
+	static bool Answers(int port)
 	{
 		try
 		{
-			using (new TcpClient("127.0.0.1", Port))
+			using (new TcpClient("127.0.0.1", port))
 				return true;
 		}
 		catch (SocketException)
