@@ -1,7 +1,8 @@
 // Part of the game-server stand-in (see Program.cs): the player's mailbox starts with the mails of
 // data/mails.json (one of each kind the client shows in its own popup: system notices, an update,
 // rewards, alliance and battle reports), their times moved on as the tables' are. A mail read
-// (Mail:tagRead) stays read, and a mail's attachment claimed (Mail:batchGainAttachment) stays claimed.
+// (Mail:tagRead) stays read, and a mail's attachment claimed (Mail:gainAttachment,
+// Mail:batchGainAttachment) stays claimed.
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -35,13 +36,23 @@ namespace GameServer
 		[Action("Mail:batchGainAttachment")]
 		void BatchGainAttachment(JObject param, JObject reply)
 		{
-			long uid = (long)_player["uid"];
 			foreach (JToken id in (JArray)param["mail_ids"])
-			{
-				JObject mail = _mails.Find(m => (long)m["mail_id"] == (long)id && (long)m["uid"] == uid);
-				if (mail != null && mail["attachment_status"] != null)
-					mail["attachment_status"] = 2;
-			}
+				GainAttachment((long)id);
+		}
+
+		/// <summary>The attachment of the player's mail of mail_id becomes claimed (status 2).</summary>
+		[Action("Mail:gainAttachment")]
+		void GainAttachment(JObject param, JObject reply)
+		{
+			GainAttachment((long)param["mail_id"]);
+		}
+
+		void GainAttachment(long id)
+		{
+			long uid = (long)_player["uid"];
+			JObject mail = _mails.Find(m => (long)m["mail_id"] == id && (long)m["uid"] == uid);
+			if (mail != null && mail["attachment_status"] != null)
+				mail["attachment_status"] = 2;
 		}
 	}
 }
