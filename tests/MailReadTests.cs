@@ -50,4 +50,19 @@ public class MailReadTests
 		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
+
+	[Fact]
+	public void APlayersTeleportInvitesTeleportButtonShowsWhereTheCityWouldGoUntilCancelled()
+	{
+		TapMail("Alliance", "Mail_20");
+		RunningGame.WaitFor<TeleportInvitePopup>();
+		int asked = game.Calls("Player:loadUserBasicInfo").Length;
+		RunningGame.Tap("TeleportBtn");
+		Assert.True(RunningGame.RunFramesUntil(() => game.Calls("Player:loadUserBasicInfo").Length > asked, 10));
+		RunningGame.WaitFor<TeleportHighlight>();
+		Assert.Null(Object.FindObjectOfType<TeleportInvitePopup>());
+		RunningGame.Tap("CancelButton");
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<TeleportHighlight>() == null, 10));
+		WorldMapTests.BackToTheCity();
+	}
 }
