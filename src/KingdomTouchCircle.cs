@@ -43,6 +43,7 @@ public class KingdomTouchCircle : MonoBehaviour
 	public GameObject warAddTroopButton;
 	public GameObject warRobOreButton;
 	public GameObject warRallyOreButton;
+	public GameObject inviteTeleportButton;
 
 	private void Awake()
 	{
@@ -118,6 +119,7 @@ public class KingdomTouchCircle : MonoBehaviour
 		warAddTroopButton.SetActive(war && fort && ours);
 		warRobOreButton.SetActive(war && fort && theirs);
 		warRallyOreButton.SetActive(war && fort && theirs);
+		inviteTeleportButton.SetActive(tile.TileType == TileType.City && tile.OwnerID == PlayerData.inst.uid && alliance != 0);
 	}
 
 	private static bool IsWonder(TileType type)
@@ -298,6 +300,12 @@ public class KingdomTouchCircle : MonoBehaviour
 	{
 		Close();
 		PVPSystem.Instance.Controller.RobRallyAllianceWarOre();
+	}
+
+	public void OnInviteTeleportClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.OnInviteTeleport();
 	}
 
 	public void Close()
