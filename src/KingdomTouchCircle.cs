@@ -44,6 +44,7 @@ public class KingdomTouchCircle : MonoBehaviour
 	public GameObject warRobOreButton;
 	public GameObject warRallyOreButton;
 	public GameObject inviteTeleportButton;
+	public GameObject kingdomTeleportBackButton;
 
 	private void Awake()
 	{
@@ -119,6 +120,8 @@ public class KingdomTouchCircle : MonoBehaviour
 		warAddTroopButton.SetActive(war && fort && ours);
 		warRobOreButton.SetActive(war && fort && theirs);
 		warRallyOreButton.SetActive(war && fort && theirs);
+		// A player whose city stands in another kingdom goes back by a tile of the home kingdom.
+		kingdomTeleportBackButton.SetActive(tile.TileType == TileType.Terrain && PlayerData.inst.userData.IsForeigner && tile.Location.K == PlayerData.inst.userData.world_id);
 		inviteTeleportButton.SetActive(tile.TileType == TileType.City && tile.OwnerID == PlayerData.inst.uid && alliance != 0);
 	}
 
@@ -306,6 +309,12 @@ public class KingdomTouchCircle : MonoBehaviour
 	{
 		Close();
 		PVPSystem.Instance.Controller.OnInviteTeleport();
+	}
+
+	public void OnKingdomTeleportBackClick()
+	{
+		Close();
+		PVPSystem.Instance.Controller.KingdomTeleportBack();
 	}
 
 	public void Close()
