@@ -4,11 +4,16 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	readonly Callback mCallback;
+	// A prefab's wiring: the target's method by name, found when it runs, so that an instantiated
+	// copy calls the copy's target.
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 
 	public EventDelegate(Callback call)
 	{
@@ -18,15 +23,20 @@ public class EventDelegate
 	/// <summary>Calls the target's method of that name, public or not, taking no argument.</summary>
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		MethodInfo method = target.GetType().GetMethod(methodName,
-			BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-		mCallback = (Callback)Delegate.CreateDelegate(typeof(Callback), target, method);
+		mTarget = target;
+		mMethodName = methodName;
 	}
 
 	public void Execute()
 	{
 		if (mCallback != null)
 			mCallback();
+		else if (mTarget != null)
+		{
+			MethodInfo method = mTarget.GetType().GetMethod(mMethodName,
+				BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			method.Invoke(mTarget, null);
+		}
 	}
 
 	public static void Execute(List<EventDelegate> list)

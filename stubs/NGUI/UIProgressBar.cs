@@ -1,18 +1,45 @@
-// Stand-in for the NGUI toolkit's UIProgressBar and UISlider: they keep a value from 0 to 1.
+// Stand-in for the NGUI toolkit's UIProgressBar and UISlider: they keep a value from 0 to 1; a
+// change calls the onChange list (once at start too, as NGUI does).
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
+	/// <summary>The bar whose onChange list is running.</summary>
+	public static UIProgressBar current;
+
 	[SerializeField] protected float mValue = 1f;
 
 	/// <summary>The widget that fills up with the value, and the one behind it.</summary>
 	public UIWidget foregroundWidget;
 	public UIWidget backgroundWidget;
 
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float before = mValue;
+			mValue = Mathf.Clamp01(value);
+			if (mValue != before)
+				Changed();
+		}
+	}
+
+	void Start()
+	{
+		Changed();
+	}
+
+	void Changed()
+	{
+		if (current != null)
+			return;
+		current = this;
+		EventDelegate.Execute(onChange);
+		current = null;
 	}
 }
 

@@ -20,7 +20,8 @@
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
 // calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts
 // (or, when they have none, on the nearest parent's that has it); "active child = false" leaves the
-// child (a row template, say) inactive, as the prefab keeps it.
+// child (a row template, say) inactive, as the prefab keeps it; "change child = Method" puts Method
+// of the nearest script (the child's or a parent's) in the onChange list of the child's widget.
 using System;
 using System.IO;
 using System.Linq;
@@ -130,6 +131,8 @@ namespace UnityEngine
 					AddClipEvent(go.GetComponent<Animation>(), key[1], value);
 				else if (key.Length == 2 && key[0] == "click")
 					((ClickMessage)Child(go, key[1]).AttachComponent(typeof(ClickMessage), false)).method = value;
+				else if (key.Length == 2 && key[0] == "change")
+					AddChange(Child(go, key[1]), value);
 				else if (key.Length == 2 && key[0] == "active")
 					Child(go, key[1]).SetActive(value == "true");
 			}
@@ -147,6 +150,24 @@ namespace UnityEngine
 			AnimationClip asset = animation.GetClip(name) ?? new AnimationClip { name = name };
 			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
 			animation.AddClip(asset, name);
+		}
+
+		/// <summary>
+		/// Adds the call of the method to the onChange list of the object's widget, as the prefab keeps
+		/// it (an NGUI EventDelegate, made from the script and the method's name).
+		/// </summary>
+		static void AddChange(GameObject widget, string method)
+		{
+			MonoBehaviour target = null;
+			for (Transform t = widget.transform; t != null && target == null; t = t.parent)
+				target = t.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethod(method, Type.EmptyTypes) != null);
+			foreach (Component c in widget.GetComponents<Component>())
+			{
+				FieldInfo field = c.GetType().GetField("onChange");
+				System.Collections.IList list = field == null ? null : field.GetValue(c) as System.Collections.IList;
+				if (list != null && target != null)
+					list.Add(Activator.CreateInstance(field.FieldType.GetGenericArguments()[0], target, method));
+			}
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
