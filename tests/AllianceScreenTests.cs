@@ -103,6 +103,19 @@ public class AllianceScreenTests
 	[Fact]
 	public void E_TheWarListShowsARallyOnAMemberFromTheDefendingSide()
 	{
+		// The attacker's alliance is known once its detail is loaded: searched for in the join list,
+		// whose row opens it.
+		UIManager.inst.OpenDlg("Alliance/AllianceJoinDlg");
+		AllianceJoinDlg list = RunningGame.WaitFor<AllianceJoinDlg>();
+		RunningGame.Type("m_SearchInput", "Hawks");
+		RunningGame.Tap("m_SearchButton");
+		Assert.True(RunningGame.RunFramesUntil(() => list.GetComponentsInChildren<AllianceSearchItemRenderer>().Where(r => r.gameObject != list.m_AllianceItemPrefab)
+			.Select(r => r.AllianceName).SequenceEqual(new[] { "Silver Hawks" }), 10));
+		RunningGame.Tap("m_AllianceItemPrefab");
+		RunningGame.WaitFor<AllianceJoinAndApplyDialog>();
+		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Alliance.Get(202) != null, 10));
+		UIManager.inst.CloseDlg();
+
 		UIManager.inst.OpenDlg("Alliance/AllianceWarMainDlg", new AllianceWar_MainDlg.Parameter { selectType = AllianceWar_MainDlg.Parameter.SelectType.war });
 		AllianceWar_MainDlg dlg = Object.FindObjectOfType<AllianceWar_MainDlg>();
 		Assert.True(RunningGame.RunFramesUntil(() => dlg.table.GetComponentsInChildren<AllianceWar_MainDlg_City_Rally_Defense>().Length == 1, 10));
