@@ -113,6 +113,7 @@ public class LinkerHub
             D.warn("LinkerHub: the building is not in the city");
             return;
         }
+        UI.UIManager.inst.CloseDlg();
         if (GameEngine.Instance.CurrentGameMode != GameEngine.GameMode.CityMode)
             GameEngine.Instance.CurrentGameMode = GameEngine.GameMode.CityMode;
         Transform camera = UI.UIManager.inst.cityCamera.transform;
