@@ -251,10 +251,16 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>
+	/// Keeps the state last played and the clips of its states; nothing is animated. A state that
+	/// Play starts plays its clip in no time: the clip's events are sent to the object's scripts, as
+	/// Animation does.
+	/// </summary>
 	public class Animator : Behaviour
 	{
 		/// <summary>The state last crossfaded to; the stand-in animates nothing.</summary>
 		internal string state;
+		internal System.Collections.Generic.Dictionary<string, AnimationClip> clips = new System.Collections.Generic.Dictionary<string, AnimationClip>();
 
 		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
 		{
@@ -264,11 +270,16 @@ namespace UnityEngine
 		public void Play(string stateName)
 		{
 			state = stateName;
+			AnimationClip played;
+			if (!clips.TryGetValue(stateName, out played))
+				return;
+			foreach (AnimationEvent e in played.events)
+				gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			state = stateName;
+			Play(stateName);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

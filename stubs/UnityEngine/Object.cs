@@ -203,6 +203,8 @@ namespace UnityEngine
 					((Behaviour)copy).SetEnabledSilently(((Behaviour)c).enabled);
 				if (c is Animation)
 					((Animation)copy).clips = ((Animation)c).clips;
+				if (c is Animator)
+					((Animator)copy).clips = ((Animator)c).clips;
 				if (c is ClickMessage)
 					((ClickMessage)copy).method = ((ClickMessage)c).method;
 				map[c] = copy;

@@ -17,8 +17,10 @@
 // An array field's "field = Name Name2" gives it the blanks of those names (the children so named);
 // "Class.field = value" or "child.field = value" sets a number, flag or enum field (child: the name
 // of the component's object, which goes first).
+// "field = ." gives a component field the component of its type on its owner's own object (a
+// script's Animator beside it).
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
-// calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts
+// calls Function with N (with no Animation, its Animator's state Name); "click child = Method" makes a tap on the child call Method on its scripts
 // (or, when they have none, on the nearest parent's that has it); "active child = false" leaves the
 // child (a row template, say) inactive, as the prefab keeps it.
 using System;
@@ -127,7 +129,7 @@ namespace UnityEngine
 				string[] key = line.Substring(0, eq).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 				string value = line.Substring(eq + 1).Trim();
 				if (key.Length == 2 && key[0] == "clip")
-					AddClipEvent(go.GetComponent<Animation>(), key[1], value);
+					AddClipEvent(go.GetComponent<Animation>(), go.GetComponent<Animator>(), key[1], value);
 				else if (key.Length == 2 && key[0] == "click")
 					((ClickMessage)Child(go, key[1]).AttachComponent(typeof(ClickMessage), false)).method = value;
 				else if (key.Length == 2 && key[0] == "active")
@@ -139,14 +141,23 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void AddClipEvent(Animation animation, string name, string value)
+		/// <summary>Adds the event to the clip of that name of the Animation, or, with none, of the Animator's state.</summary>
+		static void AddClipEvent(Animation animation, Animator animator, string name, string value)
 		{
 			string[] call = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (animation == null || call.Length != 2)
+			if (animation == null && animator == null || call.Length != 2)
 				return;
-			AnimationClip asset = animation.GetClip(name) ?? new AnimationClip { name = name };
+			AnimationClip asset;
+			if (animation != null)
+				asset = animation.GetClip(name);
+			else
+				animator.clips.TryGetValue(name, out asset);
+			asset = asset ?? new AnimationClip { name = name };
 			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
-			animation.AddClip(asset, name);
+			if (animation != null)
+				animation.AddClip(asset, name);
+			else
+				animator.clips[name] = asset;
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
@@ -251,6 +262,9 @@ namespace UnityEngine
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
+				// "field = ." is the component of its type on the owner's own object.
+				if (setting == ".")
+					return owner.GetComponent(type) ?? owner.AttachComponent(type, false);
 				Type named = setting != null ? FindType(setting) : null;
 				if (named != null && type.IsAssignableFrom(named))
 					type = named;
