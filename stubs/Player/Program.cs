@@ -106,11 +106,16 @@ public static class Program
 		}
 	}
 
-	/// <summary>A touch on the object's centre, where NGUI's UICamera hits it, sends it OnClick.</summary>
+	/// <summary>
+	/// A touch on the object's centre, where NGUI's UICamera hits it, sends it OnClick; the touch is
+	/// UICamera's current one while it is sent.
+	/// </summary>
 	public static void Click(GameObject target)
 	{
 		UICamera.lastHit.point = target.transform.position;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = target.transform.position };
 		target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		UICamera.currentTouch = null;
 	}
 
 	/// <summary>Selects the input, takes the typed text and submits it, then leaves the input.</summary>
