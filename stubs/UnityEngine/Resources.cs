@@ -20,9 +20,10 @@
 // "field = ." gives a component field the component of its type on its owner's own object (a
 // script's Animator beside it).
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
-// calls Function with N (with no Animation, its Animator's state Name); "click child = Method" makes a tap on the child call Method on its scripts
-// (or, when they have none, on the nearest parent's that has it); "active child = false" leaves the
-// child (a row template, say) inactive, as the prefab keeps it.
+// calls Function with N (with no Animation, its Animator's state Name); "click child = Method" makes
+// a tap on the child call Method on its scripts (or, when they have none, on the nearest parent's
+// that has it); "active child = false" leaves the child (a row template, say) inactive, as the
+// prefab keeps it.
 using System;
 using System.IO;
 using System.Linq;
