@@ -69,9 +69,4 @@ public class IAPStoreDialog : Dialog
 	{
 		m_PackageSuit.UpdateUI();
 	}
-
-	public void OnCloseBtnPressed()
-	{
-		UIManager.inst.CloseDlg();
-	}
 }
