@@ -122,7 +122,8 @@ namespace UnityEngine
 	/// serialized onClick): a tap sends the method's name to the object's scripts, or, when none of
 	/// them has it, to the nearest parent's that do (a row's button calling its row's script). A
 	/// script of the object that takes "OnWiredClick" (NGUI's button) runs the call, as the button
-	/// runs its onClick list.
+	/// runs its onClick list. A method that takes a GameObject is given the tapped object, as an
+	/// onClick entry whose parameter is the button passes it.
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
@@ -139,9 +140,19 @@ namespace UnityEngine
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				if (t.gameObject.Receive(method, null))
+				if (t.gameObject.Receive(method, TakesObject(t.gameObject) ? gameObject : null))
 					return;
 			}
+		}
+
+		bool TakesObject(GameObject go)
+		{
+			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			{
+				if (b.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(GameObject) }, null) != null)
+					return true;
+			}
+			return false;
 		}
 	}
 
