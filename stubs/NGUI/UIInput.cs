@@ -40,6 +40,7 @@ public class UIInput : MonoBehaviour
 			mValue = value;
 			UpdateLabel();
 			EventDelegate.Execute(onChange);
+			SendMessage("OnWiredChange", null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -50,6 +51,14 @@ public class UIInput : MonoBehaviour
 	}
 
 	public bool isSelected { get; private set; }
+
+	/// <summary>
+	/// A placeholder file's click wiring of an input is part of its onChange list (the value's change
+	/// sends it OnWiredChange), so a tap on the input runs none of it.
+	/// </summary>
+	void OnWiredClick(System.Action call)
+	{
+	}
 
 	protected virtual void OnSelect(bool isSelected)
 	{

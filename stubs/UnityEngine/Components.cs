@@ -122,7 +122,8 @@ namespace UnityEngine
 	/// serialized onClick): a tap sends the method's name to the object's scripts, or, when none of
 	/// them has it, to the nearest parent's that do (a row's button calling its row's script). A
 	/// script of the object that takes "OnWiredClick" (NGUI's button) runs the call, as the button
-	/// runs its onClick list.
+	/// runs its onClick list. On an input, the wiring is the input's onChange list (Unity keeps it there):
+	/// the input sends OnWiredChange when its text changes.
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
@@ -133,6 +134,11 @@ namespace UnityEngine
 			System.Action send = Send;
 			if (!gameObject.Receive("OnWiredClick", send))
 				Send();
+		}
+
+		void OnWiredChange()
+		{
+			Send();
 		}
 
 		void Send()

@@ -19,7 +19,8 @@
 // of the component's object, which goes first).
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
 // calls Function with N; "click child = Method" makes a tap on the child call Method on its scripts
-// (or, when they have none, on the nearest parent's that has it); "active child = false" leaves the
+// (or, when they have none, on the nearest parent's that has it; on an input, a change of its text
+// calls it, as the input's onChange would); "active child = false" leaves the
 // child (a row template, say) inactive, as the prefab keeps it.
 using System;
 using System.IO;
