@@ -54,14 +54,14 @@ public class AllianceWarTeleportTests
 		}
 	}
 
-	static bool Logged(StringBuilder log, string text)
+	internal static bool Logged(StringBuilder log, string text)
 	{
 		lock (log)
 			return log.ToString().Contains(text);
 	}
 
 	/// <summary>The player beside the tests, for four minutes, with a data folder of its own and the server on that port of this machine.</summary>
-	static Process StartPlayer(int port, StringBuilder log)
+	internal static Process StartPlayer(int port, StringBuilder log)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Player.exe") + "\" 240");
 		start.UseShellExecute = false;

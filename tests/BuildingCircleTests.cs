@@ -59,9 +59,8 @@ public class BuildingCircleTests
 		Tap("trap");
 		Assert.Null(GameObject.Find("CircleMenu_train"));
 		Tap("CircleMenu_cancel_train");
-		CancelTrainPopup popup = Object.FindObjectOfType<CancelTrainPopup>();
-		Assert.NotNull(popup);
-		popup.OnNo();
+		Assert.NotNull(Object.FindObjectOfType<CancelTrainPopup>());
+		RunningGame.Tap("m_NoayButton");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<CancelTrainPopup>() == null, 5));
 	}
 }

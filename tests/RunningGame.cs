@@ -34,7 +34,8 @@ public class RunningGame : IDisposable
 		RetryOfferedWithNoServer = RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>() != null, 30) && !GameEngine.IsReady();
 
 		server = StartServer(Port);
-		UnityEngine.Object.FindObjectOfType<MessageBoxWith1Button>().OnOkayPressed();
+		// The retry popup's OK runs its callback: the boot tries again.
+		Tap("m_OkayButton");
 
 		// The opening film plays on a first start; a person skips it.
 		RunFramesUntil(() => GameObject.Find("OpeningSkip") != null, 60);
