@@ -1,5 +1,6 @@
 // Stand-in for the NGUI toolkit's UIProgressBar and UISlider: they keep a value from 0 to 1; a
-// change calls the onChange list (once at start too, as NGUI does).
+// change calls the onChange list (once at start too, as NGUI does), a placeholder's click wiring
+// among it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,7 +40,13 @@ public class UIProgressBar : MonoBehaviour
 			return;
 		current = this;
 		EventDelegate.Execute(onChange);
+		SendMessage("OnWiredChange", null, SendMessageOptions.DontRequireReceiver);
 		current = null;
+	}
+
+	/// <summary>A placeholder file's click wiring of a bar is part of its onChange list, so a tap runs none of it.</summary>
+	void OnWiredClick(System.Action call)
+	{
 	}
 }
 

@@ -123,7 +123,8 @@ namespace UnityEngine
 	/// them has it, to the nearest parent's that do (a row's button calling its row's script). A
 	/// script of the object that takes "OnWiredClick" (NGUI's button) runs the call, as the button
 	/// runs its onClick list. A method that takes a GameObject is given the tapped object, as an
-	/// onClick entry whose parameter is the button passes it.
+	/// onClick entry whose parameter is the button passes it. On an input or a slider, the wiring is
+	/// its onChange list (Unity keeps it there): the widget sends OnWiredChange when its value changes.
 	/// </summary>
 	internal class ClickMessage : MonoBehaviour
 	{
@@ -134,6 +135,11 @@ namespace UnityEngine
 			System.Action send = Send;
 			if (!gameObject.Receive("OnWiredClick", send))
 				Send();
+		}
+
+		void OnWiredChange()
+		{
+			Send();
 		}
 
 		void Send()

@@ -22,9 +22,8 @@
 // A line "clip Name = Function N" gives the placeholder's Animation a clip Name with an event that
 // calls Function with N (with no Animation, its Animator's state Name); "click child = Method" makes
 // a tap on the child call Method on its scripts (or, when they have none, on the nearest parent's
-// that has it); "active child = false" leaves the child (a row template, say) inactive, as the
-// prefab keeps it; "change child = Method" puts Method of the nearest script (the child's or a
-// parent's) in the onChange list of the child's widget.
+// that has it; on an input or a slider, a change of its value calls it, as its onChange would);
+// "active child = false" leaves the child (a row template, say) inactive, as the prefab keeps it.
 using System;
 using System.IO;
 using System.Linq;
@@ -134,8 +133,6 @@ namespace UnityEngine
 					AddClipEvent(go.GetComponent<Animation>(), go.GetComponent<Animator>(), key[1], value);
 				else if (key.Length == 2 && key[0] == "click")
 					((ClickMessage)Child(go, key[1]).AttachComponent(typeof(ClickMessage), false)).method = value;
-				else if (key.Length == 2 && key[0] == "change")
-					AddChange(Child(go, key[1]), value);
 				else if (key.Length == 2 && key[0] == "active")
 					Child(go, key[1]).SetActive(value == "true");
 			}
@@ -162,24 +159,6 @@ namespace UnityEngine
 				animation.AddClip(asset, name);
 			else
 				animator.clips[name] = asset;
-		}
-
-		/// <summary>
-		/// Adds the call of the method to the onChange list of the object's widget, as the prefab keeps
-		/// it (an NGUI EventDelegate, made from the script and the method's name).
-		/// </summary>
-		static void AddChange(GameObject widget, string method)
-		{
-			MonoBehaviour target = null;
-			for (Transform t = widget.transform; t != null && target == null; t = t.parent)
-				target = t.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethod(method, Type.EmptyTypes) != null);
-			foreach (Component c in widget.GetComponents<Component>())
-			{
-				FieldInfo field = c.GetType().GetField("onChange");
-				System.Collections.IList list = field == null ? null : field.GetValue(c) as System.Collections.IList;
-				if (list != null && target != null)
-					list.Add(Activator.CreateInstance(field.FieldType.GetGenericArguments()[0], target, method));
-			}
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
