@@ -23,28 +23,36 @@ public class AllianceWarTeleportTests
 	[Fact]
 	public void OnceTheTroopsAreHomeTheWarRankingsGotoOffersTheTeleportWhoseCancelStaysAndWhoseTeleportEntersTheKingdom()
 	{
-		int port = RunningGame.FreePort();
 		StringBuilder log = new StringBuilder();
+		JArray received = Play(Taps, "user info: server 2", log);
+		Assert.Equal(new long[] { 703, 705, 701 }, received.Where(c => (string)c["action"] == "PVP:recallMarch").Select(c => (long)c["params"]["march_id"]));
+		Assert.Equal(704, (long)received.Single(c => (string)c["action"] == "PVP:sendIncomingReinforceBack")["params"]["march_id"]);
+		Assert.Equal(2, received.Count(c => (string)c["action"] == "AC:getPositionForInvade"));
+		Assert.Equal(202, (long)received.Single(c => (string)c["action"] == "AC:enter")["params"]["opp_alliance_id"]);
+		Assert.True(Logged(log, "game loop 2, Lite"), "the game does not load again");
+		Assert.True(Logged(log, "user info: server 2"), "the city is not in the other kingdom");
+		Assert.False(Logged(log, "Exception"));
+	}
+
+	/// <summary>
+	/// Plays the taps from the start in a game and server of their own until the log shows that text
+	/// (or 200 seconds have passed), and gives the calls the server received.
+	/// </summary>
+	internal static JArray Play(string taps, string until, StringBuilder log)
+	{
+		int port = RunningGame.FreePort();
 		using (Process server = RunningGame.StartServer(port))
 		using (Process player = StartPlayer(port, log))
 		{
 			try
 			{
-				foreach (string tap in Taps.Split(' '))
+				foreach (string tap in taps.Split(' '))
 					player.StandardInput.WriteLine("click " + tap);
 				Stopwatch watch = Stopwatch.StartNew();
-				while (watch.Elapsed.TotalSeconds < 200 && !Logged(log, "user info: server 2"))
+				while (watch.Elapsed.TotalSeconds < 200 && !Logged(log, until))
 					System.Threading.Thread.Sleep(200);
-				JArray received;
 				using (WebClient client = new WebClient())
-					received = JArray.Parse(client.DownloadString("http://127.0.0.1:" + port + "/received"));
-				Assert.Equal(new long[] { 703, 705, 701 }, received.Where(c => (string)c["action"] == "PVP:recallMarch").Select(c => (long)c["params"]["march_id"]));
-				Assert.Equal(704, (long)received.Single(c => (string)c["action"] == "PVP:sendIncomingReinforceBack")["params"]["march_id"]);
-				Assert.Equal(2, received.Count(c => (string)c["action"] == "AC:getPositionForInvade"));
-				Assert.Equal(202, (long)received.Single(c => (string)c["action"] == "AC:enter")["params"]["opp_alliance_id"]);
-				Assert.True(Logged(log, "game loop 2, Lite"), "the game does not load again");
-				Assert.True(Logged(log, "user info: server 2"), "the city is not in the other kingdom");
-				Assert.False(Logged(log, "Exception"));
+					return JArray.Parse(client.DownloadString("http://127.0.0.1:" + port + "/received"));
 			}
 			finally
 			{

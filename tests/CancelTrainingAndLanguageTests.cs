@@ -1,6 +1,4 @@
-using System.Diagnostics;
 using System.Linq;
-using System.Net;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -18,32 +16,12 @@ public class CancelTrainingAndLanguageTests
 	[Fact]
 	public void TheTrapsTrainingIsCancelledByItsPopupsOkayAndALanguageChosenInTheSettingsIsSentAfterItsConfirmationAndRestartsTheGame()
 	{
-		int port = RunningGame.FreePort();
 		StringBuilder log = new StringBuilder();
-		using (Process server = RunningGame.StartServer(port))
-		using (Process player = AllianceWarTeleportTests.StartPlayer(port, log))
-		{
-			try
-			{
-				foreach (string tap in Taps.Split(' '))
-					player.StandardInput.WriteLine("click " + tap);
-				Stopwatch watch = Stopwatch.StartNew();
-				while (watch.Elapsed.TotalSeconds < 200 && !AllianceWarTeleportTests.Logged(log, "game loop 2, Deep"))
-					System.Threading.Thread.Sleep(200);
-				JArray received;
-				using (WebClient client = new WebClient())
-					received = JArray.Parse(client.DownloadString("http://127.0.0.1:" + port + "/received"));
-				Assert.Equal(5, (long)received.Single(c => (string)c["action"] == "City:cancelTrain")["params"]["building_id"]);
-				Assert.True(AllianceWarTeleportTests.Logged(log, "screen on TrainTroopDlg"), "the trap does not offer to train again");
-				Assert.Equal("de", (string)received.Single(c => (string)c["action"] == "Player:setLanguage")["params"]["lang"]);
-				Assert.True(AllianceWarTeleportTests.Logged(log, "game loop 2, Deep"), "the game does not restart");
-				Assert.False(AllianceWarTeleportTests.Logged(log, "Exception"));
-			}
-			finally
-			{
-				player.Kill();
-				server.Kill();
-			}
-		}
+		JArray received = AllianceWarTeleportTests.Play(Taps, "game loop 2, Deep", log);
+		Assert.Equal(5, (long)received.Single(c => (string)c["action"] == "City:cancelTrain")["params"]["building_id"]);
+		Assert.True(AllianceWarTeleportTests.Logged(log, "screen on TrainTroopDlg"), "the trap does not offer to train again");
+		Assert.Equal("de", (string)received.Single(c => (string)c["action"] == "Player:setLanguage")["params"]["lang"]);
+		Assert.True(AllianceWarTeleportTests.Logged(log, "game loop 2, Deep"), "the game does not restart");
+		Assert.False(AllianceWarTeleportTests.Logged(log, "Exception"));
 	}
 }
