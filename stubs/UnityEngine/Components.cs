@@ -172,11 +172,6 @@ namespace UnityEngine
 		internal string clip;
 		internal System.Collections.Generic.Dictionary<string, AnimationClip> clips = new System.Collections.Generic.Dictionary<string, AnimationClip>();
 
-		internal void AddClip(AnimationClip clip, string newName)
-		{
-			clips[newName] = clip;
-		}
-
 		internal AnimationClip GetClip(string name)
 		{
 			AnimationClip found;
@@ -190,8 +185,7 @@ namespace UnityEngine
 			AnimationClip played = GetClip(animation);
 			if (played == null)
 				return false;
-			foreach (AnimationEvent e in played.events)
-				gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
+			played.SendEvents(gameObject);
 			return true;
 		}
 
@@ -288,10 +282,8 @@ namespace UnityEngine
 		{
 			state = stateName;
 			AnimationClip played;
-			if (!clips.TryGetValue(stateName, out played))
-				return;
-			foreach (AnimationEvent e in played.events)
-				gameObject.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
+			if (clips.TryGetValue(stateName, out played))
+				played.SendEvents(gameObject);
 		}
 
 		public void Play(string stateName, int layer, float normalizedTime)
@@ -357,6 +349,13 @@ namespace UnityEngine
 		internal void AddEvent(AnimationEvent evt)
 		{
 			m_Events.Add(evt);
+		}
+
+		/// <summary>Plays the clip in no time: its events go to the object's scripts, with their intParameter.</summary>
+		internal void SendEvents(GameObject go)
+		{
+			foreach (AnimationEvent e in m_Events.ToArray())
+				go.SendMessage(e.functionName, e.intParameter, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

@@ -146,19 +146,13 @@ namespace UnityEngine
 		static void AddClipEvent(Animation animation, Animator animator, string name, string value)
 		{
 			string[] call = value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (animation == null && animator == null || call.Length != 2)
+			System.Collections.Generic.Dictionary<string, AnimationClip> clips = animation != null ? animation.clips : animator != null ? animator.clips : null;
+			if (clips == null || call.Length != 2)
 				return;
 			AnimationClip asset;
-			if (animation != null)
-				asset = animation.GetClip(name);
-			else
-				animator.clips.TryGetValue(name, out asset);
-			asset = asset ?? new AnimationClip { name = name };
+			if (!clips.TryGetValue(name, out asset))
+				clips[name] = asset = new AnimationClip { name = name };
 			asset.AddEvent(new AnimationEvent { functionName = call[0], intParameter = int.Parse(call[1]) });
-			if (animation != null)
-				animation.AddClip(asset, name);
-			else
-				animator.clips[name] = asset;
 		}
 
 		/// <summary>An asset's object: not in the scene, so it gets no messages until it is instantiated.</summary>
