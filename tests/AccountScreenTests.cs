@@ -39,7 +39,7 @@ public class AccountScreenTests
 		RecommendV2PopUp.Parameter data = new RecommendV2PopUp.Parameter();
 		RecommendV2PopUp popup = (RecommendV2PopUp)UIManager.inst.OpenPopup("PlatformRateEntarncePopup1", data);
 		Assert.False(popup.desc.gameObject.activeSelf);
-		popup.OnDisplay();
+		RunningGame.Tap("RateBtn");
 		Assert.Null(Object.FindObjectOfType<RecommendV2PopUp>());
 		Assert.True(RunningGame.RunFramesUntil(() => game.Received().Contains("\"gift:commentReward\""), 10));
 	}

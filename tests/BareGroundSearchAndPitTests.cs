@@ -115,6 +115,8 @@ public class BareGroundSearchAndPitTests
 		{
 			WorldMapTests.Tap("SignupBtn");
 			Assert.True(RunningGame.RunFramesUntil(() => PitExplorePayload.Instance.CurrentActivitySigned, 10));
+			// The dialog enables its button again once the signup is done; a player taps it then.
+			Assert.True(RunningGame.RunFramesUntil(() => GameObject.Find("SignUpBtn").GetComponent<UIButton>().isEnabled, 10));
 			WorldMapTests.Tap("SignUpBtn");
 		}
 		Assert.True(RunningGame.RunFramesUntil(() => GameEngine.Instance.CurrentGameMode == GameEngine.GameMode.PitMode && PlayerData.inst.IsInPit, 30));

@@ -163,7 +163,7 @@ public class CityTypingAndButtonTests
 	}
 
 	[Fact]
-	public void AfterTheTutorialAndTheRealNameFormTheDailySignInCollectsTheDaysDrop()
+	public void AfterTheTutorialAndTheRealNameFormWhichAsksForACodeOnceFilledInTheDailySignInCollectsTheDaysDrop()
 	{
 		Tap("PlayerInfoBtn");
 		while (TutorialManager.Instance.IsRunning)
@@ -174,6 +174,16 @@ public class CityTypingAndButtonTests
 		}
 		Tap("SettingBtn");
 		Tap("real_name_authentication");
+		// The code's button is disabled until the name, the ID number and the phone number are valid.
+		Tap("sendButton");
+		RunFramesUntil(() => false, 1);
+		Assert.Equal(0, Sent("UserIdentity:sentCertCode"));
+		Type("userName", "李明");
+		Type("userCard", "110101199001011237");
+		Type("userTel", "13800000000");
+		Tap("sendButton");
+		Assert.True(RunFramesUntil(() => game.Calls("UserIdentity:sentCertCode").Length == 1, 10));
+		Assert.Equal("13800000000", (string)game.Calls("UserIdentity:sentCertCode")[0]["params"]["tel"]);
 		Tap("BackBtn");
 		SignPopup popup = WaitFor<SignPopup>();
 		Tap("m_Slots0");

@@ -81,8 +81,8 @@ public class LotteryDiyTests
 	[Fact]
 	public void TheDailyActivitiesPopupListsTheDailyQuests()
 	{
-		LotteryDiyFreeRewardPopup free = (LotteryDiyFreeRewardPopup)UIManager.inst.OpenPopup("LotteryDiy/LotteryDiyFreeRewardPopup");
-		free.OnDailyGotoBtnPressed();
+		UIManager.inst.OpenPopup("LotteryDiy/LotteryDiyFreeRewardPopup");
+		RunningGame.Tap("dailyRewardGotoButton");
 		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<DailyActiviesPopup>() != null, 10));
 		DailyActiviesPopup popup = Object.FindObjectOfType<DailyActiviesPopup>();
 		QuestItemRenderer[] rows = popup.grid.GetComponentsInChildren<QuestItemRenderer>();
@@ -101,7 +101,7 @@ public class LotteryDiyTests
 		QuestInfo info = ConfigManager.inst.DB_Quest.GetData(questId);
 		long held = DBManager.inst.DB_Item.GetQuantity(info.Reward_ID_1);
 
-		done.OnClaimButtonPress();
+		Program.Click(done.claimButton.gameObject);
 		Assert.True(RunningGame.RunFramesUntil(() => DBManager.inst.DB_Quest.Get(questId) == null, 10));
 		Assert.DoesNotContain(popup.grid.GetComponentsInChildren<QuestItemRenderer>(), r => r.QuestID == questId);
 		Assert.Equal(held + info.Reward_Value_1, DBManager.inst.DB_Item.GetQuantity(info.Reward_ID_1));

@@ -1,8 +1,9 @@
 // Stand-in for the game server's pit (abyss) event calls, for the one player: the event's
-// registration window runs from an hour ago to a day from now, its rounds after that; who signed
-// up, the score (the player starts with the fossils of an earlier round) and the claimed score rewards
-// are kept in memory. Entering puts the player's city into the pit, a kingdom of its own (PitWorld),
-// and leaving brings it back home. "Abyss:signUp", "Abyss:collectScoreReward" and "Abyss:leave" are
+// registration window runs from an hour ago to a day from now, and its first round, the one a
+// player signs up for, from the window's start for a day; who signed up, the score (the player
+// starts with the fossils of an earlier round) and the claimed score rewards are kept in memory.
+// Entering puts the player's city into the pit, a kingdom of its own (PitWorld), and leaving
+// brings it back home. "Abyss:signUp", "Abyss:collectScoreReward" and "Abyss:leave" are
 // our reading: the client names no call for them.
 using System;
 using System.IO;
@@ -23,19 +24,18 @@ namespace GameServer
 		JObject PitActivity()
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			long regStart = now - now % 3600 - 3600;
-			long start = regStart + 3600 + 86400;
+			long start = now - now % 3600 - 3600;
 			JObject activity = new JObject
 			{
 				{ "config", new JObject
 					{
-						{ "reg_start_time", regStart }, { "reg_end_time", start }, { "start_time", start }, { "end_time", start + 3 * 3600 },
-						{ "round", 3 }, { "duration", 3600 }, { "interval", 0 }, { "status", 1 }
+						{ "reg_start_time", start }, { "reg_end_time", start + 3600 + 86400 }, { "start_time", start }, { "end_time", start + 3 * 86400 },
+						{ "round", 3 }, { "duration", 86400 }, { "interval", 0 }, { "status", 1 }
 					}
 				}
 			};
 			activity["step_rewards"] = new JObject { { "total_score", _pitScore }, { "claimed", _pitClaimed.DeepClone() } };
-			activity["reg_info"] = _pitSignupTime == 0 ? null : new JObject { { "reg_time", _pitSignupTime }, { "round", 1 }, { "start_time", start }, { "end_time", start + 3600 }, { "entered", 0 } };
+			activity["reg_info"] = _pitSignupTime == 0 ? null : new JObject { { "reg_time", _pitSignupTime }, { "round", 1 }, { "start_time", start }, { "end_time", start + 86400 }, { "entered", 0 } };
 			return activity;
 		}
 

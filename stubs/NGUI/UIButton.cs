@@ -1,5 +1,5 @@
 // Stand-in for the NGUI toolkit's UIButton: on the OnClick message an enabled button calls its onClick
-// list.
+// list and its placeholder click wiring.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,9 +24,14 @@ public class UIButton : MonoBehaviour
 		set { enabled = value; }
 	}
 
-	/// <summary>A placeholder file's click wiring of the button: it runs as the button's onClick list does, the button being current.</summary>
+	/// <summary>
+	/// A placeholder file's click wiring of the button: it runs as the button's onClick list does, the
+	/// button being current; a disabled button runs none of it.
+	/// </summary>
 	void OnWiredClick(System.Action call)
 	{
+		if (!isEnabled)
+			return;
 		UIButton previous = current;
 		current = this;
 		call();
