@@ -182,7 +182,7 @@ public class CityTypingAndButtonTests
 		Type("userCard", "110101199001011237");
 		Type("userTel", "13800000000");
 		Tap("sendButton");
-		Assert.True(RunFramesUntil(() => game.Calls("UserIdentity:sentCertCode").Length == 1, 10));
+		Assert.True(RunFramesUntil(() => Sent("UserIdentity:sentCertCode") == 1, 10));
 		Assert.Equal("13800000000", (string)game.Calls("UserIdentity:sentCertCode")[0]["params"]["tel"]);
 		Tap("BackBtn");
 		SignPopup popup = WaitFor<SignPopup>();

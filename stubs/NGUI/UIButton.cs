@@ -25,8 +25,8 @@ public class UIButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A placeholder file's click wiring of the button: it runs as the button's onClick list does, the
-	/// button being current; a disabled button runs none of it.
+	/// A placeholder file's click wiring of the button, or its onClick list: an enabled button runs it,
+	/// the button being current; a disabled button runs none of it.
 	/// </summary>
 	void OnWiredClick(System.Action call)
 	{
@@ -40,11 +40,6 @@ public class UIButton : MonoBehaviour
 
 	protected virtual void OnClick()
 	{
-		if (!isEnabled)
-			return;
-		UIButton previous = current;
-		current = this;
-		EventDelegate.Execute(onClick);
-		current = previous;
+		OnWiredClick(() => EventDelegate.Execute(onClick));
 	}
 }
