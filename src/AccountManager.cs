@@ -862,7 +862,7 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
                 CacheAccount(account);
             }
         }
-        else if (accountAgent.AccountType == IxnelixAccountType.FPAccountTypeGooglePlus || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeGameCenter || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeVK || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeWechat)
+        else if (success && (accountAgent.AccountType == IxnelixAccountType.FPAccountTypeGooglePlus || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeGameCenter || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeVK || accountAgent.AccountType == IxnelixAccountType.FPAccountTypeWechat))
         {
             var account = GetAccountInfo();
             CacheAccount(account);
@@ -1218,7 +1218,7 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
         var heroData = DB.DBManager.inst.DB_hero.Get(PlayerData.inst.hostPlayer.uid);
         DB.UserData userData = DB.DBManager.inst.DB_User.Get(PlayerData.inst.hostPlayer.uid);
         dict.Add("roleId", IxnelixID);
-        dict.Add("roleName", userData.userName);
+        dict.Add("roleName", userData != null ? userData.userName : string.Empty);
         dict.Add("vip", _vipLev);
         dict.Add("roleLevel", CityManager.inst.mStronghold.mLevel.ToString());
         // Server ID and name are both the kingdom coordinate K. They are empty when hero or user
@@ -1367,6 +1367,7 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
     }
     void Logout()
     {
+        accountAgent.OnLoginAccountFail -= OnLoginErrorHandler;
         accountAgent.OnLoginAccountFail += OnLoginErrorHandler;
         Ixnelix.IxnelixAccount.Instance.Logout();
     }
