@@ -106,6 +106,7 @@ public class AchievementItemRenderer : MonoBehaviour
             var itemInfo = ConfigManager.inst.DB_Items.GetItem(lordInfo.Lord_Item);
             var data = new IconData(itemInfo.ImagePath, lordInfo.LordItemCount.ToString());
             data.Data = lordInfo.Lord_Item;
+            this.rewardItemIcon.gameObject.SetActive(true);
             rewardItemIcon.StopAutoFillName();
             rewardItemIcon.StartAutoTip();
             rewardItemIcon.FeedData(data);
@@ -117,6 +118,7 @@ public class AchievementItemRenderer : MonoBehaviour
         else
         {
             this.rewardItemIcon.gameObject.SetActive(false);
+            lordTitleTip.text = string.Empty;
         }
 
         var data1 = DB.DBManager.inst.DB_Achievements.Get(achievementid);
@@ -167,7 +169,7 @@ public class AchievementItemRenderer : MonoBehaviour
 		}
 
         // Success plays the sound and the animation and calls the list's re-sort callback; a
-        // failed request runs none of these steps.
+        // failed request drops the queued icons and redraws the row.
         RequestManager.inst.SendRequest("Achievement:collectReward", Utils.Hash("city_id", PlayerData.inst.cityId, "achievement_id", achievementid), (bool arg1, object arg2) => {
             if (arg1)
             {
@@ -176,6 +178,14 @@ public class AchievementItemRenderer : MonoBehaviour
 				if (OnResortHandler != null)
 				{
 					OnResortHandler();
+				}
+            }
+            else
+            {
+				RewardsCollectionAnimator.Instance.Clear();
+				if (this != null && isActiveAndEnabled)
+				{
+					UpdateUI();
 				}
             }
         }, true);
