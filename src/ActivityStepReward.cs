@@ -40,7 +40,7 @@ public class ActivityStepReward : MonoBehaviour
         int index = 0;
         for (int i = 0; i < keys.Count; i++)
         {
-            SetItem(i,scores[index],keys[i], items[keys[i]]);
+            SetItem(i,scores[Mathf.Min(index, scores.Count - 1)],keys[i], items[keys[i]]);
             if ((i + 1) % gap == 0)
                 index++; 
         }
@@ -123,5 +123,7 @@ public class ActivityStepReward : MonoBehaviour
         stepReward1.Dispose();
         stepReward2.Dispose();
         stepReward3.Dispose();
+        stepReward4.Dispose();
+        stepReward5.Dispose();
     }
 }
