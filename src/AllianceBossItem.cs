@@ -119,7 +119,7 @@ public class AllianceBossItem : MonoBehaviour
                     var allButtons = obj.GetComponentsInChildren<UIButton>();
                     foreach (var button in allButtons)
                     {
-                        button.hover = button.pressed = button.disabledColor = new Color(0.0f, 0.0f, 1.0f, 1.0f);
+                        button.hover = button.pressed = button.disabledColor = Color.gray;
                     }
                 }
             }
