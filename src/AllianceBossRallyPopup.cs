@@ -86,6 +86,7 @@ public class AllianceBossRallyPopup : Popup
                     var itemData = ConfigManager.inst.DB_Items.GetItem(item.internalID);
                     if (itemData == null)
                     {
+                        rankRewardPairs.Add(j, new RankRewardPair() { rewardImagePath = string.Empty, rewardCount = 0L });
                         continue;
                     }
                     rankRewardPairs.Add(j, new RankRewardPair() { rewardImagePath = itemData.ImagePath, rewardCount = item.value });
