@@ -8,7 +8,7 @@ using UnityEngine;
 public class AllianceBossRankingPopup : Popup
 {
     /// <summary>
-    /// Set in OnDestroy so the member-info callback does nothing once the popup is gone.
+    /// Set in OnDestroy so the request callbacks do nothing once the popup is gone.
     /// </summary>
     private bool _isDestroy = false;
     public class RankingData
@@ -75,7 +75,7 @@ public class AllianceBossRankingPopup : Popup
         postData.Add("alliance_id", pdata.AllianceId);
         MessageHub.inst.GetPortByAction("alliance:loadBossDamageRank").SendRequest(postData, (bool ret, object data) =>
             {
-                if (ret)
+                if (ret && !_isDestroy)
                 {
                     int rankTime = abd != null ? (int)abd.CTime : 0;
                     Hashtable ht = data as Hashtable;
