@@ -627,6 +627,10 @@ public class AllianceBuildingConstructDetailDlg : Dialog
 		{
 			allianceId = tileData.TempleData.allianceId;
 		}
+		else if(tileData.TileType == TileType.AlliancePortal)
+		{
+			allianceId = tileData.PortalData.AllianceId;
+		}
 
 		AllianceData ad = PlayerData.inst.allianceData;
 		if(ad == null || allianceId != ad.allianceId)
