@@ -417,12 +417,13 @@ public class AllianceBuildingDefendDetailDlg : Dialog
     }
 
     /// <summary>
-    /// Only R4 and R5 members can demolish. Only demolishBtn is toggled here, not demolishBtn1.
+    /// Only R4 and R5 members can demolish. Both demolishBtn and demolishBtn1 are toggled here.
     /// </summary>
     void UpdateDemolishBtnState()
     {
         bool enable = Utils.IsR5Member() || Utils.IsR4Member();
         demolishBtn.isEnabled = enable;
+        demolishBtn1.isEnabled = enable;
     }
 
     /// <summary>
