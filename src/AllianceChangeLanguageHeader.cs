@@ -53,8 +53,9 @@ public class AllianceChangeLanguageHeader : AllianceCustomizeHeader
 	protected override void UpdateUI ()
 	{
 		base.UpdateUI ();
+		m_LanguageIndex = FindLanguageIndex (allianceData.language);
 		SetLanguage (allianceData.language);
-		// Stored after SetLanguage so that toggle events send a request only when the selection
+		// Stored before and after SetLanguage so that toggle events send a request only when the selection
 		// differs from this index.
 		m_LanguageIndex = GetLanguageIndex ();
 	}
@@ -87,6 +88,16 @@ public class AllianceChangeLanguageHeader : AllianceCustomizeHeader
 				m_Languages[i].value = false;
 			}
 		}
+	}
+
+	private int FindLanguageIndex(string locale)
+	{
+		for (int i = 0; i < m_Languages.Count; ++i) {
+			if (m_Languages [i].GetComponent<AllianceLanguageRenderer> ().m_Locale == locale) {
+				return i;
+			}
+		}
+		return -1;
 	}
 
 	private string GetLanguage(int index)
