@@ -20,6 +20,7 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 	[SerializeField] UILabel m_NameChangeGoldPrice;
     IEnumerator m_NameCoroutine;
 	bool m_NameOkay;
+	int m_NameCheckSerial;
 
 	protected override void UpdateUI()
 	{
@@ -38,8 +39,8 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 			return;
 		}
 
-		// Sends the raw input. The sanitized text is used only for the checks.
-		AllianceManager.Instance.ChangeAllianceName(m_NameInput.value, SetupAllianceCallback);
+		// Sends the same sanitized text that the checks verified.
+		AllianceManager.Instance.ChangeAllianceName(m_NameInput.value.Trim().Replace("[", "【").Replace("]", "】").Replace("\n", string.Empty), SetupAllianceCallback);
 	}
 
 	private void SetupAllianceCallback(bool ret, object data)
@@ -56,6 +57,7 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 		m_NameBusyIcon.gameObject.SetActive (false);
 		m_NameStatus.spriteName = string.Empty;
 		m_NameOkay = false;
+		m_NameCheckSerial++;
 		// Stops a pending delayed check so only the latest text gets checked.
 		if (m_NameCoroutine != null) {
 			StopCoroutine (m_NameCoroutine);
@@ -84,12 +86,13 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 	/// </summary>
 	private IEnumerator WaitAndCheckName(string newName)
 	{
+		int serial = m_NameCheckSerial;
 		m_NameBusyIcon.gameObject.SetActive (true);
 		m_NameBusyIcon.RebuildSpriteList ();
 		yield return new WaitForSeconds (0.5f);
 		var htRequest = new Hashtable();
 		htRequest["name"] = newName;
-		MessageHub.inst.GetPortByAction("Alliance:checkAllianceNameAvailable").SendLoader(htRequest, CheckNameCallback, true, false);
+		MessageHub.inst.GetPortByAction("Alliance:checkAllianceNameAvailable").SendLoader(htRequest, (ret, data) => { if (serial == m_NameCheckSerial) CheckNameCallback(ret, data); }, true, false);
 		m_NameCoroutine = null;
 	}
 
