@@ -59,8 +59,8 @@ public class AllianceChangeRankItemRenderer : MonoBehaviour
     {
         get
         {
-            // Returns the untrimmed input.
-            return string.IsNullOrEmpty(m_NewName.value) ? string.Empty : m_NewName.value;
+            // Returns the trimmed input.
+            return string.IsNullOrEmpty(m_NewName.value) ? string.Empty : m_NewName.value.Trim();
         }
     }
     private void UpdateUI()
