@@ -54,5 +54,9 @@ public class AllianceChangeRecruitmentHeader : AllianceCustomizeHeader
 		    // The toast names the mode that was chosen, closed or open.
 		    UIManager.inst.toast.Show(string.Format(string_id, IsPrivate ? displayClosed : displayOpen));
         }
+        else
+        {
+            UpdateUI ();
+        }
     }
 }
