@@ -121,7 +121,7 @@ public class AllianceChestDialog : Dialog
 
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
 
         if (Oscillator.IsAvailable)
         {
