@@ -420,11 +420,14 @@ public class AllianceFortressJoinedSlotItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Called every second through the slot item; it re-applies visibility and the state hint only.
+    /// Called every second through the slot item; it re-applies visibility, the state hint, the
+    /// button rules and the leader flag.
     /// </summary>
     public void Refresh()
     {
         RefreshUI();
+        UpdateCallBackBtnState();
+        this.CheckLeader();
     }
 
     public void Speeduphandler()
