@@ -149,6 +149,10 @@ public class AllianceFortressSlotContainer : MonoBehaviour
             }
 
         }
+        else
+        {
+            NGUITools.SetActive(this.superDefense, false);
+        }
     }
 
     private void RefreshDefenseTime()
@@ -193,6 +197,10 @@ public class AllianceFortressSlotContainer : MonoBehaviour
     private void OnDestroy()
     {
         this._destroy = true;
+        if (Oscillator.IsAvailable)
+        {
+            Oscillator.Instance.secondEvent -= OnProcess;
+        }
     }
 
     private void Refresh()
@@ -210,12 +218,19 @@ public class AllianceFortressSlotContainer : MonoBehaviour
             leftTime = SuperDefendPayload.Instance.LeftTime;
             RefreshDefenseTime();
 
-            // Unlike UpdateSuperDefend, ticking starts here whenever time remains, with no
-            // owner-alliance check.
+            // As in UpdateSuperDefend, ticking starts only for the owner alliance's fortress.
             if (leftTime > 0)
             {
-                Oscillator.Instance.secondEvent -= OnProcess;
-                Oscillator.Instance.secondEvent += OnProcess;
+                if (this.afd.OwnerAllianceID == PlayerData.inst.allianceId)
+                {
+                    Oscillator.Instance.secondEvent -= OnProcess;
+                    Oscillator.Instance.secondEvent += OnProcess;
+                }
+                else
+                {
+                    this.defenseNotActive.gameObject.SetActive(false);
+                    this.defenseActive.gameObject.SetActive(false);
+                }
             }
         }
         else
