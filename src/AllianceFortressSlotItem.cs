@@ -54,8 +54,8 @@ public class AllianceFortressSlotItem : MonoBehaviour {
         emtpyItem.SetData(rally_id);
         joinItem.SetData(march_id, rally_id);
         joinItem.OnOpenCallBackDelegate = this.OnOpenCallBackDelegate;
-        // isEmpty starts true and only this method clears it, so Refresh goes to joinItem from
-        // then on.
+        // isEmpty starts true and only this method clears it, so Refresh goes to joinItem until
+        // Empty sets it again.
         isEmpty = false;
 
     }
@@ -69,6 +69,7 @@ public class AllianceFortressSlotItem : MonoBehaviour {
         NGUITools.SetActive(joinedContent, false);
         this.index.text = index.ToString();
         emtpyItem.UnLock();
+        isEmpty = true;
         CheckLeader();
     }
 
