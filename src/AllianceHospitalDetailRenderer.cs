@@ -113,6 +113,11 @@ public class AllianceHospitalDetailRenderer : MonoBehaviour
         var xInfo = xWounded.Unit;
         var yInfo = yWounded.Unit;
 
+        if (xInfo == null || yInfo == null)
+        {
+            return (xInfo == null ? 1 : 0) - (yInfo == null ? 1 : 0);
+        }
+
         if (xInfo.Troop_Tier == yInfo.Troop_Tier)
         {
             return xInfo.Priority.CompareTo(yInfo.Priority);
