@@ -2,7 +2,8 @@
  * Lists alliances the player can join, either server-recommended or matching a name search, and
  * loads further pages when the list is pulled past its end. SendRequestToServer resets paging and
  * destroys the rows when the mode changes or a clear is forced, then sends the recommend or search
- * request; the response is only stored in m_ServerData. Update adds that buffered page once the
+ * request; a non-empty response is only stored in m_ServerData, and an empty one updates the
+ * not-found view at once. Update adds that buffered page once the
  * scroll view has settled, creating one renderer per alliance ID, and the drag-end handler asks
  * for the next page. The dialog also shows the create-alliance button that fits the player's city
  * level and a badge counting the player's invites and applications.
@@ -66,6 +67,10 @@ public class AllianceJoinDlg : Dialog
     /// rest; null when nothing is pending.
     /// </summary>
     System.Collections.ArrayList m_ServerData = null;
+    /// <summary>
+    /// Advanced by ClearData; a response is used only if no clear happened after its request.
+    /// </summary>
+    int m_RequestSerial = 0;
     TweenPosition m_Tween;
 
     /// <summary>
@@ -131,8 +136,11 @@ public class AllianceJoinDlg : Dialog
         data["offset"] = m_Offset;
         data["lang_type"] = m_LanguageType;
         data["page"] = m_CurrentPage;
+        int serial = m_RequestSerial;
         MessageHub.inst.GetPortByAction("Alliance:recommendAllianceList").SendRequest(data, (ret, orgData) =>
             {
+                if (serial != m_RequestSerial)
+                    return;
                 System.Collections.Hashtable hash = orgData as System.Collections.Hashtable;
                 if (hash != null)
                 {
@@ -143,6 +151,10 @@ public class AllianceJoinDlg : Dialog
                     {
                         m_CurrentPage++;
                         m_ServerData = arr;
+                    }
+                    else
+                    {
+                        EndSendRequest();
                     }
 
                     DatabaseTools.UpdateData(hash, "paging", ref m_Paging);
@@ -159,13 +171,20 @@ public class AllianceJoinDlg : Dialog
         System.Collections.Hashtable data = new System.Collections.Hashtable();
         data["context"] = m_SearchInput.value;
         data["page"] = m_CurrentPage;
+        int serial = m_RequestSerial;
         MessageHub.inst.GetPortByAction("Alliance:searchAllianceByUser").SendRequest(data, (ret, orgData) =>
             {
+                if (serial != m_RequestSerial)
+                    return;
                 var arr = orgData as System.Collections.ArrayList;
                 if (arr != null && arr.Count > 0)
                 {
                     m_CurrentPage++;
                     m_ServerData = arr;
+                }
+                else
+                {
+                    EndSendRequest();
                 }
             }, true);
     }
@@ -325,6 +344,8 @@ public class AllianceJoinDlg : Dialog
         m_Paging = true;
         m_Offset = 0;
         m_LanguageType = 1;
+        m_ServerData = null;
+        m_RequestSerial++;
 
         foreach (AllianceSearchItemRenderer item in m_ItemDict.Values)
         {
