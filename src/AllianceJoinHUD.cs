@@ -23,6 +23,13 @@ public class AllianceJoinHUD : MonoBehaviour
         DBManager.inst.DB_Alliance.onDataUpdate += OnAllianceDataUpdated;
     }
 
+    void OnDisable()
+    {
+        if (Oscillator.IsAvailable)
+            Oscillator.Instance.secondEvent -= OnSecondEvent;
+        DBManager.inst.DB_Alliance.onDataUpdate -= OnAllianceDataUpdated;
+    }
+
     void Start()
     {
         // The entrance starts hidden until the first check shows it.
