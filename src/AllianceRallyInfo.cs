@@ -270,6 +270,11 @@ public class AllianceRallyInfo : UnityEngine.MonoBehaviour
 
     void RallyDataChanged(long rallyId)
     {
+        if (IsDestroy)
+        {
+            RemoveEventHandler();
+            return;
+        }
         // Events for other rallies are ignored; a march event, by contrast, rebuilds for any march
         // id.
         if (rallyId == Data.DataID)
