@@ -246,7 +246,7 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 					}
 				}
 				UIManager.inst.toast.Show(toast, null, 3f, false);
-			}else if(rallyData.isJoined)
+			}else if(rallyData != null && rallyData.isJoined)
 			{
 				string preId = string.Empty;
 				if(rallyData.IsSuperRally())
