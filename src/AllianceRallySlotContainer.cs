@@ -220,7 +220,7 @@ public class AllianceRallySlotContainer : MonoBehaviour {
 			NGUITools.SetActive(items[i].gameObject, false);
 			// Rows are hidden and moved under the container before Destroy is called.
 			items[i].transform.parent = transform;
-			GameObject.Destroy(items[i]);
+			GameObject.Destroy(items[i].gameObject);
 		}
 		items.Clear();
 	}
