@@ -33,9 +33,8 @@ public class AllianceRewardItemRender : MonoBehaviour
 
     private void UpdateUI()
     {
-        // itemInfo is dereferenced here before the null check below, so a null itemInfo fails on
-        // this line.
-        rewardName.text = data.itemInfo.LocName;
+        // A null itemInfo leaves the reward name empty.
+        rewardName.text = data.itemInfo != null ? data.itemInfo.LocName : string.Empty;
         distribute.text = Utils.XLAT(ASSIGNED_TO);
 
         // A uid of 0 means the reward has no assignee yet.
@@ -47,12 +46,16 @@ public class AllianceRewardItemRender : MonoBehaviour
         else
         {
             var userData = DBManager.inst.DB_User.Get(data.uid);
-            // If the user is not in the local DB, the name and colour keep whatever this row
-            // showed before.
+            // If the user is not in the local DB, the name is cleared so no earlier name remains.
             if (userData != null)
             {
                 playerName.text = userData.userName;
                 playerName.color = Utils.GetColorFromHex(NAME_BIRGHT);
+            }
+            else
+            {
+                playerName.text = string.Empty;
+                playerName.color = Utils.GetColorFromHex(NAME_GREY);
             }
         }
 
