@@ -145,31 +145,34 @@ public class AllianceRewardsInfo
 	}
 	
 	/// <summary>
-	/// Keys are reward ids, so two slots sharing an id (for example two empty slots with id 0) make
-	/// the initializer throw ArgumentException.
+	/// Keys are reward ids, so two slots sharing an id (for example two empty slots with id 0) have
+	/// their values added together under one key.
 	/// </summary>
 	public Dictionary<long, int> GetAllianceRewards()
 	{
-		Dictionary<long, int> data = new Dictionary<long, int>()
-        {
-			{allianc_reward_id_1, allianc_reward_value_1},
-			{allianc_reward_id_2, allianc_reward_value_2},
-			{allianc_reward_id_3, allianc_reward_value_3}
-		};
+		Dictionary<long, int> data = new Dictionary<long, int>();
+		AddReward(data, allianc_reward_id_1, allianc_reward_value_1);
+		AddReward(data, allianc_reward_id_2, allianc_reward_value_2);
+		AddReward(data, allianc_reward_id_3, allianc_reward_value_3);
 		return data;
 	}
 
     /// <summary>
-    /// Same duplicate-key rule as GetAllianceRewards: repeated individual reward ids throw.
+    /// Same duplicate-key rule as GetAllianceRewards: repeated individual reward ids are merged.
     /// </summary>
     public Dictionary<long, int> GetIndividualRewards()
     {
-        Dictionary<long, int> data = new Dictionary<long, int>()
-        {
-		    {individual_reward_id_1, individual_reward_value_1},
-		    {individual_reward_id_2, individual_reward_value_2},
-		    {individual_reward_id_3, individual_reward_value_3}
-		};
+        Dictionary<long, int> data = new Dictionary<long, int>();
+        AddReward(data, individual_reward_id_1, individual_reward_value_1);
+        AddReward(data, individual_reward_id_2, individual_reward_value_2);
+        AddReward(data, individual_reward_id_3, individual_reward_value_3);
         return data;
+    }
+
+    private static void AddReward(Dictionary<long, int> data, long id, int value)
+    {
+        int current;
+        data.TryGetValue(id, out current);
+        data[id] = current + value;
     }
 }
