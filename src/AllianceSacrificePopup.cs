@@ -191,6 +191,7 @@ public class AllianceSacrificePopup : BaseReportPopup {
     private void RemoveEventHandlers() {
         allianceRewardsTable.onReposition = null;
         outerTable.onReposition = null;
+        personalRewardsTable.onReposition = null;
     }
     private void HandlePersonalRewardsTableReposition() {
         personalRewardsTable.onReposition -= new UITable.OnReposition(HandlePersonalRewardsTableReposition);
@@ -289,22 +290,18 @@ public class AllianceSacrificePopup : BaseReportPopup {
     }
 
     /// <summary>
-    /// The flag stops a second OnShow from calling Dictionary.Add on a key it already holds, which
-    /// throws. A later show therefore keeps the amounts from the first one.
+    /// The indexer overwrites any amount already held for a key, so a later show uses the amounts
+    /// read in that show.
     /// </summary>
     private void InitAllianceRewards() {
-        if (!isAllianceRewardInit) {
-            allianceAwards.Add(ValhallaRewardType.Prestige, prestige);
-            allianceAwards.Add(ValhallaRewardType.Crystal, sacrificeCrystal);
-            isAllianceRewardInit = true;
-        }
+        allianceAwards[ValhallaRewardType.Prestige] = prestige;
+        allianceAwards[ValhallaRewardType.Crystal] = sacrificeCrystal;
+        isAllianceRewardInit = true;
     }
 
     private void InitPersonalRewards() {
-        if (!isPersonalRewardInit) {
-            PersonalAwards.Add(ValhallaRewardType.ValorCoin, valorCoin);
-            isPersonalRewardInit = true;
-        }
+        PersonalAwards[ValhallaRewardType.ValorCoin] = valorCoin;
+        isPersonalRewardInit = true;
     }
 
 
