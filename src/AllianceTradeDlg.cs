@@ -162,6 +162,7 @@ public class AllianceTradeDlg : Dialog
             {
                 
                 mRequestBadge.SetActive(false);
+                mTabs.onTabSelected -= OnTabSelected;
                 mTabs.onTabSelected += OnTabSelected;
                 mTabs.SetCurrentTab(0);
                 RefreshRequests();
