@@ -248,9 +248,8 @@ public class AllianceWarBriefDlg : Dialog
         var claimedRewards = AllianceWarPayload.Instance.CliamedRewardList;
         foreach (var reward in configRewards)
         {
-            // The score must be strictly above ScoreReq, so a score equal to the requirement is
-            // not counted.
-            if (userScore > reward.ScoreReq && !claimedRewards.Contains(reward.ID))
+            // A score equal to or above ScoreReq earns the reward.
+            if (userScore >= reward.ScoreReq && !claimedRewards.Contains(reward.ID))
             {
                 ++count;
             }            
