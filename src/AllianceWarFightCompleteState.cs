@@ -77,6 +77,7 @@ public class AllianceWarFightCompleteState : AllianceWarBaseState {
     }
     public override void RefreshDataAfterReqeustCallback()
     {
+        ClearData();
         RefreshGroupingDatas();
     }
     /// <summary>
