@@ -174,7 +174,7 @@ public class AllianceWarOreDetailPopup : Popup
     {
         for(int i = 0; i < _allDefenderBenefit.Count; ++i)
         {
-            _allDefenderBenefit[i].gameObject.SetActive(true);
+            _allDefenderBenefit[i].gameObject.SetActive(false);
             _defenderBenefitItemPool.Release(_allDefenderBenefit[i].gameObject);
         }
         _allDefenderBenefit.Clear();
