@@ -60,7 +60,8 @@ public class AllianceWarOreDistributionPopup : Popup
 	{
 		base.OnShow(orgParam);
 		Parameter param = orgParam as Parameter;
-		// Building configs are appended to the list on each open.
+		// The building config list is rebuilt on each open.
+		buildingInfoList.Clear();
 		foreach (int cat in BUILDING_CATEGORIES)
 		{
 			List<AllianceBuildingStaticInfo> infoList = ConfigManager.inst.DB_AllianceBuildings.GetTotalBuildings(cat);
