@@ -453,7 +453,7 @@ public class AllianceWarPayload
                 {
                     return false;
                 }
-                return userData.AcGroupId > 0 && NetServerTime.inst.ServerTimestamp < PlayerData.inst.userData.AcEndTime;
+                return userData.AcGroupId > 0 && NetServerTime.inst.ServerTimestamp < userData.AcEndTime;
             }
             return false;
         }
@@ -754,7 +754,7 @@ public class AllianceWarPayload
             buildAllianceId = tileData.BuildingAllianceID;
         }
 
-        bool ret = IsAllianceCurrentJoined() && tileData.AllianceID != PlayerData.inst.allianceId && AllianceWarPayload.Instance.IsAllianceInSameGroup(buildAllianceId, PlayerData.inst.userData.AcAllianceId);
+        bool ret = IsAllianceCurrentJoined() && buildAllianceId != PlayerData.inst.allianceId && AllianceWarPayload.Instance.IsAllianceInSameGroup(buildAllianceId, PlayerData.inst.userData.AcAllianceId);
         return ret;
     }
     #endregion
