@@ -99,6 +99,7 @@ public class AllianceWarScoreRewardPopup : Popup
         // The score label is set only here, so it keeps its prefab text until a score response
         // arrives.
         _labelCurrentScore.text = Utils.XLAT("event_royal_battle_personal_score", new object[] { "0", AllianceWarPayload.Instance.UserScore });
+        UpdateUI();
     }
 
     public void OnButtonCloseClicked()
