@@ -166,7 +166,8 @@ public class AllianceWarSignUpState : AllianceWarBaseState
 			}
 			else {
 				// With no cooldown only the label is set and isEnabled is left alone, so a button
-				// disabled by a press stays disabled until ExecuteRegisterRequest re-enables it.
+				// disabled by a press stays disabled until ExecuteRegisterRequest or a failed request
+				// re-enables it.
 				signUpLabel.text = Utils.XLAT (REGISTER);
 			}
 		}
@@ -323,7 +324,7 @@ public class AllianceWarSignUpState : AllianceWarBaseState
 	}
 
 	/// <summary>
-	/// The callback runs only when ret is true; on failure nothing is called back.
+	/// The callback runs only when ret is true; on failure the sign-up button is enabled again.
 	/// </summary>
 	private void SendRegisterRequest(Action<bool, object> callback, bool blockScreen = true)
 	{
@@ -332,6 +333,8 @@ public class AllianceWarSignUpState : AllianceWarBaseState
 				if (callback != null) {
 					callback(ret, data);
 				}
+			} else {
+				signUpButton.isEnabled = true;
 			}
 		}, blockScreen);
 	}
@@ -359,7 +362,9 @@ public class AllianceWarSignUpState : AllianceWarBaseState
 				if (callback != null) {
 					callback(ret, data);
 				}
-			} 
+			} else {
+				signUpButton.isEnabled = true;
+			}
 		}, blockScreen);
 	}
 
@@ -378,6 +383,8 @@ public class AllianceWarSignUpState : AllianceWarBaseState
 				if (callback != null) {
 					callback(ret, data);
 				}
+			} else {
+				signUpButton.isEnabled = true;
 			}
 		}, blockScreen);
 	}
