@@ -17,13 +17,14 @@ public class AllianceWarTargetListSlot : MonoBehaviour
 
     private long uid;
     private Coordinate location;
+    private bool hasLocation;
 
     [SerializeField]
     private AllianceWarTargetListSlot.Panel panel;
 
     /// <summary>
-    /// User and city are looked up separately. Each part is filled only when its record exists,
-    /// otherwise the previous text stays.
+    /// User and city are looked up separately. Each part is filled only when its record exists;
+    /// otherwise the previous user text stays and the location is cleared.
     /// </summary>
     public void Setup(long uid)
     {
@@ -49,12 +50,22 @@ public class AllianceWarTargetListSlot : MonoBehaviour
         if (city != null)
         {
             this.location = city.cityLocation;
+            this.hasLocation = true;
             panel.location.text = this.location.ToString();
+        }
+        else
+        {
+            this.hasLocation = false;
+            panel.location.text = string.Empty;
         }
     }
 
     public void OnTargetSlotClick()
     {
+        if (!hasLocation)
+        {
+            return;
+        }
         // Dialogs and popups are closed before jumping, so the map is visible at the target tile.
         UIManager.inst.CloseDlg(null);
         UIManager.inst.CloseAllPopup(null);
