@@ -74,6 +74,7 @@ public class AllianceWarTrackPopup : Popup {
     public override void OnHide(UIControler.UIParameter orgParam) {
         base.OnHide(orgParam);
         RemoveEventHandler();
+        _labelTrackCost.color = _trackCostOriginColor;
         // Returns all slot objects to the pool and clears it, so the next show builds the list
         // from scratch.
         ClearData();
