@@ -42,8 +42,8 @@ public class AllianceWarTrackSlot : MonoBehaviour {
             return;
         }
         // Travel is allowed only when the target's kingdom is the one the player is in; otherwise
-        // a toast names that kingdom.
-        if (_trackMemberData.Location.K != PlayerData.inst.userData.current_world_id) {
+        // a toast names that kingdom, unless the position is unknown.
+        if (_trackMemberData.Location.K > 0 && _trackMemberData.Location.K != PlayerData.inst.userData.current_world_id) {
             Dictionary<string, string> param = new Dictionary<string, string>();
             param.Add("0", _trackMemberData.Location.K.ToString());
             UIManager.inst.toast.Show(ScriptLocalization.GetWithPara("toast_alliance_warfare_tracking_kingdom", param, true));
