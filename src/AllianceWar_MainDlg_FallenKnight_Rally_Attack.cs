@@ -32,7 +32,7 @@ public class AllianceWar_MainDlg_FallenKnight_Rally_Attack : AllianceWar_MainDlg
 					SetupAboveListByMarchData(marchData, marchData.targetUid, marchData.targetAllianceId, knightData.defenseCount);
 					SetupBelowListByMarchData(knightData);
 				}
-				if (panel.targetSlot != null)
+				if (panel.targetSlot != null && knightData.marchId == marchId)
 				{
 					panel.targetSlot.layerIndex = LayerMask.NameToLayer("SmallViewport");
 					// Knights whose para_2 is "event_fallen_knight_army" target a fortress looked
