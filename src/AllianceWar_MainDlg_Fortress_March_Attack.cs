@@ -43,8 +43,8 @@ public class AllianceWar_MainDlg_Fortress_March_Attack : AllianceWar_MainDlg_Mar
 			}
 
 			// name
-			DB.AllianceFortressData nameData = DB.DBManager.inst.DB_AllianceFortress.Get(fortressData.ConfigId);
-			// A non-empty custom name on the record fetched by ConfigId is shown; otherwise the
+			DB.AllianceFortressData nameData = fortressData;
+			// A non-empty custom name on the fortress record at this coordinate is shown; otherwise the
 			// configured LocalName is used.
 			if (nameData != null && !string.IsNullOrEmpty(nameData.Name))
 			{
