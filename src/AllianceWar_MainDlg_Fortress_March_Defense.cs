@@ -59,8 +59,8 @@ public class AllianceWar_MainDlg_Fortress_March_Defense : AllianceWar_MainDlg_Ma
 			}
 
 			// name
-			DB.AllianceFortressData nameData = DB.DBManager.inst.DB_AllianceFortress.Get(fortressData.ConfigId);
-			// A non-empty custom name from the record fetched by ConfigId wins over the configured
+			DB.AllianceFortressData nameData = fortressData;
+			// A non-empty custom name from the fortress record at the coordinate wins over the configured
 			// LocalName.
 			if (nameData != null && !string.IsNullOrEmpty(nameData.Name))
 			{
