@@ -43,7 +43,7 @@ public class AllianceWar_MainDlg_Fortress_March_Reinforce : AllianceWar_MainDlg_
 		}
 
 		DB.AllianceFortressData fortressData = DB.DBManager.inst.DB_AllianceFortress.GetDataByCoordinate(location);
-		AllianceBuildingStaticInfo staticInfo = ConfigManager.inst.DB_AllianceBuildings.Get(fortressData.ConfigId);
+		AllianceBuildingStaticInfo staticInfo = fortressData != null ? ConfigManager.inst.DB_AllianceBuildings.Get(fortressData.ConfigId) : null;
 		// A non-empty custom fortress name wins over the configured LocalName.
 		if (fortressData != null && !string.IsNullOrEmpty(fortressData.Name))
 		{
@@ -51,7 +51,7 @@ public class AllianceWar_MainDlg_Fortress_March_Reinforce : AllianceWar_MainDlg_
 		}
 		else
 		{
-			panel.rightName.text = staticInfo.LocalName;
+			panel.rightName.text = staticInfo != null ? staticInfo.LocalName : string.Empty;
 		}
 		// The coordinate label and data.rightLocation are always written.
 		panel.rightLocation.text = $"X:{location.X}, Y:{location.Y}";
