@@ -82,24 +82,26 @@ public class AndroidImageImporter : MonoBehaviour, IPlatformImageImporter
 		
 		AndroidJavaObject classObj = new AndroidJavaObject(ClassName_ComponentName, unityPkgName, classFullName);
 		
-		intent.Call<AndroidJavaObject>("setComponent", classObj);
+		intent.Call<AndroidJavaObject>("setComponent", classObj).Dispose();
 		
-		intent.Call<AndroidJavaObject>("putExtra", "type", m_requestType);
-		intent.Call<AndroidJavaObject>("putExtra", "width", m_requestWidth);
-		intent.Call<AndroidJavaObject>("putExtra", "height", m_requestHeight);
+		intent.Call<AndroidJavaObject>("putExtra", "type", m_requestType).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "width", m_requestWidth).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "height", m_requestHeight).Dispose();
 		// The native side calls the OnImageImported method on the object with this name.
-		intent.Call<AndroidJavaObject>("putExtra", "gameobject", m_callbackReceiverName);
-		intent.Call<AndroidJavaObject>("putExtra", "function", "OnImageImported");
-		intent.Call<AndroidJavaObject>("putExtra", "url", m_url);
-		intent.Call<AndroidJavaObject>("putExtra", "token", m_token);
+		intent.Call<AndroidJavaObject>("putExtra", "gameobject", m_callbackReceiverName).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "function", "OnImageImported").Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "url", m_url).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "token", m_token).Dispose();
 
 		// Localized permission and confirm texts are passed in, so the native screens match the
 		// game language.
-		intent.Call<AndroidJavaObject>("putExtra", "language_permission_desc", I2.Loc.ScriptLocalization.Get("player_profile_avatar_camera_permission_description"));
-		intent.Call<AndroidJavaObject>("putExtra", "language_permission_failed", I2.Loc.ScriptLocalization.Get("toast_player_profile_avatar_camera_reenable"));
-		intent.Call<AndroidJavaObject>("putExtra", "language_confirm", I2.Loc.ScriptLocalization.Get("exit_game_confirm_button"));
+		intent.Call<AndroidJavaObject>("putExtra", "language_permission_desc", I2.Loc.ScriptLocalization.Get("player_profile_avatar_camera_permission_description")).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "language_permission_failed", I2.Loc.ScriptLocalization.Get("toast_player_profile_avatar_camera_reenable")).Dispose();
+		intent.Call<AndroidJavaObject>("putExtra", "language_confirm", I2.Loc.ScriptLocalization.Get("exit_game_confirm_button")).Dispose();
 
 		m_unityActivity.Call("startActivity", intent);
+		classObj.Dispose();
+		intent.Dispose();
 	}
 
 }
