@@ -24,6 +24,8 @@ public class ArtifactDetailsPopup : Popup
     public UITable table;
     public EquipmentBenefits benefitContent;
     private long _artifactId;
+    private Vector3 _artifactNameOrigin;
+    private bool _artifactNameOriginSaved;
 
     public override void OnShow(UIControler.UIParameter orgParam)
     {
@@ -89,6 +91,17 @@ public class ArtifactDetailsPopup : Popup
         {
             NGUITools.SetActive(specialEffectNode, false);
         }
+        else
+        {
+            NGUITools.SetActive(specialEffectNode, true);
+        }
+
+        if(!_artifactNameOriginSaved)
+        {
+            _artifactNameOrigin = artifactName.transform.localPosition;
+            _artifactNameOriginSaved = true;
+        }
+        artifactName.transform.localPosition = _artifactNameOrigin;
 
         if(artifactInfo.IsTimeLimitArtifact)
         {
@@ -108,7 +121,7 @@ public class ArtifactDetailsPopup : Popup
             if(data == null || data.ProtectedLeftTime <= 0)
             {
                 // With no protection line shown, the name moves down by 50 units to fill the gap.
-                // The move builds on the current position, so each call shifts it further.
+                // The move builds on the original position, which is restored on each call.
                 artifactName.transform.localPosition = new Vector3(artifactName.transform.localPosition.x, artifactName.transform.localPosition.y - 50, 0);
             }
 
