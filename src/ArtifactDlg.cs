@@ -99,7 +99,7 @@ public class ArtifactDlg : Dialog {
 						if (yu > artifactWid) {
 							endX = endX - artifactWid;
 						}
-						if (wai > artifactWid) {
+						if (wai > artifactHei) {
 							endY = endY + artifactHei;
 						}
 						artifantObject.transform.localPosition = new Vector3(endX, endY, 0);
