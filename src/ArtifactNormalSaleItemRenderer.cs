@@ -15,13 +15,17 @@ public class ArtifactNormalSaleItemRenderer : MonoBehaviour {
 
 	private ArtifactShopInfo _artifactShopInfo;
 	private Color _artifactPriceColor;
+	private bool _artifactPriceColorSaved;
 
 	#region Public
 	public void SetData(ArtifactShopInfo artifactShopInfo) {
 		this._artifactShopInfo = artifactShopInfo;
-		// The label's current color is kept so OnUserDataUpdated can restore it once gold is
+		// The label's original color is kept so OnUserDataUpdated can restore it once gold is
 		// enough again.
-		this._artifactPriceColor = this.artifactSalePrice.color;
+		if (!this._artifactPriceColorSaved) {
+			this._artifactPriceColor = this.artifactSalePrice.color;
+			this._artifactPriceColorSaved = true;
+		}
 		// Each SetData subscribes again, so ClearData must be called before the row is reused or
 		// released.
 		this.AddEventHandler();
@@ -74,9 +78,11 @@ public class ArtifactNormalSaleItemRenderer : MonoBehaviour {
 		}
 		this.artifactSalePrice.text = Utils.FormatThousands(this._artifactShopInfo.price.ToString());
 
-		// This only sets red; OnUserDataUpdated handles going back to the normal color.
+		// Red while gold is below the price, otherwise the normal color.
 		if (PlayerData.inst.userData.currency.gold < this._artifactShopInfo.price) {
 			this.artifactSalePrice.color = Color.red;
+		} else {
+			this.artifactSalePrice.color = this._artifactPriceColor;
 		}
 	}
 
