@@ -61,7 +61,7 @@ public class ArtifactSlotItemRenderer : MonoBehaviour {
 
 		// For example, if the name grows from 100 to 140 wide, the icon moves 40 to the right.
 		float deltaDis = this.artifactName.width - this._originNameWidth;
-		this.nameLineSprite.width = this.artifactName.width * 2;
+		this.nameLineSprite.width = this.artifactName.width;
 		this.viewIconSprite.transform.localPosition = new Vector3(this._originViewIconPosition.x + deltaDis, this._originViewIconPosition.y, this._originViewIconPosition.z);
 
 		// Exactly one of these two nodes is active, chosen by whether the artifact has an owner.
