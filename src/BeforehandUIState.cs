@@ -97,6 +97,7 @@ public class BeforehandUIState : LoadBaseState
 
     protected override void OnDispose()
     {
+        AssetPreloadManager.Instance.onAssetPreloadFinished -= OnAssetPreloadFinish;
         if (Oscillator.IsAvailable)
         {
             Oscillator.Instance.updateEvent -= UpdateEventHandler;
