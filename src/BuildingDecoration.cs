@@ -40,9 +40,9 @@ public class BuildingDecoration : MonoBehaviour
             decoration = string.Format("{0}_{1}", decoration, "city");
             if (_currentDecoration != decoration)
             {
-                _currentDecoration = decoration;
                 //destory preview object
                 DestroyDecorationObject();
+                _currentDecoration = decoration;
                 //load		
                 string path = ASSET_PATH + decoration;
                 // A load only starts when the resolved name changes, so repeating the same preview
@@ -79,9 +79,9 @@ public class BuildingDecoration : MonoBehaviour
                 decoration = string.Format("{0}_{1}", decoration, "city");
                 if (_currentDecoration != decoration)
                 {
-                    _currentDecoration = decoration;
                     //destory preview object
                     DestroyDecorationObject();
+                    _currentDecoration = decoration;
                     //load		
                     string path = ASSET_PATH + decoration;
                     AssetManager.Instance.LoadAsync(path, OnResultHandler);
@@ -148,6 +148,9 @@ public class BuildingDecoration : MonoBehaviour
 
     void DestroyDecorationObject()
     {
+        // A load of the current decoration still waiting is dropped too, so a changed or cleared
+        // decoration never shows up late.
+        AssetManager.Instance.UnLoadAsset(ASSET_PATH + _currentDecoration, null, OnResultHandler);
         if (_decorationObject)
         {
             PrefabManagerEx.Instance.Destroy(_decorationObject);
