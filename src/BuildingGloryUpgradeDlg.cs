@@ -88,9 +88,11 @@ public class BuildingGloryUpgradeDlg : Dialog
 	private BuildingGloryMainInfo _buildingGloryMainInfo;
 
 	/// <summary>
-	/// Captured on show so the required-count label can return from red to its designed color.
+	/// Captured on the first show so the required-count label can return from red to its designed color.
 	/// </summary>
 	private Color _buttonPropsCountOriginColor;
+
+	private bool _buttonPropsCountOriginColorCaptured;
 
 	/// <summary>
 	/// Benefit rows keyed by their index in the current level's benefit list.
@@ -155,8 +157,12 @@ public class BuildingGloryUpgradeDlg : Dialog
 		}
 		// The pool must be initialized before UpdateUI generates rows from it.
 		this._itemPool.Initialize(this._itemPrefab, this._itemRoot);
-		// Read before UpdateUI, which may already have turned the label red.
-		this._buttonPropsCountOriginColor = this._labelButtonPropsCount.color;
+		// Read once, on the first show, before any UpdateUI could turn the label red.
+		if (!this._buttonPropsCountOriginColorCaptured)
+		{
+			this._buttonPropsCountOriginColor = this._labelButtonPropsCount.color;
+			this._buttonPropsCountOriginColorCaptured = true;
+		}
 		// Reads the statically selected building controller, so a building must be selected when
 		// this dialog opens; the camera centers it on the pivot widget.
 		CitadelSystem.inst.FocusConstructionBuilding(BuildingController.mSelectedBuildingController.gameObject, this._pivotWidget, 0f);
