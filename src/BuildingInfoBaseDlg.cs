@@ -100,16 +100,16 @@ public class BuildingInfoBaseDlg : Dialog
 
         caclutedValue = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseBenefitValue, caclID);
 
-        // The sign comes only from caclutedValue, and the difference is printed as an absolute
-        // value. Initial 10 and calculated 15 give "10" followed by the display form of 5.
-        string flag = caclutedValue > 0 ? string.Empty : "-";
+        // The sign comes from caclutedValue minus initialValue, and the difference is printed as an absolute
+        // value. Initial 10 and calculated 15 give "10+5"; calculated 5 gives "10-5".
+        string flag = caclutedValue >= initialValue ? "+" : "-";
         if (prop.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue), true);
+            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
         }
         else
         {
-            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue), true);
+            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
         }
     }
 
