@@ -142,7 +142,9 @@ public class BuildingInfoStronghold : UI.Dialog
 		// For example, a stronghold at level 12 with a maximum of 25 shows "LV. 12/25", with the
 		// "/25" part tinted grey by the NGUI colour tag.
 		mStrongholdLevel.text = $"LV. {highestBuildingLevelFor}[aaaaaa]/{maxLevelByType}";
-		// This handler is removed in OnBackBtnPressed.
+		// This handler is removed by the buttons that close the dialog, and a repeated Show does not
+		// add it twice.
+		GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
 		GameEngine.Instance.events.OnCityRenamed += OnCityRenamed;
 	}
 
@@ -170,6 +172,7 @@ public class BuildingInfoStronghold : UI.Dialog
 		// dialog then closes so the city view can take the clicks.
 		BuildingMoveManager.Instance.Init();
 		BuildingMoveManager.Instance.ShowMovableCircle();
+		GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
 		UI.UIManager.inst.CloseDlg();
 	}
 
@@ -189,6 +192,7 @@ public class BuildingInfoStronghold : UI.Dialog
 		// completion callback, so it stays open until CancelBuild calls back.
 		CityManager.inst.CancelBuild(BuildingController.mSelectedBuildingItem.mID, delegate
 		{
+			GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
 			UI.UIManager.inst.CloseDlg();
 		});
 	}
