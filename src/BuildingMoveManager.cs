@@ -81,6 +81,11 @@ public class BuildingMoveManager : MonoBehaviour
 					// completes. The movablecircle template must already be loaded by Init.
 					PrefabManagerEx.Instance.SpawnAsync(movablecircle, gameObject.transform, delegate(GameObject obj, object data)
 					{
+						if (!isMoving)
+						{
+							PrefabManagerEx.Instance.Destroy(obj);
+							return;
+						}
 						MovableCircle component2 = obj.GetComponent<MovableCircle>();
 						component2.SetState(MovableCircle.CircleState.Candidate);
 						component2.onCircleClicked += OnMovableSelected;
@@ -136,6 +141,11 @@ public class BuildingMoveManager : MonoBehaviour
 				{
 					PrefabManagerEx.Instance.SpawnAsync(movablecircle, gameObject2.transform, delegate(GameObject obj, object data)
 					{
+						if (!isMoving)
+						{
+							PrefabManagerEx.Instance.Destroy(obj);
+							return;
+						}
 						// Dividing by the parent's scale cancels it, so the circle keeps its
 						// prefab size. For example, a plot scaled by 2 gives the circle a scale of
 						// 0.5.
@@ -189,12 +199,13 @@ public class BuildingMoveManager : MonoBehaviour
 					// The old slot is read before the request because SetMapLocation changes it.
 					// The response callback then shows the old plot again.
 					long oldslotid = selectedBuilding.mBuildingItem.mSlotid;
+					BuildingController movedBuilding = selectedBuilding;
 					Hashtable hashtable = Utils.Hash("building_id", selectedBuilding.mBuildingID, "slot_id", clickedcpc.SlotId);
 					MessageHub.inst.GetPortByAction("City:moveObject").SendRequest(hashtable, delegate
 					{
 						CityPlotController.SetVisible(oldslotid, true);
-						selectedBuilding.SetMapLocation(clickedcpc.SlotId);
-						VfxManager.Instance.CreateAndPlay("Prefab/VFX/fx_jianzhushengji_small", selectedBuilding.transform);
+						movedBuilding.SetMapLocation(clickedcpc.SlotId);
+						VfxManager.Instance.CreateAndPlay("Prefab/VFX/fx_jianzhushengji_small", movedBuilding.transform);
 					});
 					// Runs right after the request is sent, without waiting for the server reply.
 					ExitBuildingMove();
