@@ -294,6 +294,7 @@ public class BuildingResPopUp : Popup
 			// The gold figure is recalculated from requireRes, so it follows the player's current
 			// resources.
 			int num = ItemBag.CalculateCost(requireRes);
+			gold = num;
 			needGold.text = num.ToString();
 			if (num > PlayerData.inst.hostPlayer.Currency)
 			{
