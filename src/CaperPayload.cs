@@ -192,6 +192,10 @@ public class DiceFreeRewardPopup : Popup
             {
                 dailyRewardClaimButton.isEnabled = false;
             }
+            else
+            {
+                dailyRewardClaimButton.isEnabled = true;
+            }
         }
 
         // Both textures show the same event item image.
@@ -221,6 +225,10 @@ public class DiceHUD : MonoBehaviour
         // Removing before adding keeps repeated OnEnable calls from subscribing twice.
         Oscillator.Instance.secondEvent -= OnSecondEvent;
         Oscillator.Instance.secondEvent += OnSecondEvent;
+    }
+    void OnDisable()
+    {
+        Oscillator.Instance.secondEvent -= OnSecondEvent;
     }
     void Start()
     {
