@@ -117,7 +117,11 @@ public class ConfigFilesVerListState : LoadBaseState
             // form ClearOldConfig splits on.
             CheckFile(NativeManager.inst.AppMajorVersion + '=' + "config.zip");
         }
-        catch { return; }
+        catch
+        {
+            LoadRemote();
+            return;
+        }
 
 
         local = true;
