@@ -263,6 +263,7 @@ public class CustomIconLoader : MonoBehaviour
                 }
             }            
         }
+        www.Dispose();
         m_loading = false;
     }
 
