@@ -38,6 +38,9 @@ namespace DB
                 return;
 
             DatabaseTools.UpdateData(ht, Params.STREAK, ref streak);
+            long chestStatus = (long)status;
+            DatabaseTools.UpdateData(ht, Params.CHEST_STATUS, ref chestStatus);
+            status = (ChestStatus)chestStatus;
             DatabaseTools.UpdateData(ht, Params.START_TIME, ref startTime);
         }
 
