@@ -134,6 +134,7 @@ namespace DB
                     if (id != PlayerData.inst.uid)
                     {
                         _datas.Remove(id);
+                        Publish_OnDataRemove(id);
                         return true;
                     }
                 }
