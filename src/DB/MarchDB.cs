@@ -87,16 +87,17 @@ namespace DB
                     result = true;
                     break;
                 }
-                // The first unreturned alliance march of the player ends the search; it gives true
-                // only for a fortress or temple reinforcement, so later marches are not checked.
+                // An unreturned alliance march of the player gives true only for a fortress or
+                // temple reinforcement; other alliance marches are skipped.
                 if (marchData.IsAcMarch)
                 {
                     if (marchData.type == MarchData.MarchType.fortress_reinforce ||
                         marchData.type == MarchData.MarchType.temple_reinforce)
                     {
                         result = true;
+                        break;
                     }
-                    break;
+                    continue;
                 }
             }
             return result;
@@ -920,6 +921,7 @@ namespace DB
             {
                 str += "\t" + _doneList[i] + "\n";
             }
+            Debug.Log(str);
         }
 
         /// <summary>
