@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
 using System;
+using System.Globalization;
 
 public class DevSettingsManager {
 
@@ -25,6 +26,7 @@ public class DevSettingsManager {
     /// </summary>
     public Dictionary<string, Dictionary<string, Entry>> entryTable;
     private static DevSettingsManager inst = null;
+    private bool loading = false;
 
     /// <summary>
     /// The first read constructs the manager, and the constructor scans the whole assembly.
@@ -113,7 +115,7 @@ public class DevSettingsManager {
 
     /// <summary>
     /// Applies each value through SetFromString, which sets val. Each value that differs therefore
-    /// fires its callback and rewrites the default file through AlertChanged. Categories and names
+    /// fires its callback through AlertChanged; the file is not rewritten while loading. Categories and names
     /// not in the table are ignored, and a missing file leaves everything unchanged. A value that
     /// fails to parse throws, and the keys after it are not applied.
     /// </summary>
@@ -138,20 +140,28 @@ public class DevSettingsManager {
         Dictionary<string, Dictionary<string, string>> readDict =
             Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<Dictionary<string, Dictionary<string, string>>>(line);
 
-        foreach (KeyValuePair<string, Dictionary<string, string>> pair in readDict)
+        loading = true;
+        try
         {
-            if (entryTable.ContainsKey(pair.Key))
+            foreach (KeyValuePair<string, Dictionary<string, string>> pair in readDict)
             {
-                Dictionary<string, Entry> d2 = entryTable[pair.Key];
-                foreach (KeyValuePair<string, string> p2 in pair.Value)
+                if (entryTable.ContainsKey(pair.Key))
                 {
-                    if (d2.ContainsKey(p2.Key))
+                    Dictionary<string, Entry> d2 = entryTable[pair.Key];
+                    foreach (KeyValuePair<string, string> p2 in pair.Value)
                     {
-                        Entry e = d2[p2.Key];
-                        e.SetFromString(p2.Value);
+                        if (d2.ContainsKey(p2.Key))
+                        {
+                            Entry e = d2[p2.Key];
+                            e.SetFromString(p2.Value);
+                        }
                     }
                 }
             }
+        }
+        finally
+        {
+            loading = false;
         }
     }
 
@@ -300,7 +310,7 @@ public class DevSettingsManager {
 		/// <summary>
 		/// Runs after a val setter accepts a new value. It pushes the value into the field before
 		/// calling onChanged, so the callback sees the new static value, and then rewrites the
-		/// whole default file.
+		/// whole default file unless a file is being loaded.
 		/// </summary>
 		public void AlertChanged()
 		{
@@ -310,7 +320,10 @@ public class DevSettingsManager {
                 onChanged(name);
             }
 
-			DevSettingsManager.Instance.WriteToFile();
+			if (!DevSettingsManager.Instance.loading)
+			{
+				DevSettingsManager.Instance.WriteToFile();
+			}
 		}
 
 		public abstract void SetFromString(string s);
@@ -417,9 +430,14 @@ public class DevSettingsManager {
 
         public override void SetFromString(string s)
         {
-            // Single.Parse here and ToString below both follow the current culture's number
-            // format.
-            val = Single.Parse(s);
+            // Text in the invariant number format reads the same under any culture; other text,
+            // such as ToString below writes under a decimal-comma culture, follows the current one.
+            float parsed;
+            if (!Single.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
+            {
+                parsed = Single.Parse(s);
+            }
+            val = parsed;
         }
 
         public override string WriteToString()
@@ -508,11 +526,12 @@ public class DevSettingsManager {
                 {
                     return;
                 }
-                _val = value;
                 // The index and the integer are recomputed from the name on every change.
                 // Enum.Parse throws on a name that is not a member.
+                int parsedInt = (int)Enum.Parse(enumtype, value);
+                _val = value;
                 _index = Array.FindIndex<string>(Enum.GetNames(enumtype), delegate(string item) { return item == _val; });
-                _valAsInt = (int)Enum.Parse(enumtype, _val);
+                _valAsInt = parsedInt;
                 AlertChanged(); 
             } }
 
