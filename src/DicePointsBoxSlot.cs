@@ -65,7 +65,8 @@ public class DicePointsBoxSlot : MonoBehaviour
     {
         _boxData = box;
         if (box.Rewards == null) { return; }
-        // Fills renderers in order and skips rewards whose item is not found in DB_Items.
+        // Fills the renderer at each reward's position; a reward whose item is not found in
+        // DB_Items leaves its renderer unfilled.
         var _rewards =  box.Rewards;
         int i = 0;
         foreach (var item in _rewards)
@@ -73,6 +74,7 @@ public class DicePointsBoxSlot : MonoBehaviour
             var itemInfo = ConfigManager.inst.DB_Items.GetItem(item.internalID);
             if(itemInfo == null)
             {
+                i += 1;
                 continue;
             }
             var reward = UIRewards[i];
