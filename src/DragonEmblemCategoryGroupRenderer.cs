@@ -29,7 +29,7 @@ public class DragonEmblemCategoryGroupRenderer : MonoBehaviour
 		{
 			ClearData ();
 			ClearGrid ();
-			dataList = param.dataList;
+			dataList = new List<DragonEmblemInfo> (param.dataList);
 			groupName.text = param.groupName;
 			UpdateUI ();
 		}else{
@@ -112,6 +112,7 @@ public class DragonEmblemCategoryGroupRenderer : MonoBehaviour
 			Destroy(componentList[i].gameObject);
 		}
 		componentList.Clear ();
+		current = null;
 	}
 
 	private void ClearGrid ()

@@ -43,7 +43,7 @@ public class DragonEmblemHandbookContent : MonoBehaviour
 			groupRenderList.Add (render);
 			
 			// This local list hides the dataList field. It holds only this category's emblems and
-			// is handed to the group renderer, which clears it in its own ClearData.
+			// is handed to the group renderer, which keeps its own copy of it.
 			List<DragonEmblemInfo> dataList = new List<DragonEmblemInfo> ();
 			for (int j = 0; j < emblemHandbookDataList.Count; j++)
 			{
