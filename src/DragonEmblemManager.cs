@@ -123,11 +123,11 @@ public class DragonEmblemManager
 			if (emblemType != 0L && emblemInfo.emblemType != emblemType) continue; //筛选条件
 			int equipCount = GetEquipedCount(emblemInfo.itemID);
 			int slotIndex = GetSlotIndexByEmblemItemID(emblemInfo.itemID);
-			// Equipped copies all take the first matching slot index; once equipCount runs out a
+			// Each equipped copy takes its own matching slot index; once equipCount runs out a
 			// single entry with slot -1 is added and the loop stops.
 			for (int i = 0; i < itemData.quantity; i++)
 			{
-				slotIndex = equipCount-- > 0 ? slotIndex : -1;
+				slotIndex = equipCount-- > 0 ? GetNextSlotIndex(emblemInfo.itemID, i == 0 ? slotIndex : slotIndex + 1) : -1;
 				DragonEmblemComponentData data =new DragonEmblemComponentData(emblemInfo.internalId,slotIndex,false);
 				result.Add(data);
 				if (slotIndex < 0) break;//超过已装备数量改为未装备
@@ -243,6 +243,15 @@ public class DragonEmblemManager
 	{
 		long[] emblemItemIDList = PlayerData.inst.dragonData.EmblemItemIDList;
 		for (int i = 0; i < emblemItemIDList.Length; i++)
+		{
+			if (itemID == emblemItemIDList[i]) return i;
+		}
+		return -1;
+	}
+	private int GetNextSlotIndex(long itemID, int startIndex)
+	{
+		long[] emblemItemIDList = PlayerData.inst.dragonData.EmblemItemIDList;
+		for (int i = startIndex; i < emblemItemIDList.Length; i++)
 		{
 			if (itemID == emblemItemIDList[i]) return i;
 		}
