@@ -104,7 +104,7 @@ public class DragonEmblemSmeltPickPopup : Popup {
 		{
 			_pickedCount = Mathf.Clamp(value, 0, (int)_proxy.MaxSize);
 			if(_autoFix) {
-				_progressBar.value = _pickedCount*1.0f/_proxy.MaxSize;
+				_progressBar.value = _proxy.MaxSize > 0 ? _pickedCount*1.0f/_proxy.MaxSize : 0f;
 			}
 			_inputUseCount.value = _pickedCount.ToString();
 			_labelInputCount.text = _pickedCount.ToString();
