@@ -30,6 +30,7 @@ public class DragonKnightDungeonFinishPopup : Popup {
     /// </summary>
     private ItemStaticInfo _itemStaticInfo;
     private ShopStaticInfo _shopStaticInfo;
+    private UnityEngine.Color? _useGoldDefaultColor;
     
     public override void OnShow(UIControler.UIParameter orgParam) {
         base.OnShow(orgParam);
@@ -137,8 +138,14 @@ public class DragonKnightDungeonFinishPopup : Popup {
             if (_shopStaticInfo != null) {
                 useGoldAmount.text = _shopStaticInfo.Price.ToString();
                 // The price label turns red when gold is below the shop price.
+                if (_useGoldDefaultColor == null) {
+                    _useGoldDefaultColor = useGoldAmount.color;
+                }
                 if (PlayerData.inst.userData.currency.gold < _shopStaticInfo.Price) {
                     useGoldAmount.color = UnityEngine.Color.red;
+                }
+                else {
+                    useGoldAmount.color = _useGoldDefaultColor.Value;
                 }
             }
         }
