@@ -92,6 +92,8 @@ public class DragonKnightDungeonPickFloorPopup : Popup {
         CheckFloorPickedStatus();
         if (picked) {
             _pickedDungeonFloor = dungeonFloor;
+        } else if (_pickedDungeonFloor == dungeonFloor) {
+            _pickedDungeonFloor = 0;
         }
         UpdateEnterButtonStatus();
     }
