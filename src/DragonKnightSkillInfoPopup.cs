@@ -32,7 +32,7 @@ public class DragonKnightSkillInfoPopup : UI.Popup
 	private DragonKnightSkillInfo _skillInfo;
 
 	/// <summary>
-	/// Kept for the popup's lifetime; ResetBenefits overwrites only the keys of the current skill.
+	/// Kept for the popup's lifetime; ResetBenefits clears it and fills in the keys of the current skill.
 	/// </summary>
 	private Benefits _skillBenefits = new Benefits();
 
@@ -92,6 +92,7 @@ public class DragonKnightSkillInfoPopup : UI.Popup
 	private void ResetBenefits()
 	{
 		DB.DragonKnightData dragonKnightData = DBManager.inst.DB_DragonKnight.GetDragonKnightData(0L);
+		_skillBenefits.benefits.Clear();
 		if (_skillInfo != null && dragonKnightData != null)
 		{
 			// Example: a stage max of 10 with knight level 7 gives 7, so a base of 0.02 becomes
