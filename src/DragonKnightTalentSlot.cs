@@ -107,10 +107,10 @@ public class DragonKnightTalentSlot : MonoBehaviour
                 {
                     panel.talentLevel.text = string.Format("{0}/{1}", currentTalent.level, talentInfo.maxLevel);
                 }
-                // Every assignment re-shows both name labels and the level container, undoing any
-                // earlier hideTitle or hideLevel.
+                // Every assignment re-shows both name labels and, except for tier -1, the level
+                // container, undoing any earlier hideTitle or hideLevel.
                 hideTitle = false;
-                hideLevel = false;
+                hideLevel = talentInfo.tier == -1;
             }
         }
     }
