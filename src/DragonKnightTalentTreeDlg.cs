@@ -281,6 +281,7 @@ public class DragonKnightTalentTreeDlg : Dialog
             {
                 VfxManager.Instance.Delete(vfxCreatedList[i]);
             }
+            vfxCreatedList.Clear();
         }
     }
 
