@@ -73,7 +73,7 @@ public class DragonLevelUpPopup : UI.Popup
 		// count.
 		DragonInfo dragonInfo = ConfigManager.inst.DB_ConfigDragon.GetDragonInfo("dragon_level_" + curLevel);
 
-		if (dragonInfo != null)
+		if (dragonInfo != null && dragonInfo.Rewards.rewards != null)
 		{
 			RewardsCollectionAnimator.Instance.Clear();
 
