@@ -98,6 +98,7 @@ public class DragonSlider : MonoBehaviour
     public void Refresh(string dragonInfoType, bool forcedSelected = false)
     {
         this.dragonInfoType = dragonInfoType;
+        Oscillator.Instance.secondEvent -= OnSecond;
         DB.DragonData dragonData = PlayerData.inst.dragonData;
         panel.noDragonContainer.gameObject.SetActive(false);
         panel.inCityContainer.gameObject.SetActive(false);
@@ -121,6 +122,8 @@ public class DragonSlider : MonoBehaviour
                 panel.phantomContainer.gameObject.SetActive(true);
                 // The phantom view receives the phantom end time; the other views pass 0.
                 panel.phantomDragonInfo.SetDragon(dragonData.Uid, dragonInfoType, (int)dragonData.tendency, dragonData.Level, DragonPhantomUtils.GetPhantomEndTime());
+                panel.labelPhantomLeftTime.text = Utils.FormatTime1(DragonPhantomUtils.GetPhantomLeftTime());
+                Oscillator.Instance.secondEvent += OnSecond;
                 panel.BT_Checker.gameObject.SetActive(true);
             }
             else
