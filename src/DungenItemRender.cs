@@ -71,8 +71,8 @@ public class DungenItemRender : ComponentRenderBase {
 	{
         get
         {
-			IconData iconData = data as IconData;
-			long itemId = (long)iconData.Data;
+			DungenItemRenderData itemData = data as DungenItemRenderData;
+			long itemId = (long)itemData.bagInfo.itemId;
 			return itemId;
         }
 	}
