@@ -216,7 +216,7 @@ public class DungeonInventoryDiscardPopup : Popup
     }
 
 	/// <summary>
-	/// Runs while typing. Unparsable text and 0 are skipped so the field can be edited mid-entry,
+	/// Runs while typing. Unparsable text and values below 1 are skipped so the field can be edited mid-entry,
 	/// and values are capped at MaxCount.
 	/// </summary>
 	public void OnTextInputHandler()
@@ -224,7 +224,7 @@ public class DungeonInventoryDiscardPopup : Popup
         int count = 1;
         if (!int.TryParse(TextInput.value, out count))
             return;
-		if (count == 0)
+		if (count <= 0)
 			return;
 		
         if(count > MaxCount)
