@@ -81,7 +81,7 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
     /// <summary>
     /// Draws one row as base plus the building's value, followed by the distance to the calculated
     /// total. Example: config base 60, benifitValue 10 and calc result 90. final is computed from
-    /// 60, baseValue becomes 70, and the label gets 70, an empty sign and 20.
+    /// 60, baseValue becomes 70, and the label gets 70, the sign '+' and 20.
     /// </summary>
     private void DrawBenefit2(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, int baseValue, string caclID, UITexture texture = null)
     {
@@ -95,16 +95,16 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         // This must come after GetFinalData, or the building's value would also be fed into the
         // calculation. The (int) cast drops any fraction of benifitValue.
         baseValue += (int)benifitValue;
-        // The sign follows the summed base, not the calculated total, so a base of 0 or below gets
-        // a '-' prefix.
-        string prestring = baseValue > 0f ? "" : "-";
+        // The sign follows the calculated total minus the summed base, so a total below that base
+        // gets a '-' prefix.
+        string prestring = final >= (float)baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final-baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final-baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)
