@@ -204,8 +204,10 @@ public class EquipmentForgeDlg : Dialog
 		else
 		{
 			this.currentList = ConfigManager.inst.GetEquipmentScroll(bagType).GetScrollListByEquipmentType(HeroItemUtils.GetItemTypeByIndex(tabBar.SelectedIndex, bagType), bagType);
+			this.Sort(this.currentList);
 		}
 		
+		empty.SetActive(currentList.Count == 0);
 		content.Init(bagType, this.currentList);
 	}
 
