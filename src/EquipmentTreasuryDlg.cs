@@ -74,6 +74,7 @@ public class EquipmentTreasuryDlg : Dialog
         this.scrollContent.Dispose();
         this.scrollChipContent.Dispose();
         this.materialContent.Dispose();
+        this.gemContent.Dispose();
     }
 
     void HandleTabSelected(int index)
