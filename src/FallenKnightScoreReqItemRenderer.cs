@@ -125,7 +125,7 @@ public class FallenKnightScoreReqItemRenderer : MonoBehaviour
 		// Data holds the item's internal id set by GetIconData. A click shows the tip at once, a
 		// press shows it after a delay, and a release cancels it.
 		IconData iconData = icon.data as IconData;
-		if (iconData != null)
+		if (iconData != null && iconData.Data != null)
 		{
 			long itemId = (long)iconData.Data;
 			Utils.ShowItemTip(itemId, icon.mBorder, 0L, 0L, 0);
@@ -135,7 +135,7 @@ public class FallenKnightScoreReqItemRenderer : MonoBehaviour
 	private void OnIconPress(Icon icon)
 	{
 		IconData iconData = icon.data as IconData;
-		if (iconData != null)
+		if (iconData != null && iconData.Data != null)
 		{
 			long itemId = (long)iconData.Data;
 			Utils.DelayShowTip(itemId, icon.mBorder, 0L, 0L, 0);
