@@ -38,9 +38,9 @@ public class GemCategoryGroupRender : MonoBehaviour
         {
             ClearData();
             ClearGrid();
-            // The list is kept by reference, and ClearData later calls Clear on it, so the
-            // caller's list is emptied too.
-            dataList = param.dataList;
+            // The list is copied, so ClearData later calling Clear on it leaves the caller's
+            // list intact.
+            dataList = new List<ConfigEquipmentGemInfo>(param.dataList);
             groupName.text = param.groupName;
             UpdateUI();
         }
