@@ -69,6 +69,10 @@ public class GemContent : MonoBehaviour
     public void Init(BagType bagType, long selectedGemId)
     {
         slotType = ToSlotType(bagType);
+        if (selectedGemId != -1)
+        {
+            currentSelectInfoID = selectedGemId;
+        }
         UpdateUI();
     }
 
