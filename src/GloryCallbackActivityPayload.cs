@@ -1780,11 +1780,13 @@ public partial class GloryCallbackActivityPayload
 
                         foreach (var key in rewards.Keys)
                         {
-                            stepRewardInfo.Clear();
+                            if (stepRewardInfo != null)
+                                stepRewardInfo.Clear();
                             DatabaseTools.CheckAndParseOrgData(rewards[key.ToString()], out stepRewardInfo);
                             if (stepRewardInfo != null && stepRewardInfo.Count > 0)
                             {
-                                reward.Clear();
+                                if (reward != null)
+                                    reward.Clear();
                                 DatabaseTools.UpdateData(stepRewardInfo, "payment_amount", ref TargetRechargeAmount);
                                 DatabaseTools.CheckAndParseOrgData(stepRewardInfo["rewards"], out reward);
                                 RebateByRechargeRewards rewa = new RebateByRechargeRewards();
@@ -1813,6 +1815,8 @@ public partial class GloryCallbackActivityPayload
                                             {
                                                 RebateByRechargeRewards.RewardItemInfo rri = new RebateByRechargeRewards.RewardItemInfo();
                                                 rewardItemId = it.Current.ToString();
+                                                rewardItemCount = 0;
+                                                needSpecialEffect = 0;
                                                 DatabaseTools.UpdateData(h[rewardItemId] as Hashtable, "item_amount", ref rewardItemCount);
                                                 DatabaseTools.UpdateData(h[rewardItemId] as Hashtable, "shine", ref needSpecialEffect);
                                                 rri.rewardItemId = rewardItemId;
