@@ -71,6 +71,7 @@ public class GroupQuestBtn : MonoBehaviour
             tipLabel.text = Utils.XLAT(quest.Info.Loc_Name);
             // Invoke calls the method by its name, so renaming HideTip would quietly stop the
             // auto-hide.
+            CancelInvoke("HideTip");
             Invoke("HideTip", 5f);
         }
         else
@@ -91,6 +92,7 @@ public class GroupQuestBtn : MonoBehaviour
         {
             quest.Present.Refresh();
             tipLabel.text = Utils.XLAT(quest.Info.Loc_Name);
+            CancelInvoke("HideTip");
             Invoke("HideTip", 5f);
         }
         else
