@@ -36,7 +36,10 @@ public class GuardActionVFX : GuardAction
 
 	    // A path with no matching child leaves the attach point null, so the effect can only play
 	    // when the whole path resolved.
-	    GuardVFXHelper.PlayVFX(URI, Position, Rotation, Scale, _attachPoint.transform);
+	    if (_attachPoint != null)
+	    {
+	        GuardVFXHelper.PlayVFX(URI, Position, Rotation, Scale, _attachPoint.transform);
+	    }
 	}
 }
 
