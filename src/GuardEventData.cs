@@ -53,6 +53,10 @@ public static class GuardEventDataParser
         for (int i = 0; i < actions.Count; i++)
         {
             var guardAction        = ParseAction(go, actions[i]);
+            if (null == guardAction)
+            {
+                continue;
+            }
             // A later entry with the same Action name replaces the earlier one, so duplicates keep
             // only the last.
             dict[guardAction.Action]    = guardAction;
@@ -67,7 +71,7 @@ public static class GuardEventDataParser
         var actionType             = action["Action"] as string;
 
         // Only these five names create an action; any other name leaves guardAction null and
-        // Decode then fails.
+        // the entry is skipped.
         switch (actionType)
         {
         case "AttackHit":
@@ -97,7 +101,10 @@ public static class GuardEventDataParser
         }
         }
 
-        guardAction.Decode(go, action);
+        if (null != guardAction)
+        {
+            guardAction.Decode(go, action);
+        }
         return guardAction;
     }
 }
