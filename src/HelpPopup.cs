@@ -125,7 +125,7 @@ public class HelpPopup : Popup
                 // The match is wrapped in [url=...][u]...[/u][/url] markup, so the label
                 // underlines it and GetUrlAtPosition can find it later.
                 eachUrl = "[url=" + eachUrl + "]" + "[u]" + eachUrl + "[/u]" + "[/url]";
-                s = my_regex.Replace(s, eachUrl);
+                s = my_regex.Replace(s, mm => "[url=" + mm.Value + "]" + "[u]" + mm.Value + "[/u]" + "[/url]");
                 panel.description.text = s;
             }
         }
