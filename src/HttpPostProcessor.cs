@@ -61,9 +61,11 @@ public class HttpPostProcessor : MonoBehaviour {
                     Hashtable receipt = Utils.Json2Object(www.text, true) as Hashtable;
                     _callback(true, receipt, _userData);
                 }
+                www.Dispose();
                 break;
             }
             else {
+                www.Dispose();
                 if (--leftRetryTime <= 0) { // processing process may be failed, but keep it working
                     if (_callback != null) {
                         _callback(false, null, _userData);
