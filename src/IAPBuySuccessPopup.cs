@@ -145,8 +145,8 @@ public class IAPBuySuccessPopup : UI.Popup
         
            info = m_Parameter.package.package;
         }
-            IAPRewardInfo rewardInfo = ConfigManager.inst.DB_IAPRewards.Get(info.reward_group_id);
-            IAPRewardInfo allianceRewardInfo = ConfigManager.inst.DB_IAPRewards.Get(info.alliance_reward_group);
+            IAPRewardInfo rewardInfo = info == null ? null : ConfigManager.inst.DB_IAPRewards.Get(info.reward_group_id);
+            IAPRewardInfo allianceRewardInfo = info == null ? null : ConfigManager.inst.DB_IAPRewards.Get(info.alliance_reward_group);
             UpdateData(rewardInfo); 
             UpdateData(allianceRewardInfo); 
        
