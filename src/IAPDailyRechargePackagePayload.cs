@@ -50,8 +50,8 @@ public class IAPDailyRechargePackagePayload
     bool m_buyThroughDailyPackage;
 
     /// <summary>
-    /// One-minute fallback timer started by BuyProduct; it is cancelled on store failure or when it
-    /// fires.
+    /// One-minute fallback timer started by BuyProduct; it is cancelled on store failure, on the
+    /// payment push or when it fires.
     /// </summary>
     Coroutine m_Coroutine;
     /// <summary>
@@ -154,6 +154,8 @@ public class IAPDailyRechargePackagePayload
                     }
                 },
                          true);
+            UIManager.inst.HideManualBlocker();
+            StopCoroutine();
         }
     }
 
