@@ -15,6 +15,7 @@ public class IAPDailyRewardItemGroupRender : MonoBehaviour
 	/// </summary>
 	public void SeedData(List<Reward.RewardsValuePair> rewardList , UIScrollView scrollView)
 	{
+		index = 0;
 		for(int i = 0 ; i < rewardList.Count ; i++)
 		{
 			long internalId = rewardList[i].internalID;
