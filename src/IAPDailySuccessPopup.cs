@@ -157,6 +157,8 @@ public class IAPDailySuccessPopup : BaseReportPopup
         }
         // Dropping the cached table makes the next OnShow read fresh data.
         cachedTable = null;
+        iapdDailyRewards = null;
+        iapDailySubRewards = null;
         rewardsrenders.Clear();
     }
 
@@ -175,6 +177,7 @@ public class IAPDailySuccessPopup : BaseReportPopup
     {
         rewardsTable.onReposition = null;
         rewardsContentTable.onReposition = null;
+        subRewardsTable.onReposition = null;
     }
 
     private void HandleSubRewardsTableReposition()
