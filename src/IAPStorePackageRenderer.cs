@@ -68,6 +68,8 @@ public class IAPStorePackageRenderer : IAPStoreRenderer
 		{
 			var rewardPair = rewards[i];
 			long itemId = rewardPair.internalID;
+			if (m_ItemList.ContainsKey(itemId))
+				continue;
 			int itemValue = rewardPair.value;
 			ItemStaticInfo itemInfo = ConfigManager.inst.DB_Items.GetItem(itemId);
 
@@ -80,8 +82,7 @@ public class IAPStorePackageRenderer : IAPStoreRenderer
 			IAPStoreContentRenderer renderer = itemObj.GetComponent<IAPStoreContentRenderer>();
 			renderer.SetData(itemInfo, itemValue);
 
-			// Keyed by item id, so Dictionary.Add throws if the same item appears in both groups
-			// within the cap.
+			// Keyed by item id; an item already shown from the other group is skipped above.
 			m_ItemList.Add(itemId, renderer);
 		}
 	}
