@@ -172,7 +172,7 @@ public class IAPStoreRotator : MonoBehaviour
 	void OnCenter(GameObject go)
 	{
 		var panel = go.GetComponent<IAPStorePackagePanel>();
-		int index = 0;
+		int index = m_ItemPackageList.IndexOf(panel);
 
 		var package = m_Packages[index];
 		m_PackageName.text = I2.Loc.ScriptLocalization.Get(package.group.name, true);
