@@ -105,6 +105,7 @@ public class IAPSuccessPopup : BaseReportPopup
     private void RemoveEventHandlers()
     {
         rewardsTable.onReposition = null;
+        rewardsContentTable.onReposition -= new UITable.OnReposition(HandleRewardsContentTableReposition);
     }
     protected void HandleBackBtnClick()
     {
@@ -150,7 +151,7 @@ public class IAPSuccessPopup : BaseReportPopup
 
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
         RemoveEventHandlers();
         CancelInvoke();
     }
