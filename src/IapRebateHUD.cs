@@ -35,6 +35,11 @@ public class IapRebateHUD : MonoBehaviour
 		Oscillator.Instance.secondEvent += OnSecondEvent;
 	}
 
+	void OnDisable()
+	{
+		Oscillator.Instance.secondEvent -= OnSecondEvent;
+	}
+
 	void OnSecondEvent (int time)
 	{
 		UpdateUI();
