@@ -52,6 +52,7 @@ public class ImageVerificationPopup : Popup
     bool _requesting = false;
     Parameter _parameter = null;
     protected int _selectIndex;
+    Texture2D _downloadedTexture = null;
 
     public override void OnShow(UIControler.UIParameter orgParam)
     {
@@ -108,6 +109,11 @@ public class ImageVerificationPopup : Popup
 
         // Clears the picture and locks tile picks and both buttons until a new image arrives.
         _verificationTexture.mainTexture = null;
+        if (_downloadedTexture != null)
+        {
+            Destroy(_downloadedTexture);
+            _downloadedTexture = null;
+        }
         _requesting = true;
         _buttonRefresh.isEnabled = false;
         _buttonVerification.isEnabled = false;
@@ -116,10 +122,12 @@ public class ImageVerificationPopup : Popup
         if (refresh)
         {
             bool alreadyRefreshed = false;
+            bool refreshReplied = false;
 
             RequestManager.inst.SendRequest("suspect:refreshQuestion", null, 
                 (bool result, object data) => 
                 {
+                    refreshReplied = true;
                     if (result)
                     {
                         alreadyRefreshed = true;
@@ -128,9 +136,19 @@ public class ImageVerificationPopup : Popup
                 true
                 );
 
-            // Yields one frame at a time until the refresh request reports success.
-            while (!alreadyRefreshed)
+            // Yields one frame at a time until the refresh request replies.
+            while (!refreshReplied)
                 yield return null;
+
+            if (!alreadyRefreshed)
+            {
+                if (GameEngine.IsReady())
+                {
+                    UI.UIManager.inst.HideSystemBlocker("FullScreenWait");
+                }
+                _buttonRefresh.isEnabled = true;
+                yield break;
+            }
         }
 
         var url = NetApi.inst.BuildVerificationImageUrl(_parameter.questionId + ".jpg");
@@ -148,10 +166,14 @@ public class ImageVerificationPopup : Popup
             var www = new WWW(url);
             yield return www;
 
-            if (string.IsNullOrEmpty(www.error) && www.texture)
+            var texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+            www.Dispose();
+
+            if (texture)
             {
                 _requesting = false;
-                _verificationTexture.mainTexture = www.texture;
+                _downloadedTexture = texture;
+                _verificationTexture.mainTexture = texture;
                 _buttonRefresh.isEnabled = true;
                 // Verification stays disabled until the player picks a tile.
                 _buttonVerification.isEnabled = false;
@@ -160,6 +182,8 @@ public class ImageVerificationPopup : Popup
 
             time--;
         }
+
+        _buttonRefresh.isEnabled = true;
 
         // The blocker is hidden whether or not an image loaded.
         if(GameEngine.IsReady())
