@@ -596,7 +596,7 @@ public class InitUserDataState : LoadBaseState
         // server time, the decoded payload, the data block and a kingdom table. If any one is
         // missing, control goes to the error branch. That branch offers a restart when the server
         // sent a msg, and a retry when it did not.
-        if (ok == "1" && serverTime != 0 && token != null && preload != null && data != null && kingdom != null)
+        if (ok == "1" && serverTime != 0 && !string.IsNullOrEmpty(token) && preload != null && data != null && kingdom != null)
         {
             NetServerTime.inst.SetServerTime(serverTime / 1000.0);
             NetServerTime.inst.StartSyncTime();
@@ -720,10 +720,10 @@ public class InitUserDataState : LoadBaseState
                 message2 = ScriptLocalization.Get("data_error_initialization1_description", true);
                 NetWorkDetector.Instance.RetryTip(Retry, message1, message2);
             }
+            return;
         }
-        // Everything from here down runs after a failed login too, not only after a successful
-        // one. CacheCityBuildings and the language check both read PlayerData, so they see
-        // whatever state it was already in.
+        // Everything from here down runs only after a successful login. CacheCityBuildings and
+        // the language check both read PlayerData, so they see the state it was loaded into.
         CitadelSystem.inst.StartCoroutine(CacheCityBuildings());
 
         // When the player's saved language differs from the current one, the loading-screen
