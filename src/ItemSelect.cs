@@ -32,6 +32,11 @@ public class ItemSelect : MonoBehaviour
         GameEngine.Instance.events.onPlayerStatChanged += OnPlayerStatChanged;
     }
 
+    void OnDestroy()
+    {
+        GameEngine.Instance.events.onPlayerStatChanged -= OnPlayerStatChanged;
+    }
+
     void RefreshItem()
     {
     }
