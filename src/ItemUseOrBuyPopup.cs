@@ -688,6 +688,7 @@ public class ItemUseOrBuyPopup : Popup
         }
         _maxCount = param.maxCount;
         _price = param.price;
+        _useCount = 1;
     }
 
     private bool autoFixProgressBar = true;
