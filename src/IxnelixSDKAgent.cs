@@ -143,7 +143,7 @@ public class IxnelixSDKAgent : IxnelixSdk.IDelegate
 			foreach (object key in hash.Keys)
 			{
                 if (key != null && !Gift.ContainsKey(key.ToString()))
-                    Gift.Add(key.ToString(), hash[key].ToString());
+                    Gift.Add(key.ToString(), Convert.ToString(hash[key]));
 			}
 		}
 	}
