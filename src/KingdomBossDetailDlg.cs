@@ -215,6 +215,8 @@ public class KingdomBossDetailDlg : Dialog
         }
         else
         {
+            NGUITools.SetActive(attackBt.gameObject, true);
+            NGUITools.SetActive(normalTip.gameObject, false);
             attackBt.isEnabled = _tileData.Location.K == PlayerData.inst.playerCityData.cityLocation.K;
         }
 
