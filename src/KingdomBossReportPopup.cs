@@ -147,7 +147,7 @@ public class KingdomBossReportPopup : BaseReportPopup
         receiveBtn.isEnabled = warMessage.attachment_status == 1;
         if (receiveBtn.isEnabled)
         {
-            receiveBtn.onClick.Add(new EventDelegate(HandleReceiveBtnClick));
+            EventDelegate.Add(receiveBtn.onClick, HandleReceiveBtnClick);
         }
 	}
 
@@ -187,6 +187,7 @@ public class KingdomBossReportPopup : BaseReportPopup
         // UpdateReward hides the reward table. A list is created only when its key is present, so
         // absent sections stay null and are skipped.
         Hashtable attachment = this.param.mail.data["attachment"] as Hashtable;
+        _reward = null;
         if (null == attachment)
         {
             return;
