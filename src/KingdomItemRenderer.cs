@@ -45,6 +45,7 @@ public class KingdomItemRenderer : MonoBehaviour
         // With no time left the label is set once and never ticks.
         if (_time > 0)
         {
+            Oscillator.Instance.secondEvent -= Process;
             Oscillator.Instance.secondEvent += Process;
         }
     }
@@ -82,6 +83,17 @@ public class KingdomItemRenderer : MonoBehaviour
 
     void Process(int time)
     {
-        remainTime.text = _info.GetContent();
+        if (_info != null)
+        {
+            remainTime.text = _info.GetContent();
+        }
+        else
+        {
+            if (_time > 0)
+            {
+                _time--;
+            }
+            remainTime.text = Utils.FormatTime(_time, true, false, true);
+        }
     }
 }
