@@ -192,6 +192,10 @@ public class KingdomTaskDlg : Dialog
             panel.IconKingdomBuff.OnIconRelaseDelegate = null;
         }
 
+        for (int i = 0; i < targetItemList.Count; ++i)
+        {
+            GameObject.Destroy(targetItemList[i].gameObject);
+        }
         targetItemList.Clear();
     }
 
@@ -271,6 +275,7 @@ public class KingdomTaskDlg : Dialog
             float ratio = phase * 1.0f / rewardInfoList.Count;
             //生产点
             var targetItem = GameObject.Instantiate(panel.TargetItemTemplate.gameObject).GetComponent<KingdomTaskTargetItem>();
+            targetItem.gameObject.SetActive(true);
 
             targetItem.transform.parent = panel.widgetThumbParent.transform;
             // Markers are spaced evenly. With 4 phases and an 800-wide parent they sit at x = 200,
