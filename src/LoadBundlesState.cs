@@ -190,6 +190,13 @@ public class LoadBundlesState : LoadBaseState
 
     private void OnBundleLoadFinished(String name, bool success)
     {
+        // Replies for bundles this state did not request are ignored.
+        int dotIndex = name.IndexOf('.');
+        string listedName = dotIndex > -1 ? name.Substring(0, dotIndex) : name;
+        if (!currentBundles.ContainsKey(listedName))
+        {
+            return;
+        }
         // Every reply, success or failure, frees a slot for the next tick.
         current--;
         if (success)
