@@ -97,9 +97,9 @@ public class LoadConfigFilesState : LoadBaseState
 
     private void RefreshCurrentProgress()
     {
-        // t is the share still outstanding, so 3 of 4 done gives 0.25. It is mapped onto the span
+        // t is the share done, so 3 of 4 done gives 0.75. It is mapped onto the span
         // from the LoadPreUI phase value to this phase's value and capped at the latter.
-        float t = 1.0f - ((float)COMPLETE_COUNT) / ((float)total);
+        float t = ((float)COMPLETE_COUNT) / ((float)total);
         float minv = SplashDataConfig.GetValue(SplashDataConfig.Phase.LoadPreUI);
         float maxv = SplashDataConfig.GetValue(CurrentPhase);
         float v = minv + (maxv - minv) * t;
