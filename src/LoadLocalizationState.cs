@@ -142,6 +142,11 @@ public class LoadLocalizationState : LoadBaseState
 
     private void OnBundleLoadFinished(String name, bool success)
     {
+        int dot = name.IndexOf('.');
+        if (!currentBundles.ContainsKey(name) && !currentBundles.ContainsKey(dot > -1 ? name.Substring(0, dot) : name))
+        {
+            return;
+        }
         // Every reply frees a slot for the next frame's requests.
         current--;
         if (success)
