@@ -292,7 +292,7 @@ public class LoginErrDialog: UI.Popup
 
 			case BAN_REASON_IVALID_WORDS:
                 key = p.timestamp < 0 ? "account_banned_permanent_speech_description" 
-                    :"account_banned_permanent_speech_description";
+                    :"account_banned_temporary_speech_description";
 				return Utils.XLAT (key, new object[]{ 
 					"0", p.username, 
 					"1", banTime.Year.ToString(), "2", banTime.Month.ToString(), "3", banTime.Day.ToString(),
