@@ -358,14 +358,14 @@ public class LordTitleCatalog : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each child loses its click callback, is deactivated and goes back to the pool before the
-	/// dictionary and the pool are cleared.
+	/// Each child drops its subscriptions and click callback, is deactivated and goes back to the
+	/// pool before the dictionary and the pool are cleared.
 	/// </summary>
 	private void ClearCatalogData()
 	{
 		foreach (KeyValuePair<int, LordTitleCatalog> item in _catalogItemDict)
 		{
-			item.Value.OnCurrentCatalogClicked = null;
+			item.Value.ClearData();
 			GameObject gameObject = item.Value.gameObject;
 			gameObject.SetActive(false);
 			_itemPool.Release(gameObject);
