@@ -22,6 +22,11 @@ public class LotteryDiyHUD : MonoBehaviour {
 		Oscillator.Instance.secondEvent += OnSecondEvent;
 	}
 
+	private void OnDisable()
+	{
+		Oscillator.Instance.secondEvent -= OnSecondEvent;
+	}
+
 	private void OnSecondEvent(int time)
 	{
 		UpdateUI();
