@@ -281,6 +281,11 @@ public class MailMainDlg : Dialog
 		shouldLoadMore = false;
 		noMoreMail = false;
 		isLoadingMore = false;
+		if(loadMoreCoroutine != null)
+		{
+			Utils.StopCoroutine(loadMoreCoroutine);
+			loadMoreCoroutine = null;
+		}
 		loadMoreSymbol.SetActive(false);
 		loadingTip.gameObject.SetActive(false);
 		scrollView.enabled = true;
