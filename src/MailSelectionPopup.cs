@@ -31,6 +31,7 @@ public class MailSelectionPopup : Popup
 	private int m_SelectedIndex = -1;
 	private List<MailSelectionRenderer> m_ItemList = new List<MailSelectionRenderer>();
 	private List<string> m_TargetNames = new List<string>();
+	private int m_RequestId;
 
 	public override void OnOpen (UIControler.UIParameter orgParam)
 	{
@@ -46,6 +47,7 @@ public class MailSelectionPopup : Popup
 	public override void OnClose (UIControler.UIParameter orgParam)
 	{
 		base.OnClose (orgParam);
+		m_RequestId++;
 		ClearData();
 	}
 
@@ -97,10 +99,11 @@ public class MailSelectionPopup : Popup
 	{
 		ClearData();
 		m_Tip.text = Utils.XLAT("placeholder_no_contacts_description");
+		var requestId = ++m_RequestId;
 		// Rows are built only if the request succeeds; the tip text is set beforehand for the
 		// empty state.
 		MessageHub.inst.GetPortByAction("Player:loadContacts").SendRequest((Hashtable)null, (bool ret, object data) => {
-			if (ret) UpdateContacts();
+			if (ret && requestId == m_RequestId) UpdateContacts();
 		});
 	}
 
@@ -108,10 +111,11 @@ public class MailSelectionPopup : Popup
 	{
 		ClearData();
 		m_Tip.text = Utils.XLAT("placeholder_no_alliance_description");
+		var requestId = ++m_RequestId;
 		var hash = new Hashtable();
 		hash["alliance_id"] = PlayerData.inst.allianceId;
 		MessageHub.inst.GetPortByAction("Alliance:getAllianceMemberInfo").SendRequest(hash, (bool ret, object data) => {
-			if (ret) UpdateMembers();
+			if (ret && requestId == m_RequestId) UpdateMembers();
 		});
 	}
 
