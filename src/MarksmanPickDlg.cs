@@ -91,6 +91,7 @@ public class MarksmanPickDlg : Dialog
 	{
 		base.OnClose(orgParam);
 		RemoveEventHandler();
+		refreshNeedGoldText.color = _refreshButtonTextOriginColor;
 		ClearData();
 		ClearGroupData();
 		ClearGroupRewardData();
@@ -209,7 +210,7 @@ public class MarksmanPickDlg : Dialog
 		// Remaining time is the expiry timestamp minus the current server time.
 		_propsValidTimeParam.Add("0", Utils.FormatTime(MarksmanPayload.Instance.TempMarksmanData.PropsValidTime - NetServerTime.inst.ServerTimestamp, true, false, true));
 		propsValidTimeText.text = I2.Loc.ScriptLocalization.GetWithPara("tavern_lucky_archer_expires_num", _propsValidTimeParam, true);
-		NGUITools.SetActive(propsValidTimeText.transform.parent.gameObject, false);
+		NGUITools.SetActive(propsValidTimeText.transform.parent.gameObject, MarksmanPayload.Instance.TempMarksmanData.PropsCount > 0 && MarksmanPayload.Instance.TempMarksmanData.PropsValidTime > NetServerTime.inst.ServerTimestamp);
 		if (_propsImagePath != MarksmanPayload.Instance.TempMarksmanData.PropsImagePath) {
 			_propsImagePath = MarksmanPayload.Instance.TempMarksmanData.PropsImagePath;
 			MarksmanPayload.Instance.FeedMarksmanTexture(propsTexture, _propsImagePath);
@@ -461,6 +462,7 @@ public class MarksmanPickDlg : Dialog
 		}
 		else
 		{
+			topGroupItem.ShowArrow(false);
 			groupItemTemplateArrow.transform.localRotation = Quaternion.Euler(0, 0, 0);
 		}
 	}
