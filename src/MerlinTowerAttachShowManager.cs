@@ -38,8 +38,8 @@ public class MerlinTowerAttachShowManager : MonoBehaviour {
     private GameObject exploreFx;
     private bool isWin = false;
     /// <summary>
-    /// Only the battletime timer is held here. The 2-second follow-up after a win is not, so
-    /// StopAttackShowCoroutine leaves it scheduled.
+    /// The battletime timer is held here, and after a win the 2-second follow-up replaces it, so
+    /// StopAttackShowCoroutine cancels whichever is pending.
     /// </summary>
     private Coroutine _attackShowCoroutine;
     private UserMerlinTowerData towerData;
@@ -152,7 +152,7 @@ public class MerlinTowerAttachShowManager : MonoBehaviour {
                 if (isWin)
                 {
                     PlayMonsterAnimation("Death");
-                    Utils.ExecuteInSecs(2.0f,delegate
+                    _attackShowCoroutine = Utils.ExecuteInSecs(2.0f,delegate
                     {
                         UIManager.inst.CloseTopPopup();
                     });
@@ -167,6 +167,7 @@ public class MerlinTowerAttachShowManager : MonoBehaviour {
             // Monster
             AssetManager.Instance.LoadAsync(monsterPath, new System.Action<UnityEngine.Object, bool>((UnityEngine.Object objcity, bool retcity) =>
             {
+                if (!isRunning || go == null) return;
             
                 // The monster rig is parented under the board, so destroying the board in
                 // Terminate also removes it.
