@@ -37,6 +37,7 @@ public class MerlinTowerAttackShowController : MonoBehaviour {
 
             foreach (var attackTroopController in attackTroopControllers) {
 
+                attackTroopController.StopAllCoroutines();
                 attackTroopController.ReleaseTroops();
             attackTroopController.enabled = false;
             }
