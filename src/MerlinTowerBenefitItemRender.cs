@@ -94,6 +94,7 @@ public class MerlinTowerBenefitItemRender : MonoBehaviour
         // The label is hidden first so that a reused row is shown again only when UpdateBoughtItem
         // finds a purchase.
         bought.gameObject.SetActive(false);
+        GetComponent<BoxCollider>().enabled = true;
 
         BuilderFactory.Instance.HandyBuild(benefitIcon, data.benefitIcon, null, true, false, string.Empty);
 
