@@ -38,6 +38,7 @@ public class MerlinTrialCityItem : ComponentRenderBase
     private Action<long> _onBattleFinishHandler;
 
     private GameObject _city;
+    private Material _smokeMaterial;
     /// <summary>
     /// Challenged-city effect, created once per item and reused across Init calls until Dispose
     /// deletes it.
@@ -112,6 +113,12 @@ public class MerlinTrialCityItem : ComponentRenderBase
             VfxManager.Instance.Delete(_vfx);
             _vfx = null;
         }
+
+        if (_smokeMaterial != null)
+        {
+            Destroy(_smokeMaterial);
+            _smokeMaterial = null;
+        }
     }
 
     private void UpdateCity(GameObject cityPrefab)
@@ -132,12 +139,16 @@ public class MerlinTrialCityItem : ComponentRenderBase
         _city.transform.localPosition = new Vector3(0, 30, 0);
         _city.transform.localScale = Vector3.one * 1.2f;
 
-        // Every SpriteRenderer under the root, not only those in the new city, gets a fresh
+        // Every SpriteRenderer under the root, not only those in the new city, gets this item's
         // material with the Unlit/Transparent Colored shader.
+        if (_smokeMaterial == null)
+        {
+            _smokeMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+        }
         SpriteRenderer[] _smokes = _cityRoot.GetComponentsInChildren<SpriteRenderer>();
         for (int i = 0, imax = _smokes.Length; i < imax; i++)
         {
-            _smokes[i].material = new Material(Shader.Find("Unlit/Transparent Colored"));
+            _smokes[i].sharedMaterial = _smokeMaterial;
         }
 
     }
