@@ -27,8 +27,8 @@ public class GameItemRenderer : MonoBehaviour
     {
         _data = info;
        BuilderFactory.Instance.Build(_image, _data.ImagePath, null, true, true, true, string.Empty);
-       _name.text = _data.LocalName + "\n" + _data.LocalDesc;
-       _desc.text = _data.LocalName + "\n" + _data.LocalDesc;
+       _name.text = _data.LocalName;
+       _desc.text = _data.LocalDesc;
     }
 
     public void Dispose()
