@@ -88,6 +88,7 @@ public class MyWrapContent : UIWrapContent
                 if (cullContent)
                 {
                     distance += mPanel.clipOffset.x - mTrans.localPosition.x;
+                    NGUITools.SetActive(t.gameObject, distance > min && distance < max);
                 }
             }
         }
@@ -143,6 +144,7 @@ public class MyWrapContent : UIWrapContent
                 if (cullContent)
                 {
                     distance += mPanel.clipOffset.y - mTrans.localPosition.y;
+                    NGUITools.SetActive(t.gameObject, distance > min && distance < max);
                 }
             }
         }
