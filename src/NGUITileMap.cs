@@ -68,6 +68,10 @@ public class NGUITileMap : MonoBehaviour
             }
 
             var tileproperties = tset["tileproperties"] as Hashtable;
+            if (tileproperties == null)
+            {
+                continue;
+            }
             foreach (DictionaryEntry entry in tileproperties)
             {
                 int tid = 0;
@@ -117,6 +121,7 @@ public class NGUITileMap : MonoBehaviour
                         if (mapdata[ly, lx] == 23)
                         {
                             screenPos = GetTilePos(ly,lx);
+                            tileCamera.transform.localPosition = screenPos;
                         }
                     }
                 }
@@ -160,7 +165,7 @@ public class NGUITileMap : MonoBehaviour
         }
 
         //增量更新地图中的Tile快
-        updatemap();
+        updatemap(true);
 
         if (tileDataFunc != null)
         {
