@@ -59,8 +59,8 @@ public class NoneItemRewardRender : MonoBehaviour
         // The tooltip is anchored to the reward image, not to a separate border object.
         Transform border = rewardImage.transform;
 
-        // Only these three types get a name, icon and description; any other type builds the tip
-        // from empty strings.
+        // Prestige, crystal and valor coin get a name, icon and description, blessing a name and
+        // icon; any other type builds the tip from empty strings.
         switch (type)
         {
             case ValhallaRewardType.Prestige:
@@ -77,6 +77,10 @@ public class NoneItemRewardRender : MonoBehaviour
                 customIcon = ValhallaPayload.Instance.ValorCoinImagePath;
                 customName = ValhallaPayload.Instance.ValorCoinName;
                 customDesc = Utils.XLAT("item_alliance_hero_coin_description");
+                break;
+            case ValhallaRewardType.Blessing:
+                customIcon = "Texture/ItemIcons/item_sanctuary_blessing";
+                customName = Utils.XLAT("sanctum_blessing_value_name");
                 break;
         }
         Utils.ShowCustomItemTip(new ItemTipCustomInfo.ItemTipData("", customName, customDesc, customIcon, "Texture/Equipment/frame_equipment_5"), border);
