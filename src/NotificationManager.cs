@@ -89,7 +89,12 @@ public class NotificationManager
     private bool CanSend(NotificationData data)
     {
         if (data.RemainTime <= 0) return false;
-        return CheckIDCanSend(data.ID);
+        bool can = CheckIDCanSend(data.ID);
+        if (can && !string.IsNullOrEmpty(data.ID))
+        {
+            AddSendTimeCount(data.ID);
+        }
+        return can;
     }
 
     /// <summary>
@@ -125,10 +130,6 @@ public class NotificationManager
             }
             if (sendTime.ContainsKey(id))
             {
-                if (sendTime[id] < sendCount[id])
-                {
-                    AddSendTimeCount(id);
-                }
                 return sendTime[id] < sendCount[id];
             }
         }
@@ -192,8 +193,6 @@ public class NotificationManager
         }
 
         if (isInit) return;
-        // Cancels previously scheduled alarms and resets the counters before new ones are queued.
-        Clear();
 
         GameConfigInfo data = ConfigManager.inst.DB_GameConfig.GetData("notification_delay_time");
         if (data != null)
@@ -211,6 +210,8 @@ public class NotificationManager
                 ANDRIOD_REQUEST_CODE = PlayerPrefsEx.GetInt("notification_request_code");
             }
         }
+        // Cancels previously scheduled alarms and resets the counters before new ones are queued.
+        Clear();
         // The full-store reminder is limited to one send per session; Clear empties this table, so
         // it must be added after Clear.
         sendCount.Add("resource_building_full", 1);
@@ -1003,7 +1004,7 @@ public class NotificationManager
             return;
         }
         CityManager.BuildingItem building = CityManager.inst.GetBuildingFromType("dragon_lair");
-        long jobId = building.mTrainingJobID;
+        long jobId = building != null ? building.mTrainingJobID : 0;
         if (jobId > 0)
         {
             JobHandle job = JobManager.Instance.GetUnfinishedJob(jobId);
