@@ -1,9 +1,9 @@
 /*
  * Caches every "ota+" bundle in VersionManager.Instance.Newversionlist, one at a time in priority
  * order. InitOTAList cuts the ".assetbundle" suffix and gets a stack from OTABundleUpdateHelper
- * with the highest priority on top. BeginUpdateOTABundle starts up to maxthread caches. Each
- * successful load of a tracked name starts the next popped one, and the state finishes when both
- * the stack and the in-flight set are empty.
+ * with the highest priority on top. BeginUpdateOTABundle starts up to maxthread caches, or finishes
+ * at once when the stack is empty. Each load of a tracked name, successful or not, starts the next
+ * popped one, and the state finishes when both the stack and the in-flight set are empty.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +56,7 @@ public class OTABundleUpdateState : LoadBaseState
 
     private void OnBundleLoadFinished(String name, bool success)
     {
-		if (success)
+        // A failed load frees its slot too, so the queue goes on and the state can finish.
         {
             var shortName = name;
             // The reported name may carry ".assetbundle"; it is cut to match the set.
@@ -102,6 +102,11 @@ public class OTABundleUpdateState : LoadBaseState
 
 	private void BeginUpdateOTABundle()
 	{
+		if (otaversionStack.Count == 0)
+		{
+			Finish();
+			return;
+		}
 		for (var index = 0; index < OTABundleUpdateState.maxthread; index++)
 		{
 			if (otaversionStack.Count > 0)
