@@ -15,6 +15,7 @@ public class OpeningBoom : MonoBehaviour {
 		if(vfxid != -1)
 		{
 			VfxManager.Instance.Delete(vfxid);
+			vfxid = -1;
 		}
 		StopAllCoroutines();		
 	}
@@ -26,6 +27,10 @@ public class OpeningBoom : MonoBehaviour {
 	public IEnumerator Boom()
 	{
 		yield return new WaitForSeconds(startTime);	
+		if(vfxid != -1)
+		{
+			VfxManager.Instance.Delete(vfxid);
+		}
 		vfxid =VfxManager.Instance.CreateAndPlay("Prefab/VFX/SkillEffect/fx_catapult_hit_2",transform);
 	}
 
