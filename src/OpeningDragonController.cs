@@ -21,6 +21,7 @@ public class OpeningDragonController : MonoBehaviour {
 	private TroopState ts;
 	private Vector3 oldpos;
 	private float beginMoveTime;
+	private bool _troopsReady;
 
 	/// <summary>
 	/// The view is set up asynchronously. Scale is applied only after the troops exist.
@@ -32,6 +33,7 @@ public class OpeningDragonController : MonoBehaviour {
         go.transform.localPosition = Vector3.zero;
         _marchView = go.AddComponent<ArmyView>();		
         go.name = "army";
+		_troopsReady = false;
 		_marchView.Init(()=>
         {					
             GenerateTroops();			
@@ -45,7 +47,7 @@ public class OpeningDragonController : MonoBehaviour {
 	/// </summary>
 	void Update()
 	{
-		if (ts == TroopState.Move)
+		if (ts == TroopState.Move && _troopsReady)
         {	
 			double percent = (Time.time - beginMoveTime) / movetime;
 			_marchView.transform.position = Vector3.Lerp(md.startPosition,md.moveTargetPosition,(float)percent);
@@ -87,6 +89,7 @@ public class OpeningDragonController : MonoBehaviour {
 			transform.position = md.startPosition;
             _marchView.Rotate(md.dirV3);
 			Utils.SetLayer(_marchView.gameObject,LayerMask.NameToLayer("Cinematic"));
+			_troopsReady = true;
         });
     }
 
