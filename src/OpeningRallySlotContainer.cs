@@ -53,7 +53,7 @@ public class OpeningRallySlotContainer : MonoBehaviour {
             items[i].Clear();
             NGUITools.SetActive(items[i].gameObject, false);
             items[i].transform.parent = this.transform;
-            GameObject.Destroy(items[i]);
+            GameObject.Destroy(items[i].gameObject);
         }
         items.Clear();
     }
