@@ -16,6 +16,7 @@ public class PVEMonsterTile : PVETile
     private bool            m_Changed;
     private float           m_Rotation;          
     private bool            m_InitRotation;
+    private static readonly System.Random s_Random = new System.Random();
 
     /// <summary>
     /// The facing is chosen once for the tile's lifetime: 60% -90 degrees, otherwise -180 degrees.
@@ -26,10 +27,8 @@ public class PVEMonsterTile : PVETile
         {
             m_InitRotation  = true;
 
-            // Reseeds Unity's global random generator, which also affects every other caller of
-            // Random.
-            Random.seed     = (int)System.DateTime.UtcNow.Ticks;
-            float dice      = Random.Range(0f, 1f);
+            // Uses a generator shared by all tiles, leaving Unity's global Random untouched.
+            float dice      = (float)s_Random.NextDouble();
             m_Rotation      = (dice < 0.6f ? -90f : -180f);
 
         }
@@ -74,7 +73,9 @@ public class PVEMonsterTile : PVETile
 	public void CreateModel(string type, System.Action<GameObject, object>callback = null, object data = null)
     {
         // Clears any earlier model or request before a new spawn replaces it.
+        bool changed = m_Changed;
         OnFinalize();
+        m_Changed = changed;
 
         m_Callback = callback;
         m_UserData = data;
