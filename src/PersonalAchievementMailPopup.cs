@@ -119,8 +119,7 @@ public class PersonalAchievementMailPopup : BaseReportPopup
 
         personalTitle.text = Utils.XLAT("id_individual_rewards");
 
-        // PersonalAwards only ever holds ValorCoin. The init flag is never reset, so the amount is
-        // the one read on the first show.
+        // PersonalAwards only ever holds ValorCoin. Its amount is the one read on the latest show.
         var awardEnum = PersonalAwards.GetEnumerator();
 
         while (awardEnum.MoveNext())
@@ -340,9 +339,9 @@ public class PersonalAchievementMailPopup : BaseReportPopup
 
     void InitPersonalRewards()
     {
+        PersonalAwards[ValhallaRewardType.ValorCoin] = valorCoin;
         if (!isPersonalRewardInit)
         {
-            PersonalAwards.Add(ValhallaRewardType.ValorCoin, valorCoin);
             isPersonalRewardInit = true;
         }
     }
@@ -373,7 +372,7 @@ public class PersonalAchievementMailPopup : BaseReportPopup
 
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
 
         // Slots are instantiated on every show, so they must be destroyed on hide or they would
         // stack.
