@@ -35,7 +35,7 @@ public class PitExploreScoreRankItemComponent : ComponentRenderBase
         SetRankBg(rankData.rank);
         _Kingdom.text = rankData.world_id.ToString();
         // A non-empty acronym gives "[ABC]Name"; otherwise the bare name is shown.
-        if (rankData.acronym.Length > 0)
+        if (!string.IsNullOrEmpty(rankData.acronym))
         {
             _Name.text = string.Format("[{0}]{1}", rankData.acronym,
                 rankData.name); ;
