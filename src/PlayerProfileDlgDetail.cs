@@ -270,6 +270,11 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
 
 	private void UpdateBtns() {
 		UserData use = DBManager.inst.DB_User.Get (uid);
+		btn1.onClick.Clear ();
+		btn2.onClick.Clear ();
+		btn3.onClick.Clear ();
+		btn4.onClick.Clear ();
+		btn1.isEnabled = true;
 		// Button 1 opens your own alliance when the viewed player shares it, or that alliance's
 		// detail when it differs. If the viewed player has no alliance and you do, it becomes an
 		// invite that only members with title 4 or higher can use; otherwise it is disabled.
@@ -329,7 +334,7 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
         // and the generic "titles" text.
         NGUITools.SetActive(titleSprite.gameObject, use.Title <= 0);
         NGUITools.SetActive(titleTexture.gameObject, use.Title > 0);
-        titleText.text = use.Title > 0 ? info.Name : Utils.XLAT("id_titles");
+        titleText.text = use.Title > 0 && info != null ? info.Name : Utils.XLAT("id_titles");
         // The title texture is loaded only when the nominate button is active and a title config
         // was found.
         if (isNominateButtonActive && info != null)
