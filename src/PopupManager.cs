@@ -85,6 +85,10 @@ public class PopupManager : MonoBehaviour
                     currentPanel.depth += offsetDepth;
                     maxDepth = Math.Max(maxDepth, currentPanel.depth);
                 }
+                if (nPanels == 0)
+                {
+                    maxDepth = offsetDepth - 1;
+                }
 
                 // Reparented under the camera with an identity local transform.
                 dlg.transform.parent = m_Camera.transform;
