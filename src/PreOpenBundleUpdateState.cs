@@ -80,9 +80,9 @@ public class PreOpenBundleUpdateState : LoadBaseState
         }
 
 
-        // Without bundles there is nothing to cache, so the state finishes at once. The film has
+        // Without bundles, or with none left to cache, the state finishes at once. The film has
         // already been started above.
-        if (!AssetManager.IsLoadAssetFromBundle)
+        if (!AssetManager.IsLoadAssetFromBundle || preopenversionlist.Count == 0)
         {
             Finish();
             return;
@@ -182,7 +182,7 @@ public class PreOpenBundleUpdateState : LoadBaseState
         }
         Preloader.SplashScreen(
             SplashDataConfig.GetTipFromPhaseKey(CurrentPhase) + formatStr,
-            SplashDataConfig.GetValue(CurrentPhase) * value
+            value
             );
     }
     
