@@ -142,7 +142,9 @@ public class PrefabManager : MonoBehaviour {
     }
 
     void OnDestroy() {
-        m_Instance = null;
+        if (m_Instance == this) {
+            m_Instance = null;
+        }
         Clear();
     }
 
