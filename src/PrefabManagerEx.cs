@@ -43,7 +43,9 @@ public class PrefabManagerEx : MonoBehaviour {
     }
 
     void OnDestroy() {
-        m_Instance = null;
+        if (m_Instance == this) {
+            m_Instance = null;
+        }
     }
 
 #endregion
