@@ -354,6 +354,7 @@ public class Preloader
             _fullLoad = full;
 
             Dispose();
+            _isRestart = true;
         }
     }
 
