@@ -120,6 +120,7 @@ namespace QuadaNo
 		public void SetCurrentVersion(string language, bool isLoadingLanguage, string version)
 		{
 			string versionFilePath = GetVersionFilePath(language, isLoadingLanguage);
+			Directory.CreateDirectory(Path.GetDirectoryName(versionFilePath));
 			File.WriteAllText(versionFilePath, version);
 		}
 
