@@ -106,7 +106,7 @@ public class QuickSearchPopup : Popup
 
                 isSearchedDataReady = true;
 
-                UpdateTabPageInfo(0);
+                UpdateTabPageInfo(m_SelectedIndex >= 0 ? m_SelectedIndex : 0);
             }
         }, true);
     }
