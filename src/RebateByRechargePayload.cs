@@ -143,12 +143,14 @@ public class RebateByRechargePayload
                     IEnumerator enu1 = rawData1.Keys.GetEnumerator();
                     while (enu1.MoveNext())
                     {
-                        temp.Clear();
+                        if (temp != null)
+                            temp.Clear();
                         DatabaseTools.CheckAndParseOrgData(rawData1[enu1.Current.ToString()], out temp);
 
                         if (temp != null && temp.Count > 0)
                         {
-                            arr.Clear();
+                            if (arr != null)
+                                arr.Clear();
                             DatabaseTools.UpdateData(temp, "payment_amount", ref target_value);
                             DatabaseTools.CheckAndParseOrgData(temp["rewards"], out arr);
 
