@@ -37,7 +37,7 @@ public class ReportItemTooltip : MonoBehaviour
         Transform parent = gameObject.transform.parent;
 
         int arrowWith = leftSideArrow.width;
-        Vector3 resPos = resItem.transform.position;
+        Vector3 resPos = UI.UIManager.inst.ui2DCamera.WorldToScreenPoint(resItem.transform.position);
         gameObject.transform.parent = resItem.gameObject.transform;
         // An item on the left half of the screen puts the tooltip on its right side with the left
         // arrow. Example: item width 100 and arrow width 20 give x = 50 + 10 = 60, using integer
