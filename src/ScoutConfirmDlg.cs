@@ -278,6 +278,11 @@ public class ScoutConfirmDlg : UI.Dialog
                                         {
                                             UIManager.inst.toast.Show(Utils.XLAT("toast_battle_report_share_deleted"));
                                         }
+                                        else
+                                        {
+                                            _tileData.ScoutData.SetMailData(res);
+                                            ShowScoutReport();
+                                        }
                                     }
                                     else
                                     {
