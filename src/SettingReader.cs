@@ -690,6 +690,10 @@ public class SettingReader
     /// </summary>
     private string androideGtRawSettingFile(string fileName)
     {
+        if (_reader != null)
+        {
+            _reader.Dispose();
+        }
         _reader = new AndroidJavaObject("com.ixnelix.game.settings.SettingReader");
         return _reader.Call<string>("getRawTextFile", fileName);
     }
