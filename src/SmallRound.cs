@@ -229,6 +229,7 @@ public class SmallRound : IRound
                     underStr += ",";
                 }
             }
+            underStr = underStr.TrimEnd(',');
         }
         else
         {
@@ -499,7 +500,7 @@ public class SmallRound : IRound
 
         _state = State.UnderAttack;
 
-        _underAttackFlag = false;
+        _underAttackFlag = true;
 
         // Each target gets the packet built from its own result; GetResult returns null for a
         // target with no matching result.
@@ -519,6 +520,7 @@ public class SmallRound : IRound
 
         // Starts the timer that Process checks against _time.
         _timeStamp = Time.time;
+        _flag = true;
     }
 
     /// <summary>
