@@ -35,6 +35,7 @@ public class SpriteCreator {
     {
         foreach (var pair in m_allSprite)
         { 
+            Object.Destroy(pair.Value);
             if (AssetManager.Instance != null)
             {
                 AssetManager.Instance.UnLoadAsset(pair.Key);
