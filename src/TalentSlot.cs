@@ -159,10 +159,11 @@ public class TalentSlot : MonoBehaviour
                     panel.talentLevel.text = string.Format("{0}/{1}", curLevelInfo.level, maxLevelInfo.maxLevel);
                 }
 
-                // Runs after the switch, so both name labels and the basic level container end up
-                // visible whatever the tier branch set.
-                hideTitle = false;
-                hideLevel = false;
+                // Runs after the switch and shows only the name label the tier uses, and the basic
+                // level container unless the tier is -1.
+                panel.talentName.gameObject.SetActive(maxLevelInfo.tier != -1);
+                panel.talentAdvanceName.gameObject.SetActive(maxLevelInfo.tier == -1);
+                hideLevel = maxLevelInfo.tier == -1;
             }
         }
     }
