@@ -336,7 +336,7 @@ public class AllianceSacrificePopup : BaseReportPopup {
     /// is still running.
     /// </summary>
     public override void OnHide(UIControler.UIParameter orgParam) {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
         Clean();
         RemoveEventHandlers();
         CancelInvoke();

@@ -179,7 +179,7 @@ public class AnnKingArenaOpenCloseMailPopup : BaseReportPopup {
 
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
         CancelInvoke();
     }
     #endregion

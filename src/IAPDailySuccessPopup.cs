@@ -252,7 +252,7 @@ public class IAPDailySuccessPopup : BaseReportPopup
     /// </summary>
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
         RemoveEventHandlers();
         CancelInvoke();
         Clean();

@@ -458,8 +458,7 @@ public class TroopHeavyHeartMailPopup : BaseReportPopup
 
     public override void OnHide(UIControler.UIParameter orgParam)
     {
-        // Calls base.OnClose, not base.OnHide, when hiding.
-        base.OnClose(orgParam);
+        base.OnHide(orgParam);
         RemoveEventHandlers();
         CancelInvoke();
     }
