@@ -67,14 +67,14 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
             BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
-        string prestring = final > 0f ? "" : "-";
+        string prestring = final >= baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - (float)baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - (float)baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
         } 
     }
 

@@ -44,8 +44,8 @@ public class MarketBuildingInfoDlg : BuildingInfoBaseDlg
     }
 
     /// <summary>
-    /// The building's value is both the base and the benefit value. The sign is empty when the
-    /// calculated total is positive and '-' otherwise, and the magnitude is |final - base|.
+    /// The building's value is both the base and the benefit value. The sign is '+' when the
+    /// calculated total is at least the base and '-' otherwise, and the magnitude is |final - base|.
     /// Example: base 500 and final 800 give 500 then 300.
     /// </summary>
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, double baseValue, string caclID, UITexture texture = null)
@@ -57,14 +57,14 @@ public class MarketBuildingInfoDlg : BuildingInfoBaseDlg
             BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData((float)baseValue, caclID);
-        string prestring = final > 0f ? "" : "-";
+        string prestring = final >= baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)

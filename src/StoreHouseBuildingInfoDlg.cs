@@ -116,16 +116,16 @@ public class StoreHouseBuildingInfoDlg : BuildingInfoBaseDlg
         string caclID = "calc_storage_protect";
 
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(sefeValue, caclID);
-        // The sign is empty when the calculated value is at least the base, otherwise '-'.
-        string prestring = final >= baseValue ? "" : "-";
+        // The sign is '+' when the calculated value is at least the base, otherwise '-'.
+        string prestring = final >= baseValue ? "+" : "-";
 
         if (proTemp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = proTemp.ConvertToDisplayString((float)baseValue / loadSize) + prestring + proTemp.ConvertToDisplayString(System.Math.Abs((final - (float)baseValue) / loadSize), true);
+            valueLabel.text = proTemp.ConvertToDisplayString((float)baseValue / loadSize) + prestring + proTemp.ConvertToDisplayString(System.Math.Abs((final - (float)baseValue) / loadSize));
         }
         else
         {
-            valueLabel.text = proTemp.ConvertToDisplayString((float)baseValue / loadSize) + prestring + proTemp.ConvertToDisplayString((float)System.Math.Abs((final - (float)baseValue) / loadSize), true);
+            valueLabel.text = proTemp.ConvertToDisplayString((float)baseValue / loadSize) + prestring + proTemp.ConvertToDisplayString((float)System.Math.Abs((final - (float)baseValue) / loadSize));
         } 
        
     }

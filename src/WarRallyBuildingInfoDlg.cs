@@ -29,8 +29,8 @@ public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
 
     /// <summary>
     /// final is the calculation run on baseValue, and the row shows baseValue followed by |final -
-    /// baseValue|. The sign is empty for a positive base and '-' otherwise, so it reflects the base
-    /// rather than whether the total went up or down. Example: base 5000 and final 6500 give 5000
+    /// baseValue|. The sign is '+' when final is at least baseValue
+    /// and '-' otherwise. Example: base 5000 and final 6500 give 5000
     /// then 1500.
     /// </summary>
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, int baseValue, string caclID, UITexture texture = null)
@@ -42,14 +42,14 @@ public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
             BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
-        string prestring = baseValue>0f?"":"-";
+        string prestring = final >= baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue),true);
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)
