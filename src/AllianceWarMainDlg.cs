@@ -104,8 +104,8 @@ public class AllianceWarMainDlg : Dialog
     }
 
     /// <summary>
-    /// Counts rewards whose requirement the score strictly exceeds and that are not yet claimed.
-    /// With a score of 1000, requirements of 500, 1000 and 2000, and none claimed, the count is 1.
+    /// Counts rewards whose requirement the score reaches and that are not yet claimed.
+    /// With a score of 1000, requirements of 500, 1000 and 2000, and none claimed, the count is 2.
     /// </summary>
     void UpdateRedTip()
     {
@@ -115,7 +115,7 @@ public class AllianceWarMainDlg : Dialog
         List<string> claimedList = AllianceWarPayload.Instance.CliamedRewardList;
         foreach (AllianceWarScoreRewardInfo info in rewardInfoList)
         {
-            if (userScore > info.ScoreReq && !claimedList.Contains(info.ID))
+            if (userScore >= info.ScoreReq && !claimedList.Contains(info.ID))
             {
                 count += 1;
             }
