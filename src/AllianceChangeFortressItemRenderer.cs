@@ -103,8 +103,8 @@ public class AllianceChangeFortressItemRenderer : MonoBehaviour
     {
         get
         {
-            // Returns the raw input. The sanitized form is used only for validation.
-            return m_NameInput.text;                                                
+            // Returns the sanitized input that UpdateState validated.
+            return m_NameInput.text.Trim().Replace("[", "【").Replace("]", "】").Replace("\n", string.Empty);                                                
         }
     }
 
