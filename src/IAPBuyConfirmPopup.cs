@@ -109,6 +109,8 @@ public class IAPBuyConfirmPopup : UI.Popup
         {
             Reward.RewardsValuePair rewardsValuePair = rewards[i];
             long internalId = rewardsValuePair.internalID;
+            if (m_ItemList.ContainsKey(internalId))
+                continue;
             int v1 = rewardsValuePair.value;
             int count = v1;
 

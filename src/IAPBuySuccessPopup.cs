@@ -170,6 +170,8 @@ public class IAPBuySuccessPopup : UI.Popup
         {
             Reward.RewardsValuePair rewardsValuePair = rewards[i];
             long internalId = rewardsValuePair.internalID;
+            if (m_ItemList.ContainsKey(internalId))
+                continue;
             int v1 = rewardsValuePair.value;
             int count = v1;
             
@@ -181,7 +183,7 @@ public class IAPBuySuccessPopup : UI.Popup
             IAPStoreContentRenderer newItemRenderer = newItem.GetComponent<IAPStoreContentRenderer>();
             newItemRenderer.SetData(itemStaticInfo, count);
             
-            // Throws if the same item id occurs in both groups.
+            // An item already listed from the other group is skipped above.
             m_ItemList.Add(internalId, newItemRenderer);
         }
     }
