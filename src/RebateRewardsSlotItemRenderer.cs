@@ -122,11 +122,15 @@ public class RebateRewardsSlotItemRenderer : MonoBehaviour
             }
             NGUITools.SetActive(rewardsInfo[i].itemTexture.transform.parent.gameObject, true);
 
-            // Effects are turned on here but not turned off for items without one.
+            // Effects are turned on for items with one and turned off for items without one.
             if (rewardItem.hasSpecialEffect)
             {
                 NGUITools.SetActive(rewardsInfo[i].itemEffect, true);
                 UpdateParticleScale(rewardsInfo[i].itemEffect, rewardsInfo[i].itemTexture);
+            }
+            else
+            {
+                NGUITools.SetActive(rewardsInfo[i].itemEffect, false);
             }
         }
 
@@ -296,8 +300,10 @@ public class RebateRewardsSlotItemRenderer : MonoBehaviour
             if(itemInfo != null)
             {
                 var item = ConfigManager.inst.DB_Items.GetItem(itemInfo.rewardItemId);
-                // Each non-null reward becomes an animation entry with its count and its item
-                // image path.
+                if (item == null)
+                    continue;
+                // Each non-null reward found in the item table becomes an animation entry with
+                // its count and its item image path.
                 var itemRewardInfoData = new ItemRewardInfo.Data();
 
                 itemRewardInfoData.count = itemInfo.rewardItemCount;
