@@ -107,9 +107,10 @@ public class DragonKnightTalentSlot : MonoBehaviour
                 {
                     panel.talentLevel.text = string.Format("{0}/{1}", currentTalent.level, talentInfo.maxLevel);
                 }
-                // Every assignment re-shows both name labels and, except for tier -1, the level
-                // container, undoing any earlier hideTitle or hideLevel.
-                hideTitle = false;
+                // Every assignment shows only the name label its tier uses and, except for tier -1,
+                // the level container, undoing any earlier hideTitle or hideLevel.
+                panel.talentName.gameObject.SetActive(talentInfo.tier != -1);
+                panel.talentAdvanceName.gameObject.SetActive(talentInfo.tier == -1);
                 hideLevel = talentInfo.tier == -1;
             }
         }
