@@ -21,6 +21,11 @@ public class HeroLYLinkHUD : MonoBehaviour
 		Oscillator.Instance.secondEvent -= OnSecond;
 		Oscillator.Instance.secondEvent += OnSecond;
 	}
+
+	private void OnDisable()
+	{
+		Oscillator.Instance.secondEvent -= OnSecond;
+	}
 	
 	private void OnSecond(int time)
 	{
