@@ -31,6 +31,7 @@ public class AttackShowController : MonoBehaviour
         {
             // The view is released before the controller is disabled, and disabling stops Update
             // from moving the view afterwards.
+            controllers[i].StopAllCoroutines();
             controllers[i].ReleaseTroops();
             controllers[i].enabled = false;
         }

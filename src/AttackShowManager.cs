@@ -112,6 +112,7 @@ public class AttackShowManager : MonoBehaviour
                 //terrian
                 AssetManager.Instance.LoadAsync(terrainpath, (UnityEngine.Object objterrain, bool retterrain) =>
                 {
+                    if (!isRunning || go == null) return;
                     // Terrain is skipped when the environment setting is off. It loads
                     // independently of the city and is parented to the board.
                     GameObject goentview = Utils.DuplicateGOB(objterrain as GameObject, go.transform);
@@ -122,6 +123,7 @@ public class AttackShowManager : MonoBehaviour
             }
             //city
             AssetManager.Instance.LoadAsync(citypath, (UnityEngine.Object objcity, bool retcity) => {
+                if (!isRunning || go == null) return;
                 GameObject gocity = Utils.DuplicateGOB(objcity as GameObject, go.transform);
                 gocity.transform.localScale = Vector3.one;
                 _attackShowTargetCity = gocity.GetComponentInChildren<AttackShowTargetCity>();
