@@ -158,11 +158,13 @@ public class LoaderManager : MonoBehaviour
         {
             info.RetryTimes--;
             _waiting.Add(info);
+            loader.Dispose();
             return;
         }
 
         info.Error = error;
         info.ResData = error == null ? loader.bytes : null;
+        loader.Dispose();
         info.IsDone = true;
         if (error != null)
         {
