@@ -20,16 +20,21 @@ public class ArtifactSpecialSaleItemRenderer : MonoBehaviour
 
 	private ArtifactSpecialSaleData _specialSaleData = null;
 	private Color _priceOriginColor;
+	private bool _priceOriginColorSaved;
 
 	/// <summary>
 	/// Subscribes to the per-second tick on every call, so each SetData must be paired with
-	/// ClearData before the renderer is reused or released. The current color of
-	/// artifactNoSpecialPriceText becomes the non-red color for both price labels.
+	/// ClearData before the renderer is reused or released. The color of artifactNoSpecialPriceText
+	/// at the first call becomes the non-red color for both price labels.
 	/// </summary>
 	public void SetData(ArtifactSpecialSaleData  specialSaleData)
 	{
 		_specialSaleData = specialSaleData;
-		_priceOriginColor = artifactNoSpecialPriceText.color;
+		if (!_priceOriginColorSaved)
+		{
+			_priceOriginColor = artifactNoSpecialPriceText.color;
+			_priceOriginColorSaved = true;
+		}
 		AddEventHandler();
 		UpdateUI();
 	}
