@@ -1209,7 +1209,7 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
         var sdk = Ixnelix.IxnelixSdk.Instance;
 
         Coordinate position = PlayerData.inst.playerCityData.cityLocation;
-        sdk.LogUserInfoUpdate(position.K.ToString(), PlayerData.inst.hostPlayer.uid.ToString(), userData.userName, CityManager.inst.mStronghold.mLevel.ToString(), _vipLev, PaymentManager.Instance.IsPaidUser, null);
+        sdk.LogUserInfoUpdate(position.K.ToString(), PlayerData.inst.hostPlayer.uid.ToString(), userData != null ? userData.userName : string.Empty, CityManager.inst.mStronghold.mLevel.ToString(), _vipLev, PaymentManager.Instance.IsPaidUser, null);
     }
 
     public Dictionary<string, string> GetUserInfo()
