@@ -268,7 +268,7 @@ namespace DB
 
         public void ShowInfo()
         {
-            // Builds a text summary of every city id and name.
+            // Builds and logs a text summary of every city id and name.
             string content = "<color=blue>City Database Info </color>\n";
             content += "City count : " + _datas.Count + "\n";
             foreach (long key in _datas.Keys)
@@ -279,6 +279,7 @@ namespace DB
                 if (key == PlayerData.inst.cityId)
                     continue;
             }
+            UnityEngine.Debug.Log(content);
         }
     }
 }

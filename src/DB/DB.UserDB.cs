@@ -201,6 +201,7 @@ namespace DB
             SortedDictionary<long, UserData>.KeyCollection.Enumerator iter = _datas.Keys.GetEnumerator();
             while (iter.MoveNext())
                 result += string.Empty + iter.Current + "\n";
+            UnityEngine.Debug.Log(result);
         }
 
         private long CheckKeyFromData(object orgData)
