@@ -285,7 +285,7 @@ public class LoadBundlesState : LoadBaseState
         if(v > c){
             v = c;
         }
-        RefreshProgress(v);
+        RefreshProgress(v / c);
     }
 
     protected override void RefreshProgress(float value)

@@ -107,7 +107,7 @@ public class LoadConfigFilesState : LoadBaseState
         if(v > c){
             v = c;
         }
-        RefreshProgress(v);
+        RefreshProgress(v / c);
     }
 
     protected override void RefreshProgress(float value)

@@ -212,7 +212,7 @@ public class LoadLocalizationState : LoadBaseState
         {
             v = c;
         }
-        RefreshProgress(v);
+        RefreshProgress(v / c);
     }
 
     protected override void RefreshProgress(float value)
