@@ -50,6 +50,12 @@ public class AllianceHubTests
 		UIManager.inst.OpenDlg("PlayerProfile/PlayerProfileDlg", null);
 		PlayerProfileDlgDetail profile = WaitFor<PlayerProfileDlgDetail>();
 		Assert.True(RunningGame.RunFramesUntil(() => profile.btn1.onClick.Count > 0, 10));
+		// A motto set from the profile refreshes it as its popup closes: the button still opens the hub once.
+		Tap("ChangeMottoBtn");
+		Type("m_Input", "For the wolves");
+		Tap("SubmitBtn");
+		Assert.True(RunningGame.RunFramesUntil(() => Object.FindObjectOfType<PlayerProfileChangeMottoPopup>() == null, 10));
+		int loads = game.Calls("Alliance:getAllianceDetailInfo").Length;
 		Tap("btn1");
 		AllianceDlg hub = WaitFor<AllianceDlg>();
 		Assert.Equal("Iron Wolves", hub.nameLabel.text);
@@ -61,6 +67,7 @@ public class AllianceHubTests
 		AllianceMemberItemRender[] rows = hub.memberTable.GetComponentsInChildren<AllianceMemberItemRender>();
 		Assert.Equal(new[] { "Lord1001", "Lord1002" }, rows.Select(r => r.memberName.text));
 		Assert.Equal(new[] { "R5", "R4" }, rows.Select(r => r.memberTitle.text));
+		Assert.Equal(loads + 1, game.Calls("Alliance:getAllianceDetailInfo").Length);
 		UIManager.inst.CloseDlg();
 	}
 

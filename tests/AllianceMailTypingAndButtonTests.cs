@@ -126,6 +126,9 @@ public class AllianceMailTypingAndButtonTests
 		{
 			Tap("AllianceBtn");
 			AllianceJoinDlg list = WaitFor<AllianceJoinDlg>();
+			Type("m_SearchInput", "Nobody");
+			Tap("m_SearchButton");
+			Assert.True(RunFramesUntil(() => list.m_NoAllianceFound.activeSelf, 10));
 			Type("m_SearchInput", "Hawks");
 			Tap("m_SearchButton");
 			Assert.True(RunFramesUntil(() => list.GetComponentsInChildren<AllianceSearchItemRenderer>().Where(r => r.gameObject != list.m_AllianceItemPrefab)

@@ -86,6 +86,13 @@ public class ProfileTests
 	{
 		UIManager.inst.OpenDlg("SettingDlg");
 		Assert.True(Object.FindObjectOfType<SettingDlg>().moreGameBt.activeSelf);
+		// A game's row shows its name in the name label and its description in the description label.
+		RunningGame.Tap("more_games");
+		GameItemRenderer row = RunningGame.WaitFor<MoreGamePopup>().GetComponentInChildren<GameItemRenderer>();
+		GameStaticInfo info = ConfigManager.inst.DB_MoreGame.GetCurrentData()[0];
+		Assert.Equal(info.LocalName, row._name.text);
+		Assert.Equal(info.LocalDesc, row._desc.text);
+		RunningGame.Tap("CloseBtn");
 		UIManager.inst.CloseDlg();
 	}
 }
