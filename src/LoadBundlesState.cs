@@ -190,6 +190,13 @@ public class LoadBundlesState : LoadBaseState
 
     private void OnBundleLoadFinished(String name, bool success)
     {
+        // Replies for bundles this state did not request are ignored.
+        int dotIndex = name.IndexOf('.');
+        string listedName = dotIndex > -1 ? name.Substring(0, dotIndex) : name;
+        if (!currentBundles.ContainsKey(listedName))
+        {
+            return;
+        }
         // Every reply, success or failure, frees a slot for the next tick.
         current--;
         if (success)
@@ -278,7 +285,7 @@ public class LoadBundlesState : LoadBaseState
         if(v > c){
             v = c;
         }
-        RefreshProgress(v);
+        RefreshProgress(v / c);
     }
 
     protected override void RefreshProgress(float value)
