@@ -132,26 +132,34 @@ public class AllianceFortressSlotContainer : MonoBehaviour
 
             if (leftTime > 0)
             {
-                if (this.afd.OwnerAllianceID == PlayerData.inst.allianceId)
-                {
-                    // Removing before adding keeps repeated calls from stacking duplicate tick
-                    // subscriptions.
-                    Oscillator.Instance.secondEvent -= OnProcess;
-                    Oscillator.Instance.secondEvent += OnProcess;
-                }
-                else
-                {
-                    // For a fortress owned by another alliance, both defense panels are hidden
-                    // again after RefreshDefenseTime has shown one.
-                    this.defenseNotActive.gameObject.SetActive(false);
-                    this.defenseActive.gameObject.SetActive(false);
-                }
+                TickOwnDefense();
             }
 
         }
         else
         {
             NGUITools.SetActive(this.superDefense, false);
+        }
+    }
+
+    /// <summary>
+    /// Ticks the defense time for the owner alliance's fortress only.
+    /// </summary>
+    private void TickOwnDefense()
+    {
+        if (this.afd.OwnerAllianceID == PlayerData.inst.allianceId)
+        {
+            // Removing before adding keeps repeated calls from stacking duplicate tick
+            // subscriptions.
+            Oscillator.Instance.secondEvent -= OnProcess;
+            Oscillator.Instance.secondEvent += OnProcess;
+        }
+        else
+        {
+            // For a fortress owned by another alliance, both defense panels are hidden
+            // again after RefreshDefenseTime has shown one.
+            this.defenseNotActive.gameObject.SetActive(false);
+            this.defenseActive.gameObject.SetActive(false);
         }
     }
 
@@ -221,16 +229,7 @@ public class AllianceFortressSlotContainer : MonoBehaviour
             // As in UpdateSuperDefend, ticking starts only for the owner alliance's fortress.
             if (leftTime > 0)
             {
-                if (this.afd.OwnerAllianceID == PlayerData.inst.allianceId)
-                {
-                    Oscillator.Instance.secondEvent -= OnProcess;
-                    Oscillator.Instance.secondEvent += OnProcess;
-                }
-                else
-                {
-                    this.defenseNotActive.gameObject.SetActive(false);
-                    this.defenseActive.gameObject.SetActive(false);
-                }
+                TickOwnDefense();
             }
         }
         else
