@@ -148,9 +148,6 @@ public class BuildingDecoration : MonoBehaviour
 
     void DestroyDecorationObject()
     {
-        // A load of the current decoration still waiting is dropped too, so a changed or cleared
-        // decoration never shows up late.
-        AssetManager.Instance.UnLoadAsset(ASSET_PATH + _currentDecoration, null, OnResultHandler);
         if (_decorationObject)
         {
             PrefabManagerEx.Instance.Destroy(_decorationObject);
@@ -158,6 +155,12 @@ public class BuildingDecoration : MonoBehaviour
             // _currentDecoration changes.
             string path = ASSET_PATH + _currentDecoration;
             AssetManager.Instance.UnLoadAsset(path);
+        }
+        else
+        {
+            // A load of the current decoration still waiting is dropped, so a changed or cleared
+            // decoration never shows up late.
+            AssetManager.Instance.UnLoadAsset(ASSET_PATH + _currentDecoration, null, OnResultHandler);
         }
         _decorationObject = null;
     }
