@@ -64,10 +64,7 @@ public class AllianceChangeFortressItemRenderer : MonoBehaviour
 		// Length is measured after trimming, removing newlines and replacing brackets with
 		// full-width ones. Each full-width bracket is 3 UTF-8 bytes, so "[A]" (3 bytes) counts as
 		// 7.
-		string sanitized = m_NameInput.value.Trim();
-		sanitized = sanitized.Replace("[", "【");
-		sanitized = sanitized.Replace("]", "】");
-		sanitized = sanitized.Replace("\n", string.Empty);
+		string sanitized = AllianceManager.SanitizeName(m_NameInput.value);
 		var byteArray = System.Text.Encoding.UTF8.GetBytes (sanitized);
 		// Unchanged rows count as valid, so they never block the button.
 		if (!IsChanged)
@@ -104,7 +101,7 @@ public class AllianceChangeFortressItemRenderer : MonoBehaviour
         get
         {
             // Returns the sanitized input that UpdateState validated.
-            return m_NameInput.text.Trim().Replace("[", "【").Replace("]", "】").Replace("\n", string.Empty);                                                
+            return AllianceManager.SanitizeName(m_NameInput.text);                                                
         }
     }
 

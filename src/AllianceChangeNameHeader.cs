@@ -40,7 +40,7 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 		}
 
 		// Sends the same sanitized text that the checks verified.
-		AllianceManager.Instance.ChangeAllianceName(m_NameInput.value.Trim().Replace("[", "【").Replace("]", "】").Replace("\n", string.Empty), SetupAllianceCallback);
+		AllianceManager.Instance.ChangeAllianceName(AllianceManager.SanitizeName(m_NameInput.value), SetupAllianceCallback);
 	}
 
 	private void SetupAllianceCallback(bool ret, object data)
@@ -65,10 +65,7 @@ public class AllianceChangeNameHeader : AllianceCustomizeHeader
 		}
 		// The name must be 3 to 20 UTF-8 bytes after sanitizing. For example, "AB" (2 bytes) fails
 		// and three CJK characters (9 bytes) pass.
-		string sanitized = m_NameInput.value.Trim();
-		sanitized = sanitized.Replace("[", "【");
-		sanitized = sanitized.Replace("]", "】");
-		sanitized = sanitized.Replace("\n", string.Empty);
+		string sanitized = AllianceManager.SanitizeName(m_NameInput.value);
 		var byteArray = System.Text.Encoding.UTF8.GetBytes (sanitized);
 		if (byteArray.Length < 3 || byteArray.Length > 20) {
 			m_NameStatus.spriteName = "red_cross";

@@ -26,7 +26,7 @@ public class AllianceCreatePopup : Popup
 
 	public void OnCreateClick()
 	{
-		string name = m_NameInput.value.Trim().Replace("[", "【").Replace("]", "】").Replace("\n", string.Empty);
+		string name = AllianceManager.SanitizeName(m_NameInput.value);
 		string tag = m_TagInput.value.Trim();
 		int bytes = System.Text.Encoding.UTF8.GetBytes(name).Length;
 		if (bytes < 3 || bytes > 20 || tag.Length < 3 || tag.Length > 4)

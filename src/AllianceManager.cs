@@ -131,6 +131,18 @@ public class AllianceManager
 		MessageHub.inst.GetPortByAction("Alliance:setupAlliance").SendRequest(param, callback, true);
 	}
 
+	/// <summary>
+	/// A typed name as it is checked and sent: trimmed, with full-width brackets and no newlines.
+	/// </summary>
+	public static string SanitizeName(string name)
+	{
+		string sanitized = name.Trim();
+		sanitized = sanitized.Replace("[", "【");
+		sanitized = sanitized.Replace("]", "】");
+		sanitized = sanitized.Replace("\n", string.Empty);
+		return sanitized;
+	}
+
 	public void ChangeAllianceName(string name, System.Action<bool, object> callback)
 	{
 		System.Collections.Hashtable param = new System.Collections.Hashtable();
