@@ -41,9 +41,9 @@ public class TalentTreeDlg : Dialog
         /// </summary>
         public Color[] backgroundColer = new Color[]
         {
-            new Color(255f,74f,74f,141f),
-            new Color(73f,255f,97f,141f),
-            new Color(73f,81f,255f,141f)
+            new Color(255f/255f,74f/255f,74f/255f,141f/255f),
+            new Color(73f/255f,255f/255f,97f/255f,141f/255f),
+            new Color(73f/255f,81f/255f,255f/255f,141f/255f)
         };
         public UILabel talentLeftPoint;
         public UILabel[] talentTreeTitle;
@@ -225,12 +225,12 @@ public class TalentTreeDlg : Dialog
         GameObject[] buttons = _bar.buttons;
         _bar.Clear();
 
-        // Only every second bar button is checked for lock. An index i is locked when it exceeds
-        // the allowed set count, so with a count of 1, i = 0 is free and i = 2 is locked.
-        for(var i = 0; i < buttons.Length; i += 2)
+        // Every bar button is checked for lock. An index i is locked when it reaches the allowed
+        // set count, so with a count of 1, i = 0 is free and i = 1 is locked.
+        for(var i = 0; i < buttons.Length; i++)
         {
             var index = i;
-            if (GetEquipCanSwitchCount() < index)
+            if (GetEquipCanSwitchCount() <= index)
             {
                 _bar.AddLock(index, OnLockItemClick);
 
