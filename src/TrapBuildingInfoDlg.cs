@@ -77,6 +77,7 @@ public class TrapBuildingInfoDlg : BuildingInfoBaseDlg
     public override void OnClose(UIControler.UIParameter orgParam)
     {
         BuilderFactory.Instance.Release((UIWidget)texture1);
+        BuilderFactory.Instance.Release((UIWidget)texture2);
         base.OnClose(orgParam);
     }
 
