@@ -265,6 +265,7 @@ public class TroopHeavyHeartMailPopup : BaseReportPopup
 
         foreach (var item in rewardsrenders)
         {
+            item.transform.parent = null;
             GameObject.Destroy(item.gameObject);
         }
         rewardsrenders.Clear();
@@ -283,11 +284,12 @@ public class TroopHeavyHeartMailPopup : BaseReportPopup
 
     private void RemoveEventHandlers()
     {
-        // rewardsContentTable.onReposition is not cleared here; its handler removes itself after
-        // it first fires.
+        // The content table's handler is removed here too, since it removes itself only if the
+        // table repositions.
         receiveBtn.onClick.Clear();
         contactBtn.onClick.Clear();
         rewardsTable.onReposition = null;
+        rewardsContentTable.onReposition -= HandleRewardsContentTableReposition;
 
     }
 
