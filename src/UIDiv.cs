@@ -56,7 +56,7 @@ public class UIDiv : UITable
             Bounds bc = b;
             // Each child takes its width plus padding on both sides. With Xbound 500, padding.x 5
             // and 200-wide children, each takes 210, so the third wraps (420 + 210 = 630).
-            if (rowW1 + br.size.x + padding.x * 2f > Xbound)
+            if (rowW1 > 0f && rowW1 + br.size.x + padding.x * 2f > Xbound)
             {
                 col = 0;
                 ++row;
