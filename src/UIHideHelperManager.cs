@@ -77,6 +77,7 @@ public class UIHideHelperManager
 		if(allDeleting.Count>0)
 		{
 			allUIHelpers.RemoveAll(cur=>cur.NeedRemove);
+			allDeleting.Clear();
 		}
 	}
 }
