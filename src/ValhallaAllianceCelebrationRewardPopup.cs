@@ -194,6 +194,8 @@ public class ValhallaAllianceCelebrationRewardPopup : Popup
                 long itemId = 0;
                 int count = item.Value;
                 long.TryParse(item.Key, out itemId);
+                if (itemId <= 0)
+                    continue;
 
                 Item2RewardInfo.Data itemData = new Item2RewardInfo.Data();
                 itemData.itemid = itemId;
