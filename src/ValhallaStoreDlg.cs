@@ -90,6 +90,7 @@ public class ValhallaStoreDlg : UI.Dialog
 
         UpdateCategory();
         UpdateCurrency();
+        _currentCategoryId = "all";
 
         // Cached stock is cleared before the request. The buy list is drawn only after a
         // successful reply, and the this != null check (Unity's overloaded comparison) skips
@@ -97,11 +98,10 @@ public class ValhallaStoreDlg : UI.Dialog
         DBManager.inst.DB_AllianceStore.Clear();
         RefreshStoreData((ret, data) =>
         {
-            if (ret && this != null)
+            if (ret && this != null && _buttonBar.SelectedIndex == 0)
             {
-                // Starts on "all", matching the freshly built category list where nothing is
-                // filtered yet.
-                UpdateShopUI("all");
+                // Draws the remembered category: "all", unless one was chosen before the reply.
+                UpdateShopUI(_currentCategoryId);
             }
         });
 
@@ -262,7 +262,7 @@ public class ValhallaStoreDlg : UI.Dialog
             DBManager.inst.DB_AllianceStore.Clear();
             RefreshStoreData((ret, data) =>
             {
-                if (ret && this != null)
+                if (ret && this != null && _buttonBar.SelectedIndex == 0)
                 {
                     UpdateShopUI(_currentCategoryId);
                 }
