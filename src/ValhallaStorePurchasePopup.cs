@@ -95,7 +95,7 @@ public class ValhallaStorePurchasePopup : Popup
             {
                 // Reached only when at least two are affordable, and the input then starts at 1.
                 // With exactly one affordable (MaxSize 0), neither branch runs.
-                _progressBar.value = 1.0f / (_proxy.MaxSize - 1);
+                _progressBar.value = 0f;
                 _inputBuyCount.value = "1";
             }
         }
@@ -148,10 +148,6 @@ public class ValhallaStorePurchasePopup : Popup
 
     public void OnSliderSubtractBtnUp()
     {
-        if(_buyCount <= _proxyMinSize)
-        {
-            return;
-        }
         _autoFix = true;
         _proxy.Stop();
     }
@@ -173,11 +169,6 @@ public class ValhallaStorePurchasePopup : Popup
 
     public void OnSliderPlusBtnUp()
     {
-        if (_buyCount >= _proxy.MaxSize + 1)
-        {
-            return;
-        }
-
         _autoFix = true;
         _proxy.Stop();
     }
@@ -207,9 +198,9 @@ public class ValhallaStorePurchasePopup : Popup
         }
         finally
         {
-            // Clamps the count into 1 to MaxSize + 1. For example, with MaxSize 4, "abc" ends as 1
-            // and a huge number ends as 5.
-            _buyCount = Mathf.Clamp(_buyCount, 1, (int)_proxy.MaxSize + 1);
+            // Clamps the count into the slider offset to MaxSize + 1. For example, with MaxSize 4,
+            // "abc" ends as 1 and a huge number ends as 5; with nothing affordable it ends as 0.
+            _buyCount = Mathf.Clamp(_buyCount, _proxyMinSize, (int)_proxy.MaxSize + 1);
             if (_autoFix)
             {
                 // Reverses the slider mapping: (count - 1) / MaxSize, so count 3 with MaxSize 4
@@ -248,7 +239,7 @@ public class ValhallaStorePurchasePopup : Popup
     /// <summary>
     /// The buy button is disabled before sending so it cannot be pressed twice during the request.
     /// A successful reply closes the popup, guarded by this != null in case the popup object was
-    /// destroyed meanwhile.
+    /// destroyed meanwhile; a failed purchase enables the button again, so the player can retry.
     /// </summary>
     public void OnItemBuyPressed()
     {
@@ -290,6 +281,10 @@ public class ValhallaStorePurchasePopup : Popup
                     // Plays the collect effect for the bought item and quantity before closing.
                     DicePayload.Instance.ShowCollectEffect(_shopInfo.itemId, _buyCount);
                     OnClosePressed();
+                }
+                else if (this != null)
+                {
+                    _buttonBuy.isEnabled = true;
                 }
             });
         }
