@@ -50,9 +50,12 @@ public class ValhallaStoreSmelterPickPopup : Popup
         {
             // Example: 10 in the bag with 4 already picked gives a limit of 6.
             _proxy.MaxSize = ItemBag.Instance.GetItemCount(_smelterInfo.disbandItemId) - ValhallaPayload.Instance.GetSmelterPickedCount(_smelterInfo.disbandItemId);
-            if (_proxy.MaxSize < 0)
+            if (_proxy.MaxSize <= 0)
             {
                 _proxyMinSize = 0;
+                _pickedCount = 0;
+                _labelInputCount.text = _pickedCount.ToString();
+                _buttonUse.isEnabled = false;
             }
             else if (_proxy.MaxSize > 0)
             {
