@@ -121,6 +121,7 @@ public class VerificationDlg : Dialog
         // While a countdown runs, remainTime is above zero, so repeated taps send nothing.
         if (remainTime <= 0)
         {
+            sendButton.isEnabled = false;
             RequestManager.inst.SendRequest("UserIdentity:sentCertCode", Utils.Hash("uid", PlayerData.inst.uid, "tel", userTel.value), OnGetValidateCode);
         }
     }
@@ -267,10 +268,15 @@ public class VerificationDlg : Dialog
             msgCd.text = ScriptLocalization.Get("account_verify_identity_phone_code_send", true) + " " + remainTime.ToString();
             AddEventHandler();
         }
+        else
+        {
+            ChangeButtonState();
+        }
     }
 
     private void AddEventHandler()
     {
+        Oscillator.Instance.secondEvent -= OnProcess;
         Oscillator.Instance.secondEvent += OnProcess;
     }
 
@@ -462,7 +468,7 @@ public class VerificationDlg : Dialog
         }
 
         string verifyCode = checkCode[countIndex % 11];
-        return verifyCode == idSub;
+        return string.Equals(verifyCode, idSub, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
