@@ -119,6 +119,7 @@ public class VerificationPopup : Popup
         // A running countdown keeps remainTime above zero, so repeated taps send nothing.
         if (remainTime <= 0)
         {
+            sendButton.isEnabled = false;
             RequestManager.inst.SendRequest("UserIdentity:sentCertCode", Utils.Hash("uid", PlayerData.inst.uid, "tel", userTel.value), OnGetValidateCode);
         }
     }
@@ -261,10 +262,15 @@ public class VerificationPopup : Popup
             msgCd.text = ScriptLocalization.Get("account_verify_identity_phone_code_send", true) + " " + remainTime.ToString();
             AddEventHandler();
         }
+        else
+        {
+            ChangeButtonState();
+        }
     }
 
     private void AddEventHandler()
     {
+        Oscillator.Instance.secondEvent -= OnProcess;
         Oscillator.Instance.secondEvent += OnProcess;
     }
 
@@ -451,7 +457,7 @@ public class VerificationPopup : Popup
         }
 
         string verifyCode = checkCode[countIndex % 11];
-        return verifyCode == idSub;
+        return string.Equals(verifyCode, idSub, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
