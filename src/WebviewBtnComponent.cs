@@ -23,20 +23,20 @@ public class WebviewBtnComponent : MonoBehaviour
         // zh-TW and zh-CN players get the Chinese form and everyone else gets the other form.
         if (!CustomDefine.IsSpecialChannel() || CustomDefine.IsMJ1Define())
         {
-            urlGlobal = string.Format(urlGlobal, userid);
-            WebviewSystem.Instance.Start(urlGlobal);
+            string url = string.Format(urlGlobal, userid);
+            WebviewSystem.Instance.Start(url);
         }
         else
         {
             if (QuadaNo.Localization.Instance.CurrentLanguage == "zh-TW" || QuadaNo.Localization.Instance.CurrentLanguage == "zh-CN")
             {
-                urlCNChinese = string.Format(urlCNChinese, userid);
-                WebviewSystem.Instance.Start(urlCNChinese);
+                string url = string.Format(urlCNChinese, userid);
+                WebviewSystem.Instance.Start(url);
             }
             else
             {
-                urlCNOther = string.Format(urlCNOther, userid);
-                WebviewSystem.Instance.Start(urlCNOther);
+                string url = string.Format(urlCNOther, userid);
+                WebviewSystem.Instance.Start(url);
             }
         }
     }
