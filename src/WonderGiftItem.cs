@@ -85,6 +85,10 @@ public class WonderGiftItem : MonoBehaviour
                 m_allItemIcons[itemCount].OnIconPressDelegate = OnIconPress;
                 m_allItemIcons[itemCount].OnIconRelaseDelegate = OnIconRelease;
             }
+            else
+            {
+                m_allItemIcons[itemCount].gameObject.SetActive(false);
+            }
 
             ++itemCount;
         }
