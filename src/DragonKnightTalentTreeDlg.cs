@@ -51,7 +51,7 @@ public class DragonKnightTalentTreeDlg : Dialog
         /// <summary>
         /// One tint per tab, indexed by tab.
         /// </summary>
-        public Color[] backgroundColor = new Color[] { new Color(255, 74, 74, 141), new Color(73, 255, 97, 141), new Color(73, 81, 255, 141) };
+        public Color[] backgroundColor = new Color[] { new Color(255f/255f, 74f/255f, 74f/255f, 141f/255f), new Color(73f/255f, 255f/255f, 97f/255f, 141f/255f), new Color(73f/255f, 81f/255f, 255f/255f, 141f/255f) };
         public UITexture backgroundCircle;
         public UITexture backgroundImage;
         public TweenColor backgroundTweenCircle;
