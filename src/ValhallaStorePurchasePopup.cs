@@ -239,7 +239,7 @@ public class ValhallaStorePurchasePopup : Popup
     /// <summary>
     /// The buy button is disabled before sending so it cannot be pressed twice during the request.
     /// A successful reply closes the popup, guarded by this != null in case the popup object was
-    /// destroyed meanwhile; a failed purchase enables the button again, so the player can retry.
+    /// destroyed meanwhile; a failed request enables the button again, so the player can retry.
     /// </summary>
     public void OnItemBuyPressed()
     {
@@ -264,6 +264,10 @@ public class ValhallaStorePurchasePopup : Popup
                     if (ret && this != null)
                     {
                         OnClosePressed();
+                    }
+                    else if (this != null)
+                    {
+                        _buttonBuy.isEnabled = true;
                     }
                 });
             }
