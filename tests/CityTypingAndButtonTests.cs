@@ -181,6 +181,10 @@ public class CityTypingAndButtonTests
 		Type("userName", "李明");
 		Type("userCard", "110101199001011237");
 		Type("userTel", "13800000000");
+		// A valid number whose check letter is typed small is taken too.
+		Type("userCard", "11010119900101004x");
+		Assert.True(GameObject.Find("sendButton").GetComponent<UIButton>().isEnabled);
+		Type("userCard", "110101199001011237");
 		Tap("sendButton");
 		Assert.True(RunFramesUntil(() => Sent("UserIdentity:sentCertCode") == 1, 10));
 		Assert.Equal("13800000000", (string)game.Calls("UserIdentity:sentCertCode")[0]["params"]["tel"]);
