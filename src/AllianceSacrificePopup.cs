@@ -296,12 +296,10 @@ public class AllianceSacrificePopup : BaseReportPopup {
     private void InitAllianceRewards() {
         allianceAwards[ValhallaRewardType.Prestige] = prestige;
         allianceAwards[ValhallaRewardType.Crystal] = sacrificeCrystal;
-        isAllianceRewardInit = true;
     }
 
     private void InitPersonalRewards() {
         PersonalAwards[ValhallaRewardType.ValorCoin] = valorCoin;
-        isPersonalRewardInit = true;
     }
 
 
@@ -361,10 +359,5 @@ public class AllianceSacrificePopup : BaseReportPopup {
     private long prestige;
     private long sacrificeCrystal;
     private long valorCoin;
-    /// <summary>
-    /// Set once the matching dictionary is filled, and never cleared in this class.
-    /// </summary>
-    private bool isAllianceRewardInit;
-    private bool isPersonalRewardInit;
     #endregion
 }

@@ -26,7 +26,6 @@ public class PersonalAchievementMailPopup : BaseReportPopup
     private List<RewardRender> rewardsrenders = new List<RewardRender>();
     private List<NoneItemRewardRender> allianceRenders = new List<NoneItemRewardRender>();
     private Dictionary<ValhallaRewardType, long> PersonalAwards = new Dictionary<ValhallaRewardType, long>();
-    private bool isPersonalRewardInit = false;
 
     /// <summary>
     /// Any nonzero status counts, including 2 (already received), so a claimed mail still shows its
@@ -340,10 +339,6 @@ public class PersonalAchievementMailPopup : BaseReportPopup
     void InitPersonalRewards()
     {
         PersonalAwards[ValhallaRewardType.ValorCoin] = valorCoin;
-        if (!isPersonalRewardInit)
-        {
-            isPersonalRewardInit = true;
-        }
     }
 
     /// <summary>
