@@ -43,12 +43,11 @@ public class AllianceWar_MainDlg_Fortress_March_Attack : AllianceWar_MainDlg_Mar
 			}
 
 			// name
-			DB.AllianceFortressData nameData = fortressData;
-			// A non-empty custom name on the fortress record at this coordinate is shown; otherwise the
-			// configured LocalName is used.
-			if (nameData != null && !string.IsNullOrEmpty(nameData.Name))
+			// A non-empty custom name on the fortress record at this coordinate is shown; otherwise
+			// the configured LocalName is used.
+			if (!string.IsNullOrEmpty(fortressData.Name))
 			{
-				panel.rightName.text = nameData.Name;
+				panel.rightName.text = fortressData.Name;
 			}
 			else
 			{

@@ -59,12 +59,11 @@ public class AllianceWar_MainDlg_Fortress_March_Defense : AllianceWar_MainDlg_Ma
 			}
 
 			// name
-			DB.AllianceFortressData nameData = fortressData;
-			// A non-empty custom name from the fortress record at the coordinate wins over the configured
-			// LocalName.
-			if (nameData != null && !string.IsNullOrEmpty(nameData.Name))
+			// A non-empty custom name from the fortress record at the coordinate wins over the
+			// configured LocalName.
+			if (!string.IsNullOrEmpty(fortressData.Name))
 			{
-				panel.leftName.text = nameData.Name;
+				panel.leftName.text = fortressData.Name;
 			}
 			else
 			{
