@@ -121,11 +121,9 @@ public class HelpPopup : Popup
             var gc = m.Groups;
             if (gc.Count > 0)
             {
-                var eachUrl = gc[0].Value;
-                // The match is wrapped in [url=...][u]...[/u][/url] markup, so the label
+                // Each match is wrapped in [url=...][u]...[/u][/url] markup, so the label
                 // underlines it and GetUrlAtPosition can find it later.
-                eachUrl = "[url=" + eachUrl + "]" + "[u]" + eachUrl + "[/u]" + "[/url]";
-                s = my_regex.Replace(s, mm => "[url=" + mm.Value + "]" + "[u]" + mm.Value + "[/u]" + "[/url]");
+                s = my_regex.Replace(s, "[url=$0][u]$0[/u][/url]");
                 panel.description.text = s;
             }
         }
