@@ -122,12 +122,12 @@ public class DragonEmblemManager
 			DragonEmblemInfo emblemInfo = ConfigManager.inst.DB_DragonEmblem.GetInfoByItemID(itemData.internalId);
 			if (emblemType != 0L && emblemInfo.emblemType != emblemType) continue; //筛选条件
 			int equipCount = GetEquipedCount(emblemInfo.itemID);
-			int slotIndex = GetSlotIndexByEmblemItemID(emblemInfo.itemID);
-			// Each equipped copy takes its own matching slot index; once equipCount runs out a
+			int slotIndex = -1;
+			// Each equipped copy takes the next matching slot index; once equipCount runs out a
 			// single entry with slot -1 is added and the loop stops.
 			for (int i = 0; i < itemData.quantity; i++)
 			{
-				slotIndex = equipCount-- > 0 ? GetNextSlotIndex(emblemInfo.itemID, i == 0 ? slotIndex : slotIndex + 1) : -1;
+				slotIndex = equipCount-- > 0 ? GetNextSlotIndex(emblemInfo.itemID, slotIndex + 1) : -1;
 				DragonEmblemComponentData data =new DragonEmblemComponentData(emblemInfo.internalId,slotIndex,false);
 				result.Add(data);
 				if (slotIndex < 0) break;//超过已装备数量改为未装备
@@ -241,12 +241,7 @@ public class DragonEmblemManager
 	}
 	public int GetSlotIndexByEmblemItemID(long itemID)
 	{
-		long[] emblemItemIDList = PlayerData.inst.dragonData.EmblemItemIDList;
-		for (int i = 0; i < emblemItemIDList.Length; i++)
-		{
-			if (itemID == emblemItemIDList[i]) return i;
-		}
-		return -1;
+		return GetNextSlotIndex(itemID, 0);
 	}
 	private int GetNextSlotIndex(long itemID, int startIndex)
 	{
