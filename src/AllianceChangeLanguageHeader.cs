@@ -93,7 +93,7 @@ public class AllianceChangeLanguageHeader : AllianceCustomizeHeader
 	private int FindLanguageIndex(string locale)
 	{
 		for (int i = 0; i < m_Languages.Count; ++i) {
-			if (m_Languages [i].GetComponent<AllianceLanguageRenderer> ().m_Locale == locale) {
+			if (GetLanguage (i) == locale) {
 				return i;
 			}
 		}
