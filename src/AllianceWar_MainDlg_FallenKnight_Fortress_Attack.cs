@@ -9,9 +9,9 @@ public class AllianceWar_MainDlg_FallenKnight_Fortress_Attack : AllianceWar_Main
 {
 	public override void Setup(long id, SlotParameter param)
 	{
-		StaySlotParameter param2 = param as StaySlotParameter;
+		StaySlotParameter stayParam = param as StaySlotParameter;
 		// Only a StaySlotParameter is accepted; any other parameter leaves the slot untouched.
-		if (param2 != null)
+		if (stayParam != null)
 		{
 			data.marchId = id;
 			DB.MarchData marchData = DB.DBManager.inst.DB_March.Get(id);

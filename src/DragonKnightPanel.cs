@@ -25,13 +25,13 @@ public class DragonKnightPanel : MonoBehaviour
 		}
 		if (bigPortrait)
 		{
-			string str = (dkData.Gender == DragonKnightGender.Female) ? "dragon_knight_image_1" : "dragon_knight_image_0";
-			BuilderFactory.Instance.HandyBuild(m_DKPortrait, "Texture/DragonKnight/DungeonTexture/" + str, null, false, true, string.Empty);
+			string imageName = (dkData.Gender == DragonKnightGender.Female) ? "dragon_knight_image_1" : "dragon_knight_image_0";
+			BuilderFactory.Instance.HandyBuild(m_DKPortrait, "Texture/DragonKnight/DungeonTexture/" + imageName, null, false, true, string.Empty);
 		}
 		else
 		{
-			string str2 = (dkData.Gender == DragonKnightGender.Female) ? "dk_portrait_female" : "dk_portrait_male";
-			BuilderFactory.Instance.HandyBuild(m_DKPortrait, "Texture/DragonKnight/Portrait/" + str2, null, false, true, string.Empty);
+			string portraitName = (dkData.Gender == DragonKnightGender.Female) ? "dk_portrait_female" : "dk_portrait_male";
+			BuilderFactory.Instance.HandyBuild(m_DKPortrait, "Texture/DragonKnight/Portrait/" + portraitName, null, false, true, string.Empty);
 		}
 		m_DKName.text = Utils.XLAT(dkData.Name);
 		if (m_DKLevel != null)

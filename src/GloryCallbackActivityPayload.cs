@@ -1171,17 +1171,17 @@ public partial class GloryCallbackActivityPayload
         // Clearing first means Activity is null and IsRunning is false until the reply arrives.
         // After a failed request, _activity stays null and no listener is called.
         _activity = null;
-        RequestManager.inst.SendLoader("CB:getActivityInfo", null, (bool arg1, object arg2) =>
+        RequestManager.inst.SendLoader("CB:getActivityInfo", null, (bool ret, object data) =>
         {
-            if (arg1)
+            if (ret)
             {
                 _activity = new GloryCallbackActivity();
-                if (!_activity.Decode(arg2 as Hashtable))
+                if (!_activity.Decode(data as Hashtable))
                 {
                     _activity = null;
                 }
 
-                Hashtable source = arg2 as Hashtable;
+                Hashtable source = data as Hashtable;
                 if (source != null && source.Contains("my_info"))
                 {
                     // Decoded without a callback. DecodeUserData raises OnActivityDataChanged
@@ -1211,13 +1211,13 @@ public partial class GloryCallbackActivityPayload
     /// </summary>
     public void FetchUserData(Action callback)
     {
-        RequestManager.inst.SendLoader("CB:getMyInfo", null, (bool arg1, object arg2) =>
+        RequestManager.inst.SendLoader("CB:getMyInfo", null, (bool ret, object data) =>
         {
-            if(arg1)
+            if(ret)
             {
                 _onlineUserData = null;
                 _callbackUserData = null;
-                DecodeUserData(arg2, callback);
+                DecodeUserData(data, callback);
             }
         }, true, false);
     }
@@ -1279,11 +1279,11 @@ public partial class GloryCallbackActivityPayload
         // The list is replaced before the request is sent, so until the reply arrives readers see
         // an empty list instead of old entries.
         _waittingForCallbackList = new List<GloryNeedToCallbackUserData>();
-        RequestManager.inst.SendRequest("CB:getBackUser", (Hashtable)null, (bool arg1, object arg2) =>
+        RequestManager.inst.SendRequest("CB:getBackUser", (Hashtable)null, (bool ret, object result) =>
         {
-            if (arg1)
+            if (ret)
             {
-                ArrayList response = arg2 as ArrayList;
+                ArrayList response = result as ArrayList;
                 if (response != null)
                 {
                     if (response.Count > 0)
@@ -1339,11 +1339,11 @@ public partial class GloryCallbackActivityPayload
         // Sends the tier's threshold as call_number and decodes the reply as the updated user
         // record. handler runs after the reply, on success or failure.
         RequestManager.inst.SendRequest("CB:claimCallNumberReward", Utils.Hash("call_number", callNumber),
-            (bool arg1, object arg2) =>
+            (bool ret, object data) =>
         {
-            if (arg1)
+            if (ret)
             {
-                DecodeCurrentUserData(arg2);
+                DecodeCurrentUserData(data);
             }
             if (handler != null)
             {
@@ -1357,11 +1357,11 @@ public partial class GloryCallbackActivityPayload
         // Submits a recall code. On success the reply is decoded before the toast. A returning
         // player's HaveActived becomes true once the decoded call_uid is above zero.
         RequestManager.inst.SendRequest("CB:active", Utils.Hash("code", code),
-            (bool arg1, object arg2) =>
+            (bool ret, object data) =>
             {
-                if (arg1)
+                if (ret)
                 {
-                    DecodeCurrentUserData(arg2);
+                    DecodeCurrentUserData(data);
                     UIManager.inst.toast.Show(ScriptLocalization.Get("toast_event_return_activate_success", true), null, 3f, true);
                 }
                 if (handler != null)
@@ -1377,11 +1377,11 @@ public partial class GloryCallbackActivityPayload
         // After a successful claim, the claim_lord_title value in the reply decides
         // HaveClaimedLordTitle.
         RequestManager.inst.SendRequest("CB:claimLordTitle", (Hashtable)null,
-            (bool arg1, object arg2) =>
+            (bool ret, object data) =>
             {
-                if (arg1)
+                if (ret)
                 {
-                    DecodeCurrentUserData(arg2);
+                    DecodeCurrentUserData(data);
                     UIManager.inst.toast.Show(ScriptLocalization.Get("toast_claim_success_title", true), null, 3f, true);
                 }
                 if (handler != null)
@@ -1399,11 +1399,11 @@ public partial class GloryCallbackActivityPayload
         RequestManager.inst.SendRequest("CB:claimCumulativeLoginReward", new Hashtable
         {
             {"reward_id",rewardInternalId}
-        }, (bool arg1, object arg2) =>
+        }, (bool ret, object data) =>
         {
-            if (arg1)
+            if (ret)
             {
-                DecodeCurrentUserData(arg2);
+                DecodeCurrentUserData(data);
             }
             if (handler != null)
             {
@@ -1502,11 +1502,11 @@ public partial class GloryCallbackActivityPayload
         // A fresh empty list replaces the old one before the request, so a forced refresh discards
         // previous entries even if the request then fails.
         _feedbackData = new List<GloryCallbackUserFeedbackData>();
-        RequestManager.inst.SendRequest("CB:getCallUserActiveList", (Hashtable)null, (bool arg1, object arg2) =>
+        RequestManager.inst.SendRequest("CB:getCallUserActiveList", (Hashtable)null, (bool ret, object result) =>
         {
-            if (arg1)
+            if (ret)
             {
-                ArrayList response = arg2 as ArrayList;
+                ArrayList response = result as ArrayList;
                 if (response != null)
                 {
                     if (response.Count > 0)
@@ -1535,11 +1535,11 @@ public partial class GloryCallbackActivityPayload
         // The reward id is sent under step_value. The reply refreshes whichever user record is
         // held.
         RequestManager.inst.SendRequest("CB:claimCallActiveReward", Utils.Hash("step_value", rewardInternalId),
-           (bool arg1, object arg2) =>
+           (bool ret, object data) =>
            {
-               if (arg1)
+               if (ret)
                {
-                   DecodeCurrentUserData(arg2);
+                   DecodeCurrentUserData(data);
                }
                if (handler != null)
                {
@@ -1554,11 +1554,11 @@ public partial class GloryCallbackActivityPayload
     {
         // The reward id is sent under chest_id. handler runs whether or not the claim succeeded.
         RequestManager.inst.SendRequest("CB:claimActiveReward", Utils.Hash("chest_id", rewardInternalId),
-           (bool arg1, object arg2) =>
+           (bool ret, object data) =>
            {
-               if (arg1)
+               if (ret)
                {
-                   DecodeCurrentUserData(arg2);
+                   DecodeCurrentUserData(data);
                }
                if (handler != null)
                {

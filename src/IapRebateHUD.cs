@@ -86,8 +86,8 @@ public class IapRebateHUD : MonoBehaviour
     public void OnIapRebateBtnPressed()
 	{
 		// Opens the popup only after fresh data has arrived and decoded successfully.
-		IapRebatePayload.Instance.RequestServerData(delegate(bool arg1, object arg2) {
-			if(arg1)
+		IapRebatePayload.Instance.RequestServerData(delegate(bool ret, object data) {
+			if(ret)
 			{
 				UI.UIManager.inst.OpenPopup("IAP/LimitedTimeRebatePopup");
 			}
