@@ -130,7 +130,6 @@ public class AllianceSacrificePopup : BaseReportPopup {
         if (attachmentTable == null) return;
         string js = Utils.Object2Json(attachmentTable);
         var rewards = JsonReader.Deserialize<RewardData>(js);
-        List<IconData> icond = new List<IconData>();
         if (rewards.item != null) {
             foreach (var item in rewards.item) {
                 long item_internalId = 0;
@@ -258,7 +257,6 @@ public class AllianceSacrificePopup : BaseReportPopup {
         if (attachmentTable == null) return;
         string js = Utils.Object2Json(attachmentTable);
         var rewards = JsonReader.Deserialize<RewardData>(js);
-        List<IconData> icond = new List<IconData>();
         if (rewards.item != null) {
             RewardsCollectionAnimator.Instance.Clear();
             foreach (var item in rewards.item) {

@@ -293,12 +293,6 @@ public class AllianceTurretHighlight : MonoBehaviour
     /// </summary>
     private Rect GetConstraint()
     {
-        float gridSize = 0.01f;
-        if (GameEngine.Instance)
-        {
-            gridSize = GameEngine.Instance.tileMapScale;
-        }
-
         Coordinate coordinate = PlayerData.inst.CityData.Location;
         // Only X and Y are replaced. K stays as the city's kingdom.
         coordinate.X = 1;
