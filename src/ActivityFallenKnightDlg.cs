@@ -349,7 +349,7 @@ public class ActivityFallenKnightDlg : Dialog
         int ActivityTail = 12 * 3600;
         // The last 12 hours (43200 s) are a tail period. remainTime is the time left until that
         // tail begins; an endTime of 50000 gives a remainTime of 6800.
-        long remainTime = endTime-(long)ActivityTail;
+        long remainTime = endTime-ActivityTail;
         if ((ActivityManager.Intance.knightData.isActivity && !isInvadeFinished()) ||
             (ActivityManager.Intance.knightData.isActivityAbleToStart))
         {

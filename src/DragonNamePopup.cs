@@ -26,7 +26,7 @@ public class DragonNamePopup : Popup
         this.mCityNameInput.value = Utils.XLAT("dragon_init_name_placeholder");
         byte[] bytes = UTF8Encoding.UTF8.GetBytes(this.mCityNameInput.text);
         // The counter counts UTF-8 bytes, not characters, against the limit of 15.
-        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, (object)bytes.Length);
+        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, bytes.Length);
         this.mStatusSprite.spriteName = "green_tick";
         // OK starts enabled without running CheckName on the prefilled name.
         this.mOkBtn.isEnabled = true;
@@ -49,7 +49,7 @@ public class DragonNamePopup : Popup
             byte[] bytes = UTF8Encoding.UTF8.GetBytes(text);
             num = bytes.Length;
         }
-        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, (object)num);
+        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, num);
         if (this.CheckName())
         {
             this.mStatusSprite.spriteName = "green_tick";

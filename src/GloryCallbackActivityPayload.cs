@@ -484,7 +484,7 @@ public partial class GloryCallbackActivityPayload
         public bool NeedShowCallNumTip()
         {
             long seconds = 0;
-            var configs = ConfigManager.inst.DB_CallbackNumberReward.GetTotalData() as List<GloryCallbackNumerRewardInfo>;
+            var configs = ConfigManager.inst.DB_CallbackNumberReward.GetTotalData();
             for (int i = 0; i < configs.Count; i++)
             {
                 var info = configs[i];
@@ -506,7 +506,7 @@ public partial class GloryCallbackActivityPayload
                 return false;
             }
             long seconds = 0;
-            var configs = ConfigManager.inst.DB_CallbackActiveReward.GetTotalData() as List<GloryCallbackActiveRewardInfo>;
+            var configs = ConfigManager.inst.DB_CallbackActiveReward.GetTotalData();
             for (int i = 0; i < configs.Count; i++)
             {
                 var info = configs[i];
@@ -1279,7 +1279,7 @@ public partial class GloryCallbackActivityPayload
         // The list is replaced before the request is sent, so until the reply arrives readers see
         // an empty list instead of old entries.
         _waittingForCallbackList = new List<GloryNeedToCallbackUserData>();
-        RequestManager.inst.SendRequest("CB:getBackUser", (Hashtable)null, (bool ret, object result) =>
+        RequestManager.inst.SendRequest("CB:getBackUser", null, (bool ret, object result) =>
         {
             if (ret)
             {
@@ -1376,7 +1376,7 @@ public partial class GloryCallbackActivityPayload
     {
         // After a successful claim, the claim_lord_title value in the reply decides
         // HaveClaimedLordTitle.
-        RequestManager.inst.SendRequest("CB:claimLordTitle", (Hashtable)null,
+        RequestManager.inst.SendRequest("CB:claimLordTitle", null,
             (bool ret, object data) =>
             {
                 if (ret)
@@ -1502,7 +1502,7 @@ public partial class GloryCallbackActivityPayload
         // A fresh empty list replaces the old one before the request, so a forced refresh discards
         // previous entries even if the request then fails.
         _feedbackData = new List<GloryCallbackUserFeedbackData>();
-        RequestManager.inst.SendRequest("CB:getCallUserActiveList", (Hashtable)null, (bool ret, object result) =>
+        RequestManager.inst.SendRequest("CB:getCallUserActiveList", null, (bool ret, object result) =>
         {
             if (ret)
             {

@@ -247,14 +247,14 @@ public abstract class HeroWrapper : MonoBehaviour {
     public void OnSwitchAccountSuccess(string jsonData)
     {
         _userInfo = ParseHeroUserInfo(jsonData);
-        RequestManager.inst.SendRequest("player:unSubTopics", (System.Collections.Hashtable)null, null, true);
+        RequestManager.inst.SendRequest("player:unSubTopics", null, null, true);
         GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Deep);
     }
 
     public void OnLogoutSuccess()
     {
         _isLogin = false;
-        RequestManager.inst.SendRequest("player:unSubTopics", (System.Collections.Hashtable)null, null, true);
+        RequestManager.inst.SendRequest("player:unSubTopics", null, null, true);
         GameEngine.Instance.MarkRestartGame(GameEngine.LoadMode.Deep);
     }
 

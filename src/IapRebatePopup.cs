@@ -138,7 +138,7 @@ public class IapRebatePopup : Popup
 			// A target of 0 or -1 shows a full bar. For example, 300 of 1000 gives 0.3.
 			if(iapRebateReward.TargetRechargeAmount > 0)
 			{
-				progressBar.value = ((float)IapRebatePayload.Instance.RechargedAmount / (float)iapRebateReward.TargetRechargeAmount);
+				progressBar.value = ((float)IapRebatePayload.Instance.RechargedAmount / iapRebateReward.TargetRechargeAmount);
 			}
 			else
 			{

@@ -47,7 +47,7 @@ public class ScoutConfirmDlg : UI.Dialog
         if (tile.FortressData != null)
         {
             var data = ConfigManager.inst.DB_AllianceBuildings.Get(tile.FortressData.ConfigId);
-            var fortress = tile.FortressData as AllianceFortressData;
+            var fortress = tile.FortressData;
             if (fortress != null && !string.IsNullOrEmpty(fortress.Name))
             {
                 panel.targetName.text = fortress.Name;

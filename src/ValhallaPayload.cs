@@ -145,7 +145,7 @@ public class ValhallaPayload
     {
         // Same endpoint as Initialize. State is decoded only on success, but the caller's callback
         // runs on success and failure alike, after decoding.
-        RequestManager.inst.SendRequest("AllianceHallvalor:loadAllianceHallValor", (Hashtable)null,
+        RequestManager.inst.SendRequest("AllianceHallvalor:loadAllianceHallValor", null,
             (ret, result)  =>
             {
                 if (ret)
