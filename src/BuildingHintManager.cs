@@ -139,8 +139,7 @@ public class BuildingHintManager : MonoBehaviour
         {
             double value = 0d;
             DatabaseTools.UpdateData(PlayerPrefsEx.GetString(recordtime), ref value);
-            double recordvalue = value;
-            bool istoday = NetServerTime.inst.IsToday(recordvalue);
+            bool istoday = NetServerTime.inst.IsToday(value);
             if (istoday)
             {
                 int count = PlayerPrefsEx.GetInt(recordcount);

@@ -111,8 +111,7 @@ public class IAPBuyConfirmPopup : UI.Popup
             long internalId = rewardsValuePair.internalID;
             if (m_ItemList.ContainsKey(internalId))
                 continue;
-            int v1 = rewardsValuePair.value;
-            int count = v1;
+            int count = rewardsValuePair.value;
 
             ItemStaticInfo itemStaticInfo = ConfigManager.inst.DB_Items.GetItem(internalId);
             GameObject newItem = GameObject.Instantiate(m_ItemPrefab) as GameObject;
