@@ -48,9 +48,9 @@ public class TrapBuildingInfoDlg : BuildingInfoBaseDlg
             contentLabel.text = Utils.XLAT("trap_factory_building_info_upgrade_bonuses_complete");
         }
 
-        long temp = 0;
-        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
-        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[temp];
+        long benefitID1 = 0;
+        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID1);
+        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[benefitID1];
         nameLabel1.text = proTemp.Name;
         BuilderFactory.Instance.HandyBuild(texture1, proTemp.ImagePath);
         float baseValue = DB.DBManager.inst.DB_Local_Benefit.Get("prop_trap_capacity_base_value").total;
@@ -61,9 +61,9 @@ public class TrapBuildingInfoDlg : BuildingInfoBaseDlg
         valueLabel1.text = "[B4B4B4]" + Utils.ConvertNumberToNormalString((long)baseValue) + "[-][54AE07]" + prestring + Utils.ConvertNumberToNormalString((long)System.Math.Abs(final - baseValue)) + "[-]";
 
 
-        long temp2 = 0;
-        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out temp2);
-        PropertyDefinition proTemp2 = ConfigManager.inst.DB_Properties[temp2];
+        long benefitID2 = 0;
+        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out benefitID2);
+        PropertyDefinition proTemp2 = ConfigManager.inst.DB_Properties[benefitID2];
         nameLabel2.text = proTemp2.Name;
         BuilderFactory.Instance.HandyBuild(texture2, proTemp2.ImagePath);
         // The second row reuses baseValue, caclID, final and prestring.
