@@ -1659,7 +1659,7 @@ public partial class GloryCallbackActivityPayload
         {
             get
             {
-                return startTime + callDays * 24 * 3600;
+                return startTime + callDays * Utils.ONE_DAY_SECONDS;
             }
         }
 
