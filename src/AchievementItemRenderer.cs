@@ -170,8 +170,8 @@ public class AchievementItemRenderer : MonoBehaviour
 
         // Success plays the sound and the animation and calls the list's re-sort callback; a
         // failed request drops the queued icons and redraws the row.
-        RequestManager.inst.SendRequest("Achievement:collectReward", Utils.Hash("city_id", PlayerData.inst.cityId, "achievement_id", achievementid), (bool arg1, object arg2) => {
-            if (arg1)
+        RequestManager.inst.SendRequest("Achievement:collectReward", Utils.Hash("city_id", PlayerData.inst.cityId, "achievement_id", achievementid), (bool ret, object data) => {
+            if (ret)
             {
 				AudioManager.Instance.PlaySound("sfx_claim", false);
 				RewardsCollectionAnimator.Instance.CollectItems(false);

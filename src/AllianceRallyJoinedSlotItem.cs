@@ -421,10 +421,10 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 							"uid",PlayerData.inst.uid,
 							"march_id",marchData.marchId,
 							"back_uid",marchData.ownerUid
-						),(bool arg1, object arg2) => {
+						),(bool ret, object data) => {
 							// Rally detail is requested again only on success; a failed request
 							// leaves the screen unchanged.
-							if(arg1)
+							if(ret)
 							{
 								PlayerData.inst.allianceWarManager.RequestRefreshRallyDetail();
 							}

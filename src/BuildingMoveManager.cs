@@ -76,20 +76,20 @@ public class BuildingMoveManager : MonoBehaviour
 				BuildingController component = gobBuilding.GetComponent<BuildingController>();
 				if (null != component && component.CanMove)
 				{
-					GameObject gameObject = Utils.FindChild(component.gameObject, "movablecircle");
+					GameObject circleSlot = Utils.FindChild(component.gameObject, "movablecircle");
 					// Spawning is asynchronous, so circles join mcs only when each spawn
 					// completes. The movablecircle template must already be loaded by Init.
-					PrefabManagerEx.Instance.SpawnAsync(movablecircle, gameObject.transform, delegate(GameObject obj, object data)
+					PrefabManagerEx.Instance.SpawnAsync(movablecircle, circleSlot.transform, delegate(GameObject obj, object data)
 					{
 						if (!isMoving)
 						{
 							PrefabManagerEx.Instance.Destroy(obj);
 							return;
 						}
-						MovableCircle component2 = obj.GetComponent<MovableCircle>();
-						component2.SetState(MovableCircle.CircleState.Candidate);
-						component2.onCircleClicked += OnMovableSelected;
-						mcs.Add(component2);
+						MovableCircle circle = obj.GetComponent<MovableCircle>();
+						circle.SetState(MovableCircle.CircleState.Candidate);
+						circle.onCircleClicked += OnMovableSelected;
+						mcs.Add(circle);
 					});
 				}
 			}
@@ -124,22 +124,22 @@ public class BuildingMoveManager : MonoBehaviour
 				mcs.Remove(item);
 			}
 			list.Clear();
-			GameObject gameObject = null;
+			GameObject zoneRoot = null;
 			if (component.mZone == CityPlotController.PLOT_TYPE.PLOT_RURAL)
 			{
-				gameObject = Utils.FindChild(CitadelSystem.inst.MapRoot, "Rural");
+				zoneRoot = Utils.FindChild(CitadelSystem.inst.MapRoot, "Rural");
 			}
 			else
 			{
-				gameObject = Utils.FindChild(CitadelSystem.inst.MapRoot, "Urban");
+				zoneRoot = Utils.FindChild(CitadelSystem.inst.MapRoot, "Urban");
 			}
-			CityPlotController[] componentsInChildren = gameObject.GetComponentsInChildren<CityPlotController>();
+			CityPlotController[] componentsInChildren = zoneRoot.GetComponentsInChildren<CityPlotController>();
 			foreach (CityPlotController cityPlotController in componentsInChildren)
 			{
-				GameObject gameObject2 = Utils.FindChild(cityPlotController.gameObject, "movablecircle");
-				if (!(null == gameObject2))
+				GameObject circleSlot = Utils.FindChild(cityPlotController.gameObject, "movablecircle");
+				if (!(null == circleSlot))
 				{
-					PrefabManagerEx.Instance.SpawnAsync(movablecircle, gameObject2.transform, delegate(GameObject obj, object data)
+					PrefabManagerEx.Instance.SpawnAsync(movablecircle, circleSlot.transform, delegate(GameObject obj, object data)
 					{
 						if (!isMoving)
 						{
@@ -151,10 +151,10 @@ public class BuildingMoveManager : MonoBehaviour
 						// 0.5.
 						Vector3 localScale = new Vector3(1f / obj.transform.parent.localScale.x, 1f / obj.transform.parent.localScale.y, 1f / obj.transform.parent.localScale.z);
 						obj.transform.localScale = localScale;
-						MovableCircle component2 = obj.GetComponent<MovableCircle>();
-						component2.SetState(MovableCircle.CircleState.Candidate);
-						component2.onCircleClicked += OnMovableSelected;
-						mcs.Add(component2);
+						MovableCircle circle = obj.GetComponent<MovableCircle>();
+						circle.SetState(MovableCircle.CircleState.Candidate);
+						circle.onCircleClicked += OnMovableSelected;
+						mcs.Add(circle);
 					});
 				}
 			}

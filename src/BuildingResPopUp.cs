@@ -98,10 +98,10 @@ public class BuildingResPopUp : Popup
 			Dictionary<string, long>.Enumerator enumerator = mlackItem.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				UILabel componentInChildren = ItemGroup.GetComponentInChildren<UILabel>();
-				componentInChildren.text = enumerator.Current.Value.ToString();
-				UITexture componentInChildren2 = ItemGroup.GetComponentInChildren<UITexture>();
-				BuilderFactory.Instance.HandyBuild(componentInChildren2, enumerator.Current.Key);
+				UILabel itemCountLabel = ItemGroup.GetComponentInChildren<UILabel>();
+				itemCountLabel.text = enumerator.Current.Value.ToString();
+				UITexture itemIcon = ItemGroup.GetComponentInChildren<UITexture>();
+				BuilderFactory.Instance.HandyBuild(itemIcon, enumerator.Current.Key);
 			}
 		}
 		// With no missing resources, both groups are hidden and Init returns without touching gos.
@@ -123,43 +123,43 @@ public class BuildingResPopUp : Popup
 		Vector3 localPosition = ResGroup.transform.localPosition;
 		if (count % 2 == 0)
 		{
-			for (int num = count / 2 - 1; num >= 0; num--)
+			for (int leftIndex = count / 2 - 1; leftIndex >= 0; leftIndex--)
 			{
-				if (count / 2 - 1 == num)
+				if (count / 2 - 1 == leftIndex)
 				{
-					list[num] = new Vector3(localPosition.x - gapX / 2f, localPosition.y, localPosition.z);
-					list[count - 1 - num] = new Vector3(localPosition.x + gapX / 2f, localPosition.y, localPosition.z);
+					list[leftIndex] = new Vector3(localPosition.x - gapX / 2f, localPosition.y, localPosition.z);
+					list[count - 1 - leftIndex] = new Vector3(localPosition.x + gapX / 2f, localPosition.y, localPosition.z);
 				}
 				else
 				{
-					Vector3 vector = list[num + 1];
-					// Index count-1-num-1 is the right-hand neighbour one step closer to the
+					Vector3 innerLeft = list[leftIndex + 1];
+					// Index count-1-leftIndex-1 is the right-hand neighbour one step closer to the
 					// centre. Each pair is built outward from the pair already placed.
-					Vector3 vector2 = list[count - 1 - num - 1];
-					list[num] = new Vector3(vector.x - gapX, vector.y, vector.z);
-					list[count - 1 - num] = new Vector3(vector2.x + gapX, vector2.y, vector2.z);
+					Vector3 innerRight = list[count - 1 - leftIndex - 1];
+					list[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
+					list[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
 				}
 			}
 		}
 		else
 		{
 			list[count / 2] = localPosition;
-			for (int num2 = count / 2 - 1; num2 >= 0; num2--)
+			for (int leftIndex = count / 2 - 1; leftIndex >= 0; leftIndex--)
 			{
-				Vector3 vector3 = list[num2 + 1];
-				Vector3 vector4 = list[count - 1 - num2 - 1];
-				list[num2] = new Vector3(vector3.x - gapX, vector3.y, vector3.z);
-				list[count - 1 - num2] = new Vector3(vector4.x + gapX, vector4.y, vector4.z);
+				Vector3 innerLeft = list[leftIndex + 1];
+				Vector3 innerRight = list[count - 1 - leftIndex - 1];
+				list[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
+				list[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
 			}
 		}
-		// num3 counts the entries placed so far and picks each one's slot from the list.
-		int num3 = 0;
+		// placedCount counts the entries placed so far and picks each one's slot from the list.
+		int placedCount = 0;
 		Queue<GameObject> queue = new Queue<GameObject>();
-		Dictionary<string, long>.Enumerator enumerator2 = mlackRes.GetEnumerator();
-		while (enumerator2.MoveNext())
+		Dictionary<string, long>.Enumerator resEnumerator = mlackRes.GetEnumerator();
+		while (resEnumerator.MoveNext())
 		{
-			string arg = enumerator2.Current.Value.ToString();
-			if (string.IsNullOrEmpty(arg))
+			string amountText = resEnumerator.Current.Value.ToString();
+			if (string.IsNullOrEmpty(amountText))
 			{
 				continue;
 			}
@@ -168,16 +168,16 @@ public class BuildingResPopUp : Popup
 			{
 				NGUITools.SetActive(item, true);
 			}
-			item.transform.localPosition = list[num3];
-			UILabel componentInChildren3 = item.GetComponentInChildren<UILabel>();
+			item.transform.localPosition = list[placedCount];
+			UILabel amountLabel = item.GetComponentInChildren<UILabel>();
 			// The amount is parsed back to a long so it can be shortened for display, for example
 			// as thousands.
-			long.TryParse(arg, out long result);
-			componentInChildren3.text = Utils.FormatShortThousands(result);
-			UITexture componentInChildren4 = item.GetComponentInChildren<UITexture>();
-			BuilderFactory.Instance.HandyBuild(componentInChildren4, enumerator2.Current.Key);
+			long.TryParse(amountText, out long amount);
+			amountLabel.text = Utils.FormatShortThousands(amount);
+			UITexture resIcon = item.GetComponentInChildren<UITexture>();
+			BuilderFactory.Instance.HandyBuild(resIcon, resEnumerator.Current.Key);
 			queue.Enqueue(item);
-			num3++;
+			placedCount++;
 		}
 		// GetItem dequeues from gos, so anything still left in it was not reused this time and
 		// goes back to the pool.
@@ -279,10 +279,10 @@ public class BuildingResPopUp : Popup
 	{
 		// Recomputes the missing amounts and reruns Init without Clear, so the entries already
 		// shown are reused.
-		Dictionary<string, long> dictionary = ItemBag.CalculateLackResources(requireRes);
-		Dictionary<string, long> dictionary2 = ItemBag.CalculateLackItems(requireRes);
-		mlackItem = dictionary2;
-		mlackRes = dictionary;
+		Dictionary<string, long> lackResources = ItemBag.CalculateLackResources(requireRes);
+		Dictionary<string, long> lackItems = ItemBag.CalculateLackItems(requireRes);
+		mlackItem = lackItems;
+		mlackRes = lackResources;
 		Init();
 		RefreshGold();
 	}
@@ -309,10 +309,10 @@ public class BuildingResPopUp : Popup
 
 	private void OnCityDataChange(DB.CityMapData obj)
 	{
-		Dictionary<string, long> dictionary = ItemBag.CalculateLackResources(requireRes);
-		Dictionary<string, long> dictionary2 = ItemBag.CalculateLackItems(requireRes);
-		mlackItem = dictionary2;
-		mlackRes = dictionary;
+		Dictionary<string, long> lackResources = ItemBag.CalculateLackResources(requireRes);
+		Dictionary<string, long> lackItems = ItemBag.CalculateLackItems(requireRes);
+		mlackItem = lackItems;
+		mlackRes = lackResources;
 		// Clear sends every entry back to the pool first, so Init takes all of its entries from
 		// the pool.
 		Clear();
@@ -333,30 +333,30 @@ public class BuildingResPopUp : Popup
 	/// </summary>
 	private void Refresh(int time)
 	{
-		Dictionary<string, long> dictionary = ItemBag.CalculateLackResources(requireRes);
-		Dictionary<string, long> dictionary2 = ItemBag.CalculateLackItems(requireRes);
-		foreach (string key in dictionary2.Keys)
+		Dictionary<string, long> lackResources = ItemBag.CalculateLackResources(requireRes);
+		Dictionary<string, long> lackItems = ItemBag.CalculateLackItems(requireRes);
+		foreach (string key in lackItems.Keys)
 		{
-			dictionary.Add(key, dictionary2[key]);
+			lackResources.Add(key, lackItems[key]);
 		}
-		bool flag = dictionary.Count != mlackRes.Count;
-		foreach (string key2 in dictionary.Keys)
+		bool changed = lackResources.Count != mlackRes.Count;
+		foreach (string key in lackResources.Keys)
 		{
-			if (!mlackRes.ContainsKey(key2))
+			if (!mlackRes.ContainsKey(key))
 			{
-				flag = true;
+				changed = true;
 				break;
 			}
-			long num = dictionary[key2];
-			if (mlackRes[key2] != num)
+			long amount = lackResources[key];
+			if (mlackRes[key] != amount)
 			{
-				flag = true;
+				changed = true;
 				break;
 			}
 		}
-		if (flag)
+		if (changed)
 		{
-			mlackRes = dictionary;
+			mlackRes = lackResources;
 			Clear();
 			Init();
 		}

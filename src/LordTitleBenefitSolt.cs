@@ -28,9 +28,9 @@ public class LordTitleBenefitSolt : MonoBehaviour
 		// When the id has no property definition, the name reads unknow and the value shows the
 		// raw float text.
 		PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[_benefitId];
-		string text = (propertyDefinition != null) ? propertyDefinition.Name : "unknow";
-		string text2 = (propertyDefinition != null) ? propertyDefinition.ConvertToDisplayString(_benefitValue, false, true) : _benefitValue.ToString();
-		_labelBenefitName.text = text;
-		_labelBenefitValue.text = text2;
+		string benefitName = (propertyDefinition != null) ? propertyDefinition.Name : "unknow";
+		string benefitValueText = (propertyDefinition != null) ? propertyDefinition.ConvertToDisplayString(_benefitValue, false, true) : _benefitValue.ToString();
+		_labelBenefitName.text = benefitName;
+		_labelBenefitValue.text = benefitValueText;
 	}
 }

@@ -1312,14 +1312,14 @@ public class PVPController : MonoBehaviour
                     // The request carries the wonder's world id; the tower branch below also sends
                     // the tower id.
                     postData.Add("world_id", tileData.WonderData.WORLD_ID);
-                    RequestManager.inst.SendRequest("wonder:getWonderCapacity", postData, (arg1, arg2) =>
+                    RequestManager.inst.SendRequest("wonder:getWonderCapacity", postData, (ret, data) =>
                     {
                         // On success the "capacity" field is parsed into MaxTroopsCount, and a
                         // negative result is raised to 0. A text that does not parse leaves the
                         // old value in place.
-                        if (arg1)
+                        if (ret)
                         {
-                            Hashtable wonderDataHash = arg2 as Hashtable;
+                            Hashtable wonderDataHash = data as Hashtable;
                              string capacity = string.Empty;
                                 if (wonderDataHash != null && wonderDataHash.ContainsKey("capacity"))
                                 {
@@ -1366,11 +1366,11 @@ public class PVPController : MonoBehaviour
                     Hashtable postData = new Hashtable();
                     postData.Add("world_id", tileData.WonderTowerData.WORLD_ID);
                     postData.Add("tower_id", tileData.WonderTowerData.TOWER_ID);
-                    RequestManager.inst.SendRequest("wonder:getWonderCapacity", postData, (arg1, arg2) =>
+                    RequestManager.inst.SendRequest("wonder:getWonderCapacity", postData, (ret, data) =>
                     {
-                        if (arg1)
+                        if (ret)
                         {
-                            Hashtable wonderDataHash = arg2 as Hashtable;
+                            Hashtable wonderDataHash = data as Hashtable;
                                 string capacity = string.Empty;
                                 if (wonderDataHash != null && wonderDataHash.ContainsKey("capacity"))
                                 {

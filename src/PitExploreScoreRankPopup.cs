@@ -82,11 +82,11 @@ public class PitExploreScoreRankPopup  : Popup
         NGUITools.SetActive(_MyScore.gameObject, false);
         NGUITools.SetActive(_NoRankHint.gameObject, false);
 
-        MessageHub.inst.GetPortByAction("Abyss:getRankInfo").SendRequest(null, (bool arg1, object arg2) =>
+        MessageHub.inst.GetPortByAction("Abyss:getRankInfo").SendRequest(null, (bool ret, object data) =>
         {
-            if (arg1)
+            if (ret)
             {
-                Hashtable hashtable = arg2 as Hashtable;
+                Hashtable hashtable = data as Hashtable;
                 PitExploreScoreRankPopup popup = this;
                 if (hashtable == null)
                     return;

@@ -150,15 +150,15 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
             {
                 Hashtable postData = new Hashtable();
                 postData.Add("target_world_id", userData.world_id);
-                MessageHub.inst.GetPortByAction("wonder:loadTitleInfo").SendRequest(postData, (arg1, arg2) =>
+                MessageHub.inst.GetPortByAction("wonder:loadTitleInfo").SendRequest(postData, (ret, data) =>
                 {
-                    if (arg1)
+                    if (ret)
                     {
-                        if (arg2 != null)
+                        if (data != null)
                         {
                             // Stores the returned title table so the DB_WonderTitle lookups below
                             // see the current data.
-                            ConfigManager.inst.DB_WonderTitle.UpdateWonderTitleData(arg2 as Hashtable);
+                            ConfigManager.inst.DB_WonderTitle.UpdateWonderTitleData(data as Hashtable);
                         }
 
                         // A king gets the title management dialog; anyone else gets a read-only

@@ -342,8 +342,8 @@ public class PreOpenBundleUpdateState : LoadBaseState
     {
         RequestManager.inst.SendLoader("PVP:getWatchTowerEvents", Utils.Hash(
             "uid", PlayerData.inst.uid
-        ), (bool arg1, object arg2) => {
-            if (GameEngine.IsReady() && arg1)
+        ), (bool ret, object data) => {
+            if (GameEngine.IsReady() && ret)
             {
                 WatchtowerUtilities.Init();
             }

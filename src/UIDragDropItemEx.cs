@@ -67,15 +67,15 @@ public class UIDragDropItemEx : UIDragDropItem
 		// Clamping happens only when both corners are set.
 		if (!(leftTopTransform == null) && !(rightBottomTransform == null))
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float x = 0f;
+			float y = 0f;
 			// x is clamped between the left and right corners and y between the bottom and top,
 			// since y grows upward. Example: corners at (-100, 50) and (100, -50) turn (130, -80)
 			// into (100, -50).
-			num = Mathf.Clamp(mTrans.localPosition.x, leftTopTransform.localPosition.x, rightBottomTransform.localPosition.x);
-			num2 = Mathf.Clamp(mTrans.localPosition.y, rightBottomTransform.localPosition.y, leftTopTransform.localPosition.y);
+			x = Mathf.Clamp(mTrans.localPosition.x, leftTopTransform.localPosition.x, rightBottomTransform.localPosition.x);
+			y = Mathf.Clamp(mTrans.localPosition.y, rightBottomTransform.localPosition.y, leftTopTransform.localPosition.y);
 			// z is forced to 0.
-			mTrans.localPosition = new Vector3(num, num2, 0f);
+			mTrans.localPosition = new Vector3(x, y, 0f);
 		}
 	}
 
