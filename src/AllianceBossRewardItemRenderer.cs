@@ -69,7 +69,6 @@ public class AllianceBossRewardItemRenderer : MonoBehaviour
             dicRankReward.Add(i + 2, new RankRewardPair { rankRewardName = info.internalID.ToString(), rankRewardCount = (long)(info.value * rewardRatios[i]) });
         }
 
-        int index = 0;
         int itemCount = 0;
         for (int i = 0; i < dicRankReward.Count; i++)
         {

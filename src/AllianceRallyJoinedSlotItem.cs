@@ -87,7 +87,6 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 		this.Data = data;
 
 		MarchData marchData = DBManager.inst.DB_March.Get(march_id);
-		JobHandle job = JobManager.Instance.GetJob(marchData.jobId);
 
 		troopsCount.text = marchData.troopsInfo.totalCount.ToString();
 		DB.UserData userInfo = DBManager.inst.DB_User.Get(marchData.ownerUid);
@@ -338,7 +337,6 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 		for(var i = 0; i < data_list.Count; i++)
 		{
 			ParliamentHeroInfo pInfo = ConfigManager.inst.DB_ParliamentHero.Get(data_list[i].LegendId);
-			ParliamentInfo refInfo = ConfigManager.inst.DB_Parliament.Get(pInfo.ParliamentPosition.ToString());
 			if(pInfo.positionType == 2 && data_list[i].PositionAssigned)
 			{
 				display_list.Add(data_list[i]);

@@ -261,9 +261,8 @@ public class AllianceWarBuildingDetailDlg : Dialog
     /// </summary>
     void UpdateInfoData()
     {
-        //建筑ID,建筑实例ID
+        //建筑ID
         long tileConfigId = 0;
-        long tileId = 0;
         //获取建筑数据
         TileData tileData = PVPMapData.MapData.GetReferenceAt(_allianceBuildingCoor);
         string errorMsg = "The tile type data of {0} is NULL, the coordinate is {1}.";
@@ -272,7 +271,7 @@ public class AllianceWarBuildingDetailDlg : Dialog
             return;
         }
         // The switch uses the cached _tileType while the data comes from a fresh map lookup. A
-        // missing sub-record is logged and leaves both ids at 0.
+        // missing sub-record is logged and leaves the config id at 0.
         switch (_tileType)
         {
             case TileType.AllianceFortress:
@@ -283,7 +282,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.FortressData.ConfigId;
-                    tileId = tileData.FortressData.fortressId;
                     // Only fortresses and temples show super-defend in the container.
                     container.ShowSuperDefend();
                 }
@@ -296,7 +294,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.WareHouseData.ConfigId;
-                    tileId = tileData.WareHouseData.WarehouseId;
                 }
                 break;
             case TileType.AllianceSuperMine:
@@ -307,7 +304,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.SuperMineData.ConfigId;
-                    tileId = tileData.SuperMineData.SuperMineId;
                 }
                 break;
             case TileType.AlliancePortal:
@@ -318,7 +314,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.PortalData.ConfigId;
-                    tileId = tileData.PortalData.PortalId;
                 }
                 break;
             case TileType.AllianceHospital:
@@ -329,7 +324,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.HospitalData.ConfigId;
-                    tileId = tileData.HospitalData.BuildingID;
                 }
                 break;
             case TileType.AllianceValhalla:
@@ -340,7 +334,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.ValhallaData.ConfigId;
-                    tileId = tileData.ValhallaData.BuildingID;
                 }
                 break;
             case TileType.AllianceTemple:
@@ -351,7 +344,6 @@ public class AllianceWarBuildingDetailDlg : Dialog
                 else
                 {
                     tileConfigId = tileData.TempleData.ConfigId;
-                    tileId = tileData.TempleData.templeId;
                     container.ShowSuperDefend();
                 }
                 break;

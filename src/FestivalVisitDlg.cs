@@ -178,7 +178,6 @@ public class FestivalVisitDlg : Dialog
             rewardItems[3].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(visitInfo.reward_display_name_4, true), Utils.GetUITextPath() + visitInfo.reward_display_image_4);
             rewardItems[4].SetData(RewardNormalItem.RewardType.item, ScriptLocalization.Get(visitInfo.reward_display_name_5, true), Utils.GetUITextPath() + visitInfo.reward_display_image_5);
 
-            HeroData city = DBManager.inst.DB_hero.Get(PlayerData.inst.cityId);
             if (DBManager.inst.DB_Item.GetQuantity(visitInfo.itemCostId) <= 0)
             {
                 itemCost.color = Color.red;

@@ -66,7 +66,7 @@ public static class GuardSkillParser
         {
             e                  = (GuardEventType)System.Enum.Parse(typeof(GuardEventType), eventType);
         }
-        catch (System.Exception exception)
+        catch (System.Exception)
         {
             e                  = GuardEventType.Unknown;
         }

@@ -144,8 +144,6 @@ public class PersonalAchievementMailPopup : BaseReportPopup
         string jsonRewards = Utils.Object2Json(v);
         var rewards = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<RewardData>(jsonRewards);
 
-        List<IconData> rcv = new List<IconData>();
-
         #region add item
         if (rewards.item != null)
         {

@@ -645,8 +645,6 @@ public class SettingReader
             return string.Empty;
         }
 
-        string sdkSettingContent = string.Empty;
-
         string settingContent = GetRawSettingFile("ixnelix");
         if (!string.IsNullOrEmpty(settingContent))
         {

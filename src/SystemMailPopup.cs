@@ -315,8 +315,6 @@ public class SystemMailPopup : BaseReportPopup
 		string jsonRewards = Utils.Object2Json(v);
 		var rewards = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<RewardData>(jsonRewards);
 
-		List<IconData> rcv = new List<IconData>();
-
 		#region add item
 		if (rewards.item != null)
 		{
