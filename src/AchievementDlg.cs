@@ -43,7 +43,7 @@ public class AchievementDlg : UI.Dialog
 
 		// Sign reduces the priority difference to -1, 0 or 1, so even a large difference casts to
 		// int correctly.
-		return (int)System.Math.Sign (datA.GetAchievementPriority(datA.State) - datB.GetAchievementPriority(datB.State));
+		return System.Math.Sign (datA.GetAchievementPriority(datA.State) - datB.GetAchievementPriority(datB.State));
 	}
 
 	void ReSortItems ()

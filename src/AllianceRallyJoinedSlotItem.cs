@@ -183,7 +183,7 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 					NGUITools.SetActive(tip.gameObject, false);
 					// Progress counts up as the time left shrinks: 30 s left of a 120 s job gives
 					// 30/120 = 0.25, so the bar shows 0.75.
-					float value = (float)job.LeftTime ()/(float)job.Duration();
+					float value = (float)job.LeftTime ()/job.Duration();
 					value = 1f - value;
 					progressBar.value = value;
 					string preTip = string.Empty;

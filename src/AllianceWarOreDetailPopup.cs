@@ -130,7 +130,7 @@ public class AllianceWarOreDetailPopup : Popup
         // At or below the minimum ore ratio the building is not plundered any further, so the
         // speed shows as zero. For example, with a minimum of 0.2, 100 left of a recommended 1000
         // gives 0.1, and the speed shows 0.
-        if ((double)leftOreAmount / (double)recommandOreAmount <= _miniRate)
+        if ((double)leftOreAmount / recommandOreAmount <= _miniRate)
             lostSpeed = 0;
         // A positive value means ore above the recommended amount. Only then is the red overload
         // suffix appended.
@@ -181,7 +181,7 @@ public class AllianceWarOreDetailPopup : Popup
         // The ore ratio picks a segment, and the result multiplies every benefit value. For
         // example, with ratio 0.5, K1 = 2 and B1 = 0.2, the factor is 1.2. The clamp keeps the
         // factor between 0 and 2.
-        double ratio = (double)currentCount / (double)recommandCount;
+        double ratio = (double)currentCount / recommandCount;
         if(ratio <= 1.0)
         {
             ratio = ratio * _defenderK1 + _defenderB1;
@@ -216,7 +216,7 @@ public class AllianceWarOreDetailPopup : Popup
         }
         _allAttackeBenefit.Clear();
 
-        double ratio = (double)currentCount / (double)recommandCount;
+        double ratio = (double)currentCount / recommandCount;
         if (ratio <= 1.0)
         {
             ratio = ratio * _attackerK1 + _attackerB1;

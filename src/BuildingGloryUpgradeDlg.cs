@@ -123,7 +123,7 @@ public class BuildingGloryUpgradeDlg : Dialog
 	{
 		get
 		{
-			return this._buildingItem == null || this._buildingGloryMainInfo == null || (!this._buildingGloryMainInfo.IsMaxGlory && (long)this._buildingItem.mLevel < this._buildingGloryMainInfo.NextBuildingGloryMainInfo.ReqBuildingMinLevel);
+			return this._buildingItem == null || this._buildingGloryMainInfo == null || (!this._buildingGloryMainInfo.IsMaxGlory && this._buildingItem.mLevel < this._buildingGloryMainInfo.NextBuildingGloryMainInfo.ReqBuildingMinLevel);
 		}
 	}
 

@@ -102,7 +102,7 @@ public class MailSelectionPopup : Popup
 		var requestId = ++m_RequestId;
 		// Rows are built only if the request succeeds; the tip text is set beforehand for the
 		// empty state.
-		MessageHub.inst.GetPortByAction("Player:loadContacts").SendRequest((Hashtable)null, (bool ret, object data) => {
+		MessageHub.inst.GetPortByAction("Player:loadContacts").SendRequest(null, (bool ret, object data) => {
 			if (ret && requestId == m_RequestId) UpdateContacts();
 		});
 	}

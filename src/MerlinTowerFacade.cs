@@ -93,7 +93,7 @@ public static class MerlinTowerFacade
 
                     // With 3 required bundles: 3 pending gives 1 - 2/3 - 0.1 ≈ 0.23, 2 pending
                     // gives ≈ 0.57, 1 pending gives 0.9, and an empty list gives 1.0.
-                    return 1.0f - (float)(AllOtaBundles.Count - 1) / (float)RequiredOatBundleNames.Length - 0.1f;
+                    return 1.0f - (float)(AllOtaBundles.Count - 1) / RequiredOatBundleNames.Length - 0.1f;
                 }
 
             }, () => {

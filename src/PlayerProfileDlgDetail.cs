@@ -534,7 +534,7 @@ public class PlayerProfileDlgDetail :  UI.Dialog {
 	}
 
 	private void OnAllianceBtnClick() {
-		UIManager.inst.OpenDlg ("Alliance/AllianceDlg",(UIControler.UIParameter)null, true, true, true);
+		UIManager.inst.OpenDlg ("Alliance/AllianceDlg",null, true, true, true);
 	}
 
 	private void OnOtherAllianceBtnClick() {

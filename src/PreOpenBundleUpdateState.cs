@@ -155,7 +155,7 @@ public class PreOpenBundleUpdateState : LoadBaseState
     private void RefreshCurrentProgress()
     {
         // Fraction of bundles already requested. With total 10 and 4 left, it is 0.6.
-        float barValue = 1f - ((float)preopenversionlist.Count) / ((float)total);
+        float barValue = 1f - ((float)preopenversionlist.Count) / total;
 
         float installVal = SplashDataConfig.GetValue(SplashDataConfig.Phase.LoadPreUI);
         float targetVal = SplashDataConfig.GetValue(CurrentPhase);

@@ -32,7 +32,7 @@ public class UISpriteMeshProgressBar : MonoBehaviour
 			m_dirty = false;
 			if (m_spriteMesh)
 			{
-				m_spriteMesh.width = Mathf.Max((int)(m_progress * (float)m_maxWidth), m_minWidth);
+				m_spriteMesh.width = Mathf.Max((int)(m_progress * m_maxWidth), m_minWidth);
 			}
 		}
 	}

@@ -911,8 +911,8 @@ namespace DB
             str += "Target count : " + marchTarget.Count + "\n";
             for (int i = 0; i < MarchTypeCount; i++)
             {
-                str += "March (" + ((MarchData.MarchType) i).ToString() + ") Owner: " + marchOwnerList[(int) i].Count + "\n";
-                str += "March (" + ((MarchData.MarchType) i).ToString() + ") Target: " + marchTargetList[(int) i].Count + "\n";
+                str += "March (" + ((MarchData.MarchType) i).ToString() + ") Owner: " + marchOwnerList[i].Count + "\n";
+                str += "March (" + ((MarchData.MarchType) i).ToString() + ") Target: " + marchTargetList[i].Count + "\n";
             }
             
             str += "Done List : " + _doneList.Count + "\n";
