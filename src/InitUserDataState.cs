@@ -851,9 +851,9 @@ public class InitUserDataState : LoadBaseState
         // The creation time is floored to a whole day, 86400 seconds, and day counts the full days
         // since then. For example, a player created at 100000 floors to 86400, and at server time
         // 200000 the day is 1, which fires day_2_login.
-        int createstamp = ((int)PlayerData.inst.userData.CTime) / 86400 * 86400;
+        int createstamp = ((int)PlayerData.inst.userData.CTime) / Utils.ONE_DAY_SECONDS * Utils.ONE_DAY_SECONDS;
         int nowstap = NetServerTime.inst.ServerTimestamp - createstamp;
-        int day = nowstap / 86400;
+        int day = nowstap / Utils.ONE_DAY_SECONDS;
         if (day == 1)
         {
             TrackEvent.Instance.Trace("day_2_login", TrackEvent.Type.Adjust);
