@@ -87,7 +87,6 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 		this.Data = data;
 
 		MarchData marchData = DBManager.inst.DB_March.Get(march_id);
-		JobHandle job = JobManager.Instance.GetJob(marchData.jobId);
 
 		troopsCount.text = marchData.troopsInfo.totalCount.ToString();
 		DB.UserData userInfo = DBManager.inst.DB_User.Get(marchData.ownerUid);
@@ -184,7 +183,7 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 					NGUITools.SetActive(tip.gameObject, false);
 					// Progress counts up as the time left shrinks: 30 s left of a 120 s job gives
 					// 30/120 = 0.25, so the bar shows 0.75.
-					float value = (float)job.LeftTime ()/(float)job.Duration();
+					float value = (float)job.LeftTime ()/job.Duration();
 					value = 1f - value;
 					progressBar.value = value;
 					string preTip = string.Empty;
@@ -338,7 +337,6 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 		for(var i = 0; i < data_list.Count; i++)
 		{
 			ParliamentHeroInfo pInfo = ConfigManager.inst.DB_ParliamentHero.Get(data_list[i].LegendId);
-			ParliamentInfo refInfo = ConfigManager.inst.DB_Parliament.Get(pInfo.ParliamentPosition.ToString());
 			if(pInfo.positionType == 2 && data_list[i].PositionAssigned)
 			{
 				display_list.Add(data_list[i]);
@@ -421,10 +419,10 @@ public class AllianceRallyJoinedSlotItem : MonoBehaviour{
 							"uid",PlayerData.inst.uid,
 							"march_id",marchData.marchId,
 							"back_uid",marchData.ownerUid
-						),(bool arg1, object arg2) => {
+						),(bool ret, object data) => {
 							// Rally detail is requested again only on success; a failed request
 							// leaves the screen unchanged.
-							if(arg1)
+							if(ret)
 							{
 								PlayerData.inst.allianceWarManager.RequestRefreshRallyDetail();
 							}

@@ -155,7 +155,7 @@ public class PreOpenBundleUpdateState : LoadBaseState
     private void RefreshCurrentProgress()
     {
         // Fraction of bundles already requested. With total 10 and 4 left, it is 0.6.
-        float barValue = 1f - ((float)preopenversionlist.Count) / ((float)total);
+        float barValue = 1f - ((float)preopenversionlist.Count) / total;
 
         float installVal = SplashDataConfig.GetValue(SplashDataConfig.Phase.LoadPreUI);
         float targetVal = SplashDataConfig.GetValue(CurrentPhase);
@@ -342,8 +342,8 @@ public class PreOpenBundleUpdateState : LoadBaseState
     {
         RequestManager.inst.SendLoader("PVP:getWatchTowerEvents", Utils.Hash(
             "uid", PlayerData.inst.uid
-        ), (bool arg1, object arg2) => {
-            if (GameEngine.IsReady() && arg1)
+        ), (bool ret, object data) => {
+            if (GameEngine.IsReady() && ret)
             {
                 WatchtowerUtilities.Init();
             }
