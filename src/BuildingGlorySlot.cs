@@ -41,12 +41,12 @@ public class BuildingGlorySlot : MonoBehaviour
 		PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[this._benefitId];
 		// An id missing from the property table falls back to a fixed name and to the plain float
 		// text of each value, instead of the property's own display formatting.
-		string text = (propertyDefinition == null) ? "unknow" : propertyDefinition.Name;
-		string text2 = (propertyDefinition == null) ? this._curBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._curBenefitValue, false, true);
-		string text3 = (propertyDefinition == null) ? this._nextBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._nextBenefitValue, false, true);
-		this._labelBenefitName.text = text;
-		this._labelCurBenefitValue.text = text2;
-		this._labelNextBenefitValue.text = text3;
+		string benefitName = (propertyDefinition == null) ? "unknow" : propertyDefinition.Name;
+		string curValueText = (propertyDefinition == null) ? this._curBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._curBenefitValue, false, true);
+		string nextValueText = (propertyDefinition == null) ? this._nextBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._nextBenefitValue, false, true);
+		this._labelBenefitName.text = benefitName;
+		this._labelCurBenefitValue.text = curValueText;
+		this._labelNextBenefitValue.text = nextValueText;
 		// At maximum prestige only the name and the current value stay visible.
 		NGUITools.SetActive(this._labelNextBenefitValue.gameObject, !this._isMaxGlory);
 		NGUITools.SetActive(this._spriteArrow.gameObject, !this._isMaxGlory);

@@ -100,37 +100,37 @@ public class BuildingInfoStronghold : UI.Dialog
 		// The header prefab itself is relabelled as the urban heading and stays where it is. Only
 		// the rural heading is a duplicated copy.
 		mBuildingItemHeaderPrefab.GetComponent<LabelBinder>().SetLabels(Utils.XLAT("stronghold_buildinfo_uppercase_bonuses_urban_building"));
-		// num is a running y cursor that starts at the template row and moves down one row height
+		// rowY is a running y cursor that starts at the template row and moves down one row height
 		// per placed row. For example, a template at y 0 with height 40 and three urban rows gives
 		// rows at 0, -40 and -80, and the rural header lands at -120.
-		float num = this.mBuildingItemPrefab.transform.localPosition.y;
+		float rowY = this.mBuildingItemPrefab.transform.localPosition.y;
 		float height = this.mBuildingItemPrefab.GetComponent<UIWidget>().height;
-		foreach (StrongholdInfoDlg.BuildingLevelInfo item in urbanBuildings)
+		foreach (StrongholdInfoDlg.BuildingLevelInfo urbanBuilding in urbanBuildings)
 		{
-			GameObject gameObject = Utils.DuplicateGOB(mBuildingItemPrefab);
-			Utils.SetLPY(gameObject, num);
-			num -= height;
-			gameObject.SetActive(true);
-			StrongholdBuildingInfoItem component = gameObject.GetComponent<StrongholdBuildingInfoItem>();
-			component.SetDetails(Utils.XLAT(item.mName), item.mLevel);
-			this.items.Add(gameObject);
+			GameObject urbanRow = Utils.DuplicateGOB(mBuildingItemPrefab);
+			Utils.SetLPY(urbanRow, rowY);
+			rowY -= height;
+			urbanRow.SetActive(true);
+			StrongholdBuildingInfoItem urbanRowItem = urbanRow.GetComponent<StrongholdBuildingInfoItem>();
+			urbanRowItem.SetDetails(Utils.XLAT(urbanBuilding.mName), urbanBuilding.mLevel);
+			this.items.Add(urbanRow);
 		}
-		GameObject gameObject2 = Utils.DuplicateGOB(mBuildingItemHeaderPrefab);
-		gameObject2.GetComponent<LabelBinder>().SetLabels(Utils.XLAT("stronghold_buildinfo_uppercase_bonuses_rural_building"));
-		Utils.SetLPY(gameObject2, num);
+		GameObject ruralHeader = Utils.DuplicateGOB(mBuildingItemHeaderPrefab);
+		ruralHeader.GetComponent<LabelBinder>().SetLabels(Utils.XLAT("stronghold_buildinfo_uppercase_bonuses_rural_building"));
+		Utils.SetLPY(ruralHeader, rowY);
 		// The header's own widget height is subtracted, not the row height, so the rural rows
 		// start directly below the header.
-		num -= gameObject2.GetComponent<UIWidget>().height;
-		this.items.Add(gameObject2);
-		foreach (StrongholdInfoDlg.BuildingLevelInfo item2 in ruralBuildings)
+		rowY -= ruralHeader.GetComponent<UIWidget>().height;
+		this.items.Add(ruralHeader);
+		foreach (StrongholdInfoDlg.BuildingLevelInfo ruralBuilding in ruralBuildings)
 		{
-			GameObject gameObject3 = Utils.DuplicateGOB(mBuildingItemPrefab);
-			Utils.SetLPY(gameObject3, num);
-			num -= height;
-			gameObject3.SetActive(true);
-			StrongholdBuildingInfoItem component2 = gameObject3.GetComponent<StrongholdBuildingInfoItem>();
-			component2.SetDetails(Utils.XLAT(item2.mName), item2.mLevel);
-			this.items.Add(gameObject3);
+			GameObject ruralRow = Utils.DuplicateGOB(mBuildingItemPrefab);
+			Utils.SetLPY(ruralRow, rowY);
+			rowY -= height;
+			ruralRow.SetActive(true);
+			StrongholdBuildingInfoItem ruralRowItem = ruralRow.GetComponent<StrongholdBuildingInfoItem>();
+			ruralRowItem.SetDetails(Utils.XLAT(ruralBuilding.mName), ruralBuilding.mLevel);
+			this.items.Add(ruralRow);
 		}
 		long benefitValue = 0L;
 		// UpdateData fills benefitValue from Benefit_ID_1. DrawBenefit then uses that value as the

@@ -177,12 +177,12 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 	private void ShowProgressSlider()
 	{
 		List<RebateByRechargeRewards> rebateRewardsList = GloryCallbackActivityPayload.Instance.RechargeCallbackData.RebateRewardsList;
-		float num = 0f;
+		float progress = 0f;
 		int progressNodeCount = this.GetProgressNodeCount();
 		long rechargedAmount = GloryCallbackActivityPayload.Instance.RechargeCallbackData.RechargedAmount;
 		int j = this.GetRebateStartIndex();
-		int num2 = 0;
-		while (num2 < progressNodeCount && j >= 0)
+		int nodeIndex = 0;
+		while (nodeIndex < progressNodeCount && j >= 0)
 		{
 			if (j < rebateRewardsList.Count)
 			{
@@ -190,29 +190,29 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 				if (rechargedAmount < rebateByRechargeRewards.TargetRechargeAmount)
 				{
 					// For tier 0 the gap is its whole target.
-					long num3 = (long)((j <= 0) ? rebateByRechargeRewards.TargetRechargeAmount : (rebateByRechargeRewards.TargetRechargeAmount - rebateRewardsList[j - 1].TargetRechargeAmount));
-					long num4 = rechargedAmount;
+					long tierGap = (long)((j <= 0) ? rebateByRechargeRewards.TargetRechargeAmount : (rebateByRechargeRewards.TargetRechargeAmount - rebateRewardsList[j - 1].TargetRechargeAmount));
+					long tierProgress = rechargedAmount;
 					if (j > 0)
 					{
-						num4 -= rebateRewardsList[j - 1].TargetRechargeAmount;
+						tierProgress -= rebateRewardsList[j - 1].TargetRechargeAmount;
 					}
 					// A zero gap stops the loop and leaves the bar at its last set value.
-					if (num3 == 0L)
+					if (tierGap == 0L)
 					{
 						break;
 					}
-					num = (float)num4 / (float)num3;
-					num = 0.16666667f * (num + (float)num2);
-					this.progressSlider.value = num;
+					progress = (float)tierProgress / (float)tierGap;
+					progress = 0.16666667f * (progress + (float)nodeIndex);
+					this.progressSlider.value = progress;
 					break;
 				}
 				else
 				{
-					num = (float)(num2 + 1) / 6f;
-					this.progressSlider.value = num;
+					progress = (float)(nodeIndex + 1) / 6f;
+					this.progressSlider.value = progress;
 				}
 			}
-			num2++;
+			nodeIndex++;
 			j++;
 		}
 	}

@@ -114,9 +114,9 @@ public class DragonLevelUpPopup : UI.Popup
 		_dragonView.OnStateChange += OnDragonViewStateChange;
 	}
 
-	private void OnDragonViewStateChange(SpriteView.State arg1, SpriteView.State arg2)
+	private void OnDragonViewStateChange(SpriteView.State oldState, SpriteView.State newState)
 	{
-		if (arg1 == SpriteView.State.Initialized && arg2 == SpriteView.State.Loaded)
+		if (oldState == SpriteView.State.Initialized && newState == SpriteView.State.Loaded)
 		{
 		}
 	}

@@ -145,8 +145,8 @@ public class EquipmentForgeSuccessfullyPopup : Popup
 		// null is passed as the old item because the slot has no worn gear in this branch.
 		Utils.GetEquipmentBenefitChangedInfo(bagType, newinventoryItemData, null, out allRemovedBenefit, out allAddedBenifit, out addEquipmentSuitEnhance, out delEquipmentSuitEnhance);
 
-		EquipmentManager.Instance.Equip(bagType, equipmenItemID, (arg1, arg2) => {
-			if(arg1)
+		EquipmentManager.Instance.Equip(bagType, equipmenItemID, (ret, data) => {
+			if(ret)
 			{
 				UIManager.inst.ClosePopup(ID);
 				

@@ -200,8 +200,8 @@ public class IapRebatePayload
 	{
 		if (UIManager.inst.IsPopupExist("IAP/LimitedTimeRebatePopup"))
 		{
-			RequestServerData(delegate(bool arg1, object arg2) {
-				if (arg1 && OnIapRebateDataChanged != null)
+			RequestServerData(delegate(bool ret, object data) {
+				if (ret && OnIapRebateDataChanged != null)
 				{
 					OnIapRebateDataChanged();
 				}

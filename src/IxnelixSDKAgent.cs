@@ -66,13 +66,13 @@ public class IxnelixSDKAgent : IxnelixSdk.IDelegate
     {
         D.error("[SdkInstallError]" + error.GetErrorCode());
 
-        long num = error.GetErrorCode();
+        long errorCode = error.GetErrorCode();
         // Code 101 shows the network texts; every other code shows the data-initialization texts.
-        bool value = (101 == num);
-        string text = I2.Loc.ScriptLocalization.Get((!value) ? "data_error_title" : "network_error_title");
-        string text2 = I2.Loc.ScriptLocalization.Get((!value) ? "data_error_initialization2_description" : "network_error_description");
+        bool isNetworkError = (101 == errorCode);
+        string title = I2.Loc.ScriptLocalization.Get((!isNetworkError) ? "data_error_title" : "network_error_title");
+        string description = I2.Loc.ScriptLocalization.Get((!isNetworkError) ? "data_error_initialization2_description" : "network_error_description");
         // The description comes first and the title second.
-        NetWorkDetector.Instance.RestartOrQuitGame(text2, text, null);
+        NetWorkDetector.Instance.RestartOrQuitGame(description, title, null);
     }
     public void OnReceiveNotificationMessage(string message)
     {

@@ -101,9 +101,9 @@ public class KingdomTreasuryRecordItemRenderer : MonoBehaviour
         }
 
         string logDesc = string.Empty;
-        Dictionary<string, string> param1 = new Dictionary<string, string>();
+        Dictionary<string, string> descParams = new Dictionary<string, string>();
         // Placeholder "0" is the record date, with "-" between its parts.
-        param1.Add("0", Utils.FormatTimeYYYYMMDD(_recordTime, "-"));
+        descParams.Add("0", Utils.FormatTimeYYYYMMDD(_recordTime, "-"));
         
         // Any type other than assign_log is rendered as a tax record.
         if (_recordType == "assign_log")
@@ -117,8 +117,8 @@ public class KingdomTreasuryRecordItemRenderer : MonoBehaviour
             DatabaseTools.UpdateData(_recordData, "target", ref targetKingName);
 
             // Distribution placeholders: "1" is the king and "2" the target king.
-            param1.Add("1", kingName);
-            param1.Add("2", targetKingName);
+            descParams.Add("1", kingName);
+            descParams.Add("2", targetKingName);
         }
         else
         {//征税记录
@@ -136,15 +136,15 @@ public class KingdomTreasuryRecordItemRenderer : MonoBehaviour
 
             // Tax placeholders: "1" and "3" are the two kingdom names, falling back to the
             // localized id_kingdom text when empty. "2" and "4" are their ids, which start at -1.
-            param1.Add("1", (string.IsNullOrEmpty(kingdomName)) ? Utils.XLAT("id_kingdom") : kingdomName);
-            param1.Add("2", kingdomId.ToString());
-            param1.Add("3", (string.IsNullOrEmpty(targetKingdomName)) ? Utils.XLAT("id_kingdom") : targetKingdomName);
-            param1.Add("4", targetKingdomId.ToString());
+            descParams.Add("1", (string.IsNullOrEmpty(kingdomName)) ? Utils.XLAT("id_kingdom") : kingdomName);
+            descParams.Add("2", kingdomId.ToString());
+            descParams.Add("3", (string.IsNullOrEmpty(targetKingdomName)) ? Utils.XLAT("id_kingdom") : targetKingdomName);
+            descParams.Add("4", targetKingdomId.ToString());
         }
 
         ShowSubRecordContent();
 
-        recordDesc.text = ScriptLocalization.GetWithPara(logDesc, param1, true);
+        recordDesc.text = ScriptLocalization.GetWithPara(logDesc, descParams, true);
 
         float recordFrameRatio = 0.0f;
         float underFrameRatio = 1.0f;

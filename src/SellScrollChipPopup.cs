@@ -43,9 +43,9 @@ public class SellScrollChipPopup : SellItemBasePopup
         // Re-resolved from the item id instead of reusing the info passed to UpdateScrollChipInfo.
         ConfigEquipmentScrollChipInfo info = ConfigManager.inst.GetEquipmentScrollChip(bagType).GetDataByItemID(itemInfo.internalId);
 
-        ItemBag.Instance.SellItem(info.internalId, progress.CurrentCount, (arg1, arg2) =>
+        ItemBag.Instance.SellItem(info.internalId, progress.CurrentCount, (ret, data) =>
         {
-            if (arg1)
+            if (ret)
             {
                 RewardsCollectionAnimator.Instance.CollectResource(false);
                 UI.UIManager.inst.ClosePopup(ID);
