@@ -1204,7 +1204,6 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
         if (Application.isEditor)
             return ;
 
-        var heroData = DB.DBManager.inst.DB_hero.Get(PlayerData.inst.hostPlayer.uid);
         DB.UserData userData =  DB.DBManager.inst.DB_User.Get(PlayerData.inst.hostPlayer.uid);
         var sdk = Ixnelix.IxnelixSdk.Instance;
 

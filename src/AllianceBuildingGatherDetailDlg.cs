@@ -96,7 +96,6 @@ public class AllianceBuildingGatherDetailDlg : Dialog
         // type is fixed, so the switch always takes the super mine branch.
         TileType type = TileType.AllianceSuperMine;
         TileData tileData = PVPMapData.MapData.GetReferenceAt(allianceBuildingCoor);
-        MarchData marchData = DBManager.inst.DB_March.Get(tileData.MarchID);
         switch (type)
         {
             case TileType.AllianceWarehouse:

@@ -141,7 +141,6 @@ public class EquipmentForgeContent : MonoBehaviour
 
 		if(gotoBtnLabel)
 		{
-			UIButton[] _btn = gotoBtnLabel.GetComponentsInParent<UIButton>(true);
 			_grid = gotoBtnLabel.GetComponentInParent<UIGrid>();
 		}
 		if(_grid)

@@ -95,7 +95,6 @@ public class IapRebatePayload
 		Hashtable descriptionObject = new Hashtable();
 		ArrayList rewardArray = new ArrayList();
 		
-		int rechargedTarget = 0;
 		long rechargedAmountTarget = 0L;
 		
 		if (iapRebateReward == null)

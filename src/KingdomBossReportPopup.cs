@@ -421,7 +421,6 @@ public class KingdomBossReportPopup : BaseReportPopup
         }
         string jsonReward = Utils.Object2Json(attachment);
         RewardData datareward = JsonReader.Deserialize<RewardData>(jsonReward);
-        List<IconData> itemIcons = new List<IconData>();
         if (null != datareward.item)
         {
             // The animator queue is cleared only when the attachment contains items.

@@ -373,7 +373,6 @@ public class TroopHeavyHeartMailPopup : BaseReportPopup
         }
         string json = Utils.Object2Json(data);
         RewardData miscData = JsonReader.Deserialize<RewardData>(json);
-        List<IconData> djks = new List<IconData>();
 
         if (miscData.item != null)
         {
