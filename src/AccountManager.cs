@@ -1778,8 +1778,8 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
                 string mtime_key    = "account_mtime_" + (i + 1);
                 if (ht.ContainsKey(name_key) && ht[name_key] != null && ht.ContainsKey(type_key) && ht[type_key] != null)
                 {
-                    string accountName = ht[name_key].ToString() as string;
-                    string accountType = ht[type_key].ToString() as string;
+                    string accountName = ht[name_key].ToString();
+                    string accountType = ht[type_key].ToString();
                     int accountMTime = 0;
                     if (ht[mtime_key] != null)
                     {

@@ -18,11 +18,11 @@ public class BenefitItemRenderer : MonoBehaviour
     /// <summary>
     /// Shared colours that callers can pass as the positive, negative or tint colour.
     /// </summary>
-    public static Color32 INCR_COLOR = new Color32((byte)(75), (byte)(155), (byte)(23), (byte)(255));
+    public static Color32 INCR_COLOR = new Color32(75, 155, 23, 255);
 
-    public static Color32 DECR_COLOR = new Color32((byte)(255), (byte)(0), (byte)(0), (byte)(255));
+    public static Color32 DECR_COLOR = new Color32(255, 0, 0, 255);
 
-    public static Color32 DESC_COLOR = new Color32((byte)(152), (byte)(152), (byte)(152), (byte)(152));
+    public static Color32 DESC_COLOR = new Color32(152, 152, 152, 152);
 
     /// <summary>
     /// Chooses the icon source: true loads TEXTURE_PATH plus the property's TargetImage, false

@@ -42,8 +42,8 @@ public class BuildingGlorySlot : MonoBehaviour
 		// An id missing from the property table falls back to a fixed name and to the plain float
 		// text of each value, instead of the property's own display formatting.
 		string benefitName = (propertyDefinition == null) ? "unknow" : propertyDefinition.Name;
-		string curValueText = (propertyDefinition == null) ? this._curBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._curBenefitValue, false, true);
-		string nextValueText = (propertyDefinition == null) ? this._nextBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString((double)this._nextBenefitValue, false, true);
+		string curValueText = (propertyDefinition == null) ? this._curBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString(this._curBenefitValue, false, true);
+		string nextValueText = (propertyDefinition == null) ? this._nextBenefitValue.ToString() : propertyDefinition.ConvertToDisplayString(this._nextBenefitValue, false, true);
 		this._labelBenefitName.text = benefitName;
 		this._labelCurBenefitValue.text = curValueText;
 		this._labelNextBenefitValue.text = nextValueText;

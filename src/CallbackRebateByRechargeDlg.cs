@@ -158,7 +158,7 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 			NGUITools.SetActive(gameObject, true);
 			// Node i sits i sixths of the bar's width from the bar's local x, e.g. width 600 puts
 			// nodes at offsets 0, 100, 200, 300 and 400.
-			float x = localPosition.x + (float)i * (float)width / 6f;
+			float x = localPosition.x + (float)i * width / 6f;
 			gameObject.transform.localPosition = new Vector3(x, this.chestPrefab.transform.localPosition.y);
 			CallbackRebateChestInfo component = gameObject.GetComponent<CallbackRebateChestInfo>();
 			// Nodes take consecutive tiers starting at the window's first index.
@@ -190,7 +190,7 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 				if (rechargedAmount < rebateByRechargeRewards.TargetRechargeAmount)
 				{
 					// For tier 0 the gap is its whole target.
-					long tierGap = (long)((j <= 0) ? rebateByRechargeRewards.TargetRechargeAmount : (rebateByRechargeRewards.TargetRechargeAmount - rebateRewardsList[j - 1].TargetRechargeAmount));
+					long tierGap = (j <= 0) ? rebateByRechargeRewards.TargetRechargeAmount : (rebateByRechargeRewards.TargetRechargeAmount - rebateRewardsList[j - 1].TargetRechargeAmount);
 					long tierProgress = rechargedAmount;
 					if (j > 0)
 					{
@@ -201,14 +201,14 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 					{
 						break;
 					}
-					progress = (float)tierProgress / (float)tierGap;
-					progress = 0.16666667f * (progress + (float)nodeIndex);
+					progress = (float)tierProgress / tierGap;
+					progress = 0.16666667f * (progress + nodeIndex);
 					this.progressSlider.value = progress;
 					break;
 				}
 				else
 				{
-					progress = (float)(nodeIndex + 1) / 6f;
+					progress = (nodeIndex + 1) / 6f;
 					this.progressSlider.value = progress;
 				}
 			}

@@ -272,7 +272,7 @@ public class CityManager
             item.mBuildingId = row.buildingId;
             item.mCityId = row.cityId;
             item.mType = BuildingItem.GetBuildingTypeByTypeId(row.typeId);
-            item.mLevel = (int)row.level;
+            item.mLevel = row.level;
             item.mBuildingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_BUILDING_CONSTRUCTION, JobEvent.JOB_BUILDING_DECONSTRUCTION);
             item.mTrainingJobID = FindBuildingJobID(row.buildingId, JobEvent.JOB_TRAIN_TROOP);
             item.mGloryLevel = row.gloryLevel;

@@ -70,11 +70,11 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         string prestring = final >= baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - (float)baseValue));
+            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
         } 
     }
 
@@ -97,14 +97,14 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         baseValue += (int)benifitValue;
         // The sign follows the calculated total minus the summed base, so a total below that base
         // gets a '-' prefix.
-        string prestring = final >= (float)baseValue ? "+" : "-";
+        string prestring = final >= baseValue ? "+" : "-";
         if (temp.Format == PropertyDefinition.FormatType.Percent)
         {
             valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final-baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
+            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)

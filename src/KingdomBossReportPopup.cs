@@ -110,11 +110,11 @@ public class KingdomBossReportPopup : BaseReportPopup
 		}
 		// Share of the boss's full troop count still standing. Example: original 1000, end 600
 		// gives 0.6, shown as "60.00%".
-		float percentage = (float)(kbrc.defender.end_total_troops) / (float)(kbrc.defender.original_total_troops);
+		float percentage = (float)(kbrc.defender.end_total_troops) / kbrc.defender.original_total_troops;
 		damageSlider.value = percentage;
 		// Marks the boss's starting point on a 574-pixel bar. Example: start 800 of 1000 gives
 		// 459.2, cast down to 459.
-		float widthOffset = (float)(kbrc.defender.start_total_troops)/(float)(kbrc.defender.original_total_troops) * 574;
+		float widthOffset = (float)(kbrc.defender.start_total_troops)/kbrc.defender.original_total_troops * 574;
 		begintroops.width = (int)widthOffset;
 		// The % format multiplies by 100 and keeps two decimals.
 		progressDesc.text = string.Format ("{0:0.00%}", percentage);

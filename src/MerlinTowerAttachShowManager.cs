@@ -231,7 +231,7 @@ public class MerlinTowerAttachShowManager : MonoBehaviour {
     {
         // Loads the effect synchronously; when it cannot be loaded the caller gets null and
         // ShowExploreFx does nothing.
-        GameObject fxGo = AssetManager.Instance.HandyLoad(ATTACK_VFX_PATH, (Type) null) as GameObject;
+        GameObject fxGo = AssetManager.Instance.HandyLoad(ATTACK_VFX_PATH, null) as GameObject;
         if (null == fxGo)
         {
             return null;

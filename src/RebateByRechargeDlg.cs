@@ -185,7 +185,7 @@ public class RebateByRechargeDlg : Dialog
                 // previous node is kept.
                 if (target == 0)
                     break;
-                rate = (float)amount / (float)target;
+                rate = (float)amount / target;
                 rate = (1.0f / 6f) * (rate + i);
                 progressSlider.value = rate;
                 break;
