@@ -29,7 +29,6 @@ public class BuildingDecoration : MonoBehaviour
     public void PreView(string decoration)
     {
         _lock = true;
-        scale = scale;
         if (decoration != _decoration) 
         {
             _decoration = decoration;
