@@ -291,7 +291,7 @@ public class BuildingInfoBaseDlg : Dialog
             )
         {
             // Only these two event types refresh the dialog, and only for this building.
-            if (job_type == 30 || job_type == 31)
+            if (job_type == (int)JobEvent.JOB_BUILDING_CONSTRUCTION || job_type == (int)JobEvent.JOB_BUILDING_DECONSTRUCTION)
             {
                 long building_id = Utils.TryParseLong(data, "building_id");
                 if (building_id == buildingItem.mID)
