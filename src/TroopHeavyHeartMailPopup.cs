@@ -381,16 +381,16 @@ public class TroopHeavyHeartMailPopup : BaseReportPopup
             RewardsCollectionAnimator.Instance.Clear();
             foreach (var ik in miscData.item)
             {
-                long res = 0;
+                long itemId = 0;
                 // Item keys arrive as strings and are parsed into the numeric item id used to look
                 // up the item in the config.
-                DatabaseTools.UpdateData(ik.Key, ref res);
+                DatabaseTools.UpdateData(ik.Key, ref itemId);
                 int count = ik.Value;
-                ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(res);
-                ItemRewardInfo.Data tk = new ItemRewardInfo.Data();
-                tk.icon = info.ImagePath;
-                tk.count = count;
-                RewardsCollectionAnimator.Instance.items.Add(tk);
+                ItemStaticInfo info = ConfigManager.inst.DB_Items.GetItem(itemId);
+                ItemRewardInfo.Data itemRewardData = new ItemRewardInfo.Data();
+                itemRewardData.icon = info.ImagePath;
+                itemRewardData.count = count;
+                RewardsCollectionAnimator.Instance.items.Add(itemRewardData);
             }
         }
 
