@@ -1204,7 +1204,6 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
         if (Application.isEditor)
             return ;
 
-        var heroData = DB.DBManager.inst.DB_hero.Get(PlayerData.inst.hostPlayer.uid);
         DB.UserData userData =  DB.DBManager.inst.DB_User.Get(PlayerData.inst.hostPlayer.uid);
         var sdk = Ixnelix.IxnelixSdk.Instance;
 
@@ -1779,8 +1778,8 @@ public class AccountManager : Ixnelix.IxnelixSdkUtils.IDelegate
                 string mtime_key    = "account_mtime_" + (i + 1);
                 if (ht.ContainsKey(name_key) && ht[name_key] != null && ht.ContainsKey(type_key) && ht[type_key] != null)
                 {
-                    string accountName = ht[name_key].ToString() as string;
-                    string accountType = ht[type_key].ToString() as string;
+                    string accountName = ht[name_key].ToString();
+                    string accountType = ht[type_key].ToString();
                     int accountMTime = 0;
                     if (ht[mtime_key] != null)
                     {

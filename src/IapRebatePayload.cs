@@ -95,7 +95,6 @@ public class IapRebatePayload
 		Hashtable descriptionObject = new Hashtable();
 		ArrayList rewardArray = new ArrayList();
 		
-		int rechargedTarget = 0;
 		long rechargedAmountTarget = 0L;
 		
 		if (iapRebateReward == null)
@@ -200,8 +199,8 @@ public class IapRebatePayload
 	{
 		if (UIManager.inst.IsPopupExist("IAP/LimitedTimeRebatePopup"))
 		{
-			RequestServerData(delegate(bool arg1, object arg2) {
-				if (arg1 && OnIapRebateDataChanged != null)
+			RequestServerData(delegate(bool ret, object data) {
+				if (ret && OnIapRebateDataChanged != null)
 				{
 					OnIapRebateDataChanged();
 				}
