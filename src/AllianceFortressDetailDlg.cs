@@ -297,10 +297,10 @@ public class AllianceFortressDetailDlg : Dialog {
                     }
                 }
             }
-            Dictionary<string, string> param1 = new Dictionary<string, string>();
-            param1.Add("0", userName);
-            param1.Add("1", buildingName);
-            des = I2.Loc.ScriptLocalization.GetWithPara("march_mega_defense_demolish_warning_description", param1);
+            Dictionary<string, string> para = new Dictionary<string, string>();
+            para.Add("0", userName);
+            para.Add("1", buildingName);
+            des = I2.Loc.ScriptLocalization.GetWithPara("march_mega_defense_demolish_warning_description", para);
         }
         string title = I2.Loc.ScriptLocalization.Get("alliance_buildings_confirm_placement_button");
         string ok = I2.Loc.ScriptLocalization.Get("id_uppercase_confirm");

@@ -35,18 +35,18 @@ public class DragonPowerItem : MonoBehaviour
         if (progressBar != null)
         {
             // The next level's config decides between a partial bar and the max-level display.
-            DragonInfo dragonInfo2 = ConfigManager.inst.DB_ConfigDragon.GetDragonInfoByLevel(PlayerData.inst.dragonData.Level + 1);
+            DragonInfo nextDragonInfo = ConfigManager.inst.DB_ConfigDragon.GetDragonInfoByLevel(PlayerData.inst.dragonData.Level + 1);
             NGUITools.SetActive(progressBar.gameObject, true);
-            if (dragonInfo2 != null)
+            if (nextDragonInfo != null)
             {
                 // Progress counts only experience gained within the current level. With 1000 exp
                 // for this level, 1500 for the next and Xp 1200, the label reads 200/500 and the
                 // bar is 0.4.
-                long num = PlayerData.inst.dragonData.Xp - dragonInfo.exp;
-                long num2 = dragonInfo2.exp - dragonInfo.exp;
-                float value = num / (float)num2;
+                long currentExp = PlayerData.inst.dragonData.Xp - dragonInfo.exp;
+                long requiredExp = nextDragonInfo.exp - dragonInfo.exp;
+                float value = currentExp / (float)requiredExp;
                 progressBar.value = value;
-                exp.text = num.ToString() + "/" + num2.ToString();
+                exp.text = currentExp.ToString() + "/" + requiredExp.ToString();
             }
             else
             {

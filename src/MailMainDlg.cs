@@ -708,13 +708,13 @@ public class MailMainDlg : Dialog
 		if(rewardDic.Count > 0)
 		{
 			RewardsCollectionAnimator.Instance.Clear();
-			foreach (KeyValuePair<long, int> item2 in rewardDic)
+			foreach (KeyValuePair<long, int> reward in rewardDic)
 			{
-				var dbItem = ConfigManager.inst.DB_Items.GetItem(item2.Key);
+				var dbItem = ConfigManager.inst.DB_Items.GetItem(reward.Key);
 
 				var info = new ItemRewardInfo.Data();
 				info.icon = dbItem.ImagePath;
-				info.count = item2.Value;
+				info.count = reward.Value;
 
 				RewardsCollectionAnimator.Instance.items.Add(info);
 			}

@@ -50,9 +50,9 @@ public class SellScrollPopup : SellItemBasePopup
 
         // The popup closes only on success. On failure it stays open with the queued wood reward
         // already added.
-        ItemBag.Instance.SellItem(info.internalId, progress.CurrentCount, (arg1, arg2) =>
+        ItemBag.Instance.SellItem(info.internalId, progress.CurrentCount, (ret, data) =>
         {
-            if (arg1)
+            if (ret)
             {
                 RewardsCollectionAnimator.Instance.CollectResource(false);
                 UI.UIManager.inst.ClosePopup(ID);

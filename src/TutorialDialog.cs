@@ -374,41 +374,39 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	/// </summary>
 	private void SendRay(Vector2 pos)
 	{
-		bool flag = false;
+		bool shouldClose = false;
 		// Input to the tutorial layer is cut off for the raycast, otherwise the ray would hit the
 		// tutorial's own trigger.
 		TutorialManager.Instance.ActiveTutorialLayer(false);
 		if (UICamera.Raycast(pos))
 		{
 			UICamera.hoveredObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			UIEventTrigger component = UICamera.hoveredObject.GetComponent<UIEventTrigger>();
-			if (null != component && component.onClick != null)
+			UIEventTrigger eventTrigger = UICamera.hoveredObject.GetComponent<UIEventTrigger>();
+			if (null != eventTrigger && eventTrigger.onClick != null)
 			{
-				EventDelegate.Execute(component.onClick);
+				EventDelegate.Execute(eventTrigger.onClick);
 			}
-			bool flag2 = false;
+			bool hasOnClick = false;
 			MonoBehaviour[] components = UICamera.hoveredObject.GetComponents<MonoBehaviour>();
-			MonoBehaviour[] array = components;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				MonoBehaviour monoBehaviour = array[i];
+				MonoBehaviour monoBehaviour = components[i];
 				// The scan covers public instance and static methods only, so a private OnClick
 				// does not count as handled.
 				MethodInfo[] methods = monoBehaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static);
-				MethodInfo[] array2 = methods;
-				for (int j = 0; j < array2.Length; j++)
+				for (int j = 0; j < methods.Length; j++)
 				{
-					MethodInfo methodInfo = array2[j];
+					MethodInfo methodInfo = methods[j];
 					if ("OnClick" == methodInfo.Name)
 					{
-						flag2 = true;
+						hasOnClick = true;
 					}
 				}
 			}
-			flag = (flag2 || (null != component && component.onClick != null) || this.ForceSkip());
+			shouldClose = (hasOnClick || (null != eventTrigger && eventTrigger.onClick != null) || this.ForceSkip());
 		}
 		TutorialManager.Instance.ActiveTutorialLayer(true);
-		if (flag)
+		if (shouldClose)
 		{
 			this.CloseDialogAnim();
 		}
@@ -461,10 +459,10 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 		else if (this.Data.isMiniMapCamera)
 		{
 			MiniMapCamera theCamera = MiniMapSystem.Instance.TheCamera;
-			Camera component = theCamera.GetComponent<Camera>();
+			Camera unityCamera = theCamera.GetComponent<Camera>();
 			// 640 and 1280 are the same values as wonderXPos and wonderYPos.
 			Vector3 ajustedPos = theCamera.GetAjustedPos(640, 1280);
-			TweenPosition move = TweenPosition.Begin(component.gameObject, this.Data.smoothTime, ajustedPos, false);
+			TweenPosition move = TweenPosition.Begin(unityCamera.gameObject, this.Data.smoothTime, ajustedPos, false);
 			move.onFinished.Clear();
 			// The tween can end after the dialog is gone; the null check keeps Init from running
 			// on a destroyed object.
@@ -480,12 +478,12 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 		else
 		{
 			CityCamera cityCamera = UIManager.inst.cityCamera;
-			UICamera component2 = cityCamera.GetComponent<UICamera>();
+			UICamera uiCamera = cityCamera.GetComponent<UICamera>();
 			// Scales the zoom smoothing by 121/361 of smoothTime; for example, 1.9 s gives about
 			// 0.637.
 			cityCamera.zoomSmoothFactor = this.Data.smoothTime * 121f / 19f / 19f;
 			cityCamera.TargetZoom = this.Data.cityCameraZoom;
-			TweenPosition move = TweenPosition.Begin(component2.gameObject, this.Data.smoothTime, this.Data.cameraPos, false);
+			TweenPosition move = TweenPosition.Begin(uiCamera.gameObject, this.Data.smoothTime, this.Data.cameraPos, false);
 			move.onFinished.Clear();
 			move.onFinished.Add(new EventDelegate(delegate
 			{
@@ -547,15 +545,15 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 		{
 			if (current.Value.Contains(this.Data.name))
 			{
-				int num = current.Value.IndexOf(this.Data.name);
+				int stepIndex = current.Value.IndexOf(this.Data.name);
 				string value = null;
-				if (num == current.Value.Count - 1)
+				if (stepIndex == current.Value.Count - 1)
 				{
 					value = "finished";
 				}
 				else
 				{
-					value = current.Value[num + 1];
+					value = current.Value[stepIndex + 1];
 				}
 				NewTutorialRecord newRecord = NewTutorial.Instance.GetNewRecord();
 				if (newRecord.currentProcess.ContainsKey(current.Key))
