@@ -86,8 +86,6 @@ public class AllianceHospitalDetailDialog : Dialog
     {
         var hospitalData = m_Parameter.hospitalData;
 
-        AllianceData allianceData = DBManager.inst.DB_Alliance.Get(hospitalData.AllianceID);
-
         m_Title.text = Utils.XLAT("alliance_hospital_uppercase_name");
         m_InjuredTroops.text = hospitalData.GetInjuredTroopCount().ToString();
         m_InjuredMembers.text = hospitalData.GetInjuredMemberCount().ToString();

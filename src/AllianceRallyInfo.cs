@@ -67,12 +67,6 @@ public class AllianceRallyInfo : UnityEngine.MonoBehaviour
 
     void RefreshFromData()
     {
-        string landmarkId = string.Empty;
-        UserData user = null;
-        AllianceData alliance = null;
-        List<MarchData> marchList = new List<MarchData>();
-        long postbackTime = 0;
-        long endTime = 0;
         // All action buttons are hidden first so a refresh never leaves one visible from a
         // previous state.
         NGUITools.SetActive(reinforceBt.gameObject, false);
@@ -172,8 +166,6 @@ public class AllianceRallyInfo : UnityEngine.MonoBehaviour
         NGUITools.SetActive(disband.gameObject, false);
         NGUITools.SetActive(reinforceBt.gameObject, false);
         NGUITools.SetActive(callbackBt.gameObject, false);
-
-        marchList = Data.MarchList;
 
         number.text = Data.JoinNum;
         troopsCount.text = Data.TroopsInfo;

@@ -363,7 +363,7 @@ public class AmazonIapAndroid : BasePaymentWrapper {
         IAmazonIapV2 iapService = AmazonIapV2Impl.Instance;
         ResetInput resetObj = new ResetInput();
         resetObj.Reset = true;
-        RequestOutput restOut = iapService.GetPurchaseUpdates(resetObj);
+        iapService.GetPurchaseUpdates(resetObj);
     }
 
 

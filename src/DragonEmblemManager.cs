@@ -403,7 +403,6 @@ public class DragonEmblemManager
 	public string GetItemTip(long itemID)
 	{
 		StringBuilder sb = new StringBuilder();
-		ItemStaticInfo itemInfo = ConfigManager.inst.DB_Items.GetItem(itemID);
 		string subTitle = ScriptLocalization.Get("item_dragon_emblem_description", true);
 		sb.Append(subTitle);
 		DragonEmblemInfo emblemInfo = ConfigManager.inst.DB_DragonEmblem.GetInfoByItemID(itemID);

@@ -77,7 +77,6 @@ public class DragonPowerItem : MonoBehaviour
             }
             if (_tendencyIcon)
             {
-                string path = "Texture/Dragon/icon_dragon_power_dark_light_ratio";
                 // The icon texture comes from the tendency config's IconPath.
                 BuilderFactory.Instance.HandyBuild(_tendencyIcon, data.IconPath);
             }

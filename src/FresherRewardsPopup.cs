@@ -57,7 +57,6 @@ public class FresherRewardsPopup : BaseReportPopup
         string json = Utils.Object2Json(aHash);
         RewardData rData = JsonReader.Deserialize<RewardData>(json);
 
-        List<IconData> contents = new List<IconData>();
         if (rData.item != null)
         {
             RewardsCollectionAnimator.Instance.Clear();

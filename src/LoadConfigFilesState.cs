@@ -164,7 +164,6 @@ public class LoadConfigFilesState : LoadBaseState
             return;
         }
 
-        string key = null;
         configNames.Remove(info.Action);
 
         if (info.ResData != null)

@@ -682,7 +682,6 @@ public class MailMainDlg : Dialog
 			string str = Utils.Object2Json(hash);
 			var data = JsonReader.Deserialize<RewardData>(str);
 			
-			var icons = new List<IconData>();
 			if(data.item != null)
 			{
 				RewardsCollectionAnimator.Instance.Clear();
@@ -704,7 +703,6 @@ public class MailMainDlg : Dialog
 				}
 			}
 		}
-		List<IconData> iconData = new List<IconData>();
 		if(rewardDic.Count > 0)
 		{
 			RewardsCollectionAnimator.Instance.Clear();

@@ -454,7 +454,6 @@ public class MarksmanPickDlg : Dialog
 			selectableGroupFrame.height = (int)((_itemGroupDict.Count + 1) * topBounds.size.y) + 30;
 
 			BoxCollider collider = selectableGroupFrame.transform.GetComponent<BoxCollider>();
-			float oriHeight = collider.size.y;
 			// The collider is sized to the frame's new local size and recentred against the
 			// frame's local position.
 			collider.size = new Vector3(selectableGroupFrame.localSize.x, selectableGroupFrame.localSize.y, 0);

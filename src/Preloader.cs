@@ -324,7 +324,7 @@ public class Preloader
             string json = Utils.ByteArray2String(bytes);
 
 
-            object data = Utils.Json2Object(json, true);
+            Utils.Json2Object(json, true);
         }
     }
 

@@ -438,11 +438,6 @@ public class SpellRangeHighlight : MonoBehaviour
     Rect GetConstraint()
     {
         //传送的边界范围
-        float scale = 0.01f;
-        if (GameEngine.Instance)
-        {
-            scale = GameEngine.Instance.tileMapScale;
-        }
         //初始化世界坐标
         Coordinate upperLeftWC = PlayerData.inst.CityData.Location;
         upperLeftWC.X = 1L;

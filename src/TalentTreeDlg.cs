@@ -327,7 +327,7 @@ public class TalentTreeDlg : Dialog
     {
 
         yield return new WaitForSeconds(time);       
-        long vfxhandle = VfxManager.Instance.CreateAndPlay(vfxpath, parent);
+        VfxManager.Instance.CreateAndPlay(vfxpath, parent);
         AudioManager.Instance.PlaySound("sfx_lord_talent_unlock", false);
     }
     private void SetLine(long endTalentTreeId, long startTalentId, bool active = false)

@@ -857,11 +857,6 @@ public class TeleportHighlight : MonoBehaviour
 
     Rect GetConstraint()
     {
-        var xxStep = 0.01f;
-        if(GameEngine.Instance) {
-            xxStep = GameEngine.Instance.tileMapScale;
-        }
-        
         // These are the corners of the playable map in the starting kingdom, from (1, 1) to (1279,
         // 2559). yMin comes from the bottom-right corner and yMax from the top-left, so the rect
         // expects world y to drop as tile Y grows.

@@ -574,9 +574,6 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	{
 		if (this.curMode == TutorialDialog.Mode.NPC)
 		{
-			UIRoot uiRoot = UIManager.inst.uiRoot;
-			// num is not used by the fade.
-			float num = (float)(uiRoot.manualHeight / 2);
 			Hashtable args = iTween.Hash(new object[]
 			{
 				"from",
