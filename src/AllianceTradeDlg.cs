@@ -520,7 +520,7 @@ public class AllianceTradeDlg : Dialog
         {
             GameObject subContainer = Utils.DuplicateGOB(mMembersCompressed);
             AllianceMemberHeader header = subContainer.GetComponent<AllianceMemberHeader>();
-            m_MemberList.Add(header as IOnlineUpdateable);
+            m_MemberList.Add(header);
             header.SetDetails(PlayerData.inst.allianceData, title, online, total);
             header.gameObject.SetActive(true);
             Utils.SetLPY(header.gameObject, ypos);
@@ -531,7 +531,7 @@ public class AllianceTradeDlg : Dialog
         {
             GameObject subContainer = Utils.DuplicateGOB(mMembersExpanded);
             AllianceMemberHeaderExpanded header = subContainer.GetComponent<AllianceMemberHeaderExpanded>();
-            m_MemberList.Add(header as IOnlineUpdateable);
+            m_MemberList.Add(header);
             header.SetDetails(PlayerData.inst.allianceData, title, online, total, SendMemberHelp);
             header.gameObject.SetActive(true);
             Utils.SetLPY(header.gameObject, ypos);

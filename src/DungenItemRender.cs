@@ -72,7 +72,7 @@ public class DungenItemRender : ComponentRenderBase {
         get
         {
 			DungenItemRenderData itemData = data as DungenItemRenderData;
-			long itemId = (long)itemData.bagInfo.itemId;
+			long itemId = itemData.bagInfo.itemId;
 			return itemId;
         }
 	}

@@ -51,7 +51,7 @@ public class DungeonRewardItemRenderer : MonoBehaviour {
         GameObject itemObj = _itemPool.AddChild(this.table.gameObject);
         itemObj.SetActive(true);
         DungeonRewardSubItemRenderer itemRenderer = itemObj.GetComponent<DungeonRewardSubItemRenderer>();
-        itemRenderer.SetData(itemInfo, (int)itemCount, itemIndex);
+        itemRenderer.SetData(itemInfo, itemCount, itemIndex);
         return itemRenderer;
     }
 
@@ -74,7 +74,7 @@ public class DungeonRewardItemRenderer : MonoBehaviour {
                 ItemStaticInfo item = ConfigManager.inst.DB_Items.GetItem(itemId);
                 if (item != null)
                 {
-                    DungeonRewardSubItemRenderer itemRenderer = CreateItemRenderer(item, (int)customReward.Value, itemIndex++);
+                    DungeonRewardSubItemRenderer itemRenderer = CreateItemRenderer(item, customReward.Value, itemIndex++);
                     // The key is the index after the increment, so keys start at 1.
                     this._itemDict.Add(itemIndex, itemRenderer);
                 }

@@ -114,7 +114,7 @@ public class ItemUseOrBuyPopup : Popup
             if (useItem)
             {
                 if (_maxCount > 0)
-                    return System.Math.Min((long)ItemBag.Instance.GetItemCount(id), _maxCount);
+                    return System.Math.Min(ItemBag.Instance.GetItemCount(id), _maxCount);
                 return ItemBag.Instance.GetItemCount(id);
             }
             else
@@ -385,13 +385,13 @@ public class ItemUseOrBuyPopup : Popup
         if (useItem)
         {
             if (needToChangeBar)
-                progressBar.value = Math.Min(1f, Mathf.Clamp01((float)UseCount / (float)MaxCount));
+                progressBar.value = Math.Min(1f, Mathf.Clamp01((float)UseCount / MaxCount));
             inputCountLabel.value = UseCount.ToString();
         }
         else
         {
             if (needToChangeBar)
-                buyProgressBar.value = System.Math.Min(1f, Mathf.Clamp01((float)UseCount / (float)MaxCount));
+                buyProgressBar.value = System.Math.Min(1f, Mathf.Clamp01((float)UseCount / MaxCount));
             buyInputCountLabel.value = UseCount.ToString();
             price.text = ShopItemPrice.ToString();
 
@@ -424,7 +424,7 @@ public class ItemUseOrBuyPopup : Popup
                 fixCount = 1;
             }
             if (autoFixProgressBar)
-                ProgressBar.value = (float)fixCount / (float)MaxCount;
+                ProgressBar.value = (float)fixCount / MaxCount;
         }
         if (fixCount > MaxCount)
             fixCount = MaxCount;
@@ -451,7 +451,7 @@ public class ItemUseOrBuyPopup : Popup
     /// </summary>
     public void OnTextInputCommit()
     {
-        long count = (long)1;
+        long count = 1;
         if (!long.TryParse(TextInput.value, out count))
         {
             count = 1;
@@ -480,7 +480,7 @@ public class ItemUseOrBuyPopup : Popup
     /// </summary>
     public void OnTextInputHandler()
     {
-        long count = (long)1;
+        long count = 1;
         if (!long.TryParse(TextInput.value, out count))
         {
             return;

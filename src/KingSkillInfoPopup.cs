@@ -216,7 +216,7 @@ public class KingSkillInfoPopup
             string li_3_msg = ScriptLocalization.Get("throne_king_skill_times_remaining", true);
             // Uses left, shown as current/max. For example, MaxUse 3 with 3 uses gives "0/3" in
             // red and blocks the skill.
-            int current = (int)(_kingSkillInfo.MaxUse - used);
+            int current = _kingSkillInfo.MaxUse - used;
             if (current <= 0)
             {
                 _meetCondition = false;

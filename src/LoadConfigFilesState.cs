@@ -99,7 +99,7 @@ public class LoadConfigFilesState : LoadBaseState
     {
         // t is the share done, so 3 of 4 done gives 0.75. It is mapped onto the span
         // from the LoadPreUI phase value to this phase's value and capped at the latter.
-        float t = ((float)COMPLETE_COUNT) / ((float)total);
+        float t = ((float)COMPLETE_COUNT) / total;
         float minv = SplashDataConfig.GetValue(SplashDataConfig.Phase.LoadPreUI);
         float maxv = SplashDataConfig.GetValue(CurrentPhase);
         float v = minv + (maxv - minv) * t;

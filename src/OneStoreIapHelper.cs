@@ -387,7 +387,7 @@ public class OneStoreIapHelper : MonoBehaviour
 
 			foreach (Product item in productList)
 			{
-				double doublePrice = (double)item.price;
+				double doublePrice = item.price;
 				// Micros use the full double while the display strings cut the price to an int.
 				// For example, 1200 becomes "₩1,200" and 1,200,000,000 micros. The thousands
 				// separator follows the current culture.

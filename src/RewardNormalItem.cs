@@ -135,7 +135,7 @@ public class RewardNormalItem : MonoBehaviour {
         this.HideOther();
         if (count <= 0)
         {
-            ItemStaticInfo itemStaticInfo = ConfigManager.inst.DB_Items.GetItem((long)item_id);
+            ItemStaticInfo itemStaticInfo = ConfigManager.inst.DB_Items.GetItem(item_id);
             if (itemStaticInfo != null)
                 this.rewardName.text = itemStaticInfo.LocName;
         }
@@ -206,7 +206,7 @@ public class RewardNormalItem : MonoBehaviour {
         string empty = string.Empty;
         if (item_id > 0)
         {
-            ItemStaticInfo itemStaticInfo = ConfigManager.inst.DB_Items.GetItem((long)item_id);
+            ItemStaticInfo itemStaticInfo = ConfigManager.inst.DB_Items.GetItem(item_id);
             if (itemStaticInfo != null)
                 return itemStaticInfo.ImagePath;
         }

@@ -702,7 +702,7 @@ public class SamsungIapAndroid : BasePaymentWrapper
 				
 				string productListJsonString = HSMiniJSON.Json.Serialize (productList);
 				TargetGameObject.BroadcastMessage (FUNC_PAYMENT_INITIALIZE_SUCCESS, productListJsonString);
-				SamsungIapLog ("SamsungIap product list: " + (string)productListJsonString);
+				SamsungIapLog ("SamsungIap product list: " + productListJsonString);
 			}
 		}
 		else 
