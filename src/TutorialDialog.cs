@@ -460,8 +460,7 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 		{
 			MiniMapCamera theCamera = MiniMapSystem.Instance.TheCamera;
 			Camera unityCamera = theCamera.GetComponent<Camera>();
-			// 640 and 1280 are the same values as wonderXPos and wonderYPos.
-			Vector3 ajustedPos = theCamera.GetAjustedPos(640, 1280);
+			Vector3 ajustedPos = theCamera.GetAjustedPos(wonderXPos, wonderYPos);
 			TweenPosition move = TweenPosition.Begin(unityCamera.gameObject, this.Data.smoothTime, ajustedPos, false);
 			move.onFinished.Clear();
 			// The tween can end after the dialog is gone; the null check keeps Init from running
