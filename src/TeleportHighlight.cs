@@ -863,17 +863,17 @@ public class TeleportHighlight : MonoBehaviour
         Coordinate upperLeft = m_InitialLocation;
         upperLeft.X = 1;
         upperLeft.Y = 1;
-        var a = m_MapData.ConvertTileKXYToWorldPosition(upperLeft);
+        var upperLeftPos = m_MapData.ConvertTileKXYToWorldPosition(upperLeft);
         Coordinate bottomRight = m_InitialLocation;
         bottomRight.X = 1279;
         bottomRight.Y = 2559;
-        var b = m_MapData.ConvertTileKXYToWorldPosition(bottomRight);
+        var bottomRightPos = m_MapData.ConvertTileKXYToWorldPosition(bottomRight);
         return new Rect
         {
-            xMin = a.x,
-            xMax = b.x,
-            yMin = b.y,
-            yMax = a.y
+            xMin = upperLeftPos.x,
+            xMax = bottomRightPos.x,
+            yMin = bottomRightPos.y,
+            yMax = upperLeftPos.y
         };
     }
 
@@ -1455,17 +1455,17 @@ public class TeleportHighlight : MonoBehaviour
         // Set before the payload check so the overlay is released on every reply, including
         // failures that carry no payload.
         CanDestroy = true;
-        Hashtable VAULE = orgData as Hashtable;
-        if (VAULE == null)
+        Hashtable data = orgData as Hashtable;
+        if (data == null)
         {
             return;
         }
 
-        if (VAULE.ContainsKey("errno"))
+        if (data.ContainsKey("errno"))
         {
             int errno = 0;
             // A non-numeric errno parses as 0 and falls through to the default case.
-            int.TryParse(VAULE["errno"].ToString(), out errno);
+            int.TryParse(data["errno"].ToString(), out errno);
             switch (errno)
             {
                 case 1400040:
