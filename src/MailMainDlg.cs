@@ -682,7 +682,6 @@ public class MailMainDlg : Dialog
 			string str = Utils.Object2Json(hash);
 			var data = JsonReader.Deserialize<RewardData>(str);
 			
-			var icons = new List<IconData>();
 			if(data.item != null)
 			{
 				RewardsCollectionAnimator.Instance.Clear();
@@ -704,17 +703,16 @@ public class MailMainDlg : Dialog
 				}
 			}
 		}
-		List<IconData> iconData = new List<IconData>();
 		if(rewardDic.Count > 0)
 		{
 			RewardsCollectionAnimator.Instance.Clear();
-			foreach (KeyValuePair<long, int> item2 in rewardDic)
+			foreach (KeyValuePair<long, int> reward in rewardDic)
 			{
-				var dbItem = ConfigManager.inst.DB_Items.GetItem(item2.Key);
+				var dbItem = ConfigManager.inst.DB_Items.GetItem(reward.Key);
 
 				var info = new ItemRewardInfo.Data();
 				info.icon = dbItem.ImagePath;
-				info.count = item2.Value;
+				info.count = reward.Value;
 
 				RewardsCollectionAnimator.Instance.items.Add(info);
 			}

@@ -857,28 +857,23 @@ public class TeleportHighlight : MonoBehaviour
 
     Rect GetConstraint()
     {
-        var xxStep = 0.01f;
-        if(GameEngine.Instance) {
-            xxStep = GameEngine.Instance.tileMapScale;
-        }
-        
         // These are the corners of the playable map in the starting kingdom, from (1, 1) to (1279,
         // 2559). yMin comes from the bottom-right corner and yMax from the top-left, so the rect
         // expects world y to drop as tile Y grows.
         Coordinate upperLeft = m_InitialLocation;
         upperLeft.X = 1;
         upperLeft.Y = 1;
-        var a = m_MapData.ConvertTileKXYToWorldPosition(upperLeft);
+        var upperLeftPos = m_MapData.ConvertTileKXYToWorldPosition(upperLeft);
         Coordinate bottomRight = m_InitialLocation;
         bottomRight.X = 1279;
         bottomRight.Y = 2559;
-        var b = m_MapData.ConvertTileKXYToWorldPosition(bottomRight);
+        var bottomRightPos = m_MapData.ConvertTileKXYToWorldPosition(bottomRight);
         return new Rect
         {
-            xMin = a.x,
-            xMax = b.x,
-            yMin = b.y,
-            yMax = a.y
+            xMin = upperLeftPos.x,
+            xMax = bottomRightPos.x,
+            yMin = bottomRightPos.y,
+            yMax = upperLeftPos.y
         };
     }
 
@@ -1460,17 +1455,17 @@ public class TeleportHighlight : MonoBehaviour
         // Set before the payload check so the overlay is released on every reply, including
         // failures that carry no payload.
         CanDestroy = true;
-        Hashtable VAULE = orgData as Hashtable;
-        if (VAULE == null)
+        Hashtable data = orgData as Hashtable;
+        if (data == null)
         {
             return;
         }
 
-        if (VAULE.ContainsKey("errno"))
+        if (data.ContainsKey("errno"))
         {
             int errno = 0;
             // A non-numeric errno parses as 0 and falls through to the default case.
-            int.TryParse(VAULE["errno"].ToString(), out errno);
+            int.TryParse(data["errno"].ToString(), out errno);
             switch (errno)
             {
                 case 1400040:
