@@ -29,8 +29,8 @@ public class IAPDailyRewardItemGroupRender : MonoBehaviour
 			
 			// Each slot must have a UIDragScrollView child, so dragging on an item scrolls the
 			// given list.
-			UIDragScrollView foo = itemRender[i].gameObject.GetComponentInChildren<UIDragScrollView>();
-			foo.scrollView = scrollView;
+			UIDragScrollView dragScroll = itemRender[i].gameObject.GetComponentInChildren<UIDragScrollView>();
+			dragScroll.scrollView = scrollView;
 			// The hide loop below starts after the last filled slot. For example, 3 rewards with 5
 			// slots hides slots 3 and 4.
 			index++;
