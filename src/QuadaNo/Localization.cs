@@ -54,7 +54,7 @@ namespace QuadaNo
 			"ji"
 		};
 
-		private Dictionary<string, string> _allTerms = new Dictionary<string, string>(15000);
+		private Dictionary<string, string> _allTerms = new Dictionary<string, string>(CAPICITY);
 
 		public bool _isRight2Left;
 
@@ -201,7 +201,7 @@ namespace QuadaNo
 		/// </summary>
 		public void ClearAll()
 		{
-			_allTerms = new Dictionary<string, string>(15000);
+			_allTerms = new Dictionary<string, string>(CAPICITY);
 		}
 
 		protected void MergeWithJsonFile(string jsonFilePath)
