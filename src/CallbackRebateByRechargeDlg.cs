@@ -51,10 +51,10 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 	private void Start()
 	{
 		// Any child viewport renders from the UI manager's 2D camera.
-		UIViewport componentInChildren = base.GetComponentInChildren<UIViewport>();
-		if (null != componentInChildren)
+		UIViewport viewport = base.GetComponentInChildren<UIViewport>();
+		if (null != viewport)
 		{
-			componentInChildren.sourceCamera = UI.UIManager.inst.ui2DCamera;
+			viewport.sourceCamera = UI.UIManager.inst.ui2DCamera;
 		}
 	}
 
@@ -124,10 +124,10 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 		{
 			if (!rebateRewardsList[i].Rebated)
 			{
-				int num = i / progressNodeCount;
-				if (num == 0 || i / 5 < (rebateRewardsList.Count - 1) / 5)
+				int blockIndex = i / progressNodeCount;
+				if (blockIndex == 0 || i / 5 < (rebateRewardsList.Count - 1) / 5)
 				{
-					return num * 5;
+					return blockIndex * 5;
 				}
 				return rebateRewardsList.Count - 5;
 			}
@@ -151,21 +151,21 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 		Vector3 localPosition = this.progressSlider.foregroundWidget.transform.localPosition;
 		int progressNodeCount = this.GetProgressNodeCount();
 		int i = 0;
-		int num = this.GetRebateStartIndex();
+		int tierIndex = this.GetRebateStartIndex();
 		while (i < progressNodeCount)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.progressSliderContainer, this.chestPrefab.gameObject);
-			NGUITools.SetActive(gameObject, true);
+			GameObject chestObject = NGUITools.AddChild(this.progressSliderContainer, this.chestPrefab.gameObject);
+			NGUITools.SetActive(chestObject, true);
 			// Node i sits i sixths of the bar's width from the bar's local x, e.g. width 600 puts
 			// nodes at offsets 0, 100, 200, 300 and 400.
 			float x = localPosition.x + (float)i * width / 6f;
-			gameObject.transform.localPosition = new Vector3(x, this.chestPrefab.transform.localPosition.y);
-			CallbackRebateChestInfo component = gameObject.GetComponent<CallbackRebateChestInfo>();
+			chestObject.transform.localPosition = new Vector3(x, this.chestPrefab.transform.localPosition.y);
+			CallbackRebateChestInfo chest = chestObject.GetComponent<CallbackRebateChestInfo>();
 			// Nodes take consecutive tiers starting at the window's first index.
-			component.SetData(rebateRewardsList[num]);
-			this.chests.Add(component);
+			chest.SetData(rebateRewardsList[tierIndex]);
+			this.chests.Add(chest);
 			i++;
-			num++;
+			tierIndex++;
 		}
 	}
 
@@ -223,8 +223,8 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 		// Every tier gets a row, not only the ones in the bar's window.
 		for (int i = 0; i < rebateRewardsList.Count; i++)
 		{
-			CallbackRebateRewardsSlotItemRenderer value = this.CreateItemRenderer(rebateRewardsList[i]);
-			this.itemDict.Add(i, value);
+			CallbackRebateRewardsSlotItemRenderer itemRenderer = this.CreateItemRenderer(rebateRewardsList[i]);
+			this.itemDict.Add(i, itemRenderer);
 		}
 		this.Reposition();
 	}
@@ -236,17 +236,17 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 
 	private CallbackRebateRewardsSlotItemRenderer CreateItemRenderer(RebateByRechargeRewards rebateRewards)
 	{
-		GameObject gameObject = this.itemPool.AddChild(this.table.gameObject);
-		gameObject.SetActive(true);
-		CallbackRebateRewardsSlotItemRenderer component = gameObject.GetComponent<CallbackRebateRewardsSlotItemRenderer>();
-		component.SetData(rebateRewards);
+		GameObject itemObject = this.itemPool.AddChild(this.table.gameObject);
+		itemObject.SetActive(true);
+		CallbackRebateRewardsSlotItemRenderer itemRenderer = itemObject.GetComponent<CallbackRebateRewardsSlotItemRenderer>();
+		itemRenderer.SetData(rebateRewards);
 		// Removing before adding keeps a single subscription even when a pooled renderer was wired
 		// before.
-		component.OnCollectHandler -= new Action(this.OnCollectHandler);
-		component.OnCollectHandler += new Action(this.OnCollectHandler);
-		component.OnItemClickHandler -= new Action(this.OnRewardItemClickHandler);
-		component.OnItemClickHandler += new Action(this.OnRewardItemClickHandler);
-		return component;
+		itemRenderer.OnCollectHandler -= new Action(this.OnCollectHandler);
+		itemRenderer.OnCollectHandler += new Action(this.OnCollectHandler);
+		itemRenderer.OnItemClickHandler -= new Action(this.OnRewardItemClickHandler);
+		itemRenderer.OnItemClickHandler += new Action(this.OnRewardItemClickHandler);
+		return itemRenderer;
 	}
 
 	/// <summary>
@@ -260,27 +260,27 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 
 	private void OnRewardItemClickHandler()
 	{
-		using (Dictionary<int, CallbackRebateRewardsSlotItemRenderer>.Enumerator enumerator = this.itemDict.GetEnumerator())
+		using (Dictionary<int, CallbackRebateRewardsSlotItemRenderer>.Enumerator rowEnumerator = this.itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (rowEnumerator.MoveNext())
 			{
-				KeyValuePair<int, CallbackRebateRewardsSlotItemRenderer> current = enumerator.Current;
+				KeyValuePair<int, CallbackRebateRewardsSlotItemRenderer> row = rowEnumerator.Current;
 				// Hides the parent of every row's tip label.
-				NGUITools.SetActive(current.Value.tipName.transform.parent.gameObject, false);
+				NGUITools.SetActive(row.Value.tipName.transform.parent.gameObject, false);
 			}
 		}
 	}
 
 	private void ClearData()
 	{
-		using (Dictionary<int, CallbackRebateRewardsSlotItemRenderer>.Enumerator enumerator = this.itemDict.GetEnumerator())
+		using (Dictionary<int, CallbackRebateRewardsSlotItemRenderer>.Enumerator rowEnumerator = this.itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (rowEnumerator.MoveNext())
 			{
-				KeyValuePair<int, CallbackRebateRewardsSlotItemRenderer> current = enumerator.Current;
-				GameObject gameObject = current.Value.gameObject;
-				gameObject.SetActive(false);
-				this.itemPool.Release(gameObject);
+				KeyValuePair<int, CallbackRebateRewardsSlotItemRenderer> row = rowEnumerator.Current;
+				GameObject rowObject = row.Value.gameObject;
+				rowObject.SetActive(false);
+				this.itemPool.Release(rowObject);
 			}
 		}
 		this.itemDict.Clear();
@@ -330,12 +330,12 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 	{
 		// Remaining time is the event's close time minus server time; at zero or below the dialog
 		// closes.
-		long num = GloryCallbackActivityPayload.Instance.RechargeCallbackData.CloseTime - NetServerTime.inst.ServerTimestamp;
+		long remainingSeconds = GloryCallbackActivityPayload.Instance.RechargeCallbackData.CloseTime - NetServerTime.inst.ServerTimestamp;
 		// The localized text serves as the format; argument 0 is empty and argument 1 is the
 		// formatted remainder.
-		string text = string.Format("{0}" + Utils.XLAT("event_finishes_num"), string.Empty, Utils.FormatTime(num, true, false, true));
+		string text = string.Format("{0}" + Utils.XLAT("event_finishes_num"), string.Empty, Utils.FormatTime(remainingSeconds, true, false, true));
 		this.timeDur.text = text;
-		if (num <= 0L)
+		if (remainingSeconds <= 0L)
 		{
 			UI.UIManager.inst.CloseDlg(null);
 		}

@@ -47,16 +47,16 @@ public class DragonKnightSkillDlg : UI.Dialog
 			// Checked at the top of the next pass, so the stage that sets it is still rendered
 			// before the loop stops. Example: if stage 2 is locked, stages 1 and 2 appear and
 			// stage 3 does not.
-			bool flag = false;
+			bool lockedStageShown = false;
 			foreach (KeyValuePair<int, List<DragonKnightSkillInfo>> item in dragonKnightAllStageInfo)
 			{
-				if (flag)
+				if (lockedStageShown)
 				{
 					break;
 				}
-				DragonKnightSkillStageRenderer value = CreateItemRenderer(item.Value);
-				itemDict.Add(item.Key, value);
-				flag = ConfigManager.inst.DB_DragonKnightSkill.IsStageSkillsLocked(item.Key);
+				DragonKnightSkillStageRenderer stageRenderer = CreateItemRenderer(item.Value);
+				itemDict.Add(item.Key, stageRenderer);
+				lockedStageShown = ConfigManager.inst.DB_DragonKnightSkill.IsStageSkillsLocked(item.Key);
 			}
 		}
 		Reposition();
@@ -64,17 +64,17 @@ public class DragonKnightSkillDlg : UI.Dialog
 
 	private void ClearData()
 	{
-		using (Dictionary<int, DragonKnightSkillStageRenderer>.Enumerator enumerator = itemDict.GetEnumerator())
+		using (Dictionary<int, DragonKnightSkillStageRenderer>.Enumerator stageEnumerator = itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (stageEnumerator.MoveNext())
 			{
-				KeyValuePair<int, DragonKnightSkillStageRenderer> current = enumerator.Current;
+				KeyValuePair<int, DragonKnightSkillStageRenderer> stage = stageEnumerator.Current;
 				// The stage renderer releases its own skill tiles before its object is deactivated
 				// and pooled.
-				current.Value.ClearData();
-				GameObject gameObject = current.Value.gameObject;
-				gameObject.SetActive(false);
-				itemPool.Release(gameObject);
+				stage.Value.ClearData();
+				GameObject stageObject = stage.Value.gameObject;
+				stageObject.SetActive(false);
+				itemPool.Release(stageObject);
 			}
 		}
 		itemDict.Clear();
@@ -94,10 +94,10 @@ public class DragonKnightSkillDlg : UI.Dialog
 
 	private DragonKnightSkillStageRenderer CreateItemRenderer(List<DragonKnightSkillInfo> stageInfo)
 	{
-		GameObject gameObject = itemPool.AddChild(grid.gameObject);
-		gameObject.SetActive(true);
-		DragonKnightSkillStageRenderer component = gameObject.GetComponent<DragonKnightSkillStageRenderer>();
-		component.SetData(stageInfo);
-		return component;
+		GameObject stageObject = itemPool.AddChild(grid.gameObject);
+		stageObject.SetActive(true);
+		DragonKnightSkillStageRenderer stageRenderer = stageObject.GetComponent<DragonKnightSkillStageRenderer>();
+		stageRenderer.SetData(stageInfo);
+		return stageRenderer;
 	}
 }

@@ -74,10 +74,10 @@ public class DragonKnightSkillInfoPopup : UI.Popup
 					{
 						benefitContent.scrollView.ResetPosition();
 					}
-					Dictionary<string, string> dictionary = new Dictionary<string, string>();
-					dictionary.Add("0", _skillInfo.unlockLevel.ToString());
+					Dictionary<string, string> unlockTextParams = new Dictionary<string, string>();
+					unlockTextParams.Add("0", _skillInfo.unlockLevel.ToString());
 					// Key 0 fills the unlock level placeholder in the localized text.
-					additionDescText.text = global::I2.Loc.ScriptLocalization.GetWithPara("dragon_knight_skill_unlock_level_description", dictionary);
+					additionDescText.text = global::I2.Loc.ScriptLocalization.GetWithPara("dragon_knight_skill_unlock_level_description", unlockTextParams);
 					additionDescText.color = Color.red;
 					if (_skillInfo.benefits != null)
 					{
@@ -97,13 +97,13 @@ public class DragonKnightSkillInfoPopup : UI.Popup
 		{
 			// Example: a stage max of 10 with knight level 7 gives 7, so a base of 0.02 becomes
 			// 0.14; at knight level 15 the multiplier is capped at 10.
-			int num = Mathf.Min(_skillInfo.CurrentStageMaxLevel, (int)dragonKnightData.Level);
-			List<string> list = new List<string>(_skillInfo.benefits.benefits.Keys);
-			for (int i = 0; i < list.Count; i++)
+			int levelMultiplier = Mathf.Min(_skillInfo.CurrentStageMaxLevel, (int)dragonKnightData.Level);
+			List<string> benefitKeys = new List<string>(_skillInfo.benefits.benefits.Keys);
+			for (int i = 0; i < benefitKeys.Count; i++)
 			{
 				// Removing first keeps Add from throwing on a key left over from an earlier show.
-				_skillBenefits.benefits.Remove(list[i]);
-				_skillBenefits.benefits.Add(list[i], _skillInfo.benefits.benefits[list[i]] * num);
+				_skillBenefits.benefits.Remove(benefitKeys[i]);
+				_skillBenefits.benefits.Add(benefitKeys[i], _skillInfo.benefits.benefits[benefitKeys[i]] * levelMultiplier);
 			}
 		}
 	}

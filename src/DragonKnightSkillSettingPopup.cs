@@ -92,11 +92,11 @@ public class DragonKnightSkillSettingPopup : UI.Popup
 			// With no dungeon data or no assigned skills, every slot icon is cleared.
 			if (dragonKnightDungeonData != null && dragonKnightDungeonData.AssignedSkill != null)
 			{
-				long value = 0L;
+				long talentId = 0L;
 				// Assigned skills are keyed from 1, so slot index i reads key i + 1; a missing key
 				// leaves the id at 0.
-				dragonKnightDungeonData.AssignedSkill.talentSkills.TryGetValue(i + 1, out value);
-				DragonKnightTalentInfo dragonKnightTalentInfo = ConfigManager.inst.DB_DragonKnightTalent.GetDragonKnightTalentInfo(value);
+				dragonKnightDungeonData.AssignedSkill.talentSkills.TryGetValue(i + 1, out talentId);
+				DragonKnightTalentInfo dragonKnightTalentInfo = ConfigManager.inst.DB_DragonKnightTalent.GetDragonKnightTalentInfo(talentId);
 				if (dragonKnightTalentInfo != null)
 				{
 					// Skips rebuilding when the slot already shows this talent's image.
@@ -126,9 +126,9 @@ public class DragonKnightSkillSettingPopup : UI.Popup
 		{
 			for (int i = 0; i < dragonKnightActiveSkillsByType.Count; i++)
 			{
-				DragonKnightSkillSettingItemRenderer value = CreateItemRenderer(dragonKnightActiveSkillsByType[i]);
+				DragonKnightSkillSettingItemRenderer itemRenderer = CreateItemRenderer(dragonKnightActiveSkillsByType[i]);
 				// Keys are list positions, used only to find the renderers again in ClearData.
-				_itemDict.Add(i, value);
+				_itemDict.Add(i, itemRenderer);
 			}
 		}
 		// The empty hint shows when the lookup returns null or an empty list.
@@ -138,16 +138,16 @@ public class DragonKnightSkillSettingPopup : UI.Popup
 
 	private void ClearData()
 	{
-		using (Dictionary<int, DragonKnightSkillSettingItemRenderer>.Enumerator enumerator = _itemDict.GetEnumerator())
+		using (Dictionary<int, DragonKnightSkillSettingItemRenderer>.Enumerator itemEnumerator = _itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (itemEnumerator.MoveNext())
 			{
-				KeyValuePair<int, DragonKnightSkillSettingItemRenderer> current = enumerator.Current;
+				KeyValuePair<int, DragonKnightSkillSettingItemRenderer> item = itemEnumerator.Current;
 				// Unsubscribes the item from dungeon updates before its object is pooled.
-				current.Value.ClearData();
-				GameObject gameObject = current.Value.gameObject;
-				gameObject.SetActive(false);
-				_itemPool.Release(gameObject);
+				item.Value.ClearData();
+				GameObject itemObject = item.Value.gameObject;
+				itemObject.SetActive(false);
+				_itemPool.Release(itemObject);
 			}
 		}
 		_itemDict.Clear();
@@ -167,11 +167,11 @@ public class DragonKnightSkillSettingPopup : UI.Popup
 
 	private DragonKnightSkillSettingItemRenderer CreateItemRenderer(DragonKnightTalentInfo talentInfo)
 	{
-		GameObject gameObject = _itemPool.AddChild(grid.gameObject);
-		gameObject.SetActive(true);
-		DragonKnightSkillSettingItemRenderer component = gameObject.GetComponent<DragonKnightSkillSettingItemRenderer>();
-		component.SetData(talentInfo);
-		return component;
+		GameObject itemObject = _itemPool.AddChild(grid.gameObject);
+		itemObject.SetActive(true);
+		DragonKnightSkillSettingItemRenderer itemRenderer = itemObject.GetComponent<DragonKnightSkillSettingItemRenderer>();
+		itemRenderer.SetData(talentInfo);
+		return itemRenderer;
 	}
 
 	/// <summary>

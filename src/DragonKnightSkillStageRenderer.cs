@@ -40,15 +40,15 @@ public class DragonKnightSkillStageRenderer : MonoBehaviour
 
 	public void ClearData()
 	{
-		using (Dictionary<int, DragonKnightSkillItemRenderer>.Enumerator enumerator = _itemDict.GetEnumerator())
+		using (Dictionary<int, DragonKnightSkillItemRenderer>.Enumerator tileEnumerator = _itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (tileEnumerator.MoveNext())
 			{
-				KeyValuePair<int, DragonKnightSkillItemRenderer> current = enumerator.Current;
+				KeyValuePair<int, DragonKnightSkillItemRenderer> tile = tileEnumerator.Current;
 				// Tiles hold no subscriptions, so their objects are only deactivated and pooled.
-				GameObject gameObject = current.Value.gameObject;
-				gameObject.SetActive(false);
-				_itemPool.Release(gameObject);
+				GameObject tileObject = tile.Value.gameObject;
+				tileObject.SetActive(false);
+				_itemPool.Release(tileObject);
 			}
 		}
 		_itemDict.Clear();
@@ -63,11 +63,11 @@ public class DragonKnightSkillStageRenderer : MonoBehaviour
 
 	private DragonKnightSkillItemRenderer CreateItemRenderer(DragonKnightSkillInfo skillInfo)
 	{
-		GameObject gameObject = _itemPool.AddChild(grid.gameObject);
-		gameObject.SetActive(true);
-		DragonKnightSkillItemRenderer component = gameObject.GetComponent<DragonKnightSkillItemRenderer>();
-		component.SetData(skillInfo);
-		return component;
+		GameObject tileObject = _itemPool.AddChild(grid.gameObject);
+		tileObject.SetActive(true);
+		DragonKnightSkillItemRenderer tileRenderer = tileObject.GetComponent<DragonKnightSkillItemRenderer>();
+		tileRenderer.SetData(skillInfo);
+		return tileRenderer;
 	}
 
 	private void ShowSkillContent()
@@ -78,9 +78,9 @@ public class DragonKnightSkillStageRenderer : MonoBehaviour
 		{
 			for (int i = 0; i < _stageInfo.Count; i++)
 			{
-				DragonKnightSkillItemRenderer value = CreateItemRenderer(_stageInfo[i]);
+				DragonKnightSkillItemRenderer tileRenderer = CreateItemRenderer(_stageInfo[i]);
 				// Keys are list positions, used only to find the tiles again in ClearData.
-				_itemDict.Add(i, value);
+				_itemDict.Add(i, tileRenderer);
 			}
 		}
 		Reposition();
@@ -91,11 +91,11 @@ public class DragonKnightSkillStageRenderer : MonoBehaviour
 		// A null or empty list leaves the title and markers unchanged.
 		if (_stageInfo != null && _stageInfo.Count > 0)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> titleParams = new Dictionary<string, string>();
 			// Keys 1 and 2 fill the matching placeholders in the localized title.
-			dictionary.Add("1", _stageInfo[0].CurrentStage.ToString());
-			dictionary.Add("2", _stageInfo[0].CurrentStageMaxLevel.ToString());
-			skillStageTitle.text = global::I2.Loc.ScriptLocalization.GetWithPara("dragon_knight_skill_slot_title", dictionary);
+			titleParams.Add("1", _stageInfo[0].CurrentStage.ToString());
+			titleParams.Add("2", _stageInfo[0].CurrentStageMaxLevel.ToString());
+			skillStageTitle.text = global::I2.Loc.ScriptLocalization.GetWithPara("dragon_knight_skill_slot_title", titleParams);
 			NGUITools.SetActive(masteredNode, ConfigManager.inst.DB_DragonKnightSkill.IsStageSkillsMastered(_stageInfo[0].CurrentStage));
 			NGUITools.SetActive(lockedNode, ConfigManager.inst.DB_DragonKnightSkill.IsStageSkillsLocked(_stageInfo[0].CurrentStage));
 		}

@@ -42,14 +42,14 @@ public class DragonNamePopup : Popup
     public void OnInputChanged()
     {
         string text = this.mCityNameInputLabel.text;
-        int num = 0;
+        int byteCount = 0;
         // An empty label skips encoding and shows 0/15.
         if (text.Length != 0)
         {
             byte[] bytes = UTF8Encoding.UTF8.GetBytes(text);
-            num = bytes.Length;
+            byteCount = bytes.Length;
         }
-        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, num);
+        this.mCharsRemainingValue.text = string.Format("{0}/" + 15, byteCount);
         if (this.CheckName())
         {
             this.mStatusSprite.spriteName = "green_tick";
@@ -72,8 +72,8 @@ public class DragonNamePopup : Popup
         byte[] bytes = UTF8Encoding.UTF8.GetBytes(text);
         // The check is by bytes. Three ASCII letters (3 bytes) pass, and one 3-byte character also
         // passes. Six 3-byte characters make 18 bytes and fail.
-        bool flag = bytes.Length < 3 || bytes.Length > 15;
-        return !flag;
+        bool lengthOutOfRange = bytes.Length < 3 || bytes.Length > 15;
+        return !lengthOutOfRange;
     }
 
     public void OnOKBtnPressed()

@@ -99,21 +99,21 @@ public class DragonPhantomMainDlg : Dialog
             return;
         }
         // An empty name stays empty instead of going through translation.
-        string name = !string.IsNullOrEmpty(dragonData.Name) ? Utils.XLAT(dragonData.Name) : string.Empty;
-        panel.LabelPhantomName.text = Utils.XLAT("dragon_shadow_belonging_status", "0", name);
+        string dragonName = !string.IsNullOrEmpty(dragonData.Name) ? Utils.XLAT(dragonData.Name) : string.Empty;
+        panel.LabelPhantomName.text = Utils.XLAT("dragon_shadow_belonging_status", "0", dragonName);
         panel.LabelPhantomPower.text = PlayerData.inst.userData.dragon_power.ToString();
         
         //降临状况判定
-        bool flag = DragonPhantomUtils.GetPhantomLeftTime() <= 0;
-        // The flag is true when no phantom time remains. It shows the summon control and hides the
+        bool noPhantom = DragonPhantomUtils.GetPhantomLeftTime() <= 0;
+        // noPhantom is true when no phantom time remains. It shows the summon control and hides the
         // countdown control.
-        panel.GoNoPhantomControl.SetActive(flag);
-        panel.GoPhantomControl.SetActive(!flag);
+        panel.GoNoPhantomControl.SetActive(noPhantom);
+        panel.GoPhantomControl.SetActive(!noPhantom);
         
         BuilderFactory.Instance.HandyBuild(panel.TexIcon,
             "Texture/KingdomBuffIcons/kingdom_buff_dragon_phantom_time_percent");
         
-        if (flag)
+        if (noPhantom)
         {
             UpdateNoPhantom();
         }

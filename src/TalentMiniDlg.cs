@@ -71,10 +71,10 @@ public class TalentMiniDlg : MonoBehaviour
         }
 
         // Makes two passes over the same config rows. The first places skills in the current group
-        // and the second places the rest; the two tests are opposites, so num ends at slotCount.
+        // and the second places the rest; the two tests are opposites, so slotIndex ends at slotCount.
         // With three skills where only the second and third are in the group, the slots get
         // second, third, first.
-        int num = 0;
+        int slotIndex = 0;
         for (var i = 0; i < ConfigManager.inst.DB_HeroTalentActive.slotCount; i++)
         {
             HeroTalentActiveInfo activeSkill = ConfigManager.inst.DB_HeroTalentActive.GetSkillBySlotIndex(i + 1);
@@ -82,7 +82,7 @@ public class TalentMiniDlg : MonoBehaviour
 
             if (talentData != null && talentData.InCurrentGroup(PlayerData.inst.heroData.skillGroupId))
             {
-                panel.slots[num++].Setup(activeSkill.internalId);
+                panel.slots[slotIndex++].Setup(activeSkill.internalId);
             }
         }
 
@@ -93,7 +93,7 @@ public class TalentMiniDlg : MonoBehaviour
 
             if (talentData == null || (talentData != null && !talentData.InCurrentGroup(PlayerData.inst.heroData.skillGroupId)))
             {
-                panel.slots[num++].Setup(activeSkill.internalId);
+                panel.slots[slotIndex++].Setup(activeSkill.internalId);
             }
         }
     }

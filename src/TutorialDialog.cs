@@ -97,28 +97,28 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 			Oscillator.Instance.secondEvent = (Action<int>)Delegate.Remove(Oscillator.Instance.secondEvent, new Action<int>(this.OnUpdate));
 			// Step names are "<group>.<index>"; a name without exactly one dot gets no follow-up
 			// hint.
-			string[] array = this.Data.name.Split(new char[]
+			string[] nameParts = this.Data.name.Split(new char[]
 			{
 				'.'
 			});
-			if (array.Length != 2)
+			if (nameParts.Length != 2)
 			{
 				return;
 			}
-			if (array[0] == "Tutorial_activity_center")
+			if (nameParts[0] == "Tutorial_activity_center")
 			{
 				this.ShowDragonSoulHint();
 			}
-			if (array[0] == "Tutorial_merlin_tower")
+			if (nameParts[0] == "Tutorial_merlin_tower")
 			{
 				this.ShowMerlinTowerHint(this.Data.parent);
 			}
-			if (array[0] == "testb_early_tutorial_join_alliance")
+			if (nameParts[0] == "testb_early_tutorial_join_alliance")
 			{
 				this.ShowJoinAllianceGuide();
 			}
 			// The knight guide popup opens only for the Second early-goal variant.
-			if (array[0] == "Tutorial_dragon_skill" && TutorialManager.Instance.EarlyGoalType == TutorialManager.ABTestType.Second)
+			if (nameParts[0] == "Tutorial_dragon_skill" && TutorialManager.Instance.EarlyGoalType == TutorialManager.ABTestType.Second)
 			{
 				UIManager.inst.OpenPopup("DragonKnight/DragonKnightGuidePopup", null);
 			}
@@ -188,29 +188,29 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 
 	private void ShowDragonSoulHint()
 	{
-		GameObject gameObject = GameObject.Find("CityMap/MapRoot/buildings/activity");
-		if (gameObject != null)
+		GameObject activityBuilding = GameObject.Find("CityMap/MapRoot/buildings/activity");
+		if (activityBuilding != null)
 		{
-			LinkerHub.Instance.MountHint(gameObject.transform, 0, null);
+			LinkerHub.Instance.MountHint(activityBuilding.transform, 0, null);
 			LinkerHub.Instance.StartTipCount();
 		}
 	}
 
 	private void ShowMerlinTowerHint(string parent)
 	{
-		GameObject gameObject = GameObject.Find(parent);
-		if (gameObject != null)
+		GameObject hintTarget = GameObject.Find(parent);
+		if (hintTarget != null)
 		{
-			LinkerHub.Instance.MountHint(gameObject.transform, 0, null);
+			LinkerHub.Instance.MountHint(hintTarget.transform, 0, null);
 		}
 	}
 
 	private void ShowJoinAllianceGuide()
 	{
-		GameObject gameObject = GameObject.Find("UIManager/UI Root/UI2DCamera/PublicHUD(Clone)/PART_COMMON/BottomButtonBar/Grid/AllianceBtn");
-		if (gameObject != null)
+		GameObject allianceButton = GameObject.Find("UIManager/UI Root/UI2DCamera/PublicHUD(Clone)/PART_COMMON/BottomButtonBar/Grid/AllianceBtn");
+		if (allianceButton != null)
 		{
-			LinkerHub.Instance.MountHint(gameObject.transform, 3, null);
+			LinkerHub.Instance.MountHint(allianceButton.transform, 3, null);
 			LinkerHub.Instance.StartTipCount();
 		}
 	}
@@ -225,23 +225,23 @@ public class TutorialDialog : MonoBehaviour, ITutorial
         {
             return;
         }
-        GameObject gameObject = GameObject.Find(this.Data.parent);
-        bool flag = false;
-        if (null != gameObject)
+        GameObject target = GameObject.Find(this.Data.parent);
+        bool targetShown = false;
+        if (null != target)
         {
             if (this.Data.parent.Contains("PublicHUD"))
             {
-                flag = UIManager.inst.publicHUD.IsShow;
+                targetShown = UIManager.inst.publicHUD.IsShow;
             }
             else
             {
-                flag = gameObject.activeInHierarchy;
+                targetShown = target.activeInHierarchy;
             }
         }
-        if (flag)
+        if (targetShown)
         {
             this.timer = 0;
-            this.CurTarget = gameObject.transform;
+            this.CurTarget = target.transform;
             this.BeginAnimations();
         }
         else
@@ -502,29 +502,29 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	/// </summary>
 	private void ForceSkipProcess()
 	{
-		string[] array = this.Data.name.Split(new char[]
+		string[] nameParts = this.Data.name.Split(new char[]
 		{
 			'.'
 		});
-		if (array.Length != 2)
+		if (nameParts.Length != 2)
 		{
 			return;
 		}
-		foreach (KeyValuePair<string, List<string>> current in NewTutorial.Instance.DataSource.pipeline)
+		foreach (KeyValuePair<string, List<string>> pipeline in NewTutorial.Instance.DataSource.pipeline)
 		{
-			for (int i = 0; i < current.Value.Count; i++)
+			for (int i = 0; i < pipeline.Value.Count; i++)
 			{
-				if (current.Value[i].Contains(array[0]))
+				if (pipeline.Value[i].Contains(nameParts[0]))
 				{
 					string value = "finished";
 					NewTutorialRecord newRecord = NewTutorial.Instance.GetNewRecord();
-					if (newRecord.currentProcess.ContainsKey(current.Key))
+					if (newRecord.currentProcess.ContainsKey(pipeline.Key))
 					{
-						newRecord.currentProcess[current.Key] = value;
+						newRecord.currentProcess[pipeline.Key] = value;
 					}
 					else
 					{
-						newRecord.currentProcess.Add(current.Key, value);
+						newRecord.currentProcess.Add(pipeline.Key, value);
 					}
 					newRecord.DebugLog();
 					NewTutorial.Instance.SetTutorialProgress(newRecord);
@@ -540,28 +540,28 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	/// </summary>
 	private void NewRecordProgress()
 	{
-		foreach (KeyValuePair<string, List<string>> current in NewTutorial.Instance.DataSource.pipeline)
+		foreach (KeyValuePair<string, List<string>> pipeline in NewTutorial.Instance.DataSource.pipeline)
 		{
-			if (current.Value.Contains(this.Data.name))
+			if (pipeline.Value.Contains(this.Data.name))
 			{
-				int stepIndex = current.Value.IndexOf(this.Data.name);
+				int stepIndex = pipeline.Value.IndexOf(this.Data.name);
 				string value = null;
-				if (stepIndex == current.Value.Count - 1)
+				if (stepIndex == pipeline.Value.Count - 1)
 				{
 					value = "finished";
 				}
 				else
 				{
-					value = current.Value[stepIndex + 1];
+					value = pipeline.Value[stepIndex + 1];
 				}
 				NewTutorialRecord newRecord = NewTutorial.Instance.GetNewRecord();
-				if (newRecord.currentProcess.ContainsKey(current.Key))
+				if (newRecord.currentProcess.ContainsKey(pipeline.Key))
 				{
-					newRecord.currentProcess[current.Key] = value;
+					newRecord.currentProcess[pipeline.Key] = value;
 				}
 				else
 				{
-					newRecord.currentProcess.Add(current.Key, value);
+					newRecord.currentProcess.Add(pipeline.Key, value);
 				}
 				newRecord.DebugLog();
 				NewTutorial.Instance.SetTutorialProgress(newRecord);
@@ -598,8 +598,8 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 
 	private void ShiftNpcGroupBoxCollider(bool v)
 	{
-		BoxCollider[] componentsInChildren = this.npcGroup.GetComponentsInChildren<BoxCollider>();
-		BoxCollider[] array = componentsInChildren;
+		BoxCollider[] colliders = this.npcGroup.GetComponentsInChildren<BoxCollider>();
+		BoxCollider[] array = colliders;
 		for (int i = 0; i < array.Length; i++)
 		{
 			BoxCollider boxCollider = array[i];
@@ -609,8 +609,8 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 
 	private void ShiftClickGroupBoxCollider(bool v)
 	{
-		BoxCollider[] componentsInChildren = this.clickGroup.GetComponentsInChildren<BoxCollider>();
-		BoxCollider[] array = componentsInChildren;
+		BoxCollider[] colliders = this.clickGroup.GetComponentsInChildren<BoxCollider>();
+		BoxCollider[] array = colliders;
 		for (int i = 0; i < array.Length; i++)
 		{
 			BoxCollider boxCollider = array[i];
@@ -620,12 +620,12 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 
 	private void NPCGroupFadeout(float value)
 	{
-		UIWidget[] componentsInChildren = this.npcGroup.GetComponentsInChildren<UIWidget>();
-		UIWidget[] array = componentsInChildren;
+		UIWidget[] widgets = this.npcGroup.GetComponentsInChildren<UIWidget>();
+		UIWidget[] array = widgets;
 		for (int i = 0; i < array.Length; i++)
 		{
-			UIWidget uIWidget = array[i];
-			uIWidget.alpha = value;
+			UIWidget widget = array[i];
+			widget.alpha = value;
 		}
 	}
 
