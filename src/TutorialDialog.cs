@@ -599,10 +599,9 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	private void ShiftNpcGroupBoxCollider(bool v)
 	{
 		BoxCollider[] colliders = this.npcGroup.GetComponentsInChildren<BoxCollider>();
-		BoxCollider[] array = colliders;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			BoxCollider boxCollider = array[i];
+			BoxCollider boxCollider = colliders[i];
 			boxCollider.enabled = v;
 		}
 	}
@@ -610,10 +609,9 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	private void ShiftClickGroupBoxCollider(bool v)
 	{
 		BoxCollider[] colliders = this.clickGroup.GetComponentsInChildren<BoxCollider>();
-		BoxCollider[] array = colliders;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			BoxCollider boxCollider = array[i];
+			BoxCollider boxCollider = colliders[i];
 			boxCollider.enabled = v;
 		}
 	}
@@ -621,10 +619,9 @@ public class TutorialDialog : MonoBehaviour, ITutorial
 	private void NPCGroupFadeout(float value)
 	{
 		UIWidget[] widgets = this.npcGroup.GetComponentsInChildren<UIWidget>();
-		UIWidget[] array = widgets;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < widgets.Length; i++)
 		{
-			UIWidget widget = array[i];
+			UIWidget widget = widgets[i];
 			widget.alpha = value;
 		}
 	}
