@@ -97,7 +97,7 @@ public class DragonKnightSkillInfoPopup : UI.Popup
 		{
 			// Example: a stage max of 10 with knight level 7 gives 7, so a base of 0.02 becomes
 			// 0.14; at knight level 15 the multiplier is capped at 10.
-			int levelMultiplier = Mathf.Min(_skillInfo.CurrentStageMaxLevel, (int)dragonKnightData.Level);
+			int levelMultiplier = Mathf.Min(_skillInfo.CurrentStageMaxLevel, dragonKnightData.Level);
 			List<string> benefitKeys = new List<string>(_skillInfo.benefits.benefits.Keys);
 			for (int i = 0; i < benefitKeys.Count; i++)
 			{
