@@ -125,20 +125,20 @@ public class CallbackRebateByRechargeDlg : UI.Dialog
 			if (!rebateRewardsList[i].Rebated)
 			{
 				int blockIndex = i / progressNodeCount;
-				if (blockIndex == 0 || i / 5 < (rebateRewardsList.Count - 1) / 5)
+				if (blockIndex == 0 || i / ProgressSliderCount < (rebateRewardsList.Count - 1) / ProgressSliderCount)
 				{
-					return blockIndex * 5;
+					return blockIndex * ProgressSliderCount;
 				}
-				return rebateRewardsList.Count - 5;
+				return rebateRewardsList.Count - ProgressSliderCount;
 			}
 		}
-		return rebateRewardsList.Count - 5;
+		return rebateRewardsList.Count - ProgressSliderCount;
 	}
 
 	private int GetProgressNodeCount()
 	{
 		// At most five nodes, fewer when there are fewer tiers.
-		return Mathf.Min(GloryCallbackActivityPayload.Instance.RechargeCallbackData.RebateRewardsList.Count, 5);
+		return Mathf.Min(GloryCallbackActivityPayload.Instance.RechargeCallbackData.RebateRewardsList.Count, ProgressSliderCount);
 	}
 
 	private void ShowProgressNodeContent()

@@ -75,7 +75,7 @@ public class DragonKnightSkillSettingPopup : UI.Popup
 		DB.DragonKnightDungeonData dragonKnightDungeonData = DBManager.inst.DB_DragonKnightDungeon.GetDragonKnightDungeonData();
 		// Always walks three slots. Slots at or past the unlocked count are greyed and show the
 		// lock sprite; for example, with 2 unlocked, index 2 is grey and locked.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < SKILL_SLOTS_COUNT; i++)
 		{
 			if (i < skillTopSlots.Length)
 			{

@@ -407,7 +407,7 @@ public class NotificationManager
     public void SendReturnBackNotification()
     {
         int extraCount = 30;
-        int firstTime = 2 * 24 * 60 * 60;
+        int firstTime = 2 * Utils.ONE_DAY_SECONDS;
         string title = ScriptLocalization.Get("notification_call_back", true);
 
         NotificationData data = new NotificationData();
@@ -415,7 +415,7 @@ public class NotificationManager
         data.RemainTime = firstTime;
         Send(data);
 
-        int step = 24*60*60;
+        int step = Utils.ONE_DAY_SECONDS;
         for (int i = 0; i < extraCount; i++)
         {
             data = new NotificationData();
