@@ -26,7 +26,7 @@ public class NotificationManager
     Dictionary<string, int> sendCount = new Dictionary<string, int>();
     Dictionary<string, int> sendTime = new Dictionary<string, int>();
     int delayTime;
-    bool flag = false;
+    bool notificationsLoaded = false;
     bool needToGoto = false;
     public static NotificationManager Instance
     {
@@ -563,13 +563,13 @@ public class NotificationManager
     }
 
     /// <summary>
-    /// Guarded by flag so repeated Start calls do not schedule duplicates; Clear resets it.
+    /// Guarded by notificationsLoaded so repeated Start calls do not schedule duplicates; Clear resets it.
     /// </summary>
     private void LoadNotifications()
     {
-        if (flag)
+        if (notificationsLoaded)
             return;
-        flag = true;
+        notificationsLoaded = true;
         //build finish
         CreateBuildFinish();
         CreateTimeChest();
@@ -1043,7 +1043,7 @@ public class NotificationManager
         localCaches.Clear();
         sendCount.Clear();
         sendTime.Clear();
-        flag = false;
+        notificationsLoaded = false;
     }
     #endregion
 }

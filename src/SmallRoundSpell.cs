@@ -207,15 +207,15 @@ public class SmallRoundSpell
         // rebound.
         List<RoundResult> results = new List<RoundResult>();
         int firstValue = 0;
-        RoundPlayer temp = null;
+        RoundPlayer firstTarget = null;
         Hashtable data = new Hashtable();
         for (int i = 0; i < targets.Count; i++)
         {
             RoundPlayer under = targets[i];
 
-            if (temp == null)
+            if (firstTarget == null)
             {
-                temp = under;
+                firstTarget = under;
             }
 
             //计算效果结果
@@ -231,10 +231,10 @@ public class SmallRoundSpell
                     //溅射技能
                     if (i > 0 && Talent.IsSplash())
                     {
-                        string flag = under.PlayerId + "_" + i;
+                        string logKeySuffix = under.PlayerId + "_" + i;
                         result.Value = Mathf.CeilToInt(Talent.activeValue2 * firstValue);
-                        data.Add("main_damge" + flag, firstValue);
-                        data.Add("splash" + flag, result.Value);
+                        data.Add("main_damge" + logKeySuffix, firstValue);
+                        data.Add("splash" + logKeySuffix, result.Value);
                     }
                     else
                     {
@@ -280,12 +280,12 @@ public class SmallRoundSpell
         }
 
         // Physical skills take rebound from the first target only.
-        if (temp != null)
+        if (firstTarget != null)
         {
             if (Talent.magicType == "physics")
             {
-                data.Add("rebund", -temp.Rebund);
-                trigger.SetHurt(-temp.Rebund);
+                data.Add("rebund", -firstTarget.Rebund);
+                trigger.SetHurt(-firstTarget.Rebund);
             }
         }
 
