@@ -26,7 +26,7 @@ public class NotificationManager
     Dictionary<string, int> sendCount = new Dictionary<string, int>();
     Dictionary<string, int> sendTime = new Dictionary<string, int>();
     int delayTime;
-    bool flag = false;
+    bool notificationsLoaded = false;
     bool needToGoto = false;
     public static NotificationManager Instance
     {
@@ -407,7 +407,7 @@ public class NotificationManager
     public void SendReturnBackNotification()
     {
         int extraCount = 30;
-        int firstTime = 2 * 24 * 60 * 60;
+        int firstTime = 2 * Utils.ONE_DAY_SECONDS;
         string title = ScriptLocalization.Get("notification_call_back", true);
 
         NotificationData data = new NotificationData();
@@ -415,7 +415,7 @@ public class NotificationManager
         data.RemainTime = firstTime;
         Send(data);
 
-        int step = 24*60*60;
+        int step = Utils.ONE_DAY_SECONDS;
         for (int i = 0; i < extraCount; i++)
         {
             data = new NotificationData();
@@ -563,13 +563,13 @@ public class NotificationManager
     }
 
     /// <summary>
-    /// Guarded by flag so repeated Start calls do not schedule duplicates; Clear resets it.
+    /// Guarded by notificationsLoaded so repeated Start calls do not schedule duplicates; Clear resets it.
     /// </summary>
     private void LoadNotifications()
     {
-        if (flag)
+        if (notificationsLoaded)
             return;
-        flag = true;
+        notificationsLoaded = true;
         //build finish
         CreateBuildFinish();
         CreateTimeChest();
@@ -1043,7 +1043,7 @@ public class NotificationManager
         localCaches.Clear();
         sendCount.Clear();
         sendTime.Clear();
-        flag = false;
+        notificationsLoaded = false;
     }
     #endregion
 }
