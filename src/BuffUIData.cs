@@ -121,17 +121,17 @@ public class BuffUIData : IBuffUIData
 	/// </summary>
 	public virtual long GetLeftCdTime()
 	{
-		long num = 0L;
+		long leftCdTime = 0L;
 		switch (this.Type)
 		{
 		case BoostType.peaceshield:
-			num = PlayerData.inst.playerCityData.LeftPeaceShieldCdTime;
+			leftCdTime = PlayerData.inst.playerCityData.LeftPeaceShieldCdTime;
 			break;
 
 		case BoostType.alert:
-			num = PlayerData.inst.playerCityData.LeftPeaceShieldAlertCdTime;
+			leftCdTime = PlayerData.inst.playerCityData.LeftPeaceShieldAlertCdTime;
 			break;
 		}
-		return num;
+		return leftCdTime;
 	}
 }

@@ -234,10 +234,10 @@ public class BuildingGloryUpgradeDlg : Dialog
 		}
 		if (this.IsPropsEnough)
 		{
-			Hashtable hashtable = new Hashtable();
-			hashtable.Add("uid", PlayerData.inst.uid);
-			hashtable.Add("city_id", this._buildingItem.mCityId);
-			hashtable.Add("building_id", this._buildingItem.mBuildingId);
+			Hashtable postData = new Hashtable();
+			postData.Add("uid", PlayerData.inst.uid);
+			postData.Add("city_id", this._buildingItem.mCityId);
+			postData.Add("building_id", this._buildingItem.mBuildingId);
 			// Captured before sending, so the popup reports the level the upgrade started from and
 			// the power of the level being reached.
 			long originGloryLevel = this._buildingItem.mGloryLevel;
@@ -246,7 +246,7 @@ public class BuildingGloryUpgradeDlg : Dialog
 			{
 				addedPower = this._buildingGloryMainInfo.NextBuildingGloryMainInfo.power;
 			}
-			MessageHub.inst.GetPortByAction("City:upgradeGlory").SendRequest(hashtable, delegate(bool ret, object data)
+			MessageHub.inst.GetPortByAction("City:upgradeGlory").SendRequest(postData, delegate(bool ret, object data)
 			{
 				// A failed request leaves the screen unchanged.
 				if (ret)
@@ -400,21 +400,21 @@ public class BuildingGloryUpgradeDlg : Dialog
 					// The next entry is looked up by the current entry's internal id.
 					BuildingGloryMainInfo nextBuildingGloryInfo = ConfigManager.inst.DB_BuildingGloryMain.GetNextBuildingGloryInfo(buildingGloryMainInfo.internalId);
 					List<Benefits.BenefitValuePair> benefitsPairs = buildingGloryMainInfo.benefits.GetBenefitsPairs(false);
-					List<Benefits.BenefitValuePair> list = (nextBuildingGloryInfo != null) ? nextBuildingGloryInfo.benefits.GetBenefitsPairs(false) : null;
+					List<Benefits.BenefitValuePair> nextBenefitsPairs = (nextBuildingGloryInfo != null) ? nextBuildingGloryInfo.benefits.GetBenefitsPairs(false) : null;
 					// One row per current benefit; its next value is the next level's value for
 					// the same property id, or 0 when the next level lacks that id, e.g. current
 					// {101: 5} and next {101: 8} gives a row showing 5 then 8.
 					for (int i = 0; i < benefitsPairs.Count; i++)
 					{
 						BuildingGlorySlot slot = null;
-						if (list != null)
+						if (nextBenefitsPairs != null)
 						{
 							float nextBenefitValue = 0f;
-							for (int j = 0; j < list.Count; j++)
+							for (int j = 0; j < nextBenefitsPairs.Count; j++)
 							{
-								if (benefitsPairs[i].internalID == list[j].internalID)
+								if (benefitsPairs[i].internalID == nextBenefitsPairs[j].internalID)
 								{
-									nextBenefitValue = list[j].value;
+									nextBenefitValue = nextBenefitsPairs[j].value;
 									break;
 								}
 							}
@@ -439,14 +439,14 @@ public class BuildingGloryUpgradeDlg : Dialog
 	{
 		// Each row is deactivated and returned to the pool before the dictionary and pool are both
 		// cleared.
-		using (Dictionary<int, BuildingGlorySlot>.Enumerator enumerator = this._itemDict.GetEnumerator())
+		using (Dictionary<int, BuildingGlorySlot>.Enumerator slotEnumerator = this._itemDict.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (slotEnumerator.MoveNext())
 			{
-				KeyValuePair<int, BuildingGlorySlot> current = enumerator.Current;
-				GameObject gameObject = current.Value.gameObject;
-				gameObject.SetActive(false);
-				this._itemPool.Release(gameObject);
+				KeyValuePair<int, BuildingGlorySlot> current = slotEnumerator.Current;
+				GameObject slotObject = current.Value.gameObject;
+				slotObject.SetActive(false);
+				this._itemPool.Release(slotObject);
 			}
 		}
 		this._itemDict.Clear();
@@ -465,11 +465,11 @@ public class BuildingGloryUpgradeDlg : Dialog
 	{
 		// Pooled rows are parented under the item root, the same root the pool was initialized
 		// with.
-		GameObject gameObject = this._itemPool.AddChild(this._itemRoot);
-		gameObject.SetActive(true);
-		BuildingGlorySlot component = gameObject.GetComponent<BuildingGlorySlot>();
-		component.SetData(benefitId, curBenefitValue, nextBenefitValue, isMaxGlory);
-		return component;
+		GameObject slotObject = this._itemPool.AddChild(this._itemRoot);
+		slotObject.SetActive(true);
+		BuildingGlorySlot slot = slotObject.GetComponent<BuildingGlorySlot>();
+		slot.SetData(benefitId, curBenefitValue, nextBenefitValue, isMaxGlory);
+		return slot;
 	}
 
 	public long GetPropsCount(long propsId)

@@ -102,14 +102,14 @@ public class BuildingInfoBaseDlg : Dialog
 
         // The sign comes from caclutedValue minus initialValue, and the difference is printed as an absolute
         // value. Initial 10 and calculated 15 give "10+5"; calculated 5 gives "10-5".
-        string flag = caclutedValue >= initialValue ? "+" : "-";
+        string sign = caclutedValue >= initialValue ? "+" : "-";
         if (prop.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
+            valueLabel.text = prop.ConvertToDisplayString(initialValue) + sign + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
         }
         else
         {
-            valueLabel.text = prop.ConvertToDisplayString(initialValue) + flag + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
+            valueLabel.text = prop.ConvertToDisplayString(initialValue) + sign + prop.ConvertToDisplayString(System.Math.Abs(caclutedValue - initialValue));
         }
     }
 

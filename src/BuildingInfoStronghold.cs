@@ -137,11 +137,11 @@ public class BuildingInfoStronghold : UI.Dialog
 		// key into the property table.
 		DB.DatabaseTools.UpdateData(this.buildingInfo.Benefit_ID_1, ref benefitValue);
 		DrawBenefit(this.buildingInfo.Benefit_Value_1, this.benefitNameLabel, this.benefitValueLabel, benefitValue, "prop_march_capacity_base_value", "calc_march_capacity");
-		int highestBuildingLevelFor = CityManager.inst.GetHighestBuildingLevelFor("stronghold");
-		int maxLevelByType = ConfigManager.inst._DB_Building.GetMaxLevelByType("stronghold");
+		int strongholdLevel = CityManager.inst.GetHighestBuildingLevelFor("stronghold");
+		int maxLevel = ConfigManager.inst._DB_Building.GetMaxLevelByType("stronghold");
 		// For example, a stronghold at level 12 with a maximum of 25 shows "LV. 12/25", with the
 		// "/25" part tinted grey by the NGUI colour tag.
-		mStrongholdLevel.text = $"LV. {highestBuildingLevelFor}[aaaaaa]/{maxLevelByType}";
+		mStrongholdLevel.text = $"LV. {strongholdLevel}[aaaaaa]/{maxLevel}";
 		// This handler is removed by the buttons that close the dialog, and a repeated Show does not
 		// add it twice.
 		GameEngine.Instance.events.OnCityRenamed -= OnCityRenamed;
@@ -178,12 +178,12 @@ public class BuildingInfoStronghold : UI.Dialog
 
 	public void OnCancelUpgradeBtnPressed()
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary["building_name"] = Utils.XLAT(buildingInfo.Building_LOC_ID);
+		Dictionary<string, string> descParam = new Dictionary<string, string>();
+		descParam["building_name"] = Utils.XLAT(buildingInfo.Building_LOC_ID);
 		// The building's localized name fills the building_name parameter of the description. Yes
 		// runs OnCancelConstructionYes, and No has no callback.
 		MessageBoxWithIconAnd2Buttons messageBoxWithIconAnd2Buttons = PopupManager.Instance.Open<MessageBoxWithIconAnd2Buttons>("MessageBoxWithIconAnd2Buttons");
-		messageBoxWithIconAnd2Buttons.Initialize(Utils.XLAT("construction_uppercase_cancel_upgrade"), I2.Loc.ScriptLocalization.GetWithPara("construction_cancel_upgrade_description", dictionary, true), Utils.XLAT("construction_cancel_upgrade_warning"), Utils.XLAT("id_uppercase_yes"), Utils.XLAT("id_uppercase_no"), OnCancelConstructionYes, null);
+		messageBoxWithIconAnd2Buttons.Initialize(Utils.XLAT("construction_uppercase_cancel_upgrade"), I2.Loc.ScriptLocalization.GetWithPara("construction_cancel_upgrade_description", descParam, true), Utils.XLAT("construction_cancel_upgrade_warning"), Utils.XLAT("id_uppercase_yes"), Utils.XLAT("id_uppercase_no"), OnCancelConstructionYes, null);
 	}
 
 	private void OnCancelConstructionYes()
@@ -220,15 +220,15 @@ public class BuildingInfoStronghold : UI.Dialog
 		// The stored total for benefitID is passed through the calculation named by caclID to get
 		// the final figure.
 		float valueTotal = DB.DBManager.inst.DB_Local_Benefit.Get(benefitID).total;
-		float num = ConfigManager.inst.DB_BenefitCalc.GetFinalData(valueTotal, caclID);
+		float finalValue = ConfigManager.inst.DB_BenefitCalc.GetFinalData(valueTotal, caclID);
 		string text = string.Empty;
 		if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
 		{
-			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(num - b), true, true);
+			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - b), true, true);
 		}
 		else
 		{
-			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(num - b), true, true);
+			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - b), true, true);
 		}
 	}
 

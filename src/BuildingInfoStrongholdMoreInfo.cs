@@ -25,22 +25,22 @@ public class BuildingInfoStrongholdMoreInfo : Popup
 			Object.Destroy(item);
 		}
 		items.Clear();
-		int maxLevelByType = ConfigManager.inst.DB_Building.GetMaxLevelByType("stronghold");
-		for (int i = 1; i <= maxLevelByType; i++)
+		int maxLevel = ConfigManager.inst.DB_Building.GetMaxLevelByType("stronghold");
+		for (int i = 1; i <= maxLevel; i++)
 		{
 			string buildingID = "stronghold_" + i;
 			BuildingInfo data = ConfigManager.inst.DB_Building.GetData(buildingID);
-			GameObject gameObject = Utils.DuplicateGOB(mBuildingStatsItemPrefab);
-			gameObject.SetActive(true);
-			Utils.SetLPY(gameObject, mBuildingStatsItemHeight);
+			GameObject levelRow = Utils.DuplicateGOB(mBuildingStatsItemPrefab);
+			levelRow.SetActive(true);
+			Utils.SetLPY(levelRow, mBuildingStatsItemHeight);
 			mBuildingStatsItemHeight -= height;
 			// Both benefit values are truncated to int. Because of how SetDetails maps its
 			// arguments, the first value ends up in the production label and the second in the
 			// capacity label.
 			int production = (int)data.Benefit_Value_1;
 			int capacity = (int)data.Benefit_Value_2;
-			gameObject.GetComponent<BuildInfoResourceStatItem>().SetDetails(production.ToString(), capacity, i);
-			items.Add(gameObject);
+			levelRow.GetComponent<BuildInfoResourceStatItem>().SetDetails(production.ToString(), capacity, i);
+			items.Add(levelRow);
 		}
 	}
 

@@ -50,9 +50,9 @@ public class BuildingMoveManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject gameObject = new GameObject();
-				_instance = gameObject.AddComponent<BuildingMoveManager>();
-				gameObject.name = "BuildingMoveManager";
+				GameObject managerObject = new GameObject();
+				_instance = managerObject.AddComponent<BuildingMoveManager>();
+				managerObject.name = "BuildingMoveManager";
 			}
 			return _instance;
 		}
@@ -73,10 +73,10 @@ public class BuildingMoveManager : MonoBehaviour
 			mcs.Clear();
 			foreach (GameObject gobBuilding in CitadelSystem.inst.GobBuildings)
 			{
-				BuildingController component = gobBuilding.GetComponent<BuildingController>();
-				if (null != component && component.CanMove)
+				BuildingController buildingController = gobBuilding.GetComponent<BuildingController>();
+				if (null != buildingController && buildingController.CanMove)
 				{
-					GameObject circleSlot = Utils.FindChild(component.gameObject, "movablecircle");
+					GameObject circleSlot = Utils.FindChild(buildingController.gameObject, "movablecircle");
 					// Spawning is asynchronous, so circles join mcs only when each spawn
 					// completes. The movablecircle template must already be loaded by Init.
 					PrefabManagerEx.Instance.SpawnAsync(movablecircle, circleSlot.transform, delegate(GameObject obj, object data)
@@ -104,28 +104,28 @@ public class BuildingMoveManager : MonoBehaviour
 		{
 			UI.UIManager.inst.publicHUD.ShowBuildingMovePanel(2);
 			ms = MoveState.WaitExchange;
-			BuildingController component = clickedgo.GetComponent<BuildingController>();
-			List<MovableCircle> list = new List<MovableCircle>();
+			BuildingController clickedBuilding = clickedgo.GetComponent<BuildingController>();
+			List<MovableCircle> circlesToRemove = new List<MovableCircle>();
 			// Circles in other zones are removed, so a building can only be exchanged or placed
 			// within its own rural or urban zone.
 			foreach (MovableCircle mc in mcs)
 			{
-				BuildingController componentInParent = mc.GetComponentInParent<BuildingController>();
-				if (componentInParent.mZone != component.mZone)
+				BuildingController circleBuilding = mc.GetComponentInParent<BuildingController>();
+				if (circleBuilding.mZone != clickedBuilding.mZone)
 				{
-					list.Add(mc);
+					circlesToRemove.Add(mc);
 				}
 			}
 			// Removal happens in a second pass because mcs cannot be changed while it is being
 			// enumerated.
-			foreach (MovableCircle item in list)
+			foreach (MovableCircle item in circlesToRemove)
 			{
 				PrefabManagerEx.Instance.Destroy(item.gameObject);
 				mcs.Remove(item);
 			}
-			list.Clear();
+			circlesToRemove.Clear();
 			GameObject zoneRoot = null;
-			if (component.mZone == CityPlotController.PLOT_TYPE.PLOT_RURAL)
+			if (clickedBuilding.mZone == CityPlotController.PLOT_TYPE.PLOT_RURAL)
 			{
 				zoneRoot = Utils.FindChild(CitadelSystem.inst.MapRoot, "Rural");
 			}
@@ -133,8 +133,8 @@ public class BuildingMoveManager : MonoBehaviour
 			{
 				zoneRoot = Utils.FindChild(CitadelSystem.inst.MapRoot, "Urban");
 			}
-			CityPlotController[] componentsInChildren = zoneRoot.GetComponentsInChildren<CityPlotController>();
-			foreach (CityPlotController cityPlotController in componentsInChildren)
+			CityPlotController[] plots = zoneRoot.GetComponentsInChildren<CityPlotController>();
+			foreach (CityPlotController cityPlotController in plots)
 			{
 				GameObject circleSlot = Utils.FindChild(cityPlotController.gameObject, "movablecircle");
 				if (!(null == circleSlot))
@@ -158,7 +158,7 @@ public class BuildingMoveManager : MonoBehaviour
 					});
 				}
 			}
-			selectedBuilding = component;
+			selectedBuilding = clickedBuilding;
 			selectedBuilding.GetComponentInChildren<MovableCircle>().SetState(MovableCircle.CircleState.Selected);
 		}
 		else
@@ -200,8 +200,8 @@ public class BuildingMoveManager : MonoBehaviour
 					// The response callback then shows the old plot again.
 					long oldslotid = selectedBuilding.mBuildingItem.mSlotid;
 					BuildingController movedBuilding = selectedBuilding;
-					Hashtable hashtable = Utils.Hash("building_id", selectedBuilding.mBuildingID, "slot_id", clickedcpc.SlotId);
-					MessageHub.inst.GetPortByAction("City:moveObject").SendRequest(hashtable, delegate
+					Hashtable postData = Utils.Hash("building_id", selectedBuilding.mBuildingID, "slot_id", clickedcpc.SlotId);
+					MessageHub.inst.GetPortByAction("City:moveObject").SendRequest(postData, delegate
 					{
 						CityPlotController.SetVisible(oldslotid, true);
 						movedBuilding.SetMapLocation(clickedcpc.SlotId);

@@ -95,13 +95,13 @@ public class BuildingResPopUp : Popup
 		if (mlackItem.Count > 0)
 		{
 			ItemGroup.SetActive(true);
-			Dictionary<string, long>.Enumerator enumerator = mlackItem.GetEnumerator();
-			while (enumerator.MoveNext())
+			Dictionary<string, long>.Enumerator itemEnumerator = mlackItem.GetEnumerator();
+			while (itemEnumerator.MoveNext())
 			{
 				UILabel itemCountLabel = ItemGroup.GetComponentInChildren<UILabel>();
-				itemCountLabel.text = enumerator.Current.Value.ToString();
+				itemCountLabel.text = itemEnumerator.Current.Value.ToString();
 				UITexture itemIcon = ItemGroup.GetComponentInChildren<UITexture>();
-				BuilderFactory.Instance.HandyBuild(itemIcon, enumerator.Current.Key);
+				BuilderFactory.Instance.HandyBuild(itemIcon, itemEnumerator.Current.Key);
 			}
 		}
 		// With no missing resources, both groups are hidden and Init returns without touching gos.
@@ -115,10 +115,10 @@ public class BuildingResPopUp : Popup
 		// and x 0, the inner pair sits at -50 and +50 and the outer pair at -150 and +150. With 3
 		// entries, the middle one sits at 0 and the others at -100 and +100.
 		int count = mlackRes.Count;
-		List<Vector3> list = new List<Vector3>(count);
+		List<Vector3> slotPositions = new List<Vector3>(count);
 		for (int i = 0; i < count; i++)
 		{
-			list.Add(Vector3.zero);
+			slotPositions.Add(Vector3.zero);
 		}
 		Vector3 localPosition = ResGroup.transform.localPosition;
 		if (count % 2 == 0)
@@ -127,34 +127,34 @@ public class BuildingResPopUp : Popup
 			{
 				if (count / 2 - 1 == leftIndex)
 				{
-					list[leftIndex] = new Vector3(localPosition.x - gapX / 2f, localPosition.y, localPosition.z);
-					list[count - 1 - leftIndex] = new Vector3(localPosition.x + gapX / 2f, localPosition.y, localPosition.z);
+					slotPositions[leftIndex] = new Vector3(localPosition.x - gapX / 2f, localPosition.y, localPosition.z);
+					slotPositions[count - 1 - leftIndex] = new Vector3(localPosition.x + gapX / 2f, localPosition.y, localPosition.z);
 				}
 				else
 				{
-					Vector3 innerLeft = list[leftIndex + 1];
+					Vector3 innerLeft = slotPositions[leftIndex + 1];
 					// Index count-1-leftIndex-1 is the right-hand neighbour one step closer to the
 					// centre. Each pair is built outward from the pair already placed.
-					Vector3 innerRight = list[count - 1 - leftIndex - 1];
-					list[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
-					list[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
+					Vector3 innerRight = slotPositions[count - 1 - leftIndex - 1];
+					slotPositions[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
+					slotPositions[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
 				}
 			}
 		}
 		else
 		{
-			list[count / 2] = localPosition;
+			slotPositions[count / 2] = localPosition;
 			for (int leftIndex = count / 2 - 1; leftIndex >= 0; leftIndex--)
 			{
-				Vector3 innerLeft = list[leftIndex + 1];
-				Vector3 innerRight = list[count - 1 - leftIndex - 1];
-				list[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
-				list[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
+				Vector3 innerLeft = slotPositions[leftIndex + 1];
+				Vector3 innerRight = slotPositions[count - 1 - leftIndex - 1];
+				slotPositions[leftIndex] = new Vector3(innerLeft.x - gapX, innerLeft.y, innerLeft.z);
+				slotPositions[count - 1 - leftIndex] = new Vector3(innerRight.x + gapX, innerRight.y, innerRight.z);
 			}
 		}
-		// placedCount counts the entries placed so far and picks each one's slot from the list.
+		// placedCount counts the entries placed so far and picks each one's slot from slotPositions.
 		int placedCount = 0;
-		Queue<GameObject> queue = new Queue<GameObject>();
+		Queue<GameObject> shownItems = new Queue<GameObject>();
 		Dictionary<string, long>.Enumerator resEnumerator = mlackRes.GetEnumerator();
 		while (resEnumerator.MoveNext())
 		{
@@ -168,7 +168,7 @@ public class BuildingResPopUp : Popup
 			{
 				NGUITools.SetActive(item, true);
 			}
-			item.transform.localPosition = list[placedCount];
+			item.transform.localPosition = slotPositions[placedCount];
 			UILabel amountLabel = item.GetComponentInChildren<UILabel>();
 			// The amount is parsed back to a long so it can be shortened for display, for example
 			// as thousands.
@@ -176,19 +176,19 @@ public class BuildingResPopUp : Popup
 			amountLabel.text = Utils.FormatShortThousands(amount);
 			UITexture resIcon = item.GetComponentInChildren<UITexture>();
 			BuilderFactory.Instance.HandyBuild(resIcon, resEnumerator.Current.Key);
-			queue.Enqueue(item);
+			shownItems.Enqueue(item);
 			placedCount++;
 		}
 		// GetItem dequeues from gos, so anything still left in it was not reused this time and
 		// goes back to the pool.
 		foreach (GameObject go in gos)
 		{
-			if (!queue.Contains(go))
+			if (!shownItems.Contains(go))
 			{
 				resPool.Release(go);
 			}
 		}
-		gos = queue;
+		gos = shownItems;
 		// ResGroup serves as the pool's template and is hidden, so only its copies show.
 		ItemGroup.SetActive(false);
 		ResGroup.SetActive(false);
@@ -253,16 +253,16 @@ public class BuildingResPopUp : Popup
 
 	private void ReleaseTexture()
 	{
-		UITexture[] componentsInChildren = ItemGroup.GetComponentsInChildren<UITexture>();
-		UITexture[] array = componentsInChildren;
+		UITexture[] itemTextures = ItemGroup.GetComponentsInChildren<UITexture>();
+		UITexture[] array = itemTextures;
 		foreach (UITexture texture in array)
 		{
 			BuilderFactory.Instance.Release(texture);
 		}
 		foreach (GameObject go in gos)
 		{
-			UITexture component = go.GetComponentInChildren<UITexture>();
-			BuilderFactory.Instance.Release(component);
+			UITexture resIcon = go.GetComponentInChildren<UITexture>();
+			BuilderFactory.Instance.Release(resIcon);
 		}
 	}
 
@@ -293,10 +293,10 @@ public class BuildingResPopUp : Popup
 		{
 			// The gold figure is recalculated from requireRes, so it follows the player's current
 			// resources.
-			int num = ItemBag.CalculateCost(requireRes);
-			gold = num;
-			needGold.text = num.ToString();
-			if (num > PlayerData.inst.hostPlayer.Currency)
+			int cost = ItemBag.CalculateCost(requireRes);
+			gold = cost;
+			needGold.text = cost.ToString();
+			if (cost > PlayerData.inst.hostPlayer.Currency)
 			{
 				needGold.color = Color.red;
 			}

@@ -137,12 +137,12 @@ public partial class DiceData
         get
         {
             int count = 0;
-            List<DiceScoreBoxInfo> list = ConfigManager.inst.DB_DiceScoreBox.DiceScoreBoxList;
-            if (list != null)
+            List<DiceScoreBoxInfo> scoreBoxList = ConfigManager.inst.DB_DiceScoreBox.DiceScoreBoxList;
+            if (scoreBoxList != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < scoreBoxList.Count; i++)
                 {
-                    if (ScoreStatusDict.ContainsKey(i) && ScoreStatusDict[i] <= 0 && list[i].score <= Score)
+                    if (ScoreStatusDict.ContainsKey(i) && ScoreStatusDict[i] <= 0 && scoreBoxList[i].score <= Score)
                     {
                         count++;
                     }
@@ -206,12 +206,12 @@ public partial class DiceData
     {
         get
         {
-            long num = 0;
+            long remainedClaim = 0;
             if (GetTargetItemGold != 0)
             {
-                num = (_currentGold / GetTargetItemGold) * GetTargetItemGoldNumber - _goldClaimNumber;
+                remainedClaim = (_currentGold / GetTargetItemGold) * GetTargetItemGoldNumber - _goldClaimNumber;
             }
-            return num;
+            return remainedClaim;
         }
     }
 

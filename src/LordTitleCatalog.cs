@@ -366,9 +366,9 @@ public class LordTitleCatalog : MonoBehaviour
 		foreach (KeyValuePair<int, LordTitleCatalog> item in _catalogItemDict)
 		{
 			item.Value.ClearData();
-			GameObject gameObject = item.Value.gameObject;
-			gameObject.SetActive(false);
-			_itemPool.Release(gameObject);
+			GameObject catalogObject = item.Value.gameObject;
+			catalogObject.SetActive(false);
+			_itemPool.Release(catalogObject);
 		}
 		_catalogItemDict.Clear();
 		_itemPool.Clear();
@@ -393,38 +393,38 @@ public class LordTitleCatalog : MonoBehaviour
 	private LordTitleCatalog GenerateCatalogSlot(int catalogLevel, long catalogId)
 	{
 		_itemPool.Initialize(_subcatalogItemPrefab, _subcatalogItemRoot);
-		GameObject gameObject = _itemPool.AddChild(_subcatalogTable.gameObject);
-		NGUITools.SetActive(gameObject, true);
-		LordTitleCatalog component = gameObject.GetComponent<LordTitleCatalog>();
-		component.SetData(catalogLevel, catalogId);
-		return component;
+		GameObject catalogObject = _itemPool.AddChild(_subcatalogTable.gameObject);
+		NGUITools.SetActive(catalogObject, true);
+		LordTitleCatalog catalog = catalogObject.GetComponent<LordTitleCatalog>();
+		catalog.SetData(catalogLevel, catalogId);
+		return catalog;
 	}
 
 	private void GenerateSubCatalog()
 	{
 		ClearCatalogData();
-		List<LordTitleMainInfo> list = null;
+		List<LordTitleMainInfo> titleList = null;
 		// Only level-1 nodes have a title list, so other levels produce no children.
 		switch (_catalogLevel)
 		{
 		case 1:
-			list = ConfigManager.inst.DB_LordTitleMain.GetInfoListBySortId(_catalogId);
+			titleList = ConfigManager.inst.DB_LordTitleMain.GetInfoListBySortId(_catalogId);
 			break;
 		}
-		if (list != null)
+		if (titleList != null)
 		{
-			list.Sort(delegate(LordTitleMainInfo a, LordTitleMainInfo b)
+			titleList.Sort(delegate(LordTitleMainInfo a, LordTitleMainInfo b)
 			{
 				return a.priority.CompareTo(b.priority);
 			});
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < titleList.Count; i++)
 			{
-				LordTitleMainInfo lordTitleMainInfo = list[i];
+				LordTitleMainInfo lordTitleMainInfo = titleList[i];
 				// A title is listed only if its id is positive and either it is marked display 1,
 				// or the player holds an unlock item for it, has it unlocked, or has it activated.
 				if (lordTitleMainInfo.internalId > 0 && (lordTitleMainInfo.display == 1 || LordTitlePayload.Instance.GetItemCountByAvator(lordTitleMainInfo.internalId) > 0 || !LordTitlePayload.Instance.IsAvatorLocked(lordTitleMainInfo.internalId) || LordTitlePayload.Instance.IsAvatorActivated(lordTitleMainInfo.internalId)))
 				{
-					LordTitleCatalog item = GenerateCatalogSlot(_catalogLevel + 1, list[i].internalId);
+					LordTitleCatalog item = GenerateCatalogSlot(_catalogLevel + 1, titleList[i].internalId);
 					_catalogItemDict.Add(i, item);
 				}
 			}

@@ -116,14 +116,14 @@ public class LordTitleDetailPopup : UI.Popup
 			// _itemDict.
 			foreach (KeyValuePair<string, float> benefit in lordTitleMainInfo.benefits.benefits)
 			{
-				int result = 0;
-				int.TryParse(benefit.Key, out result);
-				if (result > 0)
+				int benefitId = 0;
+				int.TryParse(benefit.Key, out benefitId);
+				if (benefitId > 0)
 				{
-					LordTitleBenefitSolt value = GenerateSlot(result, benefit.Value);
-					if (!_itemDict.ContainsKey(result))
+					LordTitleBenefitSolt slot = GenerateSlot(benefitId, benefit.Value);
+					if (!_itemDict.ContainsKey(benefitId))
 					{
-						_itemDict.Add(result, value);
+						_itemDict.Add(benefitId, slot);
 					}
 				}
 			}
@@ -135,9 +135,9 @@ public class LordTitleDetailPopup : UI.Popup
 	{
 		foreach (KeyValuePair<int, LordTitleBenefitSolt> item in _itemDict)
 		{
-			GameObject gameObject = item.Value.gameObject;
-			gameObject.SetActive(false);
-			_itemPool.Release(gameObject);
+			GameObject slotObject = item.Value.gameObject;
+			slotObject.SetActive(false);
+			_itemPool.Release(slotObject);
 		}
 		_itemDict.Clear();
 		_itemPool.Clear();
@@ -155,10 +155,10 @@ public class LordTitleDetailPopup : UI.Popup
 
 	private LordTitleBenefitSolt GenerateSlot(int benefitId, float benefitValue)
 	{
-		GameObject gameObject = _itemPool.AddChild(_grid.gameObject);
-		gameObject.SetActive(true);
-		LordTitleBenefitSolt component = gameObject.GetComponent<LordTitleBenefitSolt>();
-		component.SetData(benefitId, benefitValue);
-		return component;
+		GameObject slotObject = _itemPool.AddChild(_grid.gameObject);
+		slotObject.SetActive(true);
+		LordTitleBenefitSolt slot = slotObject.GetComponent<LordTitleBenefitSolt>();
+		slot.SetData(benefitId, benefitValue);
+		return slot;
 	}
 }

@@ -848,11 +848,11 @@ public class PVPController : MonoBehaviour
         request["map_x"] = targetLocation.X;
         request["map_y"] = targetLocation.Y;
 
-        UI.ForceTeleportPopup.Parameter flag = new UI.ForceTeleportPopup.Parameter();
-        flag.request = request;
+        UI.ForceTeleportPopup.Parameter popupParam = new UI.ForceTeleportPopup.Parameter();
+        popupParam.request = request;
         // The popup calls back with a success flag; only success leads to a deep restart.
-        flag.onConfirm = new System.Action<bool, object>(UseKingdomTeleportCallBack);
-        UIManager.inst.OpenPopup("Teleport/ForceTeleportPopup", flag);
+        popupParam.onConfirm = new System.Action<bool, object>(UseKingdomTeleportCallBack);
+        UIManager.inst.OpenPopup("Teleport/ForceTeleportPopup", popupParam);
     }
     private void UseKingdomTeleportCallBack(bool ret, object orgData)
     {

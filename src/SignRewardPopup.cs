@@ -40,12 +40,12 @@ public class SignRewardPopup : Popup
         {
             DropMainData ddd = m_Items[i];
 
-            GameObject gameObject = GameObject.Instantiate<GameObject>(m_ItemPrefab);
-            gameObject.SetActive(true);
-            gameObject.transform.parent = m_Grid.transform;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject itemObject = GameObject.Instantiate<GameObject>(m_ItemPrefab);
+            itemObject.SetActive(true);
+            itemObject.transform.parent = m_Grid.transform;
+            itemObject.transform.localScale = Vector3.one;
 
-            SignRewardItemRenderer itemRenderer = gameObject.GetComponent<SignRewardItemRenderer>();
+            SignRewardItemRenderer itemRenderer = itemObject.GetComponent<SignRewardItemRenderer>();
             itemRenderer.SetData(ddd);
             m_ItemList.Add(itemRenderer);
         }
