@@ -318,12 +318,11 @@ public class BuildingGloryUpgradeDlg : Dialog
 			NGUITools.SetActive(this._labelNextLevel.gameObject, !this._buildingGloryMainInfo.IsMaxGlory);
 			NGUITools.SetActive(this._labelLevelMax.gameObject, this._buildingGloryMainInfo.IsMaxGlory);
 			NGUITools.SetActive(this._buttonUpgradeGlory.gameObject, !this._buildingGloryMainInfo.IsMaxGlory);
-			UILabel currentLevelLabel = this._labelCurrentLevel;
 			// The same text goes to the current-level and maxed labels; the maxed label gains a
 			// suffix just below.
 			string text = string.Format("{0}{1}", Utils.XLAT("id_lv"), this._buildingGloryMainInfo.level.ToString());
 			this._labelLevelMax.text = text;
-			currentLevelLabel.text = text;
+			this._labelCurrentLevel.text = text;
 			if (this._buildingGloryMainInfo.IsMaxGlory)
 			{
 				this._labelLevelMax.text = string.Format("{0}({1})", this._labelLevelMax.text, Utils.XLAT("id_uppercase_maxed"));

@@ -216,19 +216,17 @@ public class BuildingInfoStronghold : UI.Dialog
 		{
 			BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
 		}
-		double b = benifitValue;
 		// The stored total for benefitID is passed through the calculation named by caclID to get
 		// the final figure.
 		float valueTotal = DB.DBManager.inst.DB_Local_Benefit.Get(benefitID).total;
 		float finalValue = ConfigManager.inst.DB_BenefitCalc.GetFinalData(valueTotal, caclID);
-		string text = string.Empty;
 		if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
 		{
-			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - b), true, true);
+			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - benifitValue), true, true);
 		}
 		else
 		{
-			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + text + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - b), true, true);
+			valueLabel.text = propertyDefinition.ConvertToDisplayString(benifitValue, false, true) + propertyDefinition.ConvertToDisplayString(System.Math.Abs(finalValue - benifitValue), true, true);
 		}
 	}
 

@@ -254,8 +254,7 @@ public class BuildingResPopUp : Popup
 	private void ReleaseTexture()
 	{
 		UITexture[] itemTextures = ItemGroup.GetComponentsInChildren<UITexture>();
-		UITexture[] array = itemTextures;
-		foreach (UITexture texture in array)
+		foreach (UITexture texture in itemTextures)
 		{
 			BuilderFactory.Instance.Release(texture);
 		}
