@@ -68,10 +68,10 @@ public class BuildingInfoStronghold : UI.Dialog
 		{
 			return;
 		}
-		long mBuildingJobID = BuildingController.mSelectedBuildingItem.mBuildingJobID;
+		long jobId = BuildingController.mSelectedBuildingItem.mBuildingJobID;
 		// A job ID of 0 or less means no job. A positive ID still counts only while JobManager
 		// reports the job as unfinished.
-		if (mBuildingJobID > 0 && (bool)JobManager.Instance.GetUnfinishedJob(mBuildingJobID))
+		if (jobId > 0 && (bool)JobManager.Instance.GetUnfinishedJob(jobId))
 		{
 			mCancelUpgrade.SetActive(true);
 			mBuildingMove.SetActive(false);

@@ -16,9 +16,9 @@ public class BuildingInfoStrongholdMoreInfo : Popup
 
 	private void ToShow()
 	{
-		// Despite its name, this is a y position cursor. It starts at the template row and drops
-		// by one row height for each level.
-		float mBuildingStatsItemHeight = this.mBuildingStatsItemPrefab.transform.localPosition.y;
+		// rowY is a y position cursor. It starts at the template row and drops by one row height
+		// for each level.
+		float rowY = this.mBuildingStatsItemPrefab.transform.localPosition.y;
 		float height = this.mBuildingStatsItemPrefab.GetComponent<UIWidget>().height;
 		foreach (GameObject item in items)
 		{
@@ -32,8 +32,8 @@ public class BuildingInfoStrongholdMoreInfo : Popup
 			BuildingInfo data = ConfigManager.inst.DB_Building.GetData(buildingID);
 			GameObject levelRow = Utils.DuplicateGOB(mBuildingStatsItemPrefab);
 			levelRow.SetActive(true);
-			Utils.SetLPY(levelRow, mBuildingStatsItemHeight);
-			mBuildingStatsItemHeight -= height;
+			Utils.SetLPY(levelRow, rowY);
+			rowY -= height;
 			// Both benefit values are truncated to int. Because of how SetDetails maps its
 			// arguments, the first value ends up in the production label and the second in the
 			// capacity label.

@@ -266,16 +266,16 @@ public class NGUITileMap : MonoBehaviour
         screenPos = tileCamera.transform.localPosition;
         // screenPosTile.x gets the column from the camera x, and .y gets the row from the camera
         // y.
-        int tiley = Mathf.FloorToInt( screenPos.x / tileSize.x);
-        int tilex = Mathf.FloorToInt( -screenPos.y / tileSize.y);
+        int tileColumn = Mathf.FloorToInt( screenPos.x / tileSize.x);
+        int tileRow = Mathf.FloorToInt( -screenPos.y / tileSize.y);
         // Exits early unless the camera has entered another tile or force is set.
-        if (tiley == screenPosTile.x && tilex == screenPosTile.y && !force)
+        if (tileColumn == screenPosTile.x && tileRow == screenPosTile.y && !force)
         {
             return;
         }
 
-        screenPosTile.x = tiley;
-        screenPosTile.y = tilex;
+        screenPosTile.x = tileColumn;
+        screenPosTile.y = tileRow;
 
         List<int> removeList = new List<int>();
         foreach (var kvp in tileMap)

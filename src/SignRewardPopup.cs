@@ -38,7 +38,7 @@ public class SignRewardPopup : Popup
 
         for(int i=0;i<len;i++)
         {
-            DropMainData ddd = m_Items[i];
+            DropMainData dropData = m_Items[i];
 
             GameObject itemObject = GameObject.Instantiate<GameObject>(m_ItemPrefab);
             itemObject.SetActive(true);
@@ -46,7 +46,7 @@ public class SignRewardPopup : Popup
             itemObject.transform.localScale = Vector3.one;
 
             SignRewardItemRenderer itemRenderer = itemObject.GetComponent<SignRewardItemRenderer>();
-            itemRenderer.SetData(ddd);
+            itemRenderer.SetData(dropData);
             m_ItemList.Add(itemRenderer);
         }
         m_Grid.Reposition();
