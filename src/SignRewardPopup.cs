@@ -38,15 +38,15 @@ public class SignRewardPopup : Popup
 
         for(int i=0;i<len;i++)
         {
-            DropMainData ddd = m_Items[i];
+            DropMainData dropData = m_Items[i];
 
-            GameObject gameObject = GameObject.Instantiate<GameObject>(m_ItemPrefab);
-            gameObject.SetActive(true);
-            gameObject.transform.parent = m_Grid.transform;
-            gameObject.transform.localScale = Vector3.one;
+            GameObject itemObject = GameObject.Instantiate<GameObject>(m_ItemPrefab);
+            itemObject.SetActive(true);
+            itemObject.transform.parent = m_Grid.transform;
+            itemObject.transform.localScale = Vector3.one;
 
-            SignRewardItemRenderer itemRenderer = gameObject.GetComponent<SignRewardItemRenderer>();
-            itemRenderer.SetData(ddd);
+            SignRewardItemRenderer itemRenderer = itemObject.GetComponent<SignRewardItemRenderer>();
+            itemRenderer.SetData(dropData);
             m_ItemList.Add(itemRenderer);
         }
         m_Grid.Reposition();
