@@ -27,12 +27,12 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         // An empty Benefit_ID_1 leaves row one's labels as they were authored.
         if (buildingInfo.Benefit_ID_1.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
             // The base-value property key and the calc ID are passed as strings, so this call
             // cannot bind to the private DrawBenefit in this class, whose baseValue and
             // benefitInternalID are ints.
-            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, "prop_city_reinforcement_capacity_base_value", "calc_city_reinforcement_capacity");
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, benefitID, "prop_city_reinforcement_capacity_base_value", "calc_city_reinforcement_capacity");
            
         }
 
@@ -41,9 +41,9 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
             // Config base for help time. The calculation runs on this raw base, before the
             // building's own value is added.
             int baseValue = ConfigManager.inst.DB_GameConfig.GetData("alliance_help_time_base").ValueInt;
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out temp);
-            DrawBenefit2(buildingInfo.Benefit_Value_2, nameLabel2, valueLabel2, temp, baseValue, "calc_alliance_help");
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out benefitID);
+            DrawBenefit2(buildingInfo.Benefit_Value_2, nameLabel2, valueLabel2, benefitID, baseValue, "calc_alliance_help");
 
         }
 
@@ -51,30 +51,30 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         {
             // Same steps as row two, with the base for the maximum number of helps.
             int baseValue = ConfigManager.inst.DB_GameConfig.GetData("alliance_help_max_times_base").ValueInt;
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_3, out temp);
-            DrawBenefit2(buildingInfo.Benefit_Value_3, nameLabel3, valueLabel3, temp, baseValue, "calc_alliance_help_max");
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_3, out benefitID);
+            DrawBenefit2(buildingInfo.Benefit_Value_3, nameLabel3, valueLabel3, benefitID, baseValue, "calc_alliance_help_max");
 
         }
     }
 
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, int benefitInternalID, int baseValue, string caclID, UITexture texture = null)
     {
-        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
-        nameLabel.text = temp.Name;
+        PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = propertyDefinition.Name;
         if (texture != null)
         {
-            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+            BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
         string prestring = final >= baseValue ? "+" : "-";
-        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString((float)baseValue) + prestring + propertyDefinition.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
         } 
     }
 
@@ -85,11 +85,11 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
     /// </summary>
     private void DrawBenefit2(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, int baseValue, string caclID, UITexture texture = null)
     {
-        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
-        nameLabel.text = temp.Name;
+        PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = propertyDefinition.Name;
         if (texture != null)
         {
-            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+            BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
         // This must come after GetFinalData, or the building's value would also be fed into the
@@ -98,13 +98,13 @@ public class EmbassyBuildingInfoDlg : BuildingInfoBaseDlg
         // The sign follows the calculated total minus the summed base, so a total below that base
         // gets a '-' prefix.
         string prestring = final >= baseValue ? "+" : "-";
-        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final-baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayString(System.Math.Abs(final-baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString((float)baseValue) + prestring + propertyDefinition.ConvertToDisplayString((float)System.Math.Abs(final - baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)

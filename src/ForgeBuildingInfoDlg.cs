@@ -20,17 +20,17 @@ public class ForgeBuildingInfoDlg : BuildingInfoBaseDlg
         base.UpdateUI();
         if (buildingInfo.Benefit_ID_1.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
             // The building's value serves both as the benefit value and as the base.
-            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, buildingInfo.Benefit_Value_1, "calc_crafting_time", texture1);
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, benefitID, buildingInfo.Benefit_Value_1, "calc_crafting_time", texture1);
         }
         
         if (buildingInfo.Benefit_ID_2.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out temp);
-            DrawBenefit(buildingInfo.Benefit_Value_2, nameLabel2, valueLabel2, temp, buildingInfo.Benefit_Value_2, "calc_crafting_steel_cost", texture2);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out benefitID);
+            DrawBenefit(buildingInfo.Benefit_Value_2, nameLabel2, valueLabel2, benefitID, buildingInfo.Benefit_Value_2, "calc_crafting_steel_cost", texture2);
         }
     }
 
@@ -41,21 +41,21 @@ public class ForgeBuildingInfoDlg : BuildingInfoBaseDlg
     /// </summary>
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, double baseValue, string caclID, UITexture texture = null)
     {
-        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
-        nameLabel.text = temp.Name;
+        PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = propertyDefinition.Name;
         if (texture != null)
         {
-            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+            BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetBenefitPercentage(caclID);
         string prestring = baseValue > 0 ? "+" : "-";
-        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayStringWithoutPreString(System.Math.Abs(final - baseValue), true, true, baseValue > 0);
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayStringWithoutPreString(System.Math.Abs(final - baseValue), true, true, baseValue > 0);
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
+            valueLabel.text = propertyDefinition.ConvertToDisplayString((float)baseValue) + prestring + propertyDefinition.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue), true);
         }
     }
     

@@ -22,10 +22,10 @@ public class HospitalBuildingInfoDlg : BuildingInfoBaseDlg
         int benefitValue = (int)buildingInfo.Benefit_Value_1;
 
 
-        long temp = 0;
+        long benefitID = 0;
         // There is no emptiness check here, so Benefit_ID_1 must name a property in DB_Properties.
-        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
-        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[temp];
+        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
+        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[benefitID];
         nameLabel1.text = proTemp.Name;
         valueLabel1.text = benefitValue.ToString();
 

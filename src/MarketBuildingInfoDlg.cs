@@ -20,16 +20,16 @@ public class MarketBuildingInfoDlg : BuildingInfoBaseDlg
         base.UpdateUI();
         if (buildingInfo.Benefit_ID_1.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
-            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, buildingInfo.Benefit_Value_1, "calc_trade_capacity", texture1);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, benefitID, buildingInfo.Benefit_Value_1, "calc_trade_capacity", texture1);
         }
 
         if (buildingInfo.Benefit_ID_2.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out temp);
-            PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[temp];
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out benefitID);
+            PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[benefitID];
             // The calculation runs on a base of 0, and its result is subtracted from the
             // building's rate.
             float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(0f, "calc_tradetax");
@@ -50,21 +50,21 @@ public class MarketBuildingInfoDlg : BuildingInfoBaseDlg
     /// </summary>
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, double baseValue, string caclID, UITexture texture = null)
     {
-        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
-        nameLabel.text = temp.Name;
+        PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = propertyDefinition.Name;
         if (texture != null)
         {
-            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+            BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData((float)baseValue, caclID);
         string prestring = final >= baseValue ? "+" : "-";
-        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)

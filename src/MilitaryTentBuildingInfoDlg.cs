@@ -23,9 +23,9 @@ public class MilitaryTentBuildingInfoDlg : BuildingInfoBaseDlg
         int benefitValue = (int)buildingInfo.Benefit_Value_2;
         
 
-        long temp = 0;
-        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out temp);
-        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[temp];
+        long benefitID = 0;
+        DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_2, out benefitID);
+        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[benefitID];
         nameLabel1.text = proTemp.Name;
         valueLabel1.text = benefitValue.ToString();
 

@@ -20,9 +20,9 @@ public class ResourceBuildingInfoDlg : BuildingInfoBaseDlg
     {
         base.UpdateUI();
         BuildingInfo data = buildingInfo;
-        long temp = 0;
-        DB.DatabaseTools.UpdateData(data.Benefit_ID_1, out temp);
-        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[temp];
+        long benefitID1 = 0;
+        DB.DatabaseTools.UpdateData(data.Benefit_ID_1, out benefitID1);
+        PropertyDefinition proTemp = ConfigManager.inst.DB_Properties[benefitID1];
         nameLabel1.text = proTemp.Name;
         BuilderFactory.Instance.HandyBuild(texture1, proTemp.ImagePath);
         double baseValue = data.GenerateInHour;
@@ -35,9 +35,9 @@ public class ResourceBuildingInfoDlg : BuildingInfoBaseDlg
         valueLabel1.text = "[B4B4B4]" + Utils.ConvertNumberToNormalString((long)baseValue) + "[-][54AE07]" + prestring + Utils.ConvertNumberToNormalString((long)System.Math.Abs(final - baseValue)) + "[-]";
 
 
-        long temp2 = 0;
-        DB.DatabaseTools.UpdateData(data.Benefit_ID_2, out temp2);
-        PropertyDefinition proTemp2 = ConfigManager.inst.DB_Properties[temp2];
+        long benefitID2 = 0;
+        DB.DatabaseTools.UpdateData(data.Benefit_ID_2, out benefitID2);
+        PropertyDefinition proTemp2 = ConfigManager.inst.DB_Properties[benefitID2];
         nameLabel2.text = proTemp2.Name;
         BuilderFactory.Instance.HandyBuild(texture2, proTemp2.ImagePath);
         baseValue = data.Storage;

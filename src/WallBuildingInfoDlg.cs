@@ -17,11 +17,11 @@ public class WallBuildingInfoDlg : BuildingInfoBaseDlg
         base.UpdateUI();
         if (buildingInfo.Benefit_ID_1.Length > 0)
         {
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
             // Passes the key of the base defense property and the calc ID as strings rather than
             // numbers.
-            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, "prop_city_defense_base_value", "calc_city_defense", texture1);
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, benefitID, "prop_city_defense_base_value", "calc_city_defense", texture1);
         }
         
     }

@@ -20,9 +20,9 @@ public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
             // Truncated to an int to serve as the base. Benefit_Value_1 is also passed along
             // unchanged.
             int benefitValue = (int)buildingInfo.Benefit_Value_1;
-            long temp = 0;
-            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out temp);
-            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, temp, benefitValue, "calc_rally_capacity", texture1);
+            long benefitID = 0;
+            DB.DatabaseTools.UpdateData(buildingInfo.Benefit_ID_1, out benefitID);
+            DrawBenefit(buildingInfo.Benefit_Value_1, nameLabel1, valueLabel1, benefitID, benefitValue, "calc_rally_capacity", texture1);
         }
         
     }
@@ -35,21 +35,21 @@ public class WarRallyBuildingInfoDlg : BuildingInfoBaseDlg
     /// </summary>
     private void DrawBenefit(double benifitValue, UILabel nameLabel, UILabel valueLabel, long benefitInternalID, int baseValue, string caclID, UITexture texture = null)
     {
-        PropertyDefinition temp = ConfigManager.inst.DB_Properties[benefitInternalID];
-        nameLabel.text = temp.Name;
+        PropertyDefinition propertyDefinition = ConfigManager.inst.DB_Properties[benefitInternalID];
+        nameLabel.text = propertyDefinition.Name;
         if (texture != null)
         {
-            BuilderFactory.Instance.HandyBuild(texture, temp.ImagePath);
+            BuilderFactory.Instance.HandyBuild(texture, propertyDefinition.ImagePath);
         }
         float final = ConfigManager.inst.DB_BenefitCalc.GetFinalData(baseValue, caclID);
         string prestring = final >= baseValue ? "+" : "-";
-        if (temp.Format == PropertyDefinition.FormatType.Percent)
+        if (propertyDefinition.Format == PropertyDefinition.FormatType.Percent)
         {
-            valueLabel.text = temp.ConvertToDisplayString(baseValue) + prestring + temp.ConvertToDisplayString(System.Math.Abs(final - baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString(baseValue) + prestring + propertyDefinition.ConvertToDisplayString(System.Math.Abs(final - baseValue));
         }
         else
         {
-            valueLabel.text = temp.ConvertToDisplayString((float)baseValue) + prestring + temp.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
+            valueLabel.text = propertyDefinition.ConvertToDisplayString((float)baseValue) + prestring + propertyDefinition.ConvertToDisplayString((float)System.Math.Abs((float)final - (float)baseValue));
         } 
     }
 	public override void OnClose (UIControler.UIParameter orgParam)
