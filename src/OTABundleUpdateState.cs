@@ -57,27 +57,25 @@ public class OTABundleUpdateState : LoadBaseState
     private void OnBundleLoadFinished(String name, bool success)
     {
         // A failed load frees its slot too, so the queue goes on and the state can finish.
+        var shortName = name;
+        // The reported name may carry ".assetbundle"; it is cut to match the set.
+        var lastIndex = name.IndexOf(".assetbundle");
+        if (lastIndex != -1)
         {
-            var shortName = name;
-            // The reported name may carry ".assetbundle"; it is cut to match the set.
-            var lastIndex = name.IndexOf(".assetbundle");
-            if (lastIndex != -1)
+            shortName = name.Substring(0, lastIndex);
+        }
+        if (cachingOtaBundle.Contains(shortName))
+        {
+            cachingOtaBundle.Remove(shortName);
+            if (otaversionStack.Count > 0)
             {
-                shortName = name.Substring(0, lastIndex);
+                var bundleName = otaversionStack.Pop();
+                cachingOtaBundle.Add(bundleName);
+				BundleManager.Instance.CacheBundle(bundleName);
             }
-            if (cachingOtaBundle.Contains(shortName))
+            else if (cachingOtaBundle.Count == 0)
             {
-                cachingOtaBundle.Remove(shortName);
-                if (otaversionStack.Count > 0)
-                {
-                    var bundleName = otaversionStack.Pop();
-                    cachingOtaBundle.Add(bundleName);
-					BundleManager.Instance.CacheBundle(bundleName);
-                }
-                else if (cachingOtaBundle.Count == 0)
-                {
-                    Finish();
-                }
+                Finish();
             }
         }
     }
