@@ -182,6 +182,10 @@ public class AllianceBuildingDefendDetailDlg : Dialog
                 DBManager.inst.DB_AllianceHospital.onDataUpdate += OnHospitalUpdated;
                 DBManager.inst.DB_AllianceHospital.onDataRemove += OnHospitalRemoved;
                 break;
+            case TileType.AllianceValhalla:
+                DBManager.inst.DB_AllianceValhalla.OnDataUpdate += OnValhallaUpdated;
+                DBManager.inst.DB_AllianceValhalla.OnDataRemove += OnValhallaRemoved;
+                break;
             case TileType.AllianceTemple:
                 DBManager.inst.DB_AllianceTemple.onDataUpdate += OnTempleUpdated;
                 DBManager.inst.DB_AllianceTemple.onDataRemoved += OnTempleRemoved;
@@ -211,6 +215,10 @@ public class AllianceBuildingDefendDetailDlg : Dialog
             case TileType.AllianceHospital:
                 DBManager.inst.DB_AllianceHospital.onDataUpdate -= OnHospitalUpdated;
                 DBManager.inst.DB_AllianceHospital.onDataRemove -= OnHospitalRemoved;
+                break;
+            case TileType.AllianceValhalla:
+                DBManager.inst.DB_AllianceValhalla.OnDataUpdate -= OnValhallaUpdated;
+                DBManager.inst.DB_AllianceValhalla.OnDataRemove -= OnValhallaRemoved;
                 break;
             case TileType.AllianceTemple:
                 DBManager.inst.DB_AllianceTemple.onDataUpdate -= OnTempleUpdated;
@@ -292,6 +300,22 @@ public class AllianceBuildingDefendDetailDlg : Dialog
     }
 
     void OnHospitalUpdated(AllianceHospitalData obj)
+    {
+        if (allianceBuildingCoor.Equals(obj.Location))
+        {
+            UpdateUI();
+        }
+    }
+
+    void OnValhallaRemoved(AllianceValhallaData obj)
+    {
+        if (allianceBuildingCoor.Equals(obj.Location))
+        {
+            OnCloseHandler();
+        }
+    }
+
+    void OnValhallaUpdated(AllianceValhallaData obj)
     {
         if (allianceBuildingCoor.Equals(obj.Location))
         {
