@@ -44,7 +44,7 @@ public class AllianceWarTargetListPopup : Popup
             return;
         }
 
-        // Slots only grow. The table is repositioned only when new slots were added.
+        // Slots only grow.
         if (uids.Count > panel.slots.Count)
         {
             for (int index = panel.slots.Count; index < uids.Count; ++index)
@@ -54,7 +54,6 @@ public class AllianceWarTargetListPopup : Popup
                 slot.transform.SetParent(panel.table.transform);
                 panel.slots.Add(slot);
             }
-            panel.table.Reposition();
         }
 
         for (int index = 0; index < uids.Count; ++index)
@@ -67,6 +66,8 @@ public class AllianceWarTargetListPopup : Popup
         {
             panel.slots[index].gameObject.SetActive(false);
         }
+        // Laid out once the shown slots are active, as the table skips inactive ones.
+        panel.table.Reposition();
         // The view returns to the top for each new list.
         panel.scrollView.ResetPosition();
     }
