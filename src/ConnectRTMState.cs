@@ -160,9 +160,9 @@ public class ConnectRTMState : LoadBaseState
 			Oscillator.Instance.secondEvent -= OnProcessHandler;
 		}
 		pasue = true;
-		// taskId is cleared before the call, so the task flag is set on -1, not on the retry task.
-		taskId = -1;
+		// The retry task, if one was started, is stopped before its id is cleared.
 		TaskManager.Instance.SetAutoRetryTask(taskId, true);
+		taskId = -1;
         base.Finish();
 
 		NetWorkDetector.Instance.StartMonitor();
