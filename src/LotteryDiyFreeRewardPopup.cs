@@ -103,8 +103,9 @@ public class LotteryDiyFreeRewardPopup : Popup
 		RequestManager.inst.SendRequest ("casino:claim", postData, delegate(bool ret, object data) {
 			if (ret) {
 				LotteryDiyPayload.Instance.LotteryData.Decode(data as Hashtable);
-				UpdateUI();
+				// The effect shows the draws claimed, which UpdateUI then counts down.
 				ShowCollectedEffect(type);
+				UpdateUI();
 				if (_freeClaimedHandler != null)
 					_freeClaimedHandler();
 			}

@@ -79,6 +79,21 @@ public class LotteryDiyTests
 	}
 
 	[Fact]
+	public void ClaimingTheTopUpDrawsShowsTheDrawsClaimedAndLeavesNoneToClaim()
+	{
+		LotteryDiyBaseData lottery = LotteryDiyPayload.Instance.LotteryData;
+		LotteryDiyPayload.Instance.Initialize();
+		Assert.True(RunningGame.RunFramesUntil(() => lottery.GetItemGold > 0, 10));
+		long claimable = lottery.CurrentGold / lottery.GetItemGold * lottery.GetItemGoldNumber - lottery.GoldClaimNumber;
+		Assert.True(claimable > 0);
+		LotteryDiyFreeRewardPopup popup = (LotteryDiyFreeRewardPopup)UIManager.inst.OpenPopup("LotteryDiy/LotteryDiyFreeRewardPopup");
+		RunningGame.Tap("topupClaimButton");
+		Assert.True(RunningGame.RunFramesUntil(() => !popup.topupClaimButton.gameObject.activeSelf, 10));
+		Assert.Equal(claimable, RewardsCollectionAnimator.Instance.items.Single().count);
+		popup.OnCloseBtnPressed();
+	}
+
+	[Fact]
 	public void TheDailyActivitiesPopupListsTheDailyQuests()
 	{
 		UIManager.inst.OpenPopup("LotteryDiy/LotteryDiyFreeRewardPopup");
