@@ -72,21 +72,16 @@ public class PitExploreDetailsDlg : Dialog
         // 已经报名
         if (PitExplorePayload.Instance.CurrentActivitySigned)
         {
-            // 最新轮次大于上一次报名轮次
-            if (PitExplorePayload.Instance.CurrentActivityRound > PitExplorePayload.Instance.ActivityData.CurSignupData.SignupRound)
-            {
-                // A registered round equal to or later than the current one falls to the else
-                // branch and enters.
-                UIManager.inst.toast.Show(Utils.XLAT("toast_event_fire_kingdom_already_entered"));
-            }
-            else
+            // A registered round equal to or later than the current one enters; a player
+            // registered for an earlier round signs up for the new one below, as the button says.
+            if (PitExplorePayload.Instance.CurrentActivityRound <= PitExplorePayload.Instance.ActivityData.CurSignupData.SignupRound)
             {
                 PitExplorePayload.Instance.EnterPitExplore();
+                return;
             }
-            return;
         }
 
-        // 没有报名
+        // 没有报名, 或有新轮次
         PitExplorePayload.Instance.ShowPitSignupScene((bool ret, object data) =>
         {
             // The dialog refreshes only when the signup scene reports success.

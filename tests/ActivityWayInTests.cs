@@ -191,4 +191,22 @@ public class ActivityWayInTests
 		Assert.True(Soon(() => Rows<UILabel>(scores.table) == ConfigManager.inst.DB_AbyssCollectReward.AllCollectRewardInfo.Count));
 		CloseAll();
 	}
+
+	[Fact]
+	public void APlayerSignedUpForAnEarlierRoundOfThePitSignsUpForTheNewOne()
+	{
+		long now = NetServerTime.inst.ServerTimestamp;
+		// The second day-long round runs; the player signed up for the first in this registration window.
+		PitExplorePayload.Instance.Decode(Utils.Hash(
+			"config", Utils.Hash("start_time", now - 86400 - 60, "end_time", now + 86400, "reg_start_time", now - 86400 - 120, "reg_end_time", now + 86400, "round", 2, "duration", 86400, "interval", 0, "status", 1),
+			"reg_info", Utils.Hash("reg_time", now - 86400 - 90, "round", 1)));
+		UIManager.inst.OpenDlg("Pit/PitExploreDetailsDlg");
+		Assert.Equal(Utils.XLAT("event_fire_kingdom_register_button"), Shown<PitExploreDetailsDlg>().transform.Find("SignUpBtn").GetComponentInChildren<UILabel>().text);
+		Tap("SignUpBtn");
+		Assert.NotNull(Shown<PitExploreSignUpPopup>());
+		CloseAll();
+		PitExplorePayload.Instance.ShowPitActivityScene();
+		Assert.NotNull(Shown<PitExploreDetailsDlg>());
+		CloseAll();
+	}
 }
