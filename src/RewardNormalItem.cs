@@ -122,8 +122,8 @@ public class RewardNormalItem : MonoBehaviour {
     }
 
     /// <summary>
-    /// With a positive count the label shows the formatted count for plain rewards or "X" for
-    /// items; with count zero or less it shows the item's localized name, and stays unchanged if
+    /// With a positive count the label shows the formatted count for plain rewards, after an "X"
+    /// for items; with count zero or less it shows the item's localized name, and stays unchanged if
     /// the item id is unknown.
     /// </summary>
     public void SetData(
@@ -140,7 +140,7 @@ public class RewardNormalItem : MonoBehaviour {
                 this.rewardName.text = itemStaticInfo.LocName;
         }
         else
-            this.rewardName.text = item_id <= 0 ? string.Empty + Utils.FormatThousands(count.ToString()) : "X";
+            this.rewardName.text = item_id <= 0 ? string.Empty + Utils.FormatThousands(count.ToString()) : "X" + Utils.FormatThousands(count.ToString());
         string imagePath = this.GetImagePath(type, item_id);
         UIWidget uiWidget = this.GetUIWidget();
         UISprite uisprite = uiWidget as UISprite;
