@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Hides and restores a HUD element by sliding it up by deltaY, fading it, or both. Show, QuickShow
-/// and QuickHide do nothing until Hide has run once.
+/// and QuickHide do nothing until Hide has run once, or Start has applied a QuickHide that came
+/// before it.
 /// </summary>
 public class UIHideHelperEX:UIHideHelper
 {
@@ -42,6 +43,8 @@ public class UIHideHelperEX:UIHideHelper
             tweener = gameObject.AddComponent<SpriteRenderColorTweener>();
         if (isHidden)
         {
+            // Hidden here, so Show and QuickShow bring it back as after a Hide.
+            hideOnce = true;
             if (needPos)
             {
                 Vector3 hideTarget = originalPos + new Vector3(0, deltaY, 0);
