@@ -48,6 +48,8 @@ public class BuildingInfoMoreInfoBasePopup : Popup
 	public override void OnHide (UIControler.UIParameter orgParam)
 	{
 		base.OnHide (orgParam);
+		// The rows are built again on the next show.
+		UIUtils.CleanGrid(elementGrid);
 	}
 
     public void OnClosePressed()
