@@ -233,6 +233,7 @@ public class DicePlayDlg : Dialog
     {
         DicePayload.Instance.PlayDice(playCount, (ret, data) =>
         {
+            bool resultsShown = false;
             if (ret && data != null)
             {
                 var hashtable = data as Hashtable;
@@ -256,6 +257,7 @@ public class DicePlayDlg : Dialog
                                 rewardDataList[rewardDataList.Count - 1].Multiple);
 
                             StartCoroutine(ShowCollectEffect(rewardDataList, playCount));
+                            resultsShown = true;
                         }
                     }
                 }
@@ -264,6 +266,11 @@ public class DicePlayDlg : Dialog
                 // to update later; this runs on any successful reply with data, even when no
                 // rewards were parsed.
                 ShowMainContent(false);
+            }
+            // Ten rolls with no results popup to finish them free the ten-roll button again.
+            if (!resultsShown && playCount > 1)
+            {
+                ResetPlayTenStatus();
             }
         });
     }

@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using DB;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -65,6 +67,13 @@ public class EventWayInTests
 		Tap("_buttonPlayTen");
 		Assert.Equal("tavern_dice_insufficient_chips_description", Shown<CommonConfirmPopup>().GetComponentsInChildren<UILabel>()[1].text);
 		Closes<CommonConfirmPopup>("CloseBtn");
+		// Chips the game counts but the server does not hold: the refused ten rolls free the button again.
+		DBManager.inst.DB_Item.UpdateDatas(new ArrayList { Utils.Hash("item_id", DicePayload.Instance.TempDiceData.PropsId, "quantity", DicePayload.Instance.DiceTenCost) }, DBManager.inst.LastServerTime);
+		UIButton ten = GameObject.Find("_buttonPlayTen").GetComponent<UIButton>();
+		Tap("_buttonPlayTen");
+		Assert.False(ten.isEnabled);
+		Assert.True(RunningGame.RunFramesUntil(() => ten.isEnabled && Object.FindObjectOfType<DiceTenWinPopup>() == null, 10));
+		UIManager.inst.CloseAllPopup();
 		UIManager.inst.CloseDlg();
 	}
 
