@@ -499,7 +499,7 @@ public class ValhallaPayload
         {
             // 判断个人是否收集
             var selfCelebrationData = DBManager.inst.DB_UserAllianceCelebration.Get(PlayerData.inst.uid, PlayerData.inst.allianceId);
-            var mainInfo = ConfigManager.inst.DB_AllianceCelebrationMain.Get(PlayerData.inst.allianceData.servantId);
+            var mainInfo = PlayerData.inst.allianceData.servantId > 0 ? ConfigManager.inst.DB_AllianceCelebrationMain.Get(PlayerData.inst.allianceData.servantId) : ConfigManager.inst.DB_AllianceCelebrationMain.Get("celebration_default");
             if (selfCelebrationData != null && mainInfo != null && mainInfo.IndividualStepScoreDict.ContainsKey(rewardIndex) &&
                 selfCelebrationData.Point >= mainInfo.IndividualStepScoreDict[rewardIndex])
             {
@@ -518,7 +518,7 @@ public class ValhallaPayload
         // config or an unconfigured tier.
         if (PlayerData.inst.allianceData != null)
         {
-            var _mainInfo = ConfigManager.inst.DB_AllianceCelebrationMain.Get(PlayerData.inst.allianceData.servantId);
+            var _mainInfo = PlayerData.inst.allianceData.servantId > 0 ? ConfigManager.inst.DB_AllianceCelebrationMain.Get(PlayerData.inst.allianceData.servantId) : ConfigManager.inst.DB_AllianceCelebrationMain.Get("celebration_default");
             if (_mainInfo != null)
             {
                 if (_mainInfo.StepScoreDict.ContainsKey(rewardIndex) )

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DB;
 using UI;
 using UnityEngine;
@@ -127,6 +128,28 @@ public class EventShopTypingAndButtonTests
 		Assert.True(RunFramesUntil(() => Object.FindObjectOfType<ValhallaAllianceCelebrationRewardPopup>() == null, 10));
 		Assert.Single(DBManager.inst.DB_UserAllianceCelebration.Get(PlayerData.inst.uid).ClaimedChest);
 		CloseAll();
+	}
+
+	[Fact]
+	public void AnAllianceWithNoServantUnlocksAndCollectsTheCelebrationsChestsByTheDefaultScores()
+	{
+		AllianceData alliance = PlayerData.inst.allianceData;
+		UserAllianceCelebrationData self = DBManager.inst.DB_UserAllianceCelebration.Get(PlayerData.inst.uid, PlayerData.inst.allianceId);
+		long servant = alliance.servantId;
+		List<int> claimed = self.ClaimedChest;
+		alliance.servantId = 0;
+		self.ClaimedChest = new List<int>();
+		try
+		{
+			// celebration_default: the alliance's points pass the first chest's 100, and the player's 10 its 10.
+			Assert.True(ValhallaPayload.Instance.IsCelebrationRewardUnlocked(1));
+			Assert.True(ValhallaPayload.Instance.IsCelebrationRewardCollectable(1));
+		}
+		finally
+		{
+			alliance.servantId = servant;
+			self.ClaimedChest = claimed;
+		}
 	}
 
 	[Fact]
