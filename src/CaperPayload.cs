@@ -108,12 +108,13 @@ public class DiceFreeRewardPopup : Popup
         {
             if (ret)
             {
-                // Decode must come before UpdateUI and the effect, because both read the counts
-                // the server just returned.
+                // The top-up claim takes the draws that were claimable before it; UpdateUI reads the
+                // counts the server just returned.
+                long claimed = DicePayload.Instance.TempDiceData.RemainedGoldClaim;
                 DicePayload.Instance.TempDiceData.Decode(data as Hashtable);
                 UpdateUI();
 
-                DicePayload.Instance.ShowCollectEffect(DicePayload.Instance.TempDiceData.PropsId, (int)DicePayload.Instance.TempDiceData.RemainedGoldClaim);
+                DicePayload.Instance.ShowCollectEffect(DicePayload.Instance.TempDiceData.PropsId, (int)(type == 0 ? claimed : DicePayload.Instance.TempDiceData.RemainedGoldClaim));
 
                 // The handler runs only after a successful claim.
                 if (_freeClaimedHandler != null)
