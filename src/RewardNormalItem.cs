@@ -140,7 +140,7 @@ public class RewardNormalItem : MonoBehaviour {
                 this.rewardName.text = itemStaticInfo.LocName;
         }
         else
-            this.rewardName.text = item_id <= 0 ? string.Empty + Utils.FormatThousands(count.ToString()) : "X" + Utils.FormatThousands(count.ToString());
+            this.rewardName.text = (item_id <= 0 ? string.Empty : "X") + Utils.FormatThousands(count.ToString());
         string imagePath = this.GetImagePath(type, item_id);
         UIWidget uiWidget = this.GetUIWidget();
         UISprite uisprite = uiWidget as UISprite;
